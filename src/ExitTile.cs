@@ -1,0 +1,8 @@
+using Solnelix;
+using UnityEngine;
+
+/// <summary>
+/// Marker component with no members.
+/// </summary>
+public class ExitTile : MonoBehaviour {
+}

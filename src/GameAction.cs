@@ -1,0 +1,58 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Base for scripted actions. DoAction runs OnAction either at once or after a delay that survives
+/// saves.
+/// </summary>
+public class GameAction : GameBehaviour {
+    public float delay;
+    public bool useRealTime;
+
+    [GameSave]
+    protected float delayProgress;
+    [GameSave]
+    protected bool delayStarted;
+
+    public override void OnPostLoad() {
+        base.OnPostLoad();
+        if (delayStarted) {
+            // A delay that was in progress when saved resumes from delayProgress on game start.
+            InitialisationManager.Instance.onGameStartEvery += DelayedAction;
+        }
+    }
+
+    public virtual void DoAction() {
+        if (delay > 0) {
+            DelayedAction();
+        }
+        else {
+            OnAction();
+        }
+    }
+
+    void DelayedAction() {
+        delayStarted = true;
+        StartCoroutine(DelayedActionCo());
+    }
+
+    IEnumerator DelayedActionCo() {
+        // The delay counts up once, and delayProgress is never reset, so a second DoAction runs
+        // OnAction almost at once.
+        while (delayProgress < delay) {
+            if (useRealTime) {
+                delayProgress += Time.unscaledDeltaTime;
+            }
+            else {
+                delayProgress += Time.deltaTime;
+            }
+            yield return null;
+        }
+        delayStarted = false;
+        OnAction();
+    }
+
+    protected virtual void OnAction() {
+    }
+
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+namespace Solnelix
+{
+	public static class ArrayExtensions 
+	{
+		public static bool ContainsObject(this System.Array _array, object _obj)
+		{
+			int length = _array.GetLength(0);
+			for(int i = 0; i < length; i++)
+			{
+				// Object == compares references, so boxed values such as ints never match. Only
+				// index 0 upward of the first dimension is read.
+				if(_array.GetValue(i) == _obj)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class TouchController : MonoBehaviour {
+
+    public OVRInput.Controller controller;
+
+    void Update()
+    {
+        // Polled every frame; position lands in local space, relative to this object's parent.
+        transform.localPosition = OVRInput.GetLocalControllerPosition(controller);
+        transform.rotation = OVRInput.GetLocalControllerRotation(controller);
+    }
+}
