@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Solnelix.Sound;
 using UnityEngine.EventSystems;
 
 public class AbilityButtonVR : MonoBehaviour {

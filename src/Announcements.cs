@@ -114,7 +114,7 @@ public class Announcements : MonoBehaviour {
         {
             // The front message may play on its pool's own turn, for turn-neutral pools, or when
             // it continues the pool already playing.
-            return allPAMessages.Count > 0 && (allPAMessages[0].pool.turnType == TurnManager.Instance.CurrentTurn || allPAMessages[0].pool.turnType == Turn.None || allPAMessages[0].pool == poolStarted);
+            return allPAMessages.Count > 0 && (allPAMessages[0].pool.turnType == TurnManager.Instance.CurrentTurn || allPAMessages[0].pool.turnType == TurnManager.TurnType.None || allPAMessages[0].pool == poolStarted);
         }
     }
 

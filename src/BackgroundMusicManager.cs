@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Solnelix.Saving;
+using Game;
 
 /// <summary>
 /// Plays the background music, keeps a queue of libraries, fades between them, and restores the

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FullInspector;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using HutongGames.PlayMaker;
 using Game;
 using Solnelix;
 using System;
@@ -363,8 +362,8 @@ public class CameraControl : MonoBehaviour
 
     private void CycleUnit()
     {
-        // Cycling is allowed only in the Phoenix state during the aliens' turn.
-        if (GameStateManager.Instance.CurrentGameState != GameState.Phoenix ||
+        // Cycling is allowed only in the InProgress state during the aliens' turn.
+        if (GameStateManager.Instance.CurrentGameState != GameState.InProgress ||
                 TurnManager.Instance.CurrentTurn != TurnManager.TurnType.Alien)
         {
             return;

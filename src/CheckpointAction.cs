@@ -45,8 +45,8 @@ public class CheckpointAction : GameAction
     {
         base.OnAction();
 
-        // The save request is only made in the Game state, or when no GameStateManager exists.
-        if (GameStateManager.Instance == null || GameStateManager.Instance.CurrentGameState == GameState.Game)
+        // The save request is only made in the InProgress state, or when no GameStateManager exists.
+        if (GameStateManager.Instance == null || GameStateManager.Instance.CurrentGameState == GameState.InProgress)
         {
             currentFrame = 0;
             attemptSave = true;

@@ -64,7 +64,7 @@ public class CycleUnitsCam : CameraControlBase, ILookAtPointController
 	/// </summary>
 	void CycleUnit()
 	{
-		if (GameStateManager.Instance.CurrentGameState != GameStateManager.GameState.Game || TurnManager.Instance.CurrentTurn != TurnManager.TurnType.Alien)
+		if (GameStateManager.Instance.CurrentGameState != GameState.InProgress || TurnManager.Instance.CurrentTurn != TurnManager.TurnType.Alien)
 		{
 			return;
 		}

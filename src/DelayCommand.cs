@@ -1,8 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using Solnelix.UI;
 using System.Collections.Generic;
-using Solnelix.Utilities;
 
 /// <summary>
 /// Waits the number of seconds given in data, stopping early if the dialogue pool is interrupted.

@@ -1,8 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using Solnelix.UI;
 using System.Collections.Generic;
-using Solnelix.Utilities;
 
 public class DialogueCommand
 {

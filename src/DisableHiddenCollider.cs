@@ -47,7 +47,7 @@ public class DisableHiddenCollider : MonoBehaviour
             // With no fog tile the colliders are left unchanged.
             if (tfow != null)
             {
-                if (tfow.FOWState == TileFogOfWar.FOWStates.Hidden)
+                if (tfow.FOWState == TileVisibilityState.Blackout)
                 {
                     colliders[i].enabled = false;
                 }

@@ -578,12 +578,12 @@ public class Door : GameBehaviour, Solnelix.IPreview, IInteractable
         }
 
         //Raise the door state changed callback.
-        GlobalEventsManager.Instance.onDoorStateChanged(this);
+        GlobalEventsManager.Instance.onDoorStateChanged.Invoke(this);
 
         switch (state)
         {
             case DoorState.Open:
-                GlobalEventsManager.Instance.onDoorOpened(this, entityAtDoor);
+                GlobalEventsManager.Instance.onDoorOpened.Invoke(this, entityAtDoor);
 
                 if(entityAtDoor != null)
                 {

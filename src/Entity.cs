@@ -154,11 +154,11 @@ public class Entity : GameBehaviour
 
         // These handlers are never removed, so GlobalEventsManager and HUD instances must outlive
         // this entity.
-        AP.Current.onValueChanged += (x, y) => GlobalEventsManager.Instance.onAPChanged(x, y, this);
+        AP.Current.onValueChanged += (x, y) => GlobalEventsManager.Instance.onAPChanged.Invoke(x, y, this);
         AP.Current.onValueChanged += (x, y) => HUD.Instance.abilityBar.UpdateEntityBar(this);
         Events.onAbilityEffectBegin.AddListener((x, y, z) => HUD.Instance.abilityBar.UpdateEntityBar(this));
 
-        Health.Current.onValueChanged += (x, y) => GlobalEventsManager.Instance.onHealthChanged(x, y, this);
+        Health.Current.onValueChanged += (x, y) => GlobalEventsManager.Instance.onHealthChanged.Invoke(x, y, this);
 
         if (gridObjects.Count == 0)
         {
@@ -215,7 +215,7 @@ public class Entity : GameBehaviour
 
         // Old and new tile are both CurrentTile: spawning counts as arriving on the tile it
         // already occupies.
-        Events.onReachTile(CurrentTile, CurrentTile);
+        Events.onReachTile.Invoke(CurrentTile, CurrentTile);
         if (GlobalEventsManager.Instance.onEntityReachedTile != null) GlobalEventsManager.Instance.onEntityReachedTile(this, CurrentTile, CurrentTile);
     }
 
@@ -421,7 +421,7 @@ public class Entity : GameBehaviour
         {
             var old = faction;
             faction = value;
-            Events.onFactionChange(old, faction);
+            Events.onFactionChange.Invoke(old, faction);
         }
     }
 

@@ -141,8 +141,8 @@ public class EntityAbilities : GameBehaviour
 		//Fire events
 		if (!InitialisationManager.Initialising)
 		{
-			user.Events.onAbilityGained(_prefabAbility, ability, user);
-			GlobalEventsManager.Instance.onAbilityGained(_prefabAbility, ability, user);
+			user.Events.onAbilityGained.Invoke(_prefabAbility, ability, user);
+			GlobalEventsManager.Instance.onAbilityGained.Invoke(_prefabAbility, ability, user);
 		}
 
 		//Return it for fun

@@ -235,9 +235,9 @@ public class EntityAbilityButton : MonoBehaviour, IPointerEnterHandler, IPointer
 
 	private void HotkeyInput()
 	{
-		// Hotkeys are ignored during tutorial popups, pause, with no ability, or outside the free
+		// Hotkeys are ignored during tutorial popups, pause, with no ability, or outside the InProgress
 		// game state.
-		if (Tutorial.Instance.IsTutorialDisplaying || (TimeManager.Instance.paused || !Ability || GameStateManager.Instance.CurrentGameState != GameState.Free))
+		if (Tutorial.Instance.IsTutorialDisplaying || (TimeManager.Instance.paused || !Ability || GameStateManager.Instance.CurrentGameState != GameState.InProgress))
 			return;
 
 		// Get ability number

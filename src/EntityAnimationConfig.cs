@@ -9,7 +9,7 @@ using UnityEngine;
 [RequireComponent(typeof(Entity))]
 public class EntityAnimationConfig : GameBehaviour
 {
-    [ObjectPicker("Assets/LevelDesign/Prefabs/Units/Rigs")]
+    [ObjectPicker(new[] { "Assets/LevelDesign/Prefabs/Units/Rigs" })]
     [SerializeField] private GameObject modelPrefab = null;
 
     [SerializeField] private RuntimeAnimatorController animatorController;
@@ -39,10 +39,10 @@ public class EntityAnimationConfig : GameBehaviour
     [SerializeField] private int previousIdleState;
     [SerializeField] private int currentIdleState;
 
-    [ObjectPicker("Assets/Art/Effects/Blood Effects")]
+    [ObjectPicker(new[] { "Assets/Art/Effects/Blood Effects" })]
     [SerializeField] private GameObject bloodOnHit = null;
 
-    [ObjectPicker("Assets/Art/Effects/Blood Effects")]
+    [ObjectPicker(new[] { "Assets/Art/Effects/Blood Effects" })]
     [SerializeField] private GameObject bloodOnDeath = null;
 
     [GameSave] public List<string> activeParticleSystems = new List<string>();

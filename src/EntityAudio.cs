@@ -87,7 +87,7 @@ public class EntityAudio : MonoBehaviour {
         // units stay silent whatever the delay mode.
         if (lib != null && entity.IsRendererVisible)
         {
-            if (lib.playDelay == AudioLibrary.PlayDelay.Default)
+            if (lib.playDelay == AudioLibrary.PlayDelay.Immediate)
             {
                 play = true;
             }

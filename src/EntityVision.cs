@@ -4,9 +4,10 @@ using System;
 using System.Linq;
 using System.Collections;
 using LOS;
+using Game;
 using Game.Abilities;
 using Solnelix;
-using Game.Unit;
+using static Game.Unit;
 
 
 [RequireComponent(typeof(Entity))]

@@ -64,7 +64,7 @@ public class FocusPoint : GameAction {
     public UnityEvent onFinish = new UnityEvent();
     public UnityEvent onLingerFinish = new UnityEvent();
 
-    public TurnManager.TurnType turnRestriction = TurnManager.TurnType.Everyone;
+    public TurnManager.TurnType turnRestriction = TurnManager.TurnType.Any;
 
     /// <summary>
     /// The once flag is saved, so a singleFocus point that has already been used stays spent after
@@ -103,7 +103,7 @@ public class FocusPoint : GameAction {
 
     IEnumerator FocusOnFocusPoint() {
         //waits until no other focus point is active and the turn restriction is met
-        while (FocusPointCam.Instance.Current != null && FocusPointCam.Instance.Current != this || turnRestriction != TurnManager.TurnType.Everyone && turnRestriction != TurnManager.Instance.CurrentTurn) {
+        while (FocusPointCam.Instance.Current != null && FocusPointCam.Instance.Current != this || turnRestriction != TurnManager.TurnType.Any && turnRestriction != TurnManager.Instance.CurrentTurn) {
             yield return null;
         }
         FocusPointCam.Instance.SetCurrent(this);

@@ -26,7 +26,7 @@ public class GameOverAction : GameAction {
     public override void DoAction() {
         // When a game manager exists and play has already ended, a second game-over is ignored.
         // With no manager the Instance dereference below throws.
-        if (GameStateManager.Instance != null && GameStateManager.Instance.CurrentGameState != GameState.Playing) {
+        if (GameStateManager.Instance != null && GameStateManager.Instance.CurrentGameState != GameState.InProgress) {
             return;
         }
 

@@ -1,8 +1,6 @@
-using Game.Utility;
 using UnityEngine;
 using Game.UI;
 using UnityEngine.Events;
-using LitJson;
 
 public class GameStateManager : MonoBehaviour
 {

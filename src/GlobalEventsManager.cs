@@ -1,6 +1,6 @@
 using Game;
 using Game.Actions;
-using Game.Unit;
+using static Game.Unit;
 using Solnelix.Saving;
 using UnityEngine;
 using UnityEngine.Events;

@@ -6,7 +6,6 @@ using UnityEngine.Events;
 using System.Linq;
 using Game.Abilities;
 using Game;
-using Game.Utility;
 using Game.Actions;
 
 public class GroupAttack : MonoBehaviour

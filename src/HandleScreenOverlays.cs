@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Generics;
 using UnityEngine;
 
 public class HandleScreenOverlays : GameBehaviour
@@ -54,7 +53,7 @@ public class HandleScreenOverlays : GameBehaviour
 	void UpdateUIObjects()
 	{
 		if (TurnManager.Instance.CurrentTurn == TurnManager.TurnType.Alien &&
-			GameStateManager.Instance.CurrentGameState == GameStateManager.GameState.Game)
+			GameStateManager.Instance.CurrentGameState == GameState.InProgress)
 		{
 			// Controls show only while no one is acting and no cutscene is playing, unless that
 			// cutscene keeps the HUD. Any enabled DisableUIPassiveEffect hides them in all cases.
@@ -80,11 +79,11 @@ public class HandleScreenOverlays : GameBehaviour
 
 	/// <summary>
 	/// Despite its name, true shows the controls and false hides them. The change only applies in
-	/// the Game state.
+	/// the InProgress state.
 	/// </summary>
 	public void DisplayButtons(bool _hide)
 	{
-		if (GameStateManager.Instance.CurrentGameState == GameStateManager.GameState.Game)
+		if (GameStateManager.Instance.CurrentGameState == GameState.InProgress)
 		{
 			bool active = _hide;
 

@@ -1,5 +1,3 @@
-using Game.Combat;
-using Game.Enumerators;
 using Solnelix;
 using static Solnelix.Pathfinding;
 using System.Collections;
@@ -323,7 +321,7 @@ public class HearingSystem : MonoBehaviour
         // Resets the diagonal count on the root before the search so costs start from zero.
         rootNode.diagonals = 0;
 
-        Pathfinding.Instance.FindPath(root: rootNode, end: null, surroundingFunction: x => x.allConnections, allow: allowFunction, cost: costFunction, heuristic: DefaultHeuristic);
+        Pathfinding.Instance.FindPath(_start: rootNode, _end: null, _surrounding: x => x.allConnections, _allow: allowFunction, _cost: costFunction, _heuristic: DefaultHeuristic);
 
         var hearingTiles = new List<TileHearing>();
 

@@ -1,8 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using Solnelix.UI;
 using System.Collections.Generic;
-using Solnelix.Utilities;
 
 /// <summary>
 /// Hides the current speech bubble for each named actor. Actors with no UI or speech component are

@@ -24,7 +24,7 @@ public class KillTrigger : Trigger
     List<Entity> targetEntities;
     [Inspect("IsUnitCountMode",-5), SerializeField]
     int minimum;
-    [OptIn.GameSave, NonSerialized]
+    [GameSave, NonSerialized]
     int kills;
     /// <summary>
     /// Holds the serialized requirement taken at load, and acts as the upper bound when escapes
@@ -37,7 +37,7 @@ public class KillTrigger : Trigger
     bool exileCountsAsDeath;
     [Inspect("IsUnitCountMode",-7), SerializeField]
     List<string> labels = new List<string>();
-    [OptIn.GameSave, Inspect("IsUnitCountMode", -5), SerializeField]
+    [GameSave, Inspect("IsUnitCountMode", -5), SerializeField]
     int requiredKills = 3;
 
     /// <summary>

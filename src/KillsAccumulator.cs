@@ -1,6 +1,5 @@
 using UnityEngine;
 using Solnelix.Saving;
-using Chronos;
 
 public class KillsAccumulator : MonoBehaviour
 {

@@ -48,10 +48,10 @@ public class LevelDataManager : GameBehaviour {
 
         for (int i=0; i<shroudedTiles.Count; ++i)
         {
-            // Only tiles still NotVisited are shrouded again, so a tile visited since then stays
+            // Only tiles still in Blackout are shrouded again, so a tile visited since then stays
             // revealed.
             if (shroudedTiles[i] &&
-                shroudedTiles[i].TileFOW.FOWState == TileFOW.FOWStates.NotVisited)
+                shroudedTiles[i].TileFOW.FOWState == TileVisibilityState.Blackout)
             {
                 shroudedTiles[i].TileFOW.ShroudTile();
             }

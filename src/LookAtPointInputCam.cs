@@ -185,7 +185,7 @@ public class LookAtPointInputCam : CameraControlBase, ILookAtPointController
 				return false;
 			}
 
-			if (GameStateManager.Instance != null && GameStateManager.Instance.CurrentGameState != GameStateManager.GameState.Game)
+			if (GameStateManager.Instance != null && GameStateManager.Instance.CurrentGameState != GameState.InProgress)
 			{
 				return false;
 			}

@@ -19,7 +19,7 @@ public class Mec_SpawnBehaviour : StateMachineBehaviour
                     Solnelix.GridObject grOb = obj.GetComponent<Solnelix.GridObject>();
                     if(grOb != null)
                     {
-                        List<Solnelix.GridObject> drilledTreasureware = ent.CurrentTile.gridObject.GetRelativeGridObjectsWithComponent<Solnelix.GridObject>();
+                        List<Solnelix.GridObject> drilledTreasureware = ent.CurrentTile.gridObject.GetRelativeGridObjectsWithComponent<Solnelix.GridObject>(Solnelix.IntVector2.zero);
 
                         // Stays true, allowing the spawn, only while no active related grid
                         // object's name contains the prefab's name. Unity names instances after

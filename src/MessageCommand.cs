@@ -52,7 +52,7 @@ public class MessageCommand : DialogueCommand
 	{
 		// First<Entity>() is taken before the alias rename, so the lookup uses the name exactly as
 		// written in the XML.
-		Entity entity = DialogueCommand.FindEntityActors(this.actorName).First<Entity>();
+		Entity entity = this.FindEntityActors(this.actorName).First<Entity>();
 		// "PAMan" and "Pecker" are aliases. Both are rewritten to one announcer name, and that
 		// name never contains "Actor", so they always go to the PA.
 		if (this.actorName == "PAMan" || this.actorName == "Pecker")

@@ -365,7 +365,7 @@ public class Objective : GameBehaviour
         // A completed objective can never be revealed again, even after it has been hidden.
         if (currentStatus == ObjectiveStatus.Hidden && !objectiveBeenCompleted)
         {
-            ObjectiveText.Instance.DisplayObjective(this);
+            ObjectiveText.Instance.DisplayObjective(this, true);
             currentStatus = ObjectiveStatus.Revealed;
             onReveal.Invoke();
             showInUI = true;

@@ -34,7 +34,7 @@ public class OnLeaveSightTrigger : AbilityTrigger
         if (_entity != null)
         {
             // Builds the valid set again on each exit event; objects with no Entity are dropped.
-            List<Entity> validEntityTargets = targetTypes.ValidTargets(User).ConvertAll(x => x.GetComponent<Entity>());
+            List<Entity> validEntityTargets = targetTypes.ValidTargets(User, User.transform).ConvertAll(x => x.GetComponent<Entity>());
             validEntityTargets.RemoveAll(x => x == null);
 
             // An empty labels list means no label filter is applied.

@@ -146,8 +146,8 @@ public class PathPrediction : MonoBehaviour
         List<GameObject> generatedSound = new List<GameObject>();
         for(int i = 0; i < predictionPath.Count; i++)
         {
-            Door door = _path[i].gridObject.GetRelativeGridObjectWithComponentInParent<Door>();
-            if (door != null && !door.IsLocked && door.CurrentState == Door.DoorState.opened)
+            Door door = _path[i].gridObject.GetRelativeGridObjectWithComponentInParent<Door>(IntVector2.zero);
+            if (door != null && !door.IsLocked && door.CurrentState == Door.DoorState.Open)
             {
                 foreach (var sideObjectA in door.sideA)
                 {

@@ -1,6 +1,6 @@
 using Game.Abilities;
 using Game.Abilities.Effects;
-using Game.Unit;
+using static Game.Unit;
 using Solnelix;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using AdvancedInspector;
 using Solnelix;
-using Solnelix.Extensions;
-using Solnelix.ObjectTransfer;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -143,13 +143,13 @@ public class Reactions : MonoBehaviour
         if (Queue.TrueForAll(x => {
 
             //  If the searched item is the lowest overwrite priority, don't predelete
-            if (x.overwritePriority == OverwritePriority.Low)
+            if (x.overwritePriority == OverwritePriority.None)
             {
                 return true;
             }
 
             //  If our reaction is the lowest overwrite priority, predelete it
-            if (_reaction.overwritePriority == OverwritePriority.Low)
+            if (_reaction.overwritePriority == OverwritePriority.None)
             {
                 return false;
             }
@@ -171,11 +171,11 @@ public class Reactions : MonoBehaviour
         {
             if (killQueueDuplicates)
             {
-                // Removes only same-owner entries with a lower overwrite priority that is not Low.
+                // Removes only same-owner entries with a lower overwrite priority that is not None.
                 List<Reaction> reactions = Queue.FindAll(x =>
                 {
                     return x.owner == _reaction.owner &&
-                    x.overwritePriority != OverwritePriority.Low &&
+                    x.overwritePriority != OverwritePriority.None &&
                     x.overwritePriority < _reaction.overwritePriority;
                 });
 
@@ -188,12 +188,12 @@ public class Reactions : MonoBehaviour
 
     private bool AllowAddToList(Reaction _reaction, Reaction _x)
     {
-        if (_x.overwritePriority == OverwritePriority.Low)
+        if (_x.overwritePriority == OverwritePriority.None)
         {
             return true;
         }
 
-        if (_reaction.overwritePriority == OverwritePriority.Low)
+        if (_reaction.overwritePriority == OverwritePriority.None)
         {
             return true;
         }
@@ -242,9 +242,9 @@ public class Reactions : MonoBehaviour
             yield break;
         }
 
-        // The loop runs only while the game state is NORMAL; leaving that state stops handling
+        // The loop runs only while the game state is InProgress; leaving that state stops handling
         // after the current reaction.
-        while (Queue.Count > 0 && GameStateManager.Instance.CurrentGameState == GameState.NORMAL)
+        while (Queue.Count > 0 && GameStateManager.Instance.CurrentGameState == GameState.InProgress)
         {
             Reaction r = GetNextInQueue();
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Solnelix.Saving;
 using Solnelix;
-using Solnelix.Sound;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 

@@ -16,9 +16,9 @@ public class Room : MonoBehaviour
 
     public bool isProbeRoom;
     public TileMaterials.Materials floorMaterial;
-    [ObjectPicker("Assets/LevelDesign/Tilesets")]
+    [ObjectPicker(new[] { "Assets/LevelDesign/Tilesets" })]
     public WangTileset wallTileset;
-    [ObjectPicker("Assets/LevelDesign/Tilesets")]
+    [ObjectPicker(new[] { "Assets/LevelDesign/Tilesets" })]
     public WangTileset floorTileset;
     public bool pathBlockersAreHoles;
     public bool levelGenerationEnabled = true;

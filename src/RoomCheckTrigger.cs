@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using AdvancedInspector;
 using Game;
-using OptIn;
 
 /// <summary>
 /// Tracks whether an entity is in a room, raising an initial event on start and entry or exit

@@ -80,7 +80,7 @@ public class SpawnPoint : MonoBehaviour {
         }
 
         // Remove tiles that can't be spawned on
-        tiles.RemoveAll(x => x == null || x.Node.IsObstructedByEntity() || x.Node.IsObstructedEnvironment() || x.Node.movementConnections.Count == 0);
+        tiles.RemoveAll(x => x == null || x.Node.IsObstructedByEntity(null, null) || x.Node.IsObstructedEnvironment() || x.Node.movementConnections.Count == 0);
 
         if (tiles.Count == 0) {
             return null;

@@ -1,9 +1,6 @@
-using Game.Action;
 using Solnelix;
-using Solnelix.AutoSave;
 using Game;
 using Game.Actions;
-using Solnelix.Parser;
 using System;
 using UnityEngine;
 using System.Collections.Generic;
@@ -556,7 +553,7 @@ public class TargetConfig
             return "something";
         }
 
-        return targetTypes.FormatList(conjunction: _conjunction);
+        return targetTypes.FormatList(_conjuction: _conjunction);
     }
 #endregion
 

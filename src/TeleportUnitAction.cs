@@ -6,8 +6,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using AdvancedInspector;
 using Solnelix;
-using Solnelix.Extensions;
-using Solnelix.ObjectTransfer;
 
 /// <summary>
 /// Moves a unit to a fixed spot or to one picked from a pool, then refreshes grid, vision and tile

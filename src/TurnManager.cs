@@ -190,12 +190,12 @@ public class TurnManager : MonoBehaviour {
 	/// </summary>
 	private IEnumerator TurnLoop()
 	{
-		while (GameStateManager.Instance.CurrentGameState == GameState.Game)
+		while (GameStateManager.Instance.CurrentGameState == GameState.InProgress)
 		{
 			turnCount++;
 			playerTurnsTaken++;
 
-			if (!Saving.LoadLevelManager.loadingFromSlot)
+			if (!LoadLevelManager.loadingFromSlot)
 			{
 				// When loading from a slot the start-of-turn events are not fired again; only the
 				// entity list is rebuilt, so the Alien turn's end callbacks still reach the right
@@ -379,9 +379,9 @@ public class TurnManager : MonoBehaviour {
 				yield return StartCoroutine(Reactions.Instance.HandleReactions());
 			}
 
-			// Stops acting as soon as the game leaves the Game state, e.g. on mission end
+			// Stops acting as soon as the game leaves the InProgress state, e.g. on mission end
 			// mid-turn.
-			if (GameStateManager.Instance.CurrentGameState != GameState.Game)
+			if (GameStateManager.Instance.CurrentGameState != GameState.InProgress)
 			{
 				break;
 			}

@@ -60,7 +60,7 @@ public class TurnTrigger : Trigger
 					GlobalEventsManager.Instance.onStartTurn -= OnTurnStart;
 				}
 
-				onTriggered();
+				onTriggered.Invoke();
 			}
 			else
 			{

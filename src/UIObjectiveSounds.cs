@@ -131,14 +131,14 @@ public class UIObjectiveSounds : MonoBehaviour{
             StartCoroutine(PlaySoundDelay(_soundDelay, pos));
         }
         else{
-            pos.source = pos.library.PlayClip();
+            pos.source = pos.library.PlayClip(Vector3.zero);
         }
     }
 
     IEnumerator PlaySoundDelay(float _delay, PlayingObjectiveSound _playingSound){
         yield return new WaitForSeconds(_delay);
         if(_playingSound.cancelled == false){
-            _playingSound.source = _playingSound.library.PlayClip();
+            _playingSound.source = _playingSound.library.PlayClip(Vector3.zero);
         }
     }
 }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using AdvancedInspector;
-using Game.Unit;
+using static Game.Unit;
 using UnityEngine.Events;
 
 [System.Serializable]

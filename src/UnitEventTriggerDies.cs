@@ -3,7 +3,6 @@
 using AdvancedInspector;
 using Game;
 using Game.Abilities;
-using Game.AI;
 using System;
 using System.Collections.Generic;
 using System.Linq;

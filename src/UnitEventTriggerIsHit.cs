@@ -2,9 +2,6 @@
 using AdvancedInspector;
 using Game;
 using Game.Abilities;
-using Game.Effects;
-using Game.Enums;
-using Game.Events;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 #region "Imports"
 using AdvancedInspector;
 using Game;
-using Game.AI;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Game;
-using Game.Damage;
 using Game.Actions;
 
 namespace Game

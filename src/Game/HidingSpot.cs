@@ -153,9 +153,9 @@ namespace Game
 
 			if (currentSelectionEntity != null && currentSelectionEntity.Commands != null && currentSelectionEntity.Commands.AllowMoveCommands && currentSelectionEntity.Commands.IsControllable)
 			{
-				// Spots whose outside tile is Hidden or Purge in fog of war give no path preview
+				// Spots whose outside tile is Blackout or Purge in fog of war give no path preview
 				// and no cursor change.
-				if (ExternalTile.TileFOW.FOWState != TileVisibilityState.Hidden && ExternalTile.TileFOW.FOWState != TileVisibilityState.Purge && CanBeReachedByUnit(currentSelectionEntity))
+				if (ExternalTile.TileFOW.FOWState != TileVisibilityState.Blackout && ExternalTile.TileFOW.FOWState != TileVisibilityState.Purge && CanBeReachedByUnit(currentSelectionEntity))
 				{
 					// Paths are only previewed to free spots; an occupied spot still sets the
 					// cursor, which then shows as not hideable.

@@ -107,7 +107,7 @@ namespace Game
         {
             if (BackgroundMusicManager.Instance != null)
             {
-                BackgroundMusicManager.Instance.FadeBGMIn(BackgroundMusicManager.Instance.CurrentSong, 1);
+                BackgroundMusicManager.Instance.FadeBGMIn(BackgroundMusicManager.Instance.CurrentSong, 1, 0);
             }
         }
 

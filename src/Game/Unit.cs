@@ -4,9 +4,8 @@ using System.Linq;
 using Solnelix;
 using UnityEngine;
 using Game.Actions;
-using HearingSystem;
+using static HearingSystem;
 using UnityEngine.UI;
-using NaughtyAttributes;
 using TMPro;
 
 using Object = System.Object;
@@ -334,7 +333,7 @@ namespace Game
                     // Looks for a living unit that counts as friendly. That means the same
                     // faction, or a Human entity when this unit is Mirage. If one stands on the
                     // tile, the tile is treated as already covered by an ally and is cleared.
-                    Entity ent = _tileToCheck.gridObject.GetRelativeGridObjectWithComponentInParent<Entity>(ex =>
+                    Entity ent = _tileToCheck.gridObject.GetRelativeGridObjectWithComponentInParent<Entity>(IntVector2.zero, ex =>
                         ex != null && ex.IsAlive && (ex.Faction == user.Faction || (ex.Faction == Faction.Human && user.Faction == Faction.Mirage)) && ex.Unit != null);
 
                     if (ent != null)
@@ -354,7 +353,7 @@ namespace Game
             {
                 // Clears the next path tile if any living unit of any faction occupies it, since
                 // this unit cannot step there to investigate.
-                Entity ent = _next.gridObject.GetRelativeGridObjectWithComponentInParent<Entity>(x => x.IsAlive && x.Unit != null);
+                Entity ent = _next.gridObject.GetRelativeGridObjectWithComponentInParent<Entity>(IntVector2.zero, x => x.IsAlive && x.Unit != null);
 
                 if (ent != null)
                 {
@@ -431,7 +430,7 @@ namespace Game
                 // escalates only once.
                 List<Entity> foundCorpses =
                     _tile.gridObject
-                        .GetRelativeGridObjectsWithComponentInParent<Entity>( //can be either corpse or remains
+                        .GetRelativeGridObjectsWithComponentInParent<Entity>(IntVector2.zero, //can be either corpse or remains
                             ex => ex != null && ex != user && !ex.IsAlive && !ex.IsExiled &&
                                   !deadEntitiesInvestigated.Contains(ex));
 

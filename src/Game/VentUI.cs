@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Solnelix;
-using Solnelix.Player;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -353,7 +352,7 @@ namespace Game {
             // A spot being entered, exited or occupied reveals its own outside tile if still
             // hidden or shrouded.
             if (hidingSpot.IsExiting || hidingSpot.IsEntering || hidingSpot.Occupier != null) {
-                if (hsfow.FOWState == TileVisibilityState.Hidden || hsfow.FOWState == TileVisibilityState.Shroud) {
+                if (hsfow.FOWState == TileVisibilityState.Blackout || hsfow.FOWState == TileVisibilityState.Shroud) {
                     hsfow.RevealTile();
                 }
             }
@@ -375,7 +374,7 @@ namespace Game {
         }
 
         private void TestTileFog(TileFogOfWar _fow) {
-            if (_fow.FOWState == TileVisibilityState.Hidden || _fow.FOWState == TileVisibilityState.Shroud) {
+            if (_fow.FOWState == TileVisibilityState.Blackout || _fow.FOWState == TileVisibilityState.Shroud) {
                 _fow.ShroudTile(true);
             }
         }

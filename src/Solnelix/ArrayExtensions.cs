@@ -18,5 +18,16 @@ namespace Solnelix
 			}
 			return false;
 		}
+
+		/// <summary>
+		/// Calls _action on every element, in index order, like List&lt;T&gt;.ForEach.
+		/// </summary>
+		public static void ForEach<T>(this T[] _array, System.Action<T> _action)
+		{
+			for(int i = 0; i < _array.Length; i++)
+			{
+				_action(_array[i]);
+			}
+		}
 	}
 }

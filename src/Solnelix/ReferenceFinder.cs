@@ -92,7 +92,7 @@ namespace Solnelix
                     infos = currentType.GetFields(ReflectionExtensions.All);
                     // Only public fields and those marked SerializeField are followed, matching
                     // what the inspector can show.
-                    infos = infos.Where(x => x.IsPublic || x.GetCustomAttribute<SerializeField>(true) != null).ToArray();
+                    infos = infos.Where(x => x.IsPublic || x.GetCustomAttribute<SerializeField>(_inherit: true) != null).ToArray();
                 }
 
                 foreach (FieldInfo f in infos)

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AdvancedInspector;
 using Solnelix;
-using Solnelix.LPE;
 using UnityEngine;
 using UnityEngine.Events;
 using Game.Abilities.Effects;
@@ -245,7 +244,7 @@ namespace Game.Abilities
 
             yield return StartCoroutine(ChooseTarget(finalTargets));
 
-            // Only a list holding a User target activates. ChooseTarget adds User only in Auto
+            // Only a list holding a User target activates. ChooseTarget adds User only in None
             // mode or after a valid pick, so a cancelled or empty pick ends the ability through
             // HandleFinish instead.
             if (finalTargets.Exists(x => x.targetType == TargetType.User))
@@ -376,7 +375,7 @@ namespace Game.Abilities
         private void HandleFinish()
         {
             User.Events.onAbilityFinish.Invoke(Prefab, this, user);
-			GlobalEventsManager.Instance.onAbilityEnd();
+			GlobalEventsManager.Instance.onAbilityEnd.Invoke();
         }
 
         private IEnumerator EffectQueue(List<Target> _targets, Action _onAbilityFinish)
@@ -495,10 +494,10 @@ namespace Game.Abilities
         public IEnumerator ChooseTarget(List<Target> _finalTargets)
         {
             isPicking = true;
-            GlobalEventsManager.Instance.onAbilityStart();
+            GlobalEventsManager.Instance.onAbilityStart.Invoke();
             #region Targeting Setup
 
-            if (activatedAbilityConfig.Pickmode == ActivatedAbilityConfig.PickMode.Auto)
+            if (activatedAbilityConfig.Pickmode == ActivatedAbilityConfig.PickMode.None)
             {
                 _finalTargets.Add(new Target(User.gameObject, TargetType.User));
             }
@@ -984,12 +983,12 @@ namespace Game.Abilities
                         }
                     case AbilityType.Activated:
                         {
-                            if (activatedAbilityConfig.Pickmode == ActivatedAbilityConfig.PickMode.Manual || activatedAbilityConfig.Pickmode == ActivatedAbilityConfig.PickMode.Auto)
+                            if (activatedAbilityConfig.Pickmode == ActivatedAbilityConfig.PickMode.Manual || activatedAbilityConfig.Pickmode == ActivatedAbilityConfig.PickMode.None)
                             {
                                 copyString += "This ability will show up as a button on the ability bar.  When clicked, " +
                                                     ((APCost <= 0 && BiomassCost <= 0 && AttackActionCost <= 0) ? "" : "and the above cost(s) are satisfied, ");
 
-                                if (activatedAbilityConfig.Pickmode == ActivatedAbilityConfig.PickMode.Auto)
+                                if (activatedAbilityConfig.Pickmode == ActivatedAbilityConfig.PickMode.None)
                                 {
                                     copyString += " the ability will activate.";
                                 }
@@ -1523,13 +1522,13 @@ namespace Game.Abilities
                 }
 
                 string localisedDescription = LocaliseUtil.GetTerm(description);
-                return (localisedDescription != null ? localisedDescription : description).ParseFields(gameObject, "Game.Abilities.Effects", "Game.Abilities");
+                return (localisedDescription != null ? localisedDescription : description).ParseFields(gameObject, new[] { "Game.Abilities.Effects", "Game.Abilities" });
             }
         }
 
-        public string Flavour { get { string localisedFlavour = LocaliseUtil.GetTerm(flavour); return (localisedFlavour != null ? localisedFlavour : flavour).ParseFields(gameObject, "Game.Abilities.Effects", "Game.Abilities"); } }
+        public string Flavour { get { string localisedFlavour = LocaliseUtil.GetTerm(flavour); return (localisedFlavour != null ? localisedFlavour : flavour).ParseFields(gameObject, new[] { "Game.Abilities.Effects", "Game.Abilities" }); } }
 
-        public string PassiveDescription { get { string localisedPassive = LocaliseUtil.GetTerm(passiveDescription); return (localisedPassive != null ? localisedPassive : passiveDescription).ParseFields(gameObject, "Game.Abilities.Effects", "Game.Abilities"); } }
+        public string PassiveDescription { get { string localisedPassive = LocaliseUtil.GetTerm(passiveDescription); return (localisedPassive != null ? localisedPassive : passiveDescription).ParseFields(gameObject, new[] { "Game.Abilities.Effects", "Game.Abilities" }); } }
 
         public string MiniTooltip { get { return LocaliseUtil.GetTerm(miniTooltip); } }
 

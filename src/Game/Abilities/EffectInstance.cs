@@ -51,7 +51,7 @@ namespace Game.Abilities {
 
             // Only two sides are distinguished here; any user turn other than Alien has Alien as
             // its opponent.
-            var otherTurn = User.Turn == TurnManager.TurnType.Alien ? TurnManager.TurnType.MainCharacter : TurnManager.TurnType.Alien;
+            var otherTurn = User.Turn == TurnManager.TurnType.Alien ? TurnManager.TurnType.Human : TurnManager.TurnType.Alien;
             tickTurn = _effect.TickTurn == AbilityEffect.TurnTick.User ? User.Turn : otherTurn;
          }
 

@@ -1,12 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Game;
-using Game.Action;
-using Game.Events;
-using Game.Timeline;
-using Solnelix.AutoSave;
-using Solnelix.Parser;
-using static Game.Brain;
 using Solnelix;
 using UnityEngine;
 
@@ -33,7 +27,7 @@ namespace Game.Abilities
 
             // ToLower runs on the whole joined text, so replaced phrases and raw flag names all
             // come out lowercase.
-            triggerTypeText = _triggerTypes.FormatList(conjunction:"or").ToLower();
+            triggerTypeText = _triggerTypes.FormatList(_conjuction:"or").ToLower();
 
             // An empty list joins to an empty string, which is shown as "someone".
             if (triggerTypeText == string.Empty)

@@ -30,7 +30,7 @@ namespace Game.Actions
 			GridObject designatedExit = User.Unit.designatedExitTile;
 			if(designatedExit != null)
 			{
-				Tile exitTile = designatedExit.GetRelativeGridObjectWithComponent<Tile>();
+				Tile exitTile = designatedExit.GetRelativeGridObjectWithComponent<Tile>(IntVector2.zero);
 				this.exitTile = exitTile;
 			}
 

@@ -157,7 +157,7 @@ namespace Game.Actions
 			if(Route != null)
 			{
 				// Loops always go forward; other route types reverse at either end.
-				if(Route.patrolType == PatrolType.Loop)
+				if(Route.patrolType == PatrolRoute.PatrolType.Loop)
 					direction = 1;
 				else if(Route.IsStart(nextIndex))
 					direction = 1;

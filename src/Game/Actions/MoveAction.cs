@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Solnelix;
-using DG.Tweening;
-using Animancer;
 
 
 namespace Game.Actions
@@ -549,7 +547,7 @@ namespace Game.Actions
 
                             GlobalEventsManager.Instance.onEntityReachedTile?.Invoke(User, prevNode.Tile, nextNode.Tile);
 
-                            User.Events.onReachTile(prevNode.Tile,nextNode.Tile);
+                            User.Events.onReachTile.Invoke(prevNode.Tile,nextNode.Tile);
 
 
                         }

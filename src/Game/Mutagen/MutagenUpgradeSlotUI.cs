@@ -3,7 +3,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Game.StandardizedUI;
 
 namespace Game.Mutagen
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Solnelix.Collections;
 
 namespace Solnelix.Options{
 	/// <summary>

@@ -4,9 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Reflection;
-using Solnelix.Generic;
 using Solnelix.Reflection;
-using Solnelix.Exceptions;
 
 using Object = UnityEngine.Object;
 
@@ -123,7 +121,7 @@ namespace Solnelix.Options{
 				if(method is null)
 					continue;
 				
-				OptionEventAttribute attribute = method.GetCustomAttribute<OptionEventAttribute>(true);
+				OptionEventAttribute attribute = method.GetCustomAttribute<OptionEventAttribute>(_inherit: true);
 				if(attribute is null)
 					continue;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using System.Reflection;
-using Solnelix.LionLogging;
 using Solnelix.Reflection;
 
 namespace Solnelix.Options
@@ -15,10 +14,10 @@ namespace Solnelix.Options
     public class OptionsCategory
     {
         // --------------------------------------------------------------------------
-        public string CategoryName { get { return GetType().GetCustomAttribute<OptionCategoryAttribute>(true)?.categoryName ?? string.Empty; } }
+        public string CategoryName { get { return GetType().GetCustomAttribute<OptionCategoryAttribute>(_inherit: true)?.categoryName ?? string.Empty; } }
 
         // --------------------------------------------------------------------------
-        public List<string> OptionNames { get { return Members.ConvertAll(x => x.GetCustomAttribute<OptionAttribute>(true)?.optionName); } }
+        public List<string> OptionNames { get { return Members.ConvertAll(x => x.GetCustomAttribute<OptionAttribute>(_inherit: true)?.optionName); } }
 
         // --------------------------------------------------------------------------
         public bool OptionExists(string _optionName)
@@ -129,7 +128,7 @@ namespace Solnelix.Options
             if (member == null) { return null; }
 
             // Get Attributes
-            return member.GetCustomAttribute<T>(true);
+            return member.GetCustomAttribute<T>(_inherit: true);
         }
 
         // --------------------------------------------------------------------------
@@ -140,7 +139,7 @@ namespace Solnelix.Options
             if (member == null) { return null; }
 
             // Get Attributes
-            return member.GetCustomAttributes<T>(true).ToArray();
+            return member.GetCustomAttributes<T>(_inherit: true).ToArray();
         }
 
         // --------------------------------------------------------------------------
@@ -213,7 +212,7 @@ namespace Solnelix.Options
             return Members.Find(x =>
             {
                 // Check if attribute exists.
-                var oa = x.GetCustomAttribute<OptionAttribute>(true);
+                var oa = x.GetCustomAttribute<OptionAttribute>(_inherit: true);
                 if (oa == null) { return false; }
 
                 // Check value

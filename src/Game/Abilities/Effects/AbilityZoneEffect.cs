@@ -1,10 +1,5 @@
-using Game.Action;
 using Game.Actions;
-using Game.Events;
-using Game.ProjectionControl;
-using Game.Tools;
 using Solnelix;
-using Solnelix.AutoSave;
 using System;
 using System.Collections;
 using System.Collections.Generic;

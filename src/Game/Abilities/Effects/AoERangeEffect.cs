@@ -72,7 +72,7 @@ namespace Game.Abilities.Effects
 			if (displayZone)
 			{
 				if (_transform == null)
-					TileHighlightPlayer.Instance.SetAoEArea(this.wangType, null, zoneColour);
+					TileHighlightPlayer.Instance.SetAoEArea(this.wangType, null, zoneColour, null);
 				else
 				{
 					var aff = AoE.AreaTiles(User, _transform);
@@ -83,7 +83,7 @@ namespace Game.Abilities.Effects
 			}
 			else
 			{
-				TileHighlightPlayer.Instance.SetAoEArea(this.wangType, null, zoneColour);
+				TileHighlightPlayer.Instance.SetAoEArea(this.wangType, null, zoneColour, null);
 			}
 		}
 

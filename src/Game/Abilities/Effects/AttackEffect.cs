@@ -132,7 +132,7 @@ namespace Game.Abilities.Effects
 		{
 			get
 			{
-				if(attackActionCostMode == CostMode.UseDefault)
+				if(attackActionCostMode == CostMode.Default)
 					return User.MainAttack.AttackActionCost;
 				
 				return attackActionCost;
@@ -142,7 +142,7 @@ namespace Game.Abilities.Effects
 		public int APCost {
 			get
 			{
-				if (apCostMode == CostMode.UseDefault)
+				if (apCostMode == CostMode.Default)
 					return User.MainAttack.APCost;
 				
 				return apCost;
@@ -159,8 +159,8 @@ namespace Game.Abilities.Effects
 				     AoE.PlainEnglish("and") + ".";
 
 				// The default branch produces a doubled space, e.g. "costs  the user's".
-				s += " This effect costs " + (apCostMode != CostMode.UseDefault ? apCost + " AP." : " the user's default AP attack cost.");
-				s += " This effect costs " + (attackActionCostMode != CostMode.UseDefault ? attackActionCost + " Attack Actions." : " the user's default AttackAction cost.");
+				s += " This effect costs " + (apCostMode != CostMode.Default ? apCost + " AP." : " the user's default AP attack cost.");
+				s += " This effect costs " + (attackActionCostMode != CostMode.Default ? attackActionCost + " Attack Actions." : " the user's default AttackAction cost.");
 				return s;
 			}
 		}

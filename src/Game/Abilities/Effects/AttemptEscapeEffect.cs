@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using Solnelix;
 
 namespace Game.Abilities.Effects
 {

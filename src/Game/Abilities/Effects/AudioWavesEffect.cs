@@ -57,7 +57,7 @@ namespace Game.Abilities.Effects
 
             if (showPreview && _target != null)
             {
-                Transform aoeOrigin = AoE.AoEOrigin == AbilityAoE.OriginType.User?User.transform: _target.transform;
+                Transform aoeOrigin = AoE.AoEOrigin == TargetType.User?User.transform: _target.transform;
 
                 List<GameObject> effectTargets = AoE.Targets(User, aoeOrigin);
 

@@ -1,4 +1,3 @@
-using Game.GameActors.RTD;
 using System.Collections.Generic;
 using UnityEngine;
 

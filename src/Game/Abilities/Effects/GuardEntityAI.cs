@@ -1,5 +1,4 @@
 using Game.Abilities;
-using Game.Abilities.TargetEffects;
 using Solnelix;
 using UnityEngine;
 using System.Collections;
@@ -213,7 +212,7 @@ namespace Game.Abilities.Effects
             }
 
             //finds an enemy to target
-            Entity targetEnemy =  AimingSystem.Instance.ChooseBestTarget(User);                              //using an aiming system, decides who to target
+            Entity targetEnemy =  AimingSystem.Instance.ChooseBestTarget(User, true);                              //using an aiming system, decides who to target
             // targetGameObj is overwritten on every call, so a target left over from an earlier
             // turn never carries into this one.
             targetGameObj = targetEnemy != null ? targetEnemy.gameObject : null;                                       //gets the gameObject stored in the Actor
@@ -384,7 +383,7 @@ namespace Game.Abilities.Effects
 
             if (_user == null || _targetTile == null) { return false; }
 
-            List<Step> attackingPath = _user.Movement.GetPathInToAttackRange(_targetTile, _user.MainAttack,
+            List<PathNode> attackingPath = _user.Movement.GetPathInToAttackRange(_targetTile, _user.MainAttack,
                 null, _targetTile.transform.position, _usableAP);
 
             // Any path that is not null, including an empty one, counts as being able to reach

@@ -1,4 +1,3 @@
-using Game.GameActors.RTD;
 using UnityEngine;
 
 namespace Game.Abilities.Effects

@@ -100,7 +100,7 @@ namespace Game.Abilities.Effects
 
                                         if (User.AniController != null)
                                         {
-                                            yield return StartCoroutine(User.AniController.WaitForAniEvent("LookComplete"));
+                                            yield return StartCoroutine(User.AniController.WaitForAniEvent("LookComplete", 5f));
                                         }
                                     }
                                     else

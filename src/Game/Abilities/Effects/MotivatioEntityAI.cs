@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Game.Abilities.TargetEffects;
 using Game.Abilities;
 using Object = UnityEngine.Object;
 

@@ -1,9 +1,5 @@
 using UnityEngine;
 using Solnelix;
-using Solnelix.Extensions;
-using Solnelix.Events;
-using XML;
-using Solnelix.Parsing;
 
 namespace Game.Abilities.Effects
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Solnelix.Parsing;
 
 namespace Game.Abilities.Effects
 {

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Solnelix;
 using Game.UI;
-using Game.Selection;
-using Solnelix.Parsing;
-using FIMSpace;
 
 namespace Game.Abilities.Effects {
 	/*

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using Solnelix;
-using Solnelix.Extensions;
-using Solnelix.Parsing;
 
 namespace Game.Abilities.Effects
 {

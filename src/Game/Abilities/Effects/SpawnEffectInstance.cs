@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Solnelix;
-using Solnelix.Extensions;
 
 namespace Game.Abilities.Effects
 {

@@ -1,12 +1,8 @@
 using UnityEngine;
 using System;
 using Solnelix;
-using Solnelix.Extensions;
-using Solnelix.Events;
-using XML;
 using System.Collections;
 using System.Collections.Generic;
-using Solnelix.Parsing;
 
 namespace Game.Abilities.Effects
 {

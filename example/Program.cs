@@ -1,0 +1,35 @@
+// The start: a console host that plays the engine's part. It registers the scenes the game loads,
+// loads the first one, runs the frame loop and turns typed lines into the stand-in's input.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Example
+{
+    public static class Program
+    {
+        const float FrameTime = 1f / 30f;
+
+        public static int Main(string[] _args)
+        {
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-example");
+            Scenes.RegisterAll();
+            SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[scene] loaded " + scene.name + " (" + mode + ")");
+            SceneManager.LoadScene(Scenes.First);
+            EngineLoop.Step(FrameTime);
+
+            Console.WriteLine("Type a command (help lists them).");
+            string line;
+            while (!Application.hasQuit && (line = Console.ReadLine()) != null)
+            {
+                string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0) continue;
+                if (!Commands.Run(words)) Console.WriteLine("Unknown command: " + line.Trim() + " (help lists them)");
+                EngineLoop.Step(FrameTime);
+            }
+            Console.WriteLine("[quit]");
+            return 0;
+        }
+    }
+}

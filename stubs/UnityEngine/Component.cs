@@ -1,0 +1,119 @@
+// Stand-in for UnityEngine.Component and Behaviour (plain engine stand-in): a component belongs to
+// one GameObject and forwards the GameObject's lookups; a Behaviour can be enabled and disabled.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        GameObject owner;
+
+        internal virtual void Bind(GameObject go) { owner = go; }
+
+        public GameObject gameObject { get { return owner; } }
+        public Transform transform { get { return owner.transform; } }
+        public override string name { get { return owner.name; } set { owner.name = value; } }
+        public string tag { get { return owner.tag; } set { owner.tag = value; } }
+
+        public bool CompareTag(string tag) { return owner.CompareTag(tag); }
+
+        public T GetComponent<T>() { return owner.GetComponent<T>(); }
+        public Component GetComponent(Type type) { return owner.GetComponent(type); }
+        public Component GetComponent(string type) { return owner.GetComponent(type); }
+        public bool TryGetComponent<T>(out T component) { return owner.TryGetComponent(out component); }
+        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
+        public void GetComponents<T>(List<T> results) { owner.GetComponents(results); }
+        public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
+        public Component GetComponentInChildren(Type type, bool includeInactive = false) { return owner.GetComponentInChildren(type, includeInactive); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { owner.GetComponentsInChildren(includeInactive, results); }
+        public void GetComponentsInChildren<T>(List<T> results) { owner.GetComponentsInChildren(results); }
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return owner.GetComponentsInChildren(type, includeInactive); }
+        public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
+        public Component GetComponentInParent(Type type) { return owner.GetComponentInParent(type); }
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return owner.GetComponentsInParent<T>(includeInactive); }
+        public Component[] GetComponentsInParent(Type type, bool includeInactive = false) { return owner.GetComponentsInParent(type, includeInactive); }
+
+        public void SendMessage(string methodName) { owner.SendMessage(methodName); }
+        public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
+        public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, options); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
+        public void BroadcastMessage(string methodName) { owner.BroadcastMessage(methodName); }
+        public void BroadcastMessage(string methodName, object parameter) { owner.BroadcastMessage(methodName, parameter); }
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { owner.BroadcastMessage(methodName, parameter, options); }
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { owner.BroadcastMessage(methodName, options); }
+        public void SendMessageUpwards(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver) { owner.SendMessageUpwards(methodName, options); }
+
+        internal override void DestroyNow()
+        {
+            if (destroyed) return;
+            if (this is Transform) { owner.DestroyNow(); return; }
+            OnComponentDestroyed();
+            owner.components.Remove(this);
+            destroyed = true;
+        }
+
+        internal virtual void OnComponentDestroyed() { }
+    }
+
+    public class Behaviour : Component
+    {
+        bool enabledValue = true;
+        internal bool awoken;
+        internal bool enabledCalled;
+
+        public bool enabled
+        {
+            get { return enabledValue; }
+            set
+            {
+                if (enabledValue == value) return;
+                enabledValue = value;
+                if (destroyed || gameObject == null || !gameObject.activeInHierarchy) return;
+                if (value) Activate(); else Deactivate();
+            }
+        }
+
+        internal void SetEnabledRaw(bool value) { enabledValue = value; }
+
+        public bool isActiveAndEnabled { get { return enabledValue && IsAlive(this) && gameObject.activeInHierarchy; } }
+
+        /// <summary>Awake once, then OnEnable if enabled; called when the object becomes active in the hierarchy.</summary>
+        internal void Activate()
+        {
+            if (destroyed || SceneManagement.SceneManager.IsBuilding) return;
+            if (!awoken)
+            {
+                awoken = true;
+                OnAwake();
+                if (destroyed || !gameObject.activeInHierarchy) return;
+            }
+            if (enabledValue && !enabledCalled)
+            {
+                enabledCalled = true;
+                OnBecameEnabled();
+            }
+        }
+
+        internal void Deactivate()
+        {
+            if (!enabledCalled) return;
+            enabledCalled = false;
+            OnBecameDisabled();
+        }
+
+        internal virtual void OnAwake() { }
+        internal virtual void OnBecameEnabled() { }
+        internal virtual void OnBecameDisabled() { }
+
+        internal override void OnComponentDestroyed()
+        {
+            Deactivate();
+            if (awoken) OnDestroyed();
+        }
+
+        internal virtual void OnDestroyed() { }
+    }
+}

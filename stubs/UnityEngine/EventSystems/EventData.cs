@@ -1,0 +1,20 @@
+// Stand-in for UnityEngine.EventSystems.BaseEventData and PointerEventData (plain engine
+// stand-in): what an event carries to its handlers.
+namespace UnityEngine.EventSystems
+{
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+        /// <summary>Screen position of the pointer.</summary>
+        public Vector2 position { get; set; }
+        public InputButton button { get; set; }
+    }
+}

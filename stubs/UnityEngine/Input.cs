@@ -1,0 +1,92 @@
+// Stand-in for UnityEngine.Input (plain engine stand-in): keys, mouse buttons, axes and the mouse
+// position are fed by the host (Press/Release/SetMousePosition/SetAxis) and read by the game.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        Insert = 277, Home = 278, End = 279, PageUp = 280, PageDown = 281,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
+        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+    }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> pressQueue = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> releaseQueue = new HashSet<KeyCode>();
+        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+
+        public static Vector3 mousePosition { get; private set; }
+        public static Vector2 mouseScrollDelta { get; private set; }
+        public static bool anyKey { get { return held.Count > 0; } }
+        public static bool anyKeyDown { get { return down.Count > 0; } }
+        public static string inputString { get; private set; } = "";
+
+        #region Host side
+        /// <summary>Presses _key at the start of the next frame; it stays held until Release.</summary>
+        public static void Press(KeyCode _key) { pressQueue.Add(_key); }
+        public static void Release(KeyCode _key) { releaseQueue.Add(_key); }
+        /// <summary>Presses _key for the next frame and releases it on the frame after.</summary>
+        public static void Tap(KeyCode _key) { Press(_key); tapped.Add(_key); }
+        public static void SetMousePosition(Vector3 _position) { mousePosition = _position; }
+        public static void SetAxis(string _axis, float _value) { axes[_axis] = _value; }
+        public static void SetScroll(Vector2 _delta) { mouseScrollDelta = _delta; }
+
+        static readonly HashSet<KeyCode> tapped = new HashSet<KeyCode>();
+
+        internal static void BeginFrame()
+        {
+            foreach (KeyCode k in pressQueue) if (held.Add(k)) down.Add(k);
+            foreach (KeyCode k in releaseQueue) if (held.Remove(k)) up.Add(k);
+            pressQueue.Clear();
+            releaseQueue.Clear();
+        }
+
+        internal static void EndFrame()
+        {
+            down.Clear();
+            up.Clear();
+            foreach (KeyCode k in tapped) if (held.Contains(k)) releaseQueue.Add(k);
+            tapped.Clear();
+            mouseScrollDelta = Vector2.zero;
+        }
+
+        internal static void Reset()
+        {
+            held.Clear(); down.Clear(); up.Clear(); pressQueue.Clear(); releaseQueue.Clear(); tapped.Clear(); axes.Clear();
+            mousePosition = Vector3.zero;
+        }
+        #endregion
+
+        public static bool GetKey(KeyCode key) { return held.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
+        public static bool GetKey(string name) { return GetKey(Parse(name)); }
+        public static bool GetKeyDown(string name) { return GetKeyDown(Parse(name)); }
+        public static bool GetKeyUp(string name) { return GetKeyUp(Parse(name)); }
+
+        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
+
+        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
+        public static float GetAxisRaw(string axisName) { return Math.Sign(GetAxis(axisName)); }
+        public static bool GetButton(string buttonName) { return GetAxis(buttonName) != 0f; }
+        public static bool GetButtonDown(string buttonName) { return GetAxis(buttonName) != 0f; }
+
+        static KeyCode Parse(string name)
+        {
+            return Enum.TryParse(name.Replace(" ", ""), true, out KeyCode k) ? k : KeyCode.None;
+        }
+    }
+}

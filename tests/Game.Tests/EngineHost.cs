@@ -1,0 +1,25 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>Starts each test on a clean engine with its own data folder, as the example starts the game.</summary>
+    public abstract class EngineHost : IDisposable
+    {
+        protected EngineHost()
+        {
+            EngineLoop.Reset();
+            Debug.printToConsole = false;
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+        }
+    }
+}
