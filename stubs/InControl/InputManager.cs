@@ -14,7 +14,7 @@ namespace InControl
 
         public string Name { get; private set; }
 
-        public InputDevice(string _name)
+        private InputDevice(string _name)
         {
             Name = _name;
         }

@@ -9,6 +9,8 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public float farClipPlane { get; set; } = 1000f;
         public int cullingMask { get; set; } = -1;
+        /// <summary>Draw order among cameras (nothing is drawn; kept).</summary>
+        public float depth { get; set; }
         /// <summary>Rays start on the near plane, this far in front of the camera.</summary>
         internal const float NearPlane = 0.3f;
 

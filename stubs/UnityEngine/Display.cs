@@ -5,7 +5,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum CursorMode { Auto = 0, ForceSoftware = 1 }
-    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
 
     public struct Resolution
     {
@@ -52,9 +51,6 @@ namespace UnityEngine
 
     public static class Cursor
     {
-        public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
-
         /// <summary>For the host: the texture last given to SetCursor (null is the system arrow).</summary>
         public static Texture2D texture { get; private set; }
         /// <summary>For the host: the hotspot last given to SetCursor.</summary>
