@@ -16,7 +16,7 @@ namespace Example
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-example");
             Scenes.RegisterAll();
             SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[scene] loaded " + scene.name + " (" + mode + ")");
-            SceneManager.LoadScene(Scenes.First);
+            Scenes.StartLevel(Scenes.TestLevel);
             EngineLoop.Step(FrameTime);
 
             Console.WriteLine("Type a command (help lists them).");

@@ -1,25 +1,48 @@
+using System;
+using Solnelix.Saving;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 namespace Example
 {
-    /// <summary>The scenes the game loads by name, built in code (engine scenes are not written).</summary>
+    /// <summary>
+    /// The scenes the game loads by name, built in code (engine scenes are not written): each
+    /// holds only the objects and components that the game's code reads.
+    /// </summary>
     public static class Scenes
     {
-        public const string First = "Intro";
+        public const string Loading = "Loading";
+        public const string Master = "Master";
+        public const string TestLevel = "Level_Test";
 
         public static void RegisterAll()
         {
-            SceneManager.Register(First, BuildIntro);
+            SceneManager.Register(Loading, BuildLoading);
+            SceneManager.Register(Master, MasterScene.Build);
+            SceneManager.Register(TestLevel, TestLevelScene.Build);
         }
 
-        static void BuildIntro()
+        /// <summary>Starts a level the way the game does: the scene to load, then "Loading".</summary>
+        public static void StartLevel(string _scene)
         {
-            var logo = new GameObject("Logo");
-            logo.SetActive(false);
-            var timer = new GameObject("LogoTimer").AddComponent<EnableAfterTime>();
-            timer.time = 1f;
-            timer.gameObjects.Add(logo);
+            LoadLevelManager.sceneToLoad = _scene;
+            LoadLevelManager.slotToLoad = string.Empty;
+            SceneManager.LoadScene(Loading);
+        }
+
+        static void BuildLoading()
+        {
+            MasterScene.Persistent();
+            var loader = Make("LoadLevel").AddComponent<LoadLevel>();
+            loader.defaultLevel = "MainMenu";
+        }
+
+        /// <summary>A new object with the given components, under _parent if one is given.</summary>
+        public static GameObject Make(string _name, Transform _parent = null, params Type[] _components)
+        {
+            var go = new GameObject(_name, _components);
+            if (_parent != null) go.transform.SetParent(_parent, false);
+            return go;
         }
     }
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using UnityStandardAssets.ImageEffects;
 
 [ExecuteInEditMode]
 [RequireComponent(typeof(Camera))]

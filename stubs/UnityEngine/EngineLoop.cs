@@ -45,6 +45,7 @@ namespace UnityEngine
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
                 foreach (MonoBehaviour mb in Snapshot()) if (mb.started && mb.isActiveAndEnabled) mb.Call("FixedUpdate");
+                Physics.UpdateTriggers();
             }
 
             foreach (MonoBehaviour mb in Snapshot()) if (mb.started && mb.isActiveAndEnabled) mb.Call("Update");

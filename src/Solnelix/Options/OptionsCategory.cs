@@ -192,7 +192,7 @@ namespace Solnelix.Options
                 List<MemberInfo> members = new List<MemberInfo>();
 
                 // Add fields
-                foreach (var field in GetType().GetFields()) { members.Add(field); }
+                foreach (var @field in GetType().GetFields()) { members.Add(@field); }
 
                 // Add properties
                 foreach (var prop in GetType().GetProperties()) { members.Add(prop); }
