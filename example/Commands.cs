@@ -13,7 +13,11 @@ namespace Example
                 case "help":
                     Console.WriteLine("wait [frames]  step frames (default 30)");
                     Console.WriteLine("key NAME       tap a key (a UnityEngine.KeyCode name)");
-                    Console.WriteLine("quit           quit");
+                    Console.WriteLine("end            end the turn (the game's end-turn key)");
+                    Console.WriteLine("buttons        list what can be clicked (name and label)");
+                    Console.WriteLine("click NAME     click the UI object named NAME");
+                    Console.WriteLine("choose NAME I  pick option I of the dropdown named NAME");
+                    Console.WriteLine("quit           quit (through the game's Quit button)");
                     return true;
                 case "wait":
                     EngineLoop.Run(_words.Length > 1 ? int.Parse(_words[1]) : 30, 1f / 30f);
@@ -22,8 +26,19 @@ namespace Example
                     if (_words.Length < 2 || !Enum.TryParse(_words[1], true, out KeyCode key)) return false;
                     Input.Tap(key);
                     return true;
+                case "end":
+                    Input.Tap(KeyCode.Return);
+                    EngineLoop.Run(90, 1f / 30f);
+                    return true;
+                case "buttons":
+                    MenuCommands.List();
+                    return true;
+                case "click":
+                    return _words.Length > 1 && MenuCommands.Click(string.Join(" ", _words, 1, _words.Length - 1));
+                case "choose":
+                    return _words.Length > 2 && MenuCommands.Choose(_words[1], _words[2]);
                 case "quit":
-                    Application.Quit();
+                    MenuCommands.Quit();
                     return true;
             }
             return false;

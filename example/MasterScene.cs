@@ -9,10 +9,8 @@ namespace Example
         /// <summary>The objects that outlive scenes (the campaign, bindings), made once.</summary>
         public static void Persistent()
         {
-            if (Object.FindObjectOfType<CampaignProgress>() != null) return;
-            var campaign = Scenes.Make("Campaign");
-            campaign.AddComponent<CampaignProgress>();
-            Object.DontDestroyOnLoad(campaign);
+            // The main menu makes the campaign; a level started directly makes it here.
+            MainMenuScene.Campaign();
         }
 
         public static void Build()
@@ -34,12 +32,11 @@ namespace Example
                 .Set("text", Wire.Add<UnityEngine.UI.Text>("Text", tutorial.parent.transform))
                 .Set("nextButton", Wire.Button("Next", tutorial.parent.transform));
             Wire.Add<SFXAudioManager>("SFXAudioManager", t).audioMixer = Wire.Mixer();
-            Scenes.Make("HandleScreenOverlays", t, typeof(HandleScreenOverlays));
+            Scenes.Make("InitialisationManager", t, typeof(InitialisationManager));
             Scenes.Make("Prefabs", t, typeof(Prefabs), typeof(DefaultPrefabs), typeof(DefaultActions));
             Scenes.Make("EventSystem", t, typeof(UnityEngine.EventSystems.EventSystem));
             Scenes.Make("EffectInstanceManager", t, typeof(EffectInstanceManager));
-            Scenes.Make("DialogueSystem", t, typeof(DialogueSystem));
-            Scenes.Make("FindInteractableObjects", t, typeof(Solnelix.FindInteractableObjects));
+            Wire.Add<DialogueSystem>("DialogueSystem", t).textAssets = new System.Collections.Generic.List<TextAsset>();
             CameraRig();
             Hud();
         }
@@ -53,9 +50,13 @@ namespace Example
             camera.transform.LookAt(Vector3.zero);
             manager.mainPosition = camera.transform;
             manager.Set("mainCamera", camera).Set("uiCamera", camera).Set("uiWorldOverlayCamera", camera)
-                .Set("audioListener", camera.transform);
+                .Set("audioListener", Wire.Add<AudioListener>("AudioListener", manager.transform).transform);
             GameObject go = camera.gameObject;
-            go.AddComponent<VRManager>().mainCam = camera;
+            go.AddComponent<Solnelix.FindInteractableObjects>();
+            var vr = go.AddComponent<VRManager>();
+            vr.mainCam = vr.LOSCam = vr.UICam = camera;
+            vr.vrCamControl = go.AddComponent<VRCameraControl>();
+            vr.vrReticule = Scenes.Make("VRReticule", manager.transform);
             var look = go.AddComponent<LookAtPointCam>();
             look.tempLookAtPosition = Scenes.Make("LookAtPoint", manager.transform).transform;
             go.AddComponent<CycleUnitsCam>().lookAtPointCam = look;
@@ -68,6 +69,8 @@ namespace Example
             GameObject prefab = EngineLoop.NewPrefab("UpgradeButton");
             var button = prefab.AddComponent<BiomassUpgradeButton>();
             prefab.AddComponent<UnityEngine.UI.Button>();
+            prefab.AddComponent<Tooltip>();
+            button.grayScaleMaterial = new Material(Shader.Find("Custom/GrayScale"));
             button.upgradeImage = Wire.Add<UnityEngine.UI.Image>("Upgrade", prefab.transform);
             button.biomassImage = Wire.Add<UnityEngine.UI.Image>("Biomass", prefab.transform);
             button.biomassCostText = Wire.Add<TMPro.TextMeshProUGUI>("Cost", prefab.transform);
@@ -82,6 +85,11 @@ namespace Example
             hud.abilityBar = Wire.Add<AbilityBar>("AbilityBar", c);
             hud.unitCard = Wire.Add<UnitCardTemplate>("UnitCard", c);
             hud.unitCard.upgradeButtonPrefab = UpgradeButtonPrefab();
+            hud.unitCard.Set("abilityBar", hud.abilityBar);
+            hud.unitCard.upgradesUI = Wire.Add<RectTransform>("Upgrades", hud.unitCard.transform);
+            hud.unitCard.upgradeButtonsUIParent = Wire.Add<RectTransform>("UpgradeButtons", hud.unitCard.upgradesUI);
+            hud.unitCard.displaySprite = Wire.Add<UnityEngine.UI.Image>("Portrait", hud.unitCard.transform);
+            hud.unitCard.nameText = Wire.Add<TMPro.TextMeshProUGUI>("Name", hud.unitCard.transform);
             Wire.Add<UnityEngine.UI.Image>("FadePanel", c).gameObject.AddComponent<FadePanel>();
             var pause = Wire.Add<PauseMenu>("PauseMenu", c);
             pause.ui = Scenes.Make("PauseUI", pause.transform);
@@ -90,6 +98,31 @@ namespace Example
             pause.menuButton = Scenes.Make("MenuButton", c);
             pause.Set("saveButton", Wire.Button("Save", pause.ui.transform));
             pause.menuButton.AddComponent<PauseMenuButton>();
+            TurnOverlays(c);
+        }
+
+        /// <summary>The end-turn button (the first of the player's controls) and the turn banners.</summary>
+        static void TurnOverlays(Transform _canvas)
+        {
+            var overlays = Wire.Add<HandleScreenOverlays>("TurnOverlays", _canvas);
+            Transform o = overlays.transform;
+            UnityEngine.UI.Button endTurn = Wire.Button("EndTurn", _canvas);
+            endTurn.onClick.AddListener(() => TurnManager.Instance.OnButtonPress());
+            overlays.swarmerUIObjects = new System.Collections.Generic.List<GameObject> { endTurn.gameObject };
+            overlays.swarmTurnRect = Banner("SwarmTurn", o);
+            overlays.humanTurnRect = Banner("HumanTurn", o);
+            overlays.humanTurnBackgroundTop = Banner("HumanTurnTop", o);
+            overlays.humanTurnBackgroundBottom = Banner("HumanTurnBottom", o);
+            overlays.fadeImages = Wire.Add<FadeInOutImages>("Fade", o);
+            var calculating = Wire.Add<CalculatingMovesUI>("CalculatingMoves", o);
+            calculating.ui = Scenes.Make("CalculatingUI", calculating.transform);
+            calculating.text = Wire.Add<UnityEngine.UI.Text>("Text", calculating.ui.transform);
+            calculating.message = "Calculating moves...";
+        }
+
+        static DisplayRectStruct Banner(string _name, Transform _parent)
+        {
+            return new DisplayRectStruct { rect = Wire.Add<RectTransform>(_name, _parent), displaySpeed = 2, displayTime = 1 };
         }
     }
 }

@@ -16,7 +16,12 @@ namespace Example
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-example");
             Scenes.RegisterAll();
             SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[scene] loaded " + scene.name + " (" + mode + ")");
-            Scenes.StartLevel(Scenes.TestLevel);
+            EngineLoop.FrameEnded += Report.Frame;
+            EngineLoop.FrameEnded += MenuCommands.PrintChangedTexts;
+            // The game starts at its first scene; "--level [NAME]" starts a level directly instead.
+            int level = Array.IndexOf(_args, "--level");
+            if (level >= 0) Scenes.StartLevel(level + 1 < _args.Length ? _args[level + 1] : Scenes.TestLevel);
+            else SceneManager.LoadScene(Scenes.First);
             EngineLoop.Step(FrameTime);
 
             Console.WriteLine("Type a command (help lists them).");

@@ -11,12 +11,16 @@ namespace Example
     /// </summary>
     public static class Scenes
     {
+        public const string MainMenu = "MainMenu";
+        /// <summary>The scene the game shows first.</summary>
+        public const string First = MainMenu;
         public const string Loading = "Loading";
         public const string Master = "Master";
         public const string TestLevel = "Level_Test";
 
         public static void RegisterAll()
         {
+            SceneManager.Register(MainMenu, MainMenuScene.Build);
             SceneManager.Register(Loading, BuildLoading);
             SceneManager.Register(Master, MasterScene.Build);
             SceneManager.Register(TestLevel, TestLevelScene.Build);

@@ -86,7 +86,7 @@ namespace UnityEngine
         internal void ActivateTree()
         {
             if (!activeInHierarchy) return;
-            foreach (GameObject go in ActiveTree()) foreach (Component c in go.components.ToArray()) (c as Behaviour)?.Activate();
+            foreach (GameObject go in ActiveTree().ToList()) foreach (Component c in go.components.ToArray()) (c as Behaviour)?.Activate();
         }
 
         internal void DeactivateTree()
@@ -138,6 +138,7 @@ namespace UnityEngine
                 foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (needed != null && GetComponent(needed) == null) AddComponent(needed);
             var c = (Component)Activator.CreateInstance(componentType, true);
+            ObjectCloner.FillSerializedDefaults(c);
             c.Bind(this);
             components.Add(c);
             if (activate && activeInHierarchy) (c as Behaviour)?.Activate();
@@ -233,9 +234,16 @@ namespace UnityEngine
                 MethodInfo method = MonoBehaviour.FindMethod(c.GetType(), methodName);
                 if (method == null) continue;
                 ParameterInfo[] parameters = method.GetParameters();
-                object result = method.Invoke(c, parameters.Length == 0 ? null : new[] { value });
-                if (result is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
                 received = true;
+                try
+                {
+                    object result = method.Invoke(c, parameters.Length == 0 ? null : new[] { value });
+                    if (result is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException);
+                }
             }
             return received;
         }

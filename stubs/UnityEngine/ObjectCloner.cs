@@ -67,6 +67,34 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// Unity's serializer never leaves a serialized field of a [Serializable] class, a list or
+        /// an array null on a new script: it fills them with new empty values (ten levels deep).
+        /// </summary>
+        internal static void FillSerializedDefaults(object target, int depth = 0)
+        {
+            if (depth > 10) return;
+            for (Type t = target.GetType(); t != null && !engineBases.Contains(t) && t != typeof(object); t = t.BaseType)
+            {
+                if (IsEngineType(t)) continue;
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(f) || f.IsInitOnly || f.GetValue(target) != null) continue;
+                    Type ft = f.FieldType;
+                    object value = null;
+                    if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
+                    else if (ft.IsClass && !ft.IsAbstract && ft != typeof(string) && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                        && ft.IsDefined(typeof(SerializableAttribute), false) && !ft.IsGenericTypeDefinition && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                    {
+                        value = Activator.CreateInstance(ft, true);
+                        FillSerializedDefaults(value, depth + 1);
+                    }
+                    if (value != null) f.SetValue(target, value);
+                }
+            }
+        }
+
         internal static bool IsSerialized(FieldInfo f)
         {
             if (f.IsStatic || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;

@@ -14,6 +14,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            ObjectCloner.FillSerializedDefaults(so);
             all.Add(so);
             Call(so, "Awake");
             Call(so, "OnEnable");
