@@ -21,8 +21,7 @@ namespace Example
 
         public static void Build()
         {
-            Campaign();
-            Transitions();
+            Singletons();
             Scenes.Make("EventSystem", null, typeof(EventSystem));
 
             var canvas = Wire.Add<Canvas>("MainMenu Canvas");
@@ -40,6 +39,13 @@ namespace Example
             CampaignMenu(campaign.transform, start);
         }
 
+        /// <summary>The objects the game keeps across scenes with its Singleton component: the campaign and the transitions.</summary>
+        public static void Singletons()
+        {
+            Campaign();
+            Transitions();
+        }
+
         /// <summary>
         /// The campaign object (CampaignProgress and its missions, the test level first), kept across
         /// scenes by the game's Singleton component once it wakes. Returns the existing one if any.
@@ -48,9 +54,12 @@ namespace Example
         {
             var existing = Object.FindObjectOfType<CampaignProgress>();
             if (existing != null) return existing;
-            var progress = Wire.Add<CampaignProgress>("CampaignProgress");
+            GameObject go = Scenes.Make("CampaignProgress");
+            go.SetActive(false);
+            var progress = go.AddComponent<CampaignProgress>();
             progress.missions = new List<Mission>(Missions());
-            progress.gameObject.AddComponent<Singleton>().Set("singletonType", progress);
+            go.AddComponent<Singleton>().Set("singletonType", progress);
+            go.SetActive(true);
             return progress;
         }
 
@@ -75,9 +84,13 @@ namespace Example
                 defaultTransition = EngineLoop.NewPrefab("DefaultTransition").AddComponent<SceneTransition>();
                 defaultTransition.type = Solnelix.Transitions.defaultTransition;
             }
-            var transitions = Wire.Add<Transitions>("Transitions");
+            if (Singleton.GetSingletonOfType<Transitions>() != null) return;
+            GameObject go = Scenes.Make("Transitions");
+            go.SetActive(false);
+            var transitions = go.AddComponent<Transitions>();
             transitions.Set("transitionTypes", new List<SceneTransition> { defaultTransition });
-            transitions.gameObject.AddComponent<Singleton>().Set("singletonType", transitions);
+            go.AddComponent<Singleton>().Set("singletonType", transitions);
+            go.SetActive(true);
         }
 
         static void StartMenu(Transform _parent, GameObject _campaign)

@@ -33,12 +33,75 @@ namespace Example
                 .Set("nextButton", Wire.Button("Next", tutorial.parent.transform));
             Wire.Add<SFXAudioManager>("SFXAudioManager", t).audioMixer = Wire.Mixer();
             Scenes.Make("InitialisationManager", t, typeof(InitialisationManager));
-            Scenes.Make("Prefabs", t, typeof(Prefabs), typeof(DefaultPrefabs), typeof(DefaultActions));
+            Wire.Add<Prefabs>("Prefabs", t).investigateTilePrefab = EngineLoop.NewPrefab("InvestigateTile");
+            Scenes.Make("LevelDataManager", t, typeof(LevelDataManager));
+            UnitPrefabs(Wire.Add<DefaultPrefabs>("DefaultPrefabs", t));
+            Actions(Wire.Add<DefaultActions>("DefaultActions", t));
             Scenes.Make("EventSystem", t, typeof(UnityEngine.EventSystems.EventSystem));
             Scenes.Make("EffectInstanceManager", t, typeof(EffectInstanceManager));
             Wire.Add<DialogueSystem>("DialogueSystem", t).textAssets = new System.Collections.Generic.List<TextAsset>();
             CameraRig();
             Hud();
+        }
+
+        /// <summary>The prefabs every unit instantiates: speech bubble, world canvas, markers, vision cone.</summary>
+        static void UnitPrefabs(DefaultPrefabs _prefabs)
+        {
+            GameObject bubble = EngineLoop.NewPrefab("SpeechBubble");
+            var speech = bubble.AddComponent<SpeechBubbles>();
+            speech.child = Scenes.Make("Bubble", bubble.transform);
+            speech.bubbleText = Wire.Add<UnityEngine.UI.Text>("Text", speech.child.transform);
+            speech.bubbleImage = Wire.Add<UnityEngine.UI.Image>("Image", speech.child.transform);
+            speech.tmpText = Wire.Add<TMPro.TextMeshProUGUI>("TMP", speech.child.transform);
+            _prefabs.speechBubble = bubble;
+
+            GameObject canvas = EngineLoop.NewPrefab("UnitWorldCanvas");
+            canvas.AddComponent<Canvas>();
+            var ui = Wire.Add<LifeformUIParentWorldCanvas>("UIParent", canvas.transform);
+            ui.canvasGroup = ui.gameObject.AddComponent<CanvasGroup>();
+            Wire.Add<APCounter>("APCounter", ui.transform).apValueTest = Wire.Add<TMPro.TextMeshProUGUI>("APValue", ui.transform).gameObject.AddComponent<APValueText>();
+            ui.statsBar = Wire.Add<DisplayLifeformStatsBar>("Stats", ui.transform);
+            ui.statsBar.healthCounterText = Wire.Add<UnityEngine.UI.Text>("Health", ui.statsBar.transform);
+            ui.statsBar.armourCounterText = Wire.Add<UnityEngine.UI.Text>("Armour", ui.statsBar.transform);
+            ui.statsBar.attackCounterText = Wire.Add<UnityEngine.UI.Text>("Attack", ui.statsBar.transform);
+            _prefabs.unitWorldspaceCanvas = canvas;
+
+            _prefabs.groupAttackTile = EngineLoop.NewPrefab("GroupAttackTile");
+            _prefabs.overwatchTile = EngineLoop.NewPrefab("OverwatchTile");
+            _prefabs.floatyText = EngineLoop.NewPrefab("FloatyText");
+            _prefabs.floatyText.AddComponent<FloatyText>();
+            GameObject cone = EngineLoop.NewPrefab("VisionCone");
+            cone.AddComponent<Camera>();
+            cone.AddComponent<LOS.LOSSource>();
+            _prefabs.visionCone = cone;
+            GameObject hiding = EngineLoop.NewPrefab("HidingUI");
+            hiding.AddComponent<HidingSpotUI>().Set("uiCanvas", hiding.AddComponent<Canvas>())
+                .Set("entityPortraitImage", Wire.Add<UnityEngine.UI.Image>("Portrait", hiding.transform))
+                .Set("apText", Wire.Add<TMPro.TextMeshProUGUI>("AP", hiding.transform));
+            _prefabs.hidingUI = hiding;
+            _prefabs.investigateController = EngineLoop.NewPrefab("InvestigateTiles").AddComponent<InvestigateTileController>();
+        }
+
+        /// <summary>The action prefabs that DefaultActions hands out: one action component each.</summary>
+        static void Actions(DefaultActions _actions)
+        {
+            _actions.move = Action<Game.Actions.MoveAction>("Move");
+            _actions.attack = Action<Game.Actions.Attack>("Attack");
+            _actions.enterHidingSpot = Action<Game.Actions.EnterHidingSpot>("EnterHidingSpot");
+            _actions.exitHidingSpot = Action<Game.Actions.ExitHidingSpot>("ExitHidingSpot");
+            _actions.enterVent = Action<Game.Actions.EnterVent>("EnterVent");
+            _actions.investigate = Action<Game.Actions.EntityInvestigateAction>("Investigate");
+            _actions.flee = Action<Game.Actions.EntityFleeAction>("Flee");
+            _actions.maintenanceAction = Action<Game.Actions.EntityMaintenanceAction>("Maintenance").GetComponent<Game.Actions.EntityMaintenanceAction>();
+            _actions.patrolAction = Action<Game.Actions.EntityPatrolAction>("Patrol");
+            _actions.groupAttackProxy = Action<Game.Actions.Attack>("GroupAttackProxy");
+        }
+
+        static GameObject Action<T>(string _name) where T : Component
+        {
+            GameObject prefab = EngineLoop.NewPrefab(_name);
+            prefab.AddComponent<T>();
+            return prefab;
         }
 
         static void CameraRig()

@@ -13,17 +13,20 @@ namespace Example
     {
         public const string MainMenu = "MainMenu";
         /// <summary>The scene the game shows first.</summary>
-        public const string First = MainMenu;
+        public const string First = SplashScreen;
+        public const string SplashScreen = "SplashScreen";
         public const string Loading = "Loading";
         public const string Master = "Master";
         public const string TestLevel = "Level_Test";
 
         public static void RegisterAll()
         {
+            SceneManager.Register(SplashScreen, SplashScreenScene.Build);
             SceneManager.Register(MainMenu, MainMenuScene.Build);
             SceneManager.Register(Loading, BuildLoading);
             SceneManager.Register(Master, MasterScene.Build);
             SceneManager.Register(TestLevel, TestLevelScene.Build);
+            GameResources.RegisterAll();
         }
 
         /// <summary>Starts a level the way the game does: the scene to load, then "Loading".</summary>

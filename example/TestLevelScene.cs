@@ -47,6 +47,12 @@ namespace Example
             return prefab;
         }
 
+        static void Stat(ClampedInt _stat, int _value)
+        {
+            _stat.Max.BaseValue = _value;
+            _stat.Current.BaseValue = _value;
+        }
+
         /// <summary>A unit with the components the game reads on every entity.</summary>
         static Entity Lifeform(string _name, Faction _faction, TurnManager.TurnType _turn, Vector3 _position, Transform _parent)
         {
@@ -55,6 +61,16 @@ namespace Example
             Scenes.Make("GridObject", go.transform, typeof(GridObject));
             var entity = go.AddComponent<Entity>();
             entity.Set("faction", _faction).Set("turn", _turn);
+            Stat(entity.Health, 3);
+            Stat(entity.AP, 6);
+            Stat(entity.AttackActions, 1);
+            go.AddComponent<Unit>();
+            go.AddComponent<EntityActions>();
+            go.AddComponent<EntityAbilities>();
+            go.AddComponent<EntityCommands>();
+            go.AddComponent<UIInfo>();
+            go.AddComponent<EntityVision>();
+            go.AddComponent<EntityAudio>();
             go.AddComponent<BoxCollider>();
             return entity;
         }

@@ -77,6 +77,7 @@ namespace UnityEngine
             SceneManager.Reset();
             Time.Reset();
             Input.Reset();
+            Application.ResetQuit();
             fixedAccumulator = 0f;
         }
 

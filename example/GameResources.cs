@@ -1,0 +1,20 @@
+using UnityEngine;
+
+namespace Example
+{
+    /// <summary>
+    /// What the game loads from its Resources folders by path, made in code: prefabs with the
+    /// components their users read, and blank placeholders for art.
+    /// </summary>
+    public static class GameResources
+    {
+        public static void RegisterAll()
+        {
+            Resources.Register("LifeformStatsBar", () => EngineLoop.NewPrefab("LifeformStatsBar"));
+            Resources.Register("AttackHoverIcon", () => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f)));
+            Resources.Register("UIBoxOutlineEffect", () => EngineLoop.NewPrefab("UIBoxOutlineEffect"));
+            Resources.Register("ResourcesNoise", () => new Texture2D(1, 1));
+            Resources.Register("ResourcesRamp", () => new Texture2D(1, 1));
+        }
+    }
+}
