@@ -14,6 +14,8 @@ namespace Example
                     Console.WriteLine("wait [frames]  step frames (default 30)");
                     Console.WriteLine("key NAME       tap a key (a UnityEngine.KeyCode name)");
                     Console.WriteLine("end            end the turn (the game's end-turn key)");
+                    Console.WriteLine("select NAME    left-click the unit named NAME");
+                    Console.WriteLine("move X Z       right-click tile X,Z (the selected unit's command)");
                     Console.WriteLine("buttons        list what can be clicked (name and label)");
                     Console.WriteLine("click NAME     click the UI object named NAME");
                     Console.WriteLine("choose NAME I  pick option I of the dropdown named NAME");
@@ -30,6 +32,15 @@ namespace Example
                     Input.Tap(KeyCode.Return);
                     EngineLoop.Run(90, 1f / 30f);
                     return true;
+                case "units":
+
+                    foreach (Entity entity in UnityEngine.Object.FindObjectsOfType<Entity>())
+                        Console.WriteLine(entity.name + " at " + entity.transform.position + ", tile " + (entity.CurrentTile != null ? entity.CurrentTile.name : "none"));
+                    return true;
+                case "select":
+                    return _words.Length > 1 && WorldCommands.Select(_words[1]);
+                case "move":
+                    return _words.Length > 2 && WorldCommands.Tile(_words[1], _words[2], 1);
                 case "buttons":
                     MenuCommands.List();
                     return true;

@@ -8,8 +8,12 @@ namespace Example
     /// </summary>
     public static class GameResources
     {
+        /// <summary>The project's own layers (its Tags and Layers settings), after Unity's built-in ones.</summary>
+        static readonly string[] layers = { "Floor", "UIWorld", "Fogged", "Greybox", "Units", "Vision" };
+
         public static void RegisterAll()
         {
+            for (int i = 0; i < layers.Length; i++) LayerMask.SetLayerName(8 + i, layers[i]);
             Resources.Register("LifeformStatsBar", () => EngineLoop.NewPrefab("LifeformStatsBar"));
             Resources.Register("AttackHoverIcon", () => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f)));
             Resources.Register("UIBoxOutlineEffect", () => EngineLoop.NewPrefab("UIBoxOutlineEffect"));

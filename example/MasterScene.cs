@@ -17,9 +17,13 @@ namespace Example
         {
             var managers = Scenes.Make("Managers");
             Transform t = managers.transform;
+            // The managers that make themselves on first use come first, so the scene's own copies
+            // wake before anything asks for them (a made one would land in the Loading scene).
+            Scenes.Make("InitialisationManager", t, typeof(InitialisationManager));
+            Scenes.Make("LifeformManager", t, typeof(LifeformManager));
+            Scenes.Make("GlobalEventsManager", t, typeof(GlobalEventsManager));
             Scenes.Make("GameStateManager", t, typeof(GameStateManager));
             Scenes.Make("TurnManager", t, typeof(TurnManager));
-            Scenes.Make("LifeformManager", t, typeof(LifeformManager));
             Scenes.Make("FogOfWarManager", t, typeof(FogOfWarManager));
             Scenes.Make("TimeManager", t, typeof(TimeManager));
             Scenes.Make("PlayerBindings", t, typeof(PlayerBindings));
@@ -32,9 +36,11 @@ namespace Example
                 .Set("text", Wire.Add<UnityEngine.UI.Text>("Text", tutorial.parent.transform))
                 .Set("nextButton", Wire.Button("Next", tutorial.parent.transform));
             Wire.Add<SFXAudioManager>("SFXAudioManager", t).audioMixer = Wire.Mixer();
-            Scenes.Make("InitialisationManager", t, typeof(InitialisationManager));
             Wire.Add<Prefabs>("Prefabs", t).investigateTilePrefab = EngineLoop.NewPrefab("InvestigateTile");
             Scenes.Make("LevelDataManager", t, typeof(LevelDataManager));
+            Scenes.Make("PathPrediction", t, typeof(PathPrediction));
+            Scenes.Make("HearingSystem", t, typeof(HearingSystem));
+            TileHighlights(t);
             UnitPrefabs(Wire.Add<DefaultPrefabs>("DefaultPrefabs", t));
             Actions(Wire.Add<DefaultActions>("DefaultActions", t));
             Scenes.Make("EventSystem", t, typeof(UnityEngine.EventSystems.EventSystem));
@@ -82,6 +88,25 @@ namespace Example
             _prefabs.investigateController = EngineLoop.NewPrefab("InvestigateTiles").AddComponent<InvestigateTileController>();
         }
 
+        /// <summary>The move, range and area highlights: one tileset whose single config fits every neighbour pattern.</summary>
+        static void TileHighlights(Transform _parent)
+        {
+            var tileset = Wire.Add<WangTileset>("HighlightTileset", _parent);
+            tileset.tilePrefab = EngineLoop.NewPrefab("HighlightTile");
+            Wire.Add<SpriteRenderer>("Sprite", tileset.tilePrefab.transform);
+            var config = new WangConfig();
+            for (int i = 0; i < 256; i++) config.indices.Add(i);
+            tileset.wangTiles.Add(config);
+            GameObject crosshair = EngineLoop.NewPrefab("WorldCrosshair");
+            crosshair.AddComponent<WorldCrosshair>().Set("highlightedGO", Scenes.Make("Highlighted", crosshair.transform));
+            var player = Scenes.Make("TileHighlightPlayer", _parent);
+            player.SetActive(false);
+            var highlights = player.AddComponent<TileHighlightPlayer>();
+            highlights.moveAreaTileset = highlights.rangeAreaTileset = highlights.aoeAreaTileset = tileset;
+            highlights.worldCrosshairPrefab = crosshair;
+            player.SetActive(true);
+        }
+
         /// <summary>The action prefabs that DefaultActions hands out: one action component each.</summary>
         static void Actions(DefaultActions _actions)
         {
@@ -115,13 +140,17 @@ namespace Example
             manager.Set("mainCamera", camera).Set("uiCamera", camera).Set("uiWorldOverlayCamera", camera)
                 .Set("audioListener", Wire.Add<AudioListener>("AudioListener", manager.transform).transform);
             GameObject go = camera.gameObject;
-            go.AddComponent<Solnelix.FindInteractableObjects>();
+            var finder = go.AddComponent<Solnelix.FindInteractableObjects>();
+            finder.mask = finder.uiMask = ~0;
             var vr = go.AddComponent<VRManager>();
             vr.mainCam = vr.LOSCam = vr.UICam = camera;
             vr.vrCamControl = go.AddComponent<VRCameraControl>();
             vr.vrReticule = Scenes.Make("VRReticule", manager.transform);
             var look = go.AddComponent<LookAtPointCam>();
             look.tempLookAtPosition = Scenes.Make("LookAtPoint", manager.transform).transform;
+            look.offset = new Vector3(0f, 10f, -6f);
+            look.zoomBounds = new Vector2(6f, 12f);
+            look.rotationOffset = new Vector2(60f, 0f);
             go.AddComponent<CycleUnitsCam>().lookAtPointCam = look;
             go.AddComponent<FocusPointCam>();
             go.AddComponent<TrackingCam>().lookAtPointCam = look;
@@ -140,12 +169,44 @@ namespace Example
             return prefab;
         }
 
+        /// <summary>A button of the ability bar, with the parts EntityAbilityButton reads.</summary>
+        static GameObject AbilityButtonPrefab()
+        {
+            GameObject prefab = EngineLoop.NewPrefab("AbilityButton");
+            Transform p = prefab.transform;
+            prefab.AddComponent<Canvas>();
+            var button = prefab.AddComponent<EntityAbilityButton>();
+            var cooldown = Scenes.Make("Cooldown", p);
+            button.Set("grayScaleMaterial", new Material(Shader.Find("Custom/GrayScale")))
+                .Set("mainButton", Wire.Add<UnityEngine.UI.Button>("Button", p))
+                .Set("abilityImage", Wire.Add<UnityEngine.UI.Image>("Icon", p))
+                .Set("abilityNumberText", Wire.Add<TMPro.TextMeshProUGUI>("Number", p))
+                .Set("cooldownGO", cooldown)
+                .Set("cooldownText", Wire.Add<TMPro.TextMeshProUGUI>("CooldownText", cooldown.transform))
+                .Set("highlightImage", Wire.Add<UnityEngine.UI.Image>("Highlight", p))
+                .Set("dragTransform", Wire.Add<RectTransform>("Drag", p))
+                .Set("tooltip", prefab.AddComponent<Tooltip>())
+                .Set("shimmerEffect", Scenes.Make("Shimmer", p));
+            return prefab;
+        }
+
+        static PassiveAbilityGrid PassiveGrid(Transform _canvas)
+        {
+            var grid = Wire.Add<PassiveAbilityGrid>("PassiveGrid", _canvas);
+            GameObject node = EngineLoop.NewPrefab("PassiveNode");
+            grid.Set("passiveNodePrefab", node.AddComponent<PassiveAbilityNode>()).Set("nodeParent", Scenes.Make("Nodes", grid.transform));
+            return grid;
+        }
+
         static void Hud()
         {
             var canvas = Wire.Add<Canvas>("HUD Canvas");
             Transform c = canvas.transform;
             var hud = Wire.Add<HUD>("HUD", c);
             hud.abilityBar = Wire.Add<AbilityBar>("AbilityBar", c);
+            hud.abilityBar.Set("entityButtonPrefab", AbilityButtonPrefab())
+                .Set("layoutGroup", hud.abilityBar.gameObject.AddComponent<UnityEngine.UI.GridLayoutGroup>())
+                .Set("passiveGrid", PassiveGrid(c));
             hud.unitCard = Wire.Add<UnitCardTemplate>("UnitCard", c);
             hud.unitCard.upgradeButtonPrefab = UpgradeButtonPrefab();
             hud.unitCard.Set("abilityBar", hud.abilityBar);

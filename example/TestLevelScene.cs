@@ -28,8 +28,9 @@ namespace Example
                     marker.transform.position = new Vector3(x, 0f, z);
                 }
             }
-            Lifeform("Lifeform", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 0f), grid.transform);
-            Lifeform("Guard", Faction.Human, TurnManager.TurnType.Human, new Vector3(Width - 1, 0f, Depth - 1), grid.transform);
+            // The two face each other along the room, each outside the other's 90 degree view.
+            Lifeform("Lifeform", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 0f), 90f, grid.transform);
+            Lifeform("Guard", Faction.Human, TurnManager.TurnType.Human, new Vector3(Width - 1, 0f, Depth - 1), 180f, grid.transform);
         }
 
         static GameObject TilePrefab()
@@ -42,9 +43,43 @@ namespace Example
                 .Set("coneMesh", Wire.Add<MeshRenderer>("Cone", prefab.transform))
                 .Set("highVisionQuad", Wire.Add<MeshRenderer>("HighVision", prefab.transform));
             fog.darkness = Scenes.Make("Darkness", prefab.transform);
+            var prediction = prefab.AddComponent<PathPredictionEffect>();
+            prediction.tile = prefab.GetComponent<Tile>();
+            prediction.effect = Scenes.Make("PathEffect", prefab.transform);
+            prediction.line = Scenes.Make("Line", prediction.effect.transform);
+            prediction.point = Scenes.Make("Point", prediction.effect.transform);
+            prediction.lineSprite = prediction.line.AddComponent<SpriteRenderer>();
+            prediction.pointSprite = prediction.point.AddComponent<SpriteRenderer>();
+            prediction.apCanvas = Scenes.Make("APCanvas", prediction.effect.transform);
+            prediction.apCounter = prediction.apCanvas.AddComponent<APCounter>();
+            prediction.apCounter.apValueTest = Wire.Add<TMPro.TextMeshProUGUI>("APValue", prediction.apCanvas.transform).gameObject.AddComponent<APValueText>();
             prefab.AddComponent<PathNode>();
             prefab.AddComponent<BoxCollider>();
             return prefab;
+        }
+
+        /// <summary>A blank model: an Animator the unit's animation code drives.</summary>
+        static GameObject Model(string _name)
+        {
+            GameObject prefab = EngineLoop.NewPrefab(_name + "Model");
+            Scenes.Make("Rig", prefab.transform, typeof(Animator));
+            return prefab;
+        }
+
+        /// <summary>A unit's animator controller: the idle/movement state and the parameters the unit code sets.</summary>
+        static RuntimeAnimatorController Controller()
+        {
+            var controller = new RuntimeAnimatorController();
+            controller.AddState("Movement");
+            foreach (string name in new[] { "MoveSpeed", "Turning", "PreSpawnType", "InteractAnimation", "HideType", "WeaponType" })
+                controller.AddParameter(name, AnimatorControllerParameterType.Float);
+            foreach (string name in new[] { "ShouldRotate", "SpecialSpawn", "LookAround", "InOverwatch", "Dead" })
+                controller.AddParameter(name, AnimatorControllerParameterType.Bool);
+            foreach (string name in new[] { "IdleState", "AlertState" })
+                controller.AddParameter(name, AnimatorControllerParameterType.Int);
+            foreach (string name in new[] { "GetHurt", "Alerted", "Attack", "AttackComplete", "HideToggle", "Defend", "Stop" })
+                controller.AddParameter(name, AnimatorControllerParameterType.Trigger);
+            return controller;
         }
 
         static void Stat(ClampedInt _stat, int _value)
@@ -54,10 +89,11 @@ namespace Example
         }
 
         /// <summary>A unit with the components the game reads on every entity.</summary>
-        static Entity Lifeform(string _name, Faction _faction, TurnManager.TurnType _turn, Vector3 _position, Transform _parent)
+        static Entity Lifeform(string _name, Faction _faction, TurnManager.TurnType _turn, Vector3 _position, float _facing, Transform _parent)
         {
             GameObject go = Scenes.Make(_name, _parent);
             go.transform.position = _position;
+            go.transform.rotation = Quaternion.Euler(0f, _facing, 0f);
             Scenes.Make("GridObject", go.transform, typeof(GridObject));
             var entity = go.AddComponent<Entity>();
             entity.Set("faction", _faction).Set("turn", _turn);
@@ -67,10 +103,11 @@ namespace Example
             go.AddComponent<Unit>();
             go.AddComponent<EntityActions>();
             go.AddComponent<EntityAbilities>();
-            go.AddComponent<EntityCommands>();
+            go.AddComponent<EntityCommands>().IsControllable = _faction == Faction.Alien;
             go.AddComponent<UIInfo>();
             go.AddComponent<EntityVision>();
             go.AddComponent<EntityAudio>();
+            go.AddComponent<EntityAnimationConfig>().Set("modelPrefab", Model(_name)).Set("animatorController", Controller());
             go.AddComponent<BoxCollider>();
             return entity;
         }

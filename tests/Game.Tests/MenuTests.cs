@@ -33,7 +33,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewGameDeploysToTheTestLevelThroughLoading()
+        public void ANewGameDeploysToTheTestLevelThroughLoadingAndThePlayersTurnStarts()
         {
             Scenes.RegisterAll();
             SceneManager.LoadScene(Scenes.MainMenu);
@@ -55,6 +55,11 @@ namespace Game.Tests
             Assert.True(SceneManager.GetSceneByName(Scenes.TestLevel).isLoaded);
             Assert.Same(CampaignProgress.Instance.FirstMission, CampaignProgress.Instance.LoadedMission);
             Assert.True(CampaignProgress.Instance.FirstMission.Played);
+
+            for (int i = 0; i < 120 && (TurnManager.Instance == null || TurnManager.Instance.TurnCount < 1); i++) EngineLoop.Step(1f / 30f);
+            Assert.False(InitialisationManager.Initialising);
+            Assert.Equal(TurnManager.TurnType.Alien, TurnManager.Instance.CurrentTurn);
+            Assert.Equal(1, TurnManager.Instance.TurnCount);
         }
 
         [Fact]
