@@ -221,7 +221,14 @@ namespace Example
             pause.unitCard = hud.unitCard.gameObject;
             pause.menuButton = Scenes.Make("MenuButton", c);
             pause.Set("saveButton", Wire.Button("Save", pause.ui.transform));
+            // The editor's button wiring: the menu button opens the pause menu, Resume closes it,
+            // Restart and Quit run the game's RestartAndQuitButtons.
+            pause.menuButton.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(pause.Enable);
             pause.menuButton.AddComponent<PauseMenuButton>();
+            Wire.Button("Resume", pause.ui.transform).onClick.AddListener(pause.Disable);
+            var restartAndQuit = pause.ui.AddComponent<RestartAndQuitButtons>();
+            Wire.Button("Restart", pause.ui.transform).onClick.AddListener(restartAndQuit.OnRestartButtonClicked);
+            Wire.Button("Quit", pause.ui.transform).onClick.AddListener(restartAndQuit.OnQuitButtonClicked);
             TurnOverlays(c);
         }
 

@@ -74,7 +74,7 @@ namespace Example
             return true;
         }
 
-        /// <summary>Quits through the game's own quit: the menu's Quit button if one shows, else the quit code of a quit button in the scene.</summary>
+        /// <summary>Quits through the game's own Quit button: the menu's, or in a level the pause menu's.</summary>
         public static void Quit()
         {
             GameObject button = Clickables().FirstOrDefault(g => g.name == "Quit");
@@ -83,14 +83,11 @@ namespace Example
                 Click("Quit");
                 return;
             }
-            var quit = UnityEngine.Object.FindObjectOfType<RestartAndQuitButtons>();
-            if (quit != null)
-            {
-                quit.OnQuitButtonClicked();
-                return;
-            }
-            Console.WriteLine("(no quit button in this scene: quitting the application)");
-            Application.Quit();
+            // In a level the Quit button sits in the pause menu, which the pause key opens.
+            Input.Tap(KeyCode.Escape);
+            EngineLoop.Run(3, 1f / 30f);
+            if (Clickables().Any(g => g.name == "Quit")) Click("Quit");
+            else Console.WriteLine("(no Quit button to click here)");
         }
 
         static string Label(GameObject _go)
