@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Transform and RectTransform (plain engine stand-in): the hierarchy and
+// Stand-in for UnityEngine.Transform (plain engine stand-in): the hierarchy and
 // local/world position, rotation and scale, computed through the parent chain.
 using System;
 using System.Collections;
