@@ -13,12 +13,20 @@ namespace Example
                 case "help":
                     Console.WriteLine("wait [frames]  step frames (default 30)");
                     Console.WriteLine("key NAME       tap a key (a UnityEngine.KeyCode name)");
-                    Console.WriteLine("end            end the turn (the game's end-turn key)");
+                    Console.WriteLine("end            end the turn (the game's end-turn key); the Human side's turn plays out");
                     Console.WriteLine("select NAME    left-click the unit named NAME");
                     Console.WriteLine("move X Z       right-click tile X,Z (the selected unit's command)");
+                    Console.WriteLine("attack NAME    right-click the unit named NAME (the selected unit attacks it)");
+                    Console.WriteLine("abilities      list the selected unit's ability bar (number key, name)");
+                    Console.WriteLine("ability N [NAME]  press ability key N; NAME left-clicks the target to pick");
                     Console.WriteLine("buttons        list what can be clicked (name and label)");
                     Console.WriteLine("click NAME     click the UI object named NAME");
                     Console.WriteLine("choose NAME I  pick option I of the dropdown named NAME");
+                    Console.WriteLine("options        list the option widgets on screen (name, label, value)");
+                    Console.WriteLine("slide NAME V   drag the slider of option NAME to V");
+                    Console.WriteLine("toggle NAME    click the toggle of option NAME");
+                    Console.WriteLine("type TEXT      type TEXT into the input field that has the typing (e.g. a save's name)");
+                    Console.WriteLine("slot N|NAME    click row N (1 = newest) or the save named NAME in the open save/load list");
                     Console.WriteLine("quit           quit (through the game's Quit button)");
                     return true;
                 case "wait":
@@ -30,7 +38,7 @@ namespace Example
                     return true;
                 case "end":
                     Input.Tap(KeyCode.Return);
-                    EngineLoop.Run(90, 1f / 30f);
+                    UnitCommands.AfterEndTurn();
                     return true;
                 case "units":
 
@@ -39,6 +47,13 @@ namespace Example
                     return true;
                 case "select":
                     return _words.Length > 1 && WorldCommands.Select(_words[1]);
+                case "attack":
+                    return _words.Length > 1 && UnitCommands.Attack(_words[1]);
+                case "abilities":
+                    UnitCommands.List();
+                    return true;
+                case "ability":
+                    return _words.Length > 1 && UnitCommands.Ability(_words[1], _words.Length > 2 ? _words[2] : null);
                 case "move":
                     return _words.Length > 2 && WorldCommands.Tile(_words[1], _words[2], 1);
                 case "buttons":
@@ -46,8 +61,19 @@ namespace Example
                     return true;
                 case "click":
                     return _words.Length > 1 && MenuCommands.Click(string.Join(" ", _words, 1, _words.Length - 1));
+                case "type":
+                    return _words.Length > 1 && SaveLoadCommands.Type(string.Join(" ", _words, 1, _words.Length - 1));
+                case "slot":
+                    return _words.Length > 1 && SaveLoadCommands.Slot(string.Join(" ", _words, 1, _words.Length - 1));
                 case "choose":
                     return _words.Length > 2 && MenuCommands.Choose(_words[1], _words[2]);
+                case "options":
+                    OptionsCommands.List();
+                    return true;
+                case "slide":
+                    return _words.Length > 2 && OptionsCommands.Slide(_words[1], _words[2]);
+                case "toggle":
+                    return _words.Length > 1 && OptionsCommands.Toggle(_words[1]);
                 case "quit":
                     MenuCommands.Quit();
                     return true;

@@ -36,6 +36,7 @@ namespace Example
             state.onVictory.AddListener(() => Show(campaign, start));
 
             StartMenu(start.transform, campaign);
+            OptionsScene.Build(start.transform, c, start);
             CampaignMenu(campaign.transform, start);
         }
 
@@ -58,6 +59,7 @@ namespace Example
             go.SetActive(false);
             var progress = go.AddComponent<CampaignProgress>();
             progress.missions = new List<Mission>(Missions());
+            SaveLoadScene.PrefabCache(go, progress.missions);
             go.AddComponent<Singleton>().Set("singletonType", progress);
             go.SetActive(true);
             return progress;
@@ -72,7 +74,7 @@ namespace Example
             test.missionName = "missions/test";
             test.sceneName = Scenes.TestLevel;
             test.currentBlurb = "missions/test/blurb";
-            missions = new[] { test };
+            missions = new[] { test, MissionScene.NextMission(test) };
             return missions;
         }
 
@@ -106,6 +108,7 @@ namespace Example
             Button resume = Wire.MenuButton("Continue", _parent, "Continue");
             resume.onClick.AddListener(resume.gameObject.AddComponent<LoadMostRecentSave>().Load);
             _parent.gameObject.AddComponent<DisplayContinueButton>().continueButton = resume.gameObject;
+            SaveLoadScene.MainMenu(_parent);
 
             Button quit = Wire.MenuButton("Quit", _parent, "Quit");
             quit.onClick.AddListener(quit.gameObject.AddComponent<RestartAndQuitButtons>().OnQuitButtonClicked);

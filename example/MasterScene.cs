@@ -36,7 +36,9 @@ namespace Example
                 .Set("text", Wire.Add<UnityEngine.UI.Text>("Text", tutorial.parent.transform))
                 .Set("nextButton", Wire.Button("Next", tutorial.parent.transform));
             Wire.Add<SFXAudioManager>("SFXAudioManager", t).audioMixer = Wire.Mixer();
-            Wire.Add<Prefabs>("Prefabs", t).investigateTilePrefab = EngineLoop.NewPrefab("InvestigateTile");
+            GameObject investigateTile = EngineLoop.NewPrefab("InvestigateTile");
+            Wire.Add<SpriteRenderer>("Sprite", investigateTile.transform); // the marker InvestigateTileController tints
+            Wire.Add<Prefabs>("Prefabs", t).investigateTilePrefab = investigateTile;
             Scenes.Make("LevelDataManager", t, typeof(LevelDataManager));
             Scenes.Make("PathPrediction", t, typeof(PathPrediction));
             Scenes.Make("HearingSystem", t, typeof(HearingSystem));
@@ -48,6 +50,9 @@ namespace Example
             Wire.Add<DialogueSystem>("DialogueSystem", t).textAssets = new System.Collections.Generic.List<TextAsset>();
             CameraRig();
             Hud();
+            UnitKit.Managers(t);
+            MissionScene.Master(t);
+            SaveLoadScene.InstanceCache("MI_"); // last: bakes the hashes of the objects above
         }
 
         /// <summary>The prefabs every unit instantiates: speech bubble, world canvas, markers, vision cone.</summary>
@@ -75,7 +80,8 @@ namespace Example
             _prefabs.groupAttackTile = EngineLoop.NewPrefab("GroupAttackTile");
             _prefabs.overwatchTile = EngineLoop.NewPrefab("OverwatchTile");
             _prefabs.floatyText = EngineLoop.NewPrefab("FloatyText");
-            _prefabs.floatyText.AddComponent<FloatyText>();
+            _prefabs.floatyText.AddComponent<FloatyText>().Set("image", Wire.Add<UnityEngine.UI.Image>("Icon", _prefabs.floatyText.transform))
+                .Set("textTMP", Wire.Text("Text", _prefabs.floatyText.transform));
             GameObject cone = EngineLoop.NewPrefab("VisionCone");
             cone.AddComponent<Camera>();
             cone.AddComponent<LOS.LOSSource>();
@@ -177,8 +183,10 @@ namespace Example
             prefab.AddComponent<Canvas>();
             var button = prefab.AddComponent<EntityAbilityButton>();
             var cooldown = Scenes.Make("Cooldown", p);
+            var mainButton = Wire.Add<UnityEngine.UI.Button>("Button", p);
+            mainButton.image = mainButton.gameObject.AddComponent<UnityEngine.UI.Image>(); // the button's target graphic
             button.Set("grayScaleMaterial", new Material(Shader.Find("Custom/GrayScale")))
-                .Set("mainButton", Wire.Add<UnityEngine.UI.Button>("Button", p))
+                .Set("mainButton", mainButton)
                 .Set("abilityImage", Wire.Add<UnityEngine.UI.Image>("Icon", p))
                 .Set("abilityNumberText", Wire.Add<TMPro.TextMeshProUGUI>("Number", p))
                 .Set("cooldownGO", cooldown)
@@ -194,7 +202,12 @@ namespace Example
         {
             var grid = Wire.Add<PassiveAbilityGrid>("PassiveGrid", _canvas);
             GameObject node = EngineLoop.NewPrefab("PassiveNode");
-            grid.Set("passiveNodePrefab", node.AddComponent<PassiveAbilityNode>()).Set("nodeParent", Scenes.Make("Nodes", grid.transform));
+            node.AddComponent<PassiveAbilityNode>()
+                .Set("abilityImage", Wire.Add<UnityEngine.UI.Image>("Icon", node.transform))
+                .Set("tooltip", node.AddComponent<Tooltip>())
+                .Set("overlayObject", Wire.Add<CanvasGroup>("Overlay", node.transform))
+                .Set("cooldownText", Wire.Add<TMPro.TextMeshProUGUI>("Cooldown", node.transform));
+            grid.Set("passiveNodePrefab", node.GetComponent<PassiveAbilityNode>()).Set("nodeParent", Scenes.Make("Nodes", grid.transform));
             return grid;
         }
 
@@ -221,6 +234,7 @@ namespace Example
             pause.unitCard = hud.unitCard.gameObject;
             pause.menuButton = Scenes.Make("MenuButton", c);
             pause.Set("saveButton", Wire.Button("Save", pause.ui.transform));
+            SaveLoadScene.PauseMenu(pause);
             // The editor's button wiring: the menu button opens the pause menu, Resume closes it,
             // Restart and Quit run the game's RestartAndQuitButtons.
             pause.menuButton.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(pause.Enable);
@@ -229,6 +243,7 @@ namespace Example
             var restartAndQuit = pause.ui.AddComponent<RestartAndQuitButtons>();
             Wire.Button("Restart", pause.ui.transform).onClick.AddListener(restartAndQuit.OnRestartButtonClicked);
             Wire.Button("Quit", pause.ui.transform).onClick.AddListener(restartAndQuit.OnQuitButtonClicked);
+            OptionsScene.Build(pause.ui.transform, pause.ui.transform, null);
             TurnOverlays(c);
         }
 

@@ -68,7 +68,8 @@ namespace Example
         /// <summary>Picks option _index of the dropdown named _name (as choosing it from the open list does).</summary>
         public static bool Choose(string _name, string _index)
         {
-            TMP_Dropdown dropdown = Clickables().Select(g => g.GetComponent<TMP_Dropdown>()).FirstOrDefault(d => d != null && d.name == _name);
+            TMP_Dropdown dropdown = Clickables().Select(g => g.GetComponent<TMP_Dropdown>()).FirstOrDefault(d => d != null && d.name == _name)
+                ?? OptionsCommands.Widget<TMP_Dropdown>(_name);
             if (dropdown == null || !int.TryParse(_index, out int index)) return false;
             dropdown.value = index;
             return true;

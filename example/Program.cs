@@ -18,6 +18,8 @@ namespace Example
             SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[scene] loaded " + scene.name + " (" + mode + ")");
             EngineLoop.FrameEnded += Report.Frame;
             EngineLoop.FrameEnded += MenuCommands.PrintChangedTexts;
+            EngineLoop.FrameEnded += MissionScene.Report;
+            EngineLoop.FrameEnded += OptionsCommands.Report;
             // The game starts at its first scene; "--level [NAME]" starts a level directly instead.
             int level = Array.IndexOf(_args, "--level");
             if (level >= 0) Scenes.StartLevel(level + 1 < _args.Length ? _args[level + 1] : Scenes.TestLevel);

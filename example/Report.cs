@@ -15,6 +15,7 @@ namespace Example
 
         public static void Frame()
         {
+            SaveLoadCommands.Frame();
             TurnManager turns = TurnManager.Instance;
             if (turns != null && (turns.CurrentTurn != lastTurn || turns.TurnCount != lastCount))
             {
@@ -36,7 +37,8 @@ namespace Example
                 if (entity == null) continue;
                 Tile tile = entity.CurrentTile;
                 string state = (tile != null ? "on tile " + tile.gridObject.x + "," + tile.gridObject.z : "off the grid")
-                    + ", health " + entity.Health.Current.Value + ", AP " + entity.AP.Current.Value + (entity.IsAlive ? "" : ", dead");
+                    + ", health " + entity.Health.Current.Value + ", AP " + entity.AP.Current.Value + (entity.IsAlive ? "" : ", dead")
+                    + (entity.Unit != null && entity.Faction != Faction.Alien ? ", " + entity.Unit.alertState : ""); // the AI's alert state
                 if (lastUnitState.TryGetValue(entity, out string last) && last == state) continue;
                 lastUnitState[entity] = state;
                 Console.WriteLine("[unit] " + entity.name + " " + state);

@@ -20,7 +20,7 @@ namespace Example
         public static void Build()
         {
             MainMenuScene.Singletons();
-            OptionHandlers();
+            OptionsScene.Handlers();
             Scenes.Make("EventSystem", null, typeof(EventSystem));
 
             var toMenu = Wire.Add<LoadSceneByName>("LoadMainMenu");
@@ -67,14 +67,6 @@ namespace Example
             dropdown.captionText = Wire.Text("Label", dropdown.transform);
             dropdownPrefab.AddComponent<OptionDropdownUI>().Set("dropdown", dropdown);
             return dropdownPrefab;
-        }
-
-        /// <summary>The options handlers: GameplayHandler applies the language option, LoadOptions loads the saved options at start.</summary>
-        static void OptionHandlers()
-        {
-            if (Object.FindObjectOfType<GameplayHandler>() != null) return;
-            var handlers = Scenes.Make("OptionHandlers", null, typeof(GameplayHandler), typeof(LoadOptions));
-            Object.DontDestroyOnLoad(handlers);
         }
     }
 }

@@ -29,8 +29,10 @@ namespace Example
                 }
             }
             // The two face each other along the room, each outside the other's 90 degree view.
-            Lifeform("Lifeform", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 0f), 90f, grid.transform);
-            Lifeform("Guard", Faction.Human, TurnManager.TurnType.Human, new Vector3(Width - 1, 0f, Depth - 1), 180f, grid.transform);
+            UnitKit.Alien(Lifeform("Lifeform", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 0f), 90f, grid.transform));
+            UnitKit.Guard(Lifeform("Guard", Faction.Human, TurnManager.TurnType.Human, new Vector3(Width - 1, 0f, Depth - 1), 180f, grid.transform), grid.transform);
+            MissionScene.Level(grid.transform);
+            SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }
 
         static GameObject TilePrefab()
@@ -53,6 +55,7 @@ namespace Example
             prediction.apCanvas = Scenes.Make("APCanvas", prediction.effect.transform);
             prediction.apCounter = prediction.apCanvas.AddComponent<APCounter>();
             prediction.apCounter.apValueTest = Wire.Add<TMPro.TextMeshProUGUI>("APValue", prediction.apCanvas.transform).gameObject.AddComponent<APValueText>();
+            prefab.AddComponent<TileEffects>().tileSelect = Wire.Add<SpriteRenderer>("TileSelect", prefab.transform); // an ability's pick marker
             prefab.AddComponent<PathNode>();
             prefab.AddComponent<BoxCollider>();
             return prefab;
@@ -109,6 +112,7 @@ namespace Example
             go.AddComponent<EntityAudio>();
             go.AddComponent<EntityAnimationConfig>().Set("modelPrefab", Model(_name)).Set("animatorController", Controller());
             go.AddComponent<BoxCollider>();
+            go.AddComponent<TransformSave>(); // the unit's place and facing, saved and put back on load
             return entity;
         }
     }

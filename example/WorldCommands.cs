@@ -11,12 +11,12 @@ namespace Example
     /// </summary>
     public static class WorldCommands
     {
-        /// <summary>Left-clicks the object named _name (a unit, usually).</summary>
-        public static bool Select(string _name)
+        /// <summary>Clicks the object named _name (a unit, usually) with mouse button _button (0 select, 1 command).</summary>
+        public static bool Select(string _name, int _button = 0)
         {
             GameObject target = GameObject.Find(_name);
             if (target == null) { Console.WriteLine("Nothing named " + _name); return false; }
-            ClickAt(target.transform.position + Vector3.up * 0.5f, 0);
+            ClickAt(target.transform.position + Vector3.up * 0.5f, _button);
             return true;
         }
 

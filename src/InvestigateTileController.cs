@@ -161,7 +161,7 @@ public class InvestigateTileController : GameBehaviour
         // the investigate tile (yellow).
         if (user.IsAlive && !user.IsExiled && user.Vision.EnemiesInVision.Count == 0)
         {
-            SpriteRenderer sr = uiTransform.gameObject.GetComponentInChildren<SpriteRenderer>();
+            SpriteRenderer sr = uiTransform.gameObject.GetComponentInChildren<SpriteRenderer>(true);
 
             // Check last seen enemy tile
             if (user.Unit.LastAlienTile && user.Unit.showLastEnemyTile)

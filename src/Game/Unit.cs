@@ -800,7 +800,7 @@ namespace Game
 
             // Tells every unit that saw this one that it has left their vision. Because the unit
             // is now dead, they drop its last-known tile instead of keeping it as a live enemy.
-            CanBeSeenBy.ForEach(x =>
+            CanBeSeenBy.ToList().ForEach(x =>
             {
                 if (x != null && x.Unit != null)
                 {

@@ -43,7 +43,8 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool isStatic { get; set; }
-        public Scene scene { get { return transform.root.gameObject.sceneValue; } }
+        /// <summary>The scene of the root object; a prefab asset belongs to no scene (an invalid Scene), as in Unity.</summary>
+        public Scene scene { get { GameObject root = transform.root.gameObject; return root.isPrefab ? default(Scene) : root.sceneValue; } }
         public bool activeSelf { get { return activeSelfValue; } }
 
         public bool activeInHierarchy
@@ -151,9 +152,10 @@ namespace UnityEngine
             foreach (Component c in components) if (type.IsInstanceOfType(c) && IsAlive(c)) return c;
             return null;
         }
+        /// <summary>By the script's class name, plain or with its namespace (as a save names it).</summary>
         public Component GetComponent(string type)
         {
-            foreach (Component c in components) if (c.GetType().Name == type && IsAlive(c)) return c;
+            foreach (Component c in components) if ((c.GetType().Name == type || c.GetType().FullName == type) && IsAlive(c)) return c;
             return null;
         }
         public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }

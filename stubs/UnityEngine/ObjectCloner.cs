@@ -85,14 +85,21 @@ namespace UnityEngine
                     if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
                     else if (ft.IsClass && !ft.IsAbstract && ft != typeof(string) && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
-                        && ft.IsDefined(typeof(SerializableAttribute), false) && !ft.IsGenericTypeDefinition && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                        && ft.IsDefined(typeof(SerializableAttribute), false) && !ft.IsGenericTypeDefinition)
                     {
-                        value = Activator.CreateInstance(ft, true);
+                        value = NewSerialized(ft);
                         FillSerializedDefaults(value, depth + 1);
                     }
                     if (value != null) f.SetValue(target, value);
                 }
             }
+        }
+
+        /// <summary>A new object of a [Serializable] class; without a parameterless constructor the serializer makes it without running one.</summary>
+        static object NewSerialized(Type _type)
+        {
+            return _type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(_type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(_type);
         }
 
         internal static bool IsSerialized(FieldInfo f)
@@ -126,7 +133,7 @@ namespace UnityEngine
                 return list;
             }
             if (!type.IsDefined(typeof(SerializableAttribute), false) || typeof(Delegate).IsAssignableFrom(type)) return value;
-            object clone = type.IsValueType ? value : Activator.CreateInstance(type, true);
+            object clone = type.IsValueType ? value : NewSerialized(type);
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (IsSerialized(f) || (type.IsValueType && !f.IsStatic)) f.SetValue(clone, Copy(f.GetValue(value), map, depth + 1));

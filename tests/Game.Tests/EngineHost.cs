@@ -15,6 +15,9 @@ namespace Game.Tests
             EngineLoop.Reset();
             Debug.printToConsole = false;
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            // The game reads its save folder from the data folder once (as a program starts); each test has its own.
+            Solnelix.Saving.SaveManager.folderPath = Application.persistentDataPath + "/Slots";
+            Solnelix.Saving.SaveManager.slotPath = Solnelix.Saving.SaveManager.folderPath + "/";
         }
 
         public void Dispose()

@@ -21,7 +21,7 @@ namespace Game.Tests
 
             Input.Tap(KeyCode.Return);
             bool humanTurnSeen = false;
-            for (int i = 0; i < 120 && TurnManager.Instance.TurnCount < 3; i++)
+            for (int i = 0; i < 1200 && TurnManager.Instance.TurnCount < 3; i++) // the guard's AI turn plays out
             {
                 EngineLoop.Step(1f / 30f);
                 humanTurnSeen |= TurnManager.Instance.CurrentTurn == TurnManager.TurnType.Human;

@@ -238,7 +238,7 @@ namespace Solnelix.Saving
 			}
 			// A string naming a type is returned as that Type only for Type members or for
 			// subclasses of the member type.
-			Type t = Type.GetType(_data);
+			Type t = null; try { t = Type.GetType(_data); } catch (System.IO.FileLoadException) { }
 			if (t != null && (t.IsSubclassOf(_type) || _type == typeof(Type)))
 				return t;
 			const char openParen = '(';

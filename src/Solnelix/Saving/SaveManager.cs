@@ -123,14 +123,14 @@ public static class SaveManager
 		string path = GetSlotPath(_slotFileName);
 		
 		// Reads only the head of the file, up to 500 characters, so listing slots avoids parsing
-		// whole saves. This relies on SLOTINFO being written first with missionIndex inside it.
+		// whole saves. This relies on SLOTINFO being written first, before LEVELDATA.
 		using (var streamReader = new StreamReader(path))
 		{
 			string output = string.Empty;
 			while(!streamReader.EndOfStream && output.Length < 500)
 			{
 				output += (char)streamReader.Read();
-				if (output.Contains("missionIndex"))
+				if (output.Contains("LEVELDATA"))
 				{
 					// The last character read is swapped for "}" to close the cut-off JSON. This
 					// depends on the pretty-printed layout.

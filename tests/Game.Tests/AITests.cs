@@ -1,0 +1,32 @@
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The Human side's turn: the guard acts through its AI (GuardEntityAI, its patrol and its sighting reaction).</summary>
+    public class AITests : EngineHost
+    {
+        [Fact]
+        public void OnTheHumanTurnTheGuardPatrolsSeesTheLifeformChasesItAndAttacks()
+        {
+            Scenes.RegisterAll();
+            Scenes.StartLevel(Scenes.TestLevel);
+            EngineLoop.Run(60, 1f / 30f);
+            Entity guard = GameObject.Find("Guard").GetComponent<Entity>();
+            Entity lifeform = GameObject.Find("Lifeform").GetComponent<Entity>();
+            Assert.Equal(Unit.AlertState.Calm, guard.Unit.alertState);
+
+            Assert.True(Commands.Run(new[] { "end" }));
+
+            // Its patrol turned it towards the lifeform, which it saw: alert, it chased it to the
+            // next tile and hit it once (its one attack action, 1 damage).
+            Assert.Equal(TurnManager.TurnType.Alien, TurnManager.Instance.CurrentTurn);
+            Assert.Equal(3, TurnManager.Instance.TurnCount);
+            Assert.Equal(Unit.AlertState.Alert, guard.Unit.alertState);
+            Assert.Equal(new Vector3(1f, 0f, 1f), guard.CurrentTile.transform.position);
+            Assert.Equal(2, lifeform.Health.Current.Value);
+            Assert.Equal(0, guard.AttackActions.Current.Value);
+        }
+    }
+}
