@@ -27,6 +27,17 @@ namespace Example
                     Console.WriteLine("toggle NAME    click the toggle of option NAME");
                     Console.WriteLine("type TEXT      type TEXT into the input field that has the typing (e.g. a save's name)");
                     Console.WriteLine("slot N|NAME    click row N (1 = newest) or the save named NAME in the open save/load list");
+                    Console.WriteLine("hold KEY [N]   hold a key down for N frames (default 30), e.g. W/A/S/D or the arrows pan the camera; prints the camera");
+                    Console.WriteLine("zoom in|out [N]  turn the mouse wheel N notches (the zoom binding); prints the camera");
+                    Console.WriteLine("camera         print the camera: position, rotation, the point it looks at, its turn and zoom (Q/E turn it, Tab switches units)");
+                    Console.WriteLine("achievements   list the achievements and stats (the game's copy, and Steam's when signed in with --steam)");
+                    Console.WriteLine("upgrades       list the biomass and the selected unit's upgrade tree (cell X Y, upgrade, cost, state)");
+                    Console.WriteLine("upgrade X Y    click the upgrade tree button at cell X,Y (buys it if the biomass allows)");
+                    Console.WriteLine("mutagens       list the mutagen left and the mutagen slots (button name, cost, state)");
+                    Console.WriteLine("skip           tap the cutscene skip key (Space; the cutscene fast-forwards to its end)");
+                    Console.WriteLine("hide NAME      right-click the hiding spot NAME (walk there and hide; from a vent, crawl to vent NAME); move X Z leaves it");
+                    Console.WriteLine("spots          list the hiding spots (where they are entered, who is inside, where a vent leads) and doors");
+                    Console.WriteLine("open NAME      right-click the door NAME (the selected unit, beside it, opens it)");
                     Console.WriteLine("quit           quit (through the game's Quit button)");
                     return true;
                 case "wait":
@@ -74,6 +85,34 @@ namespace Example
                     return _words.Length > 2 && OptionsCommands.Slide(_words[1], _words[2]);
                 case "toggle":
                     return _words.Length > 1 && OptionsCommands.Toggle(_words[1]);
+                case "hold":
+                    return _words.Length > 1 && CameraCommands.Hold(_words[1], _words.Length > 2 ? _words[2] : null);
+                case "zoom":
+                    return _words.Length > 1 && CameraCommands.Zoom(_words[1].ToLowerInvariant(), _words.Length > 2 ? _words[2] : null);
+                case "achievements":
+                    AchievementCommands.List();
+                    return true;
+                case "camera":
+                    CameraCommands.Print();
+                    return true;
+                case "upgrades":
+                    GrowthCommands.List();
+                    return true;
+                case "upgrade":
+                    return _words.Length > 2 && GrowthCommands.Click(_words[1], _words[2]);
+                case "mutagens":
+                    GrowthCommands.Mutagens();
+                    return true;
+                case "skip":
+                    Input.Tap(StoryScene.Key());
+                    return true;
+                case "hide":
+                    return _words.Length > 1 && StealthCommands.Hide(_words[1]);
+                case "spots":
+                    StealthCommands.List();
+                    return true;
+                case "open":
+                    return _words.Length > 1 && StealthCommands.Open(_words[1]);
                 case "quit":
                     MenuCommands.Quit();
                     return true;

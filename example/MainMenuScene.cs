@@ -45,6 +45,8 @@ namespace Example
         {
             Campaign();
             Transitions();
+            AchievementScene.Singletons();
+            MutagenScene.Manager();
         }
 
         /// <summary>
@@ -151,6 +153,7 @@ namespace Example
                 .Set("backButton", PanelBack("StatsBack", stats.transform, list));
 
             list.Set("displayMissionDetails", details).Set("displayMissionLocked", lockedPanel).Set("displayMissionStats", stats);
+            MutagenScene.MainMenu(details);
             details.gameObject.SetActive(false);
             lockedPanel.gameObject.SetActive(false);
             stats.gameObject.SetActive(false);

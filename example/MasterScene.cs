@@ -11,6 +11,8 @@ namespace Example
         {
             // The main menu makes the campaign; a level started directly makes it here.
             MainMenuScene.Campaign();
+            AchievementScene.Singletons();
+            MutagenScene.Manager();
         }
 
         public static void Build()
@@ -51,7 +53,9 @@ namespace Example
             CameraRig();
             Hud();
             UnitKit.Managers(t);
+            GrowthScene.Master(t);
             MissionScene.Master(t);
+            StoryScene.Master(t); // cutscene camera and overlay, PA panel, dialogue file
             SaveLoadScene.InstanceCache("MI_"); // last: bakes the hashes of the objects above
         }
 
@@ -157,9 +161,11 @@ namespace Example
             look.offset = new Vector3(0f, 10f, -6f);
             look.zoomBounds = new Vector2(6f, 12f);
             look.rotationOffset = new Vector2(60f, 0f);
+            CameraScene.PlayerInput(go, look);
             go.AddComponent<CycleUnitsCam>().lookAtPointCam = look;
             go.AddComponent<FocusPointCam>();
             go.AddComponent<TrackingCam>().lookAtPointCam = look;
+            CameraScene.Controllers(go);
         }
 
         static GameObject UpgradeButtonPrefab()

@@ -20,8 +20,8 @@ namespace Example
         /// <summary>The label the exit trigger looks for, carried by the player's lifeform.</summary>
         public const string PlayerLabel = "lifeform";
         /// <summary>
-        /// The scene of the mission that winning the test mission unlocks. Not registered: the
-        /// game deploys to missions after the first through its "MutagenMenu" scene, not built here.
+        /// The scene of the mission that winning the test mission unlocks (a second copy of the test
+        /// level); the game deploys to it through its "MutagenMenu" scene (MutagenScene).
         /// </summary>
         public const string NextLevel = "Level_Test2";
 

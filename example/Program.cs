@@ -13,16 +13,22 @@ namespace Example
 
         public static int Main(string[] _args)
         {
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-example");
+            // The player's data (options, saves, campaign progress) lives in one folder, which
+            // "--data DIR" chooses; it outlives the run, as a player's does.
+            int data = Array.IndexOf(_args, "--data");
+            Application.persistentDataPath = data >= 0 && data + 1 < _args.Length ? _args[data + 1] : Path.Combine(Path.GetTempPath(), "game-example");
             Scenes.RegisterAll();
             SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[scene] loaded " + scene.name + " (" + mode + ")");
             EngineLoop.FrameEnded += Report.Frame;
             EngineLoop.FrameEnded += MenuCommands.PrintChangedTexts;
             EngineLoop.FrameEnded += MissionScene.Report;
             EngineLoop.FrameEnded += OptionsCommands.Report;
+            EngineLoop.FrameEnded += StoryScene.Report;
+            EngineLoop.FrameEnded += CameraCommands.Report;
+            EngineLoop.FrameEnded += AchievementCommands.Report;
             // The game starts at its first scene; "--level [NAME]" starts a level directly instead.
             int level = Array.IndexOf(_args, "--level");
-            if (level >= 0) Scenes.StartLevel(level + 1 < _args.Length ? _args[level + 1] : Scenes.TestLevel);
+            if (level >= 0) Scenes.StartLevel(level + 1 < _args.Length && !_args[level + 1].StartsWith("--") ? _args[level + 1] : Scenes.TestLevel);
             else SceneManager.LoadScene(Scenes.First);
             EngineLoop.Step(FrameTime);
 

@@ -38,6 +38,7 @@ namespace Example
                 Tile tile = entity.CurrentTile;
                 string state = (tile != null ? "on tile " + tile.gridObject.x + "," + tile.gridObject.z : "off the grid")
                     + ", health " + entity.Health.Current.Value + ", AP " + entity.AP.Current.Value + (entity.IsAlive ? "" : ", dead")
+                    + (entity.HidingSpot != null ? ", hidden in " + entity.HidingSpot.name : "")
                     + (entity.Unit != null && entity.Faction != Faction.Alien ? ", " + entity.Unit.alertState : ""); // the AI's alert state
                 if (lastUnitState.TryGetValue(entity, out string last) && last == state) continue;
                 lastUnitState[entity] = state;

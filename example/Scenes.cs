@@ -26,6 +26,9 @@ namespace Example
             SceneManager.Register(Loading, BuildLoading);
             SceneManager.Register(Master, MasterScene.Build);
             SceneManager.Register(TestLevel, TestLevelScene.Build);
+            SceneManager.Register(MutagenScene.Name, MutagenScene.Build);
+            SceneManager.Register(MissionScene.NextLevel, TestLevelScene.Build); // the campaign's second mission: a second copy of the test level
+            SceneManager.Register(StoryScene.Level, StoryScene.BuildLevel); // the test level with its opening cutscene, PA message and tutorial
             GameResources.RegisterAll();
         }
 

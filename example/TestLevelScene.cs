@@ -32,6 +32,9 @@ namespace Example
             UnitKit.Alien(Lifeform("Lifeform", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 0f), 90f, grid.transform));
             UnitKit.Guard(Lifeform("Guard", Faction.Human, TurnManager.TurnType.Human, new Vector3(Width - 1, 0f, Depth - 1), 180f, grid.transform), grid.transform);
             MissionScene.Level(grid.transform);
+            GrowthScene.Level();
+            AchievementScene.Level(grid.transform); // the first kill's achievement
+            StealthScene.Build(grid.transform); // a locker and two vents in the walls, a door between 1,1 and 1,2
             SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }
 
@@ -97,7 +100,7 @@ namespace Example
             GameObject go = Scenes.Make(_name, _parent);
             go.transform.position = _position;
             go.transform.rotation = Quaternion.Euler(0f, _facing, 0f);
-            Scenes.Make("GridObject", go.transform, typeof(GridObject));
+            go.AddComponent<GridObject>(); // on the unit itself, as the game reads it (a hidden unit leaving its spot is put on the tile through it)
             var entity = go.AddComponent<Entity>();
             entity.Set("faction", _faction).Set("turn", _turn);
             Stat(entity.Health, 3);

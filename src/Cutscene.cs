@@ -206,6 +206,13 @@ public class Cutscene : MonoBehaviour
 
 		RefreshEntityDisplay();
 
+		// The HUD's controls are hidden for the scene unless it keeps them; the overlays show them
+		// again when the manager reports its end.
+		if (!displayHUD && HandleScreenOverlays.Instance != null)
+		{
+			HandleScreenOverlays.Instance.DisplayButtons(false);
+		}
+
 		CutsceneManager.Instance.onCutsceneStart.Invoke();
 	}
 
