@@ -30,7 +30,7 @@ namespace Example
                     Console.WriteLine("hold KEY [N]   hold a key down for N frames (default 30), e.g. W/A/S/D or the arrows pan the camera; prints the camera");
                     Console.WriteLine("zoom in|out [N]  turn the mouse wheel N notches (the zoom binding); prints the camera");
                     Console.WriteLine("camera         print the camera: position, rotation, the point it looks at, its turn and zoom (Q/E turn it, Tab switches units)");
-                    Console.WriteLine("achievements   list the achievements and stats (the game's copy, and Steam's when signed in with --steam)");
+                    Console.WriteLine("achievements   list the achievements and stats (the game's copy, and Steam's when signed in)");
                     Console.WriteLine("upgrades       list the biomass and the selected unit's upgrade tree (cell X Y, upgrade, cost, state)");
                     Console.WriteLine("upgrade X Y    click the upgrade tree button at cell X,Y (buys it if the biomass allows)");
                     Console.WriteLine("mutagens       list the mutagen left and the mutagen slots (button name, cost, state)");
