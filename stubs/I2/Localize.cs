@@ -26,12 +26,6 @@ namespace I2.Loc
             LocalizationManager.OnLocalizeEvent -= OnLocalize;
         }
 
-        public void SetTerm(string _term)
-        {
-            Term = _term;
-            OnLocalize();
-        }
-
         /// <summary>Looks the term up and shows it; a term the terms file lacks leaves the text as it is.</summary>
         public void OnLocalize()
         {

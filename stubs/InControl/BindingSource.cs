@@ -10,7 +10,6 @@ namespace InControl
     public abstract class BindingSource : InputControlSource, IEquatable<BindingSource>
     {
         public abstract string Name { get; }
-        public abstract BindingSourceType BindingSourceType { get; }
 
         /// <summary>The value now (0 to 1), or (_previousFrame) on the frame before where Input can tell.</summary>
         internal abstract float Read(bool _previousFrame);
@@ -62,7 +61,6 @@ namespace InControl
         }
 
         public override string Name { get { return string.Join(" + ", keys.Select(k => k.ToString())); } }
-        public override BindingSourceType BindingSourceType { get { return BindingSourceType.KeyBindingSource; } }
         internal override string Saved { get { return "Key:" + string.Join("+", keys.OrderBy(k => k).Select(k => k.ToString())); } }
 
         internal override float Read(bool _previousFrame)
@@ -87,7 +85,6 @@ namespace InControl
         }
 
         public override string Name { get { return control.ToString(); } }
-        public override BindingSourceType BindingSourceType { get { return BindingSourceType.MouseBindingSource; } }
         internal override string Saved { get { return "Mouse:" + control; } }
 
         /// <summary>Buttons are 0 or 1; a scroll direction is the wheel's movement this frame that way, up to 1 (Input keeps no earlier movement, so 0 for the frame before).</summary>

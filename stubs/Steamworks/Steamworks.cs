@@ -22,14 +22,12 @@ namespace Steamworks
     /// <summary>The answer to SteamUserStats.RequestCurrentStats.</summary>
     public struct UserStatsReceived_t
     {
-        public ulong m_nGameID;
         public EResult m_eResult;
     }
 
     /// <summary>The answer to SteamUserStats.StoreStats.</summary>
     public struct UserStatsStored_t
     {
-        public ulong m_nGameID;
         public EResult m_eResult;
     }
 
@@ -93,7 +91,6 @@ namespace Steamworks
     {
         private static readonly Dictionary<string, bool> achievements = new Dictionary<string, bool>();
         private static readonly Dictionary<string, int> intStats = new Dictionary<string, int>();
-        private static readonly Dictionary<string, float> floatStats = new Dictionary<string, float>();
 
         /// <summary>Asks for the user's stats; a UserStatsReceived_t follows at the end of the frame. False when Steam is not up.</summary>
         public static bool RequestCurrentStats()
@@ -139,23 +136,10 @@ namespace Steamworks
             return SteamManager.Initialized && intStats.TryGetValue(pchName, out pData);
         }
 
-        public static bool GetStat(string pchName, out float pData)
-        {
-            pData = 0f;
-            return SteamManager.Initialized && floatStats.TryGetValue(pchName, out pData);
-        }
-
         public static bool SetStat(string pchName, int nData)
         {
             if (!SteamManager.Initialized) return false;
             intStats[pchName] = nData;
-            return true;
-        }
-
-        public static bool SetStat(string pchName, float fData)
-        {
-            if (!SteamManager.Initialized) return false;
-            floatStats[pchName] = fData;
             return true;
         }
     }

@@ -23,18 +23,15 @@ namespace UnityEngine
         public bool defaultBool { get; set; }
     }
 
-    /// <summary>What an Animator layer is playing: the state's hashes, its time and length.</summary>
+    /// <summary>What an Animator layer is playing: the state's hashes and its time.</summary>
     public struct AnimatorStateInfo
     {
         internal int m_FullPath;
         internal int m_Name;
         internal float m_NormalizedTime;
-        internal float m_Length;
 
         public int fullPathHash { get { return m_FullPath; } }
-        public int shortNameHash { get { return m_Name; } }
         public float normalizedTime { get { return m_NormalizedTime; } }
-        public float length { get { return m_Length; } }
 
         /// <summary>True for the state's name or its full path ("Layer.State").</summary>
         public bool IsName(string name)
@@ -46,7 +43,7 @@ namespace UnityEngine
 
     /// <summary>
     /// The controller an Animator runs: its layers, parameters and states. Unity builds it in the editor; here the host
-    /// builds it with AddLayer, AddParameter and AddState.
+    /// builds it with AddParameter and AddState.
     /// </summary>
     public class RuntimeAnimatorController : Object
     {
@@ -62,13 +59,6 @@ namespace UnityEngine
 
             internal float length { get { return motion != null && motion.length > 0f ? motion.length : 1f; } }
             internal bool loop { get { return motion != null && motion.isLooping; } }
-
-            public T AddStateMachineBehaviour<T>() where T : StateMachineBehaviour
-            {
-                T behaviour = ScriptableObject.CreateInstance<T>();
-                behaviours.Add(behaviour);
-                return behaviour;
-            }
         }
 
         internal sealed class Layer
@@ -80,13 +70,6 @@ namespace UnityEngine
 
         internal readonly List<Layer> layers = new List<Layer> { new Layer { name = "Base Layer", defaultWeight = 1f } };
         internal readonly List<AnimatorControllerParameter> parameterList = new List<AnimatorControllerParameter>();
-
-        /// <summary>Adds a layer after the base layer and returns its index.</summary>
-        public int AddLayer(string name, float defaultWeight = 0f)
-        {
-            layers.Add(new Layer { name = name, defaultWeight = defaultWeight });
-            return layers.Count - 1;
-        }
 
         public AnimatorControllerParameter AddParameter(string name, AnimatorControllerParameterType type)
         {
@@ -342,7 +325,6 @@ namespace UnityEngine
             {
                 m_FullPath = run.fullHash,
                 m_Name = run.shortHash,
-                m_Length = length,
                 m_NormalizedTime = (float)(run.time / length)
             };
         }
@@ -454,7 +436,7 @@ namespace UnityEngine
                     run.entering = false;
                     if (run.entered != null || run.enteredHash != 0)
                     {
-                        var exitInfo = new AnimatorStateInfo { m_Name = run.enteredHash, m_FullPath = run.enteredHash, m_Length = run.entered != null ? run.entered.length : 1f };
+                        var exitInfo = new AnimatorStateInfo { m_Name = run.enteredHash, m_FullPath = run.enteredHash };
                         int l = layer;
                         CallBehaviours(run.entered, layer, exitInfo, (b, info) => b.OnStateExit(this, info, l));
                     }

@@ -4,7 +4,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16 }
     public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Portuguese = 28, Russian = 30, Spanish = 34, ChineseSimplified = 40, Unknown = 42 }
 
     public static class Application
@@ -22,13 +21,7 @@ namespace UnityEngine
 
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
-        public static bool isFocused { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static string version { get; set; } = "1.0";
-        public static string productName { get; set; } = "Game";
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         /// <summary>True once Quit was called; the host stops its loop then.</summary>
         public static bool hasQuit { get; private set; }
@@ -44,8 +37,6 @@ namespace UnityEngine
             quitting?.Invoke();
             foreach (MonoBehaviour mb in MonoBehaviour.live.ToArray()) mb.Call("OnApplicationQuit");
         }
-
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type) { logMessageReceived?.Invoke(condition, stackTrace, type); }
         internal static void ResetQuit() { hasQuit = false; }

@@ -167,7 +167,6 @@ namespace UnityEngine
         public bool HasProperty(string name) { return properties.ContainsKey(name); }
 
         public void SetFloat(string name, float value) { properties = properties.SetItem(name, value); }
-        public float GetFloat(string name) { return properties.TryGetValue(name, out object v) && v is float f ? f : 0f; }
         public void SetInt(string name, int value) { SetFloat(name, value); }
 
         public void SetColor(string name, Color value) { properties = properties.SetItem(name, value); }

@@ -16,15 +16,6 @@ namespace UnityEngine
         AudioClip() { }
 
         public float length { get { return sampleRate > 0 ? (float)sampleCount / sampleRate : 0f; } }
-
-        /// <summary>A silent clip of lengthSamples samples at frequency samples per second.</summary>
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            if (lengthSamples <= 0) throw new ArgumentException("Length of created clip must be larger than 0");
-            if (channels <= 0) throw new ArgumentException("Number of channels in created clip must be greater than 0");
-            if (frequency <= 0) throw new ArgumentException("Frequency in created clip must be greater than 0");
-            return new AudioClip { name = name, sampleCount = lengthSamples, sampleRate = frequency };
-        }
     }
 
     /// <summary>

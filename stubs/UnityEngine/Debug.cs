@@ -11,30 +11,18 @@ namespace UnityEngine
         /// <summary>When false, messages still reach Application.logMessageReceived but are not printed.</summary>
         public static bool printToConsole = true;
 
-        public static bool isDebugBuild { get { return true; } }
-
         public static void Log(object message) { Write(message, LogType.Log); }
         public static void Log(object message, Object context) { Write(message, LogType.Log); }
         public static void LogWarning(object message) { Write(message, LogType.Warning); }
         public static void LogWarning(object message, Object context) { Write(message, LogType.Warning); }
         public static void LogError(object message) { Write(message, LogType.Error); }
         public static void LogError(object message, Object context) { Write(message, LogType.Error); }
-        public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Log); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Warning); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Error); }
         public static void LogException(Exception exception) { Write(exception, LogType.Exception); }
-        public static void LogException(Exception exception, Object context) { Write(exception, LogType.Exception); }
-
-        public static void Assert(bool condition) { if (!condition) Write("Assertion failed", LogType.Assert); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(message, LogType.Assert); }
 
         public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void Break() { }
 
         static void Write(object message, LogType type)
         {

@@ -15,7 +15,6 @@ namespace UnityEngine
             public MonoBehaviour target;
             public string method;
             public float due;
-            public float repeat;
         }
 
         static readonly List<Invocation> invocations = new List<Invocation>();
@@ -128,19 +127,14 @@ namespace UnityEngine
         }
 
         #region Invoke
-        internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour target, string method, float time)
         {
-            invocations.Add(new Invocation { target = target, method = method, due = Time.time + Math.Max(0f, time), repeat = repeat });
+            invocations.Add(new Invocation { target = target, method = method, due = Time.time + Math.Max(0f, time) });
         }
 
         internal static void CancelInvokes(MonoBehaviour target, string method)
         {
             invocations.RemoveAll(i => i.target == target && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invocations.Any(i => ReferenceEquals(i.target, target) && (method == null || i.method == method));
         }
 
         static void RunInvokes()
@@ -149,8 +143,7 @@ namespace UnityEngine
             {
                 if (!Object.IsAlive(inv.target)) { invocations.Remove(inv); continue; }
                 if (inv.due > Time.time || !invocations.Contains(inv)) continue;
-                if (inv.repeat > 0f) inv.due += inv.repeat;
-                else invocations.Remove(inv);
+                invocations.Remove(inv);
                 var method = MonoBehaviour.FindMethod(inv.target.GetType(), inv.method);
                 if (method == null) { Debug.LogError("Trying to Invoke method: " + inv.target.GetType().Name + "." + inv.method + " couldn't be called."); continue; }
                 try { method.Invoke(inv.target, null); }

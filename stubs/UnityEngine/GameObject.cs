@@ -42,7 +42,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         /// <summary>The scene of the root object; a prefab asset belongs to no scene (an invalid Scene), as in Unity.</summary>
         public Scene scene { get { GameObject root = transform.root.gameObject; return root.isPrefab ? default(Scene) : root.sceneValue; } }
         public bool activeSelf { get { return activeSelfValue; } }
@@ -158,7 +157,6 @@ namespace UnityEngine
             foreach (Component c in components) if ((c.GetType().Name == type || c.GetType().FullName == type) && IsAlive(c)) return c;
             return null;
         }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 
         public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
         public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
@@ -197,8 +195,6 @@ namespace UnityEngine
         #endregion
 
         #region Messages
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -207,8 +203,6 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
         public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
@@ -217,14 +211,6 @@ namespace UnityEngine
             foreach (GameObject go in ActiveTree().ToArray()) received |= go.Deliver(methodName, parameter);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            for (Transform t = transform; t != null; t = t.parent) received |= t.gameObject.Deliver(methodName, null);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
         }
 
         bool Deliver(string methodName, object value)
@@ -267,8 +253,6 @@ namespace UnityEngine
             return all.FirstOrDefault(g => IsAlive(g) && g.activeInHierarchy && g.name == name);
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return all.Where(g => IsAlive(g) && g.activeInHierarchy && g.tag == tag).ToArray();

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Input (plain engine stand-in): keys, mouse buttons, axes and the mouse
 // position are fed by the host (Press/Release/SetMousePosition/SetAxis) and read by the game.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -28,9 +27,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
         public static Vector2 mouseScrollDelta { get; private set; }
-        public static bool anyKey { get { return held.Count > 0; } }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
-        public static string inputString { get; private set; } = "";
 
         #region Host side
         /// <summary>Presses _key at the start of the next frame; it stays held until Release.</summary>
@@ -71,22 +67,11 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-        public static bool GetKey(string name) { return GetKey(Parse(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(Parse(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(Parse(name)); }
 
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { return Math.Sign(GetAxis(axisName)); }
-        public static bool GetButton(string buttonName) { return GetAxis(buttonName) != 0f; }
-        public static bool GetButtonDown(string buttonName) { return GetAxis(buttonName) != 0f; }
-
-        static KeyCode Parse(string name)
-        {
-            return Enum.TryParse(name.Replace(" ", ""), true, out KeyCode k) ? k : KeyCode.None;
-        }
     }
 }

@@ -17,8 +17,6 @@ namespace UnityEngine
         internal bool started;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; } = true;
-
         public static void print(object message) { Debug.Log(message); }
 
         #region Life cycle
@@ -55,8 +53,6 @@ namespace UnityEngine
             }
         }
 
-        internal bool Has(string message) { return FindMethod(GetType(), message) != null; }
-
         internal override void OnAwake()
         {
             live.Add(this);
@@ -91,18 +87,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo method = FindMethod(GetType(), methodName);
-            if (method == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var routine = (IEnumerator)method.Invoke(this, method.GetParameters().Length == 0 ? null : new[] { value });
-            Coroutine c = StartCoroutine(routine);
-            c.methodName = methodName;
-            return c;
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             if (routine == null) return;
@@ -115,11 +99,6 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.Where(c => c.Runs(routine)).ToArray()) StopCoroutine(c);
         }
 
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in coroutines.Where(c => c.methodName == methodName).ToArray()) StopCoroutine(c);
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines.ToArray()) c.finished = true;
@@ -128,12 +107,9 @@ namespace UnityEngine
         #endregion
 
         #region Invoke
-        public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.AddInvoke(this, methodName, time, repeatRate); }
+        public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time); }
         public void CancelInvoke() { EngineLoop.CancelInvokes(this, null); }
         public void CancelInvoke(string methodName) { EngineLoop.CancelInvokes(this, methodName); }
-        public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
         #endregion
     }
 }

@@ -6,37 +6,14 @@ namespace UnityEngine
     public enum ParticleSystemRenderMode { Billboard = 0, Stretch = 1, HorizontalBillboard = 2, VerticalBillboard = 3, Mesh = 4, None = 5 }
 
     /// <summary>
-    /// A particle system without particles: after Play it emits for main.duration seconds of scaled time (for ever
-    /// when main.loop is set) and counts as playing until the last particle's lifetime (main.startLifetime) has
-    /// passed after that, or after Stop; Clear removes the particles alive. Plays when its object becomes active if
-    /// main.playOnAwake is set, and stops and clears when it is deactivated. Play, Stop and Clear reach the child
-    /// systems too. Emission being off only means no new particles would show; the system still plays.
+    /// A particle system without particles: after Play it emits for its duration in seconds of scaled time (for
+    /// ever when it loops) and counts as playing until the last particle's lifetime has passed after that, or after
+    /// Stop; Clear removes the particles alive. Plays when its object becomes active if playOnAwake is set, and
+    /// stops and clears when it is deactivated. Play, Stop and Clear reach the child systems too. Emission being
+    /// off only means no new particles would show; the system still plays.
     /// </summary>
     public sealed class ParticleSystem : Component
     {
-        /// <summary>A constant value where Unity also allows curves.</summary>
-        [Serializable]
-        public struct MinMaxCurve
-        {
-            public float constant;
-
-            public MinMaxCurve(float constant) { this.constant = constant; }
-
-            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
-        }
-
-        /// <summary>The main settings; a copy writes through to its system.</summary>
-        public struct MainModule
-        {
-            readonly ParticleSystem system;
-            internal MainModule(ParticleSystem system) { this.system = system; }
-
-            public float duration { get { return system.durationValue; } set { system.durationValue = Math.Max(0.05f, value); } }
-            public bool loop { get { return system.loopValue; } set { system.loopValue = value; } }
-            public bool playOnAwake { get { return system.playOnAwakeValue; } set { system.playOnAwakeValue = value; } }
-            public MinMaxCurve startLifetime { get { return system.lifetimeValue; } set { system.lifetimeValue = Math.Max(0f, value.constant); } }
-        }
-
         /// <summary>The emission settings; a copy writes through to its system.</summary>
         public struct EmissionModule
         {
@@ -58,7 +35,6 @@ namespace UnityEngine
         bool activated;
         int owner;
 
-        public MainModule main { get { return new MainModule(this); } }
         public EmissionModule emission { get { return new EmissionModule(this); } }
 
         /// <summary>A copy made by Instantiate starts stopped; it plays on activation if playOnAwake is set.</summary>
@@ -71,7 +47,7 @@ namespace UnityEngine
             clearedAt = float.NegativeInfinity;
         }
 
-        /// <summary>When emission ends: at Stop, or main.duration after Play unless looping.</summary>
+        /// <summary>When emission ends: at Stop, or the duration after Play unless looping.</summary>
         float EmitEnd { get { return Math.Min(stoppedAt, loopValue ? float.PositiveInfinity : startTime + durationValue); } }
 
         bool Alive()

@@ -117,7 +117,6 @@ namespace UnityEngine
         }
 
         public Collider collider { get { return hitCollider; } }
-        public Transform transform { get { return hitCollider != null ? hitCollider.transform : null; } }
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.PlayerPrefs (plain engine stand-in): int/float/string values kept in
+// Stand-in for UnityEngine.PlayerPrefs (plain engine stand-in): int/string values kept in
 // memory and in "playerprefs.txt" under Application.persistentDataPath, one escaped line per key.
 using System;
 using System.Collections.Generic;
@@ -18,13 +18,10 @@ namespace UnityEngine
 
         #region Set / Get
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? string.Empty); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
         public static string GetString(string key) { return GetString(key, string.Empty); }
         public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
 
@@ -43,16 +40,6 @@ namespace UnityEngine
             {
                 EnsureLoaded();
                 if (values.Remove(key)) Write();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (gate)
-            {
-                EnsureLoaded();
-                values.Clear();
-                Write();
             }
         }
 
@@ -111,9 +98,6 @@ namespace UnityEngine
                     case "int":
                         if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) values[key] = i;
                         break;
-                    case "float":
-                        if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) values[key] = f;
-                        break;
                     case "string":
                         values[key] = text;
                         break;
@@ -131,7 +115,6 @@ namespace UnityEngine
                 switch (pair.Value)
                 {
                     case int i: type = "int"; value = i.ToString(CultureInfo.InvariantCulture); break;
-                    case float f: type = "float"; value = f.ToString("R", CultureInfo.InvariantCulture); break;
                     default: type = "string"; value = (string)pair.Value; break;
                 }
                 text.Append(Escape(pair.Key)).Append('\t').Append(type).Append('\t').Append(Escape(value)).Append('\n');

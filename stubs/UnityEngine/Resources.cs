@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        /// <summary>One registered asset: given directly, or made by a factory on first load (and again once destroyed).</summary>
+        /// <summary>One registered asset, made by its factory on first load (and again once destroyed).</summary>
         sealed class Entry
         {
             internal string path;
@@ -25,13 +25,7 @@ namespace UnityEngine
         static readonly List<Entry> entries = new List<Entry>();
 
         #region Host side
-        /// <summary>Registers an asset under a Resources path ("Folder/Name", no extension).</summary>
-        public static void Register(string path, Object asset)
-        {
-            entries.Add(new Entry { path = Normalize(path), asset = asset });
-        }
-
-        /// <summary>Registers a factory that makes the asset when it is first loaded.</summary>
+        /// <summary>Registers a factory under a Resources path ("Folder/Name", no extension); it makes the asset when it is first loaded.</summary>
         public static void Register(string path, Func<Object> factory)
         {
             entries.Add(new Entry { path = Normalize(path), factory = factory });

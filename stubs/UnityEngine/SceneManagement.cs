@@ -17,11 +17,7 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { this.data = data; }
 
         public string name { get { return data?.name; } }
-        public string path { get { return data == null ? null : "Assets/Scenes/" + data.name + ".unity"; } }
-        public int buildIndex { get { return data == null ? -1 : SceneManager.BuildIndexOf(data.name); } }
         public bool isLoaded { get { return data != null && data.loaded; } }
-        public int handle { get { return data?.handle ?? 0; } }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
 
         public bool IsValid() { return data != null; }
 
@@ -56,7 +52,6 @@ namespace UnityEngine.SceneManagement
             public AsyncOperation operation;
         }
 
-        static readonly List<string> buildOrder = new List<string>();
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         static readonly List<SceneData> loaded = new List<SceneData>();
         static readonly List<PendingLoad> pending = new List<PendingLoad>();
@@ -69,16 +64,13 @@ namespace UnityEngine.SceneManagement
         public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
 
         #region Host registration
-        /// <summary>Registers a scene under _name; _build creates its objects when it loads. Order gives the build index.</summary>
+        /// <summary>Registers a scene under _name; _build creates its objects when it loads.</summary>
         public static void Register(string _name, Action _build)
         {
-            if (!builders.ContainsKey(_name)) buildOrder.Add(_name);
             builders[_name] = _build;
         }
 
         internal static bool IsBuilding { get { return building != null; } }
-
-        internal static int BuildIndexOf(string name) { return buildOrder.IndexOf(name); }
 
         /// <summary>The scene new GameObjects are put into: the one being built, else the active one.</summary>
         internal static Scene TargetScene
@@ -113,7 +105,6 @@ namespace UnityEngine.SceneManagement
         #endregion
 
         public static int sceneCount { get { return loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return buildOrder.Count; } }
 
         public static Scene GetActiveScene() { return new Scene(active); }
 
@@ -128,19 +119,14 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetSceneAt(int index) { return new Scene(loaded[index]); }
         public static Scene GetSceneByName(string name) { return new Scene(loaded.FirstOrDefault(s => s.name == name)); }
-        public static Scene GetSceneByBuildIndex(int index) { return GetSceneByName(index >= 0 && index < buildOrder.Count ? buildOrder[index] : null); }
 
         public static void MoveGameObjectToScene(GameObject go, Scene scene) { go.transform.root.gameObject.sceneValue = scene; }
 
         #region Loading
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(buildOrder[sceneBuildIndex], LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(buildOrder[sceneBuildIndex], mode); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Enqueue(sceneName, mode); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(buildOrder[sceneBuildIndex], LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(buildOrder[sceneBuildIndex], mode); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Enqueue(sceneName, mode); }
 
         static AsyncOperation Enqueue(string sceneName, LoadSceneMode mode)
@@ -203,7 +189,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex)); }
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
@@ -215,7 +200,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static bool UnloadScene(string sceneName) { return UnloadSceneAsync(sceneName).isDone; }
-        public static bool UnloadScene(Scene scene) { return UnloadSceneAsync(scene).isDone; }
         #endregion
     }
 }

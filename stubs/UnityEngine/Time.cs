@@ -12,7 +12,6 @@ namespace UnityEngine
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return time; } }
         public static int frameCount { get; private set; }
         public static int renderedFrameCount { get { return frameCount; } }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;

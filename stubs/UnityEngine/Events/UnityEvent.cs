@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events (plain engine stand-in): UnityEvent with 0 to 4 arguments,
+// Stand-in for UnityEngine.Events (plain engine stand-in): UnityEvent with 0 to 3 arguments,
 // listeners added in code (the editor's persistent listeners don't exist here).
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -18,7 +17,6 @@ namespace UnityEngine.Events
 
         protected void Add(Delegate call) { listeners.Add(call); }
         protected void Remove(Delegate call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         /// <summary>Calls the listeners in the order they were added; one added or removed during the call counts from the next.</summary>
         protected void Raise(Action<Delegate> call)
@@ -61,13 +59,5 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0, T1, T2> call) { Add(call); }
         public void RemoveListener(UnityAction<T0, T1, T2> call) { Remove(call); }
         public void Invoke(T0 arg0, T1 arg1, T2 arg2) { Raise(d => ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2)); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2, T3> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { Raise(d => ((UnityAction<T0, T1, T2, T3>)d)(arg0, arg1, arg2, arg3)); }
     }
 }

@@ -57,10 +57,6 @@ namespace UnityEngine
             Array.Sort(this.keys, (p, q) => p.time.CompareTo(q.time));
         }
 
-        public int length { get { return keys == null ? 0 : keys.Length; } }
-
-        public Keyframe this[int index] { get { return keys[index]; } }
-
         /// <summary>A straight line from (timeStart, valueStart) to (timeEnd, valueEnd).</summary>
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {

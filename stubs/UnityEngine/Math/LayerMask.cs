@@ -31,12 +31,6 @@ namespace UnityEngine
             layerNameTable[layer] = name ?? "";
         }
 
-        /// <summary>The layer's name, or "" when it has none or is out of range.</summary>
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < 32 ? layerNameTable[layer] : "";
-        }
-
         /// <summary>The layer with that name, or -1.</summary>
         public static int NameToLayer(string layerName)
         {

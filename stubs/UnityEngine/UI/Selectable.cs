@@ -28,7 +28,6 @@ namespace UnityEngine.UI
             if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>();
         }
 
-        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
         public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
         public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; } }
 
