@@ -38,6 +38,7 @@ namespace Example
             StartMenu(start.transform, campaign);
             OptionsScene.Build(start.transform, c, start);
             CampaignMenu(campaign.transform, start);
+            CheckpointScene.MainMenu(c); // the campaign's autosave after a mission is won
         }
 
         /// <summary>The objects the game keeps across scenes with its Singleton component: the campaign and the transitions.</summary>

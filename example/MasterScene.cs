@@ -55,6 +55,7 @@ namespace Example
             UnitKit.Managers(t);
             GrowthScene.Master(t);
             MissionScene.Master(t);
+            CheckpointScene.Master(); // the lose screen's Last Checkpoint button
             StoryScene.Master(t); // cutscene camera and overlay, PA panel, dialogue file
             SaveLoadScene.InstanceCache("MI_"); // last: bakes the hashes of the objects above
         }

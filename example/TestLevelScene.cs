@@ -35,6 +35,7 @@ namespace Example
             GrowthScene.Level();
             AchievementScene.Level(grid.transform); // the first kill's achievement
             StealthScene.Build(grid.transform); // a locker and two vents in the walls, a door between 1,1 and 1,2
+            CheckpointScene.Level(grid.transform); // the checkpoint trigger on tile 0,2 (an autosave)
             SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }
 
