@@ -25,10 +25,7 @@ namespace Example
                 return false;
             }
             if (!WorldCommands.Select(_name, 1)) return false;
-            // Steps while a unit acts (walks there, turns, gets in), at most thirty seconds.
-            for (int i = 0; i < 900 && TurnManager.Instance != null && TurnManager.IsSomeoneDoingSomething; i++)
-                EngineLoop.Step(FrameTime);
-            EngineLoop.Run(3, FrameTime);
+            UnitCommands.Settle();
             if (target.GetComponent<HidingSpot>().Occupier == null)
                 Console.WriteLine("Nobody got into " + _name + " (out of reach or AP, taken, or not the selected unit's turn)");
             return true;
@@ -50,11 +47,8 @@ namespace Example
                 return false;
             }
             Bounds box = leaf.bounds;
-            UnityEngine.EventSystems.EventSystem.current?.SetPointerOver(null);
-            Input.SetMousePosition(Camera.main.WorldToScreenPoint(box.center + Vector3.up * box.extents.y * 0.8f));
-            EngineLoop.Step(FrameTime);
-            Input.Tap(KeyCode.Mouse1);
-            for (int i = 0; i < 90 && (door.CurrentState == Door.DoorState.Opening || i < 3); i++)
+            WorldCommands.ClickAt(box.center + Vector3.up * box.extents.y * 0.8f, 1);
+            for (int i = 0; i < 90 && door.CurrentState == Door.DoorState.Opening; i++)
                 EngineLoop.Step(FrameTime);
             Console.WriteLine("[door] " + _name + " " + door.CurrentState);
             return true;

@@ -66,7 +66,8 @@ namespace Example
         }
 
         /// <summary>Steps frames until no unit acts or reacts any more (at most thirty seconds).</summary>
-        static void Settle()
+        /// <summary>Steps while a unit acts (walks, turns, attacks, hides), at most thirty seconds, then three frames more.</summary>
+        internal static void Settle()
         {
             for (int i = 0; i < 900 && TurnManager.Instance != null && TurnManager.IsSomeoneDoingSomething; i++)
                 EngineLoop.Step(FrameTime);

@@ -28,7 +28,8 @@ namespace Example
             return true;
         }
 
-        static void ClickAt(Vector3 _world, int _button)
+        /// <summary>Points the mouse at _world through the main camera and clicks mouse button _button there.</summary>
+        internal static void ClickAt(Vector3 _world, int _button)
         {
             EventSystem.current?.SetPointerOver(null);
             Input.SetMousePosition(Camera.main.WorldToScreenPoint(_world));
