@@ -77,7 +77,18 @@ namespace Example
         static RuntimeAnimatorController Controller()
         {
             var controller = new RuntimeAnimatorController();
-            controller.AddState("Movement");
+            // As a unit's real controller: ShouldRotate enters Turn, which runs the game's StaticTurn (it resets
+            // ShouldRotate and Turning when the short clip ends); the Attack trigger enters Attack, whose clip fires
+            // the "Attack" event the attack waits for and then ends, back to Movement.
+            RuntimeAnimatorController.State movement = controller.AddState("Movement");
+            movement.AddTransition("Turn", "ShouldRotate");
+            movement.AddTransition("Attack", "Attack");
+            RuntimeAnimatorController.State turn = controller.AddState("Turn", new AnimationClip { name = "Turn", length = 0.5f });
+            turn.exitTo = "Movement";
+            turn.behaviours.Add(ScriptableObject.CreateInstance<StaticTurn>());
+            var attack = new AnimationClip { name = "Attack", length = 1f };
+            attack.AddEvent(new AnimationEvent { time = 0.4f, functionName = "Mec_LifeformEvent", stringParameter = "Attack" });
+            controller.AddState("Attack", attack).exitTo = "Movement";
             foreach (string name in new[] { "MoveSpeed", "Turning", "PreSpawnType", "InteractAnimation", "HideType", "WeaponType" })
                 controller.AddParameter(name, AnimatorControllerParameterType.Float);
             foreach (string name in new[] { "ShouldRotate", "SpecialSpawn", "LookAround", "InOverwatch", "Dead" })

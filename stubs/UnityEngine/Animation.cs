@@ -56,6 +56,13 @@ namespace UnityEngine
             /// <summary>When set, the layer goes to this state once this one has played to its end (an exit-time transition).</summary>
             public string exitTo;
             public readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+            internal readonly List<KeyValuePair<string, string>> transitions = new List<KeyValuePair<string, string>>();
+
+            /// <summary>A transition to the state _to taken as soon as the bool or trigger _parameter is set (a trigger is consumed).</summary>
+            public void AddTransition(string _to, string _parameter)
+            {
+                transitions.Add(new KeyValuePair<string, string>(_to, _parameter));
+            }
 
             internal float length { get { return motion != null && motion.length > 0f ? motion.length : 1f; } }
             internal bool loop { get { return motion != null && motion.isLooping; } }
@@ -276,7 +283,7 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { int i = Find(name, AnimatorControllerParameterType.Bool, true); if (i >= 0) intValues[i] = value ? 1 : 0; }
         public void SetBool(int id, bool value) { int i = Find(id, AnimatorControllerParameterType.Bool, true); if (i >= 0) intValues[i] = value ? 1 : 0; }
 
-        /// <summary>Sets the trigger; with no transitions to consume it, it stays set until ResetTrigger.</summary>
+        /// <summary>Sets the trigger; it stays set until a transition consumes it or ResetTrigger.</summary>
         public void SetTrigger(string name) { int i = Find(name, AnimatorControllerParameterType.Trigger, true); if (i >= 0) intValues[i] = 1; }
         public void ResetTrigger(string name) { int i = Find(name, AnimatorControllerParameterType.Trigger, true); if (i >= 0) intValues[i] = 0; }
         #endregion
@@ -422,7 +429,23 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>One evaluation of the controller: entries and exits, time, clip events, OnStateUpdate, exit-time moves.</summary>
+        /// <summary>The first transition of the state whose bool or trigger is set: the layer goes to its state, a trigger is reset.</summary>
+        bool TakeTransition(int layer, RuntimeAnimatorController.State state)
+        {
+            if (state == null) return false;
+            foreach (KeyValuePair<string, string> t in state.transitions)
+            {
+                int i = Array.FindIndex(boundParameters, p => p.name == t.Value
+                    && (p.type == AnimatorControllerParameterType.Bool || p.type == AnimatorControllerParameterType.Trigger));
+                if (i < 0 || intValues[i] == 0) continue;
+                if (boundParameters[i].type == AnimatorControllerParameterType.Trigger) intValues[i] = 0;
+                Enter(layer, controller.FindState(layer, StringToHash(t.Key)), StringToHash(t.Key), 0f);
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>One evaluation of the controller: entries and exits, condition transitions, time, clip events, OnStateUpdate, exit-time moves.</summary>
         void Advance(float deltaTime)
         {
             Own();
@@ -447,6 +470,7 @@ namespace UnityEngine
                     if (!IsAlive(this) || !isActiveAndEnabled) return;
                     if (run.entering) continue;
                 }
+                if (TakeTransition(layer, run.state)) continue;
 
                 RuntimeAnimatorController.State state = run.state;
                 float length = state != null ? state.length : 1f;
