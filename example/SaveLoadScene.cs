@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
+using Solnelix;
 using Solnelix.Saving;
 using TMPro;
 using UnityEngine;
@@ -37,6 +39,51 @@ namespace Example
                     cache.UpdateReference(t.gameObject, _prefix, _prefix + Id(scene.name + "/" + PathOf(t)));
                 }
             }
+            Prefabs(scene);
+        }
+
+        /// <summary>
+        /// The prefabs that the objects of _scene and the kept singletons point at (and those that
+        /// these prefabs point at in turn), in the game's PrefabCache under fixed hashes, as the
+        /// editor bakes it: a save links each prefab instance (an ability, an action, an objective's
+        /// UI row) to its prefab's hash and a load instantiates that prefab again. A prefab made anew
+        /// by a rebuilt scene takes over its hash.
+        /// </summary>
+        static void Prefabs(Scene _scene)
+        {
+            PrefabCache cache = Solnelix.Saving.PrefabCache.Instance;
+            if (cache == null) return;
+            var seen = new HashSet<GameObject>();
+            var todo = new Queue<MonoBehaviour>(UnityEngine.Object.FindObjectsOfType<MonoBehaviour>());
+            foreach (GameObject root in _scene.GetRootGameObjects())
+                foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true)) todo.Enqueue(mb);
+            while (todo.Count > 0)
+            {
+                MonoBehaviour mb = todo.Dequeue();
+                if (mb == null) continue;
+                for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        object value = f.GetValue(mb);
+                        IEnumerable values = value is IEnumerable list && !(value is string) && !(value is Transform) ? list : new[] { value };
+                        foreach (object v in values)
+                        {
+                            GameObject go = v is GameObject g ? g : v is Component c && c != null ? c.gameObject : null;
+                            if (go == null || !go.IsPrefab() || !seen.Add(go)) continue;
+                            string hash = "P_" + Id(PrefabPath(go.transform));
+                            cache.references.RemoveAll(k => k.hash == hash && k.reference != go);
+                            cache.UpdateReference(go, "P_", hash);
+                            foreach (MonoBehaviour inner in go.GetComponentsInChildren<MonoBehaviour>(true)) todo.Enqueue(inner);
+                        }
+                    }
+                }
+            }
+        }
+
+        static string PrefabPath(Transform _t)
+        {
+            return _t.parent == null ? _t.name : PrefabPath(_t.parent) + "/" + _t.name;
         }
 
         /// <summary>The prefab cache on the campaign object: the mission prefabs with their fixed hashes (a save names its mission by it).</summary>

@@ -84,6 +84,10 @@ namespace Game.Tests
             Assert.Equal(new IntVector2(1, 0), Lifeform().CurrentTile.gridObject.position);
             Assert.Equal(5, Lifeform().AP.Current.Value);
             Assert.Equal(TurnManager.TurnType.Alien, TurnManager.Instance.CurrentTurn);
+            // The units come back with their abilities (instantiated again from the prefabs the save links), the guard's AI among them.
+            Assert.Equal(new[] { "Spit", "Consume" }, Lifeform().Abilities.Instances.Select(a => a.DisplayName));
+            Entity guard = LifeformManager.Instance.allEntities.Single(e => e != null && e.name == "Guard");
+            Assert.Single(guard.Abilities.Instances, a => a.GetComponent<Game.Abilities.Effects.GuardEntityAI>() != null);
         }
 
         [Fact]
