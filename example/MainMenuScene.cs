@@ -39,6 +39,7 @@ namespace Example
             OptionsScene.Build(start.transform, c, start);
             CampaignMenu(campaign.transform, start);
             CheckpointScene.MainMenu(c); // the campaign's autosave after a mission is won
+            CampaignMenuScene.MainMenu(start, campaign); // after a save is loaded into the menu, or New Game, the terminal opens
         }
 
         /// <summary>The objects the game keeps across scenes with its Singleton component: the campaign and the transitions.</summary>
@@ -103,7 +104,7 @@ namespace Example
             // New game: clears the campaign's progress, then the terminal opens on the first mission.
             Button newGame = Wire.MenuButton("NewGame", _parent, "New Game");
             var newGameButton = newGame.gameObject.AddComponent<NewGameButton>();
-            newGameButton.Set("clearData", true);
+            newGameButton.Set("clearData", true).Set("playIntro", true).sceneName = Scenes.MainMenu; // the menu reloads on the fresh campaign
             newGame.onClick.AddListener(newGameButton.StartNewGame);
             newGame.onClick.AddListener(() => Show(_campaign, _parent.gameObject));
 

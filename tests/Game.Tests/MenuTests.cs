@@ -41,6 +41,7 @@ namespace Game.Tests
             Assert.Equal(Scenes.TestLevel, CampaignProgress.Instance.FirstMission.sceneName);
 
             Click("NewGame");
+            EngineLoop.Run(10, 1f / 30f); // the menu reloads on the fresh campaign and opens the terminal
             Click("TestMission");
             Click("Deploy");
             bool loadingSeen = false;

@@ -1,0 +1,42 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace Example
+{
+    /// <summary>
+    /// The main menu's campaign states, as the editor wires them: ChangeCampaignSceneState for each
+    /// mission that the campaign reaches by a win (it opens the terminal once the campaign's
+    /// progress is read, also after a save is loaded into the menu), and the check that New Game's
+    /// reload of the menu makes (PlayIntroCheck: a new campaign opens on the terminal).
+    /// </summary>
+    public static class CampaignMenuScene
+    {
+        public static void MainMenu(GameObject _start, GameObject _campaign)
+        {
+            GameObject go = Scenes.Make("CampaignSceneStates", _start.transform.parent);
+            go.SetActive(false);
+            foreach (Mission mission in MainMenuScene.Campaign().missions)
+            {
+                if (mission == CampaignProgress.Instance.FirstMission) continue; // a fresh campaign starts on the start menu
+                var state = go.AddComponent<ChangeCampaignSceneState>().Set("missionIndex", mission.missionIndex);
+                ((UnityEvent)Field(state, "onCampaignMenuOpen")).AddListener(() => Show(_campaign, _start));
+            }
+            var intro = go.AddComponent<PlayIntroCheck>();
+            intro.onPlayed = new UnityEvent();
+            intro.onPlayed.AddListener(() => Show(_campaign, _start));
+            intro.onNotPlayed = new UnityEvent();
+            go.SetActive(true);
+        }
+
+        static object Field(object _target, string _field)
+        {
+            return _target.GetType().GetField(_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(_target);
+        }
+
+        static void Show(GameObject _on, GameObject _off)
+        {
+            _off.SetActive(false);
+            _on.SetActive(true);
+        }
+    }
+}
