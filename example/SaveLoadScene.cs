@@ -172,6 +172,7 @@ namespace Example
             Wire.Button("CancelSaveName", n).onClick.AddListener(() => nameInput.SetActive(false));
             nameInput.SetActive(false);
 
+            Delete(p, slots, null);
             Wire.Button("SaveBack", p).onClick.AddListener(() => panel.SetActive(false));
             return panel;
         }
@@ -212,10 +213,29 @@ namespace Example
             Wire.Button("CancelLoad", confirm.transform).onClick.AddListener(() => confirm.SetActive(false));
             confirm.SetActive(false);
 
+            Delete(p, null, slots);
             Wire.Button("LoadBack", p).onClick.AddListener(() => panel.SetActive(false));
             return panel;
         }
         #endregion
+
+        /// <summary>
+        /// A slot list's Delete button (DeleteSlotButton: asks to confirm when a row is chosen) and
+        /// its confirm dialogue: Yes deletes the chosen save and rebuilds the list, No closes it.
+        /// </summary>
+        static void Delete(Transform _panel, PrepareSaveSlotButtons _saveSlots, PrepareLoadSlotButtons _loadSlots)
+        {
+            GameObject confirm = Scenes.Make("AreYouSureDelete", _panel);
+            Button delete = Wire.Button("DeleteSlot", _panel);
+            var deleteButton = delete.gameObject.AddComponent<DeleteSlotButton>();
+            deleteButton.Set("prepSaveSlots", _saveSlots).Set("prepLoadSlots", _loadSlots).Set("confirmDialogue", confirm);
+            delete.onClick.AddListener(deleteButton.DisplayDeleteConfirm);
+            Button yes = Wire.Button("ConfirmDelete", confirm.transform);
+            yes.onClick.AddListener(deleteButton.HandleDelete);
+            yes.onClick.AddListener(() => confirm.SetActive(false));
+            Wire.Button("CancelDelete", confirm.transform).onClick.AddListener(() => confirm.SetActive(false));
+            confirm.SetActive(false);
+        }
 
         /// <summary>A slot row prefab (SaveSlotButton or LoadSlotButton): a button with the save's name, play time and date texts.</summary>
         static T SlotRow<T>(string _name) where T : Component
