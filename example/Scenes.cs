@@ -45,6 +45,7 @@ namespace Example
             MasterScene.Persistent();
             var loader = Make("LoadLevel").AddComponent<LoadLevel>();
             loader.defaultLevel = "MainMenu";
+            LoadingScene.Bar(loader);
         }
 
         /// <summary>A new object with the given components, under _parent if one is given.</summary>

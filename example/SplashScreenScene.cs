@@ -10,8 +10,9 @@ namespace Example
     /// <summary>
     /// The "SplashScreen" scene, the first the game shows: LanguageScreenDetect shows the language
     /// screen on the first run (the "Gameplay/Language" option as a dropdown, and a button that
-    /// keeps the choice) and skips it on later runs; either way the main menu loads next. It also
-    /// holds the options handler that applies the saved options (the language) at start.
+    /// keeps the choice) and skips it on later runs; either way the main menu, which loads in the
+    /// background meanwhile (AsynchronousLoad), shows next. It also holds the options handler that
+    /// applies the saved options (the language) at start.
     /// </summary>
     public static class SplashScreenScene
     {
@@ -23,8 +24,10 @@ namespace Example
             OptionsScene.Handlers();
             Scenes.Make("EventSystem", null, typeof(EventSystem));
 
-            var toMenu = Wire.Add<LoadSceneByName>("LoadMainMenu");
-            toMenu.sceneName = Scenes.MainMenu;
+            // The main menu loads in the background from the start and shows once the language is settled.
+            var toMenu = Wire.Add<AsynchronousLoad>("LoadMainMenu");
+            toMenu.sceneToLoad = Scenes.MainMenu;
+            toMenu.onAssetsLoaded = new UnityEvent();
 
             var canvas = Wire.Add<Canvas>("Splash Canvas");
             GameObject panel = LanguagePanel(canvas.transform, toMenu);
@@ -33,12 +36,12 @@ namespace Example
             var onShow = new UnityEvent();
             onShow.AddListener(() => panel.SetActive(true));
             var onSkip = new UnityEvent();
-            onSkip.AddListener(toMenu.LoadScene);
+            onSkip.AddListener(() => toMenu.ActivateSceneLoad = true);
             Wire.Add<LanguageScreenDetect>("LanguageScreenDetect").Set("onShow", onShow).Set("onSkip", onSkip);
         }
 
         /// <summary>The language screen: the language option and a confirm button that saves it, marks it chosen and goes on.</summary>
-        static GameObject LanguagePanel(Transform _parent, LoadSceneByName _toMenu)
+        static GameObject LanguagePanel(Transform _parent, AsynchronousLoad _toMenu)
         {
             GameObject panel = Scenes.Make("LanguagePanel", _parent);
             Wire.Text("Title", panel.transform, "Language");
@@ -53,7 +56,7 @@ namespace Example
             Button confirm = Wire.MenuButton("Confirm", panel.transform, "Confirm");
             confirm.onClick.AddListener(confirm.gameObject.AddComponent<OptionActions>().Save);
             confirm.onClick.AddListener(() => chosen.SetActive(true));
-            confirm.onClick.AddListener(_toMenu.LoadScene);
+            confirm.onClick.AddListener(() => _toMenu.ActivateSceneLoad = true);
             return panel;
         }
 
