@@ -21,7 +21,7 @@ namespace Example
             if (Singleton.GetSingletonOfType<Achievements>() != null) return;
             var achievements = Kept<Achievements>("Achievements", a =>
             {
-                a.achievementSetup = new[] { new Achievements.Achieve { identifier = FirstKill } };
+                a.achievementSetup = new[] { new Achievements.Achieve { identifier = FirstKill }, new Achievements.Achieve { identifier = MissionProgressScene.ParAchievement } };
                 a.intStatSetup = new[] { new Achievements.IntStat { identifier = TotalKills }, new Achievements.IntStat { identifier = TotalBiomass } };
             });
             Kept<KillsAccumulator>("KillsAccumulator", k => k.Set("apiKey", TotalKills));

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace Example
 {
@@ -7,10 +8,13 @@ namespace Example
     /// The main menu's campaign states, as the editor wires them: ChangeCampaignSceneState for each
     /// mission that the campaign reaches by a win (it opens the terminal once the campaign's
     /// progress is read, also after a save is loaded into the menu), and the check that New Game's
-    /// reload of the menu makes (PlayIntroCheck: a new campaign opens on the terminal).
+    /// reload of the menu makes (PlayIntroCheck: a new campaign opens on the terminal); and the
+    /// start menu's debug list of missions.
     /// </summary>
     public static class CampaignMenuScene
     {
+        static DebugMissionButton debugButton;
+
         public static void MainMenu(GameObject _start, GameObject _campaign)
         {
             GameObject go = Scenes.Make("CampaignSceneStates", _start.transform.parent);
@@ -26,6 +30,22 @@ namespace Example
             intro.onPlayed.AddListener(() => Show(_campaign, _start));
             intro.onNotPlayed = new UnityEvent();
             go.SetActive(true);
+            DebugMissions(_start.transform);
+        }
+
+        /// <summary>The start menu's debug list of missions (PrepareMissionButtons): a DebugMissionButton per mission, which loads it straight away.</summary>
+        static void DebugMissions(Transform _startMenu)
+        {
+            if (debugButton == null)
+            {
+                GameObject prefab = EngineLoop.NewPrefab("DebugMissionButton");
+                var button = prefab.AddComponent<Button>();
+                debugButton = prefab.AddComponent<DebugMissionButton>().Set("text", Wire.Add<Text>("Text", prefab.transform)).Set("button", button);
+            }
+            GameObject list = Scenes.Make("DebugMissions", _startMenu);
+            list.SetActive(false);
+            list.AddComponent<PrepareMissionButtons>().missionButtonPrefab = debugButton.gameObject;
+            list.SetActive(true);
         }
 
         static object Field(object _target, string _field)

@@ -47,6 +47,7 @@ namespace Example
         {
             Campaign();
             Transitions();
+            MissionProgressScene.PlayTimer(); // the time played, which saves show
             AchievementScene.Singletons();
             MutagenScene.Manager();
         }
@@ -78,6 +79,7 @@ namespace Example
             test.missionName = "missions/test";
             test.sceneName = Scenes.TestLevel;
             test.currentBlurb = "missions/test/blurb";
+            test.maxKillUnits = 1; // the guard
             missions = new[] { test, MissionScene.NextMission(test) };
             return missions;
         }

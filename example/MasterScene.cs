@@ -13,6 +13,7 @@ namespace Example
             MainMenuScene.Campaign();
             AchievementScene.Singletons();
             MutagenScene.Manager();
+            MissionProgressScene.PlayTimer();
         }
 
         public static void Build()

@@ -37,6 +37,7 @@ namespace Example
             next.missionName = "missions/test2";
             next.sceneName = NextLevel;
             next.currentBlurb = "missions/test2/blurb";
+            next.maxKillUnits = 1; // the guard of its copy of the test level
             _unlockedBy.unlockedMissions.Add(next);
             return next;
         }
@@ -161,6 +162,7 @@ namespace Example
             Button next = Wire.MenuButton("Continue", screen.ui.transform, "Continue");
             next.onClick.AddListener(next.gameObject.AddComponent<MainMenuButton>().GoToMainMenu);
             screen.nextLevelContinue = next.gameObject;
+            MissionProgressScene.NextMission(screen.ui.transform);
             go.SetActive(true);
         }
 

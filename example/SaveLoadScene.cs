@@ -71,14 +71,21 @@ namespace Example
                         {
                             GameObject go = v is GameObject g ? g : v is Component c && c != null ? c.gameObject : null;
                             if (go == null || !go.IsPrefab() || !seen.Add(go)) continue;
-                            string hash = "P_" + Id(PrefabPath(go.transform));
-                            cache.references.RemoveAll(k => k.hash == hash && k.reference != go);
-                            cache.UpdateReference(go, "P_", hash);
+                            Prefab(go);
                             foreach (MonoBehaviour inner in go.GetComponentsInChildren<MonoBehaviour>(true)) todo.Enqueue(inner);
                         }
                     }
                 }
             }
+        }
+
+        /// <summary>Puts _prefab into the PrefabCache under its fixed hash (taking it over from a prefab of an earlier build).</summary>
+        public static void Prefab(GameObject _prefab)
+        {
+            PrefabCache cache = Solnelix.Saving.PrefabCache.Instance;
+            string hash = "P_" + Id(PrefabPath(_prefab.transform));
+            cache.references.RemoveAll(k => k.hash == hash && k.reference != _prefab);
+            cache.UpdateReference(_prefab, "P_", hash);
         }
 
         static string PrefabPath(Transform _t)
