@@ -227,7 +227,7 @@ namespace Example
             hud.abilityBar.Set("entityButtonPrefab", AbilityButtonPrefab())
                 .Set("layoutGroup", hud.abilityBar.gameObject.AddComponent<UnityEngine.UI.GridLayoutGroup>())
                 .Set("passiveGrid", PassiveGrid(c));
-            hud.unitCard = Wire.Add<UnitCardTemplate>("UnitCard", c);
+            hud.unitCard = Wire.Add<UnitCardTemplate>("UnitCard", Scenes.Make("UnitCardPanel", c).transform); // the panel the pause menu hides
             hud.unitCard.upgradeButtonPrefab = UpgradeButtonPrefab();
             hud.unitCard.Set("abilityBar", hud.abilityBar);
             hud.unitCard.upgradesUI = Wire.Add<RectTransform>("Upgrades", hud.unitCard.transform);
@@ -238,7 +238,7 @@ namespace Example
             var pause = Wire.Add<PauseMenu>("PauseMenu", c);
             pause.ui = Scenes.Make("PauseUI", pause.transform);
             pause.paParent = Scenes.Make("PA", pause.transform);
-            pause.unitCard = hud.unitCard.gameObject;
+            pause.unitCard = hud.unitCard.transform.parent.gameObject;
             pause.menuButton = Scenes.Make("MenuButton", c);
             pause.Set("saveButton", Wire.Button("Save", pause.ui.transform));
             SaveLoadScene.PauseMenu(pause);

@@ -24,6 +24,7 @@ namespace Example
             EngineLoop.FrameEnded += MissionScene.Report;
             EngineLoop.FrameEnded += OptionsCommands.Report;
             EngineLoop.FrameEnded += StoryScene.Report;
+            EngineLoop.FrameEnded += StoryParts.Report; // bubbles, tutorial, tooltips, HUD pieces, pause menu
             EngineLoop.FrameEnded += CameraCommands.Report;
             EngineLoop.FrameEnded += AchievementCommands.Report;
             // The game starts at its first scene; "--level [NAME]" starts a level directly instead.

@@ -55,9 +55,11 @@ namespace Example
 
             Transform hud = GameObject.Find("HUD Canvas").transform;
             Overlay(hud);
-            PAPanel(hud.GetComponentInChildren<PauseMenu>(true).paParent.transform);
+            // Beside the pause menu's PA object, not in it: the pause menu hides that, which would stop the PA's typing loop for good.
+            PAPanel(hud);
 
             _managers.GetComponentInChildren<DialogueSystem>().textAssets.Add(new TextAsset(DialogueXml) { name = "Dialogue_Story" });
+            DialogueScene.Master(_managers);
         }
 
         /// <summary>What shows over a cutscene: the skip text (Space skips) and the pause overlay (Escape pauses).</summary>
@@ -99,6 +101,7 @@ namespace Example
             GameObject root = Scenes.Make("Story");
             Transform r = root.transform;
             Cutscene cutscene = MakeCutscene(r, guard);
+            DialogueScene.Level(cutscene, guard); // the cutscene's talk, the guard's barks and shout
 
             // At game start: the cutscene is queued, the PA's opening message raised, and the
             // tutorial prompt added (it waits for the cutscene to end).

@@ -22,7 +22,9 @@ public class PauseMenu : MonoBehaviour
 
     private void EnableObjects(bool _active)
     {
-        
+        paParent.SetActive(_active);
+        unitCard.SetActive(_active);
+        menuButton.SetActive(_active);
     }
 
     public void Disable()
