@@ -62,6 +62,7 @@ namespace Example
             go.SetActive(false);
             var progress = go.AddComponent<CampaignProgress>();
             progress.missions = new List<Mission>(Missions());
+            progress.missions.Add(TutorialScene.StoryMission()); // the story level: the tutorial mission, not in the menu
             SaveLoadScene.PrefabCache(go, progress.missions);
             go.AddComponent<Singleton>().Set("singletonType", progress);
             go.SetActive(true);

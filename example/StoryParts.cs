@@ -16,6 +16,7 @@ namespace Example
         public static void Report()
         {
             DialogueScene.Report();
+            TutorialScene.Report();
             PauseMenu pause = UnityEngine.Object.FindObjectOfType<PauseMenu>();
             if (pause != null && pause.IsPauseMenuActive != lastPaused)
             {

@@ -57,6 +57,7 @@ namespace Example
             Overlay(hud);
             // Beside the pause menu's PA object, not in it: the pause menu hides that, which would stop the PA's typing loop for good.
             PAPanel(hud);
+            TutorialScene.Master(hud.GetComponentInChildren<PauseMenu>(true)); // the pause menu's instructions
 
             _managers.GetComponentInChildren<DialogueSystem>().textAssets.Add(new TextAsset(DialogueXml) { name = "Dialogue_Story" });
             DialogueScene.Master(_managers);
@@ -120,7 +121,7 @@ namespace Example
             tutorial.onAllPromptsCloseOnce = new Button.ButtonClickedEvent();
             tutorial.Set("statAPIKey", string.Empty);
             start.onTriggered.AddListener(tutorial.BeginPrompts);
-            start.onTriggered.AddListener(tutorial.DoAction);
+            TutorialScene.Level(r, start, tutorial); // queues it unless the tutorial mission is completed; the prompts after it
         }
 
         /// <summary>
@@ -211,8 +212,8 @@ namespace Example
             TutorialAction prompt = Tutorial.Instance != null ? Tutorial.Instance.Current : null;
             if (prompt != lastPrompt)
             {
-                if (prompt != null) Console.WriteLine("[tutorial] " + prompt.text + " (click Next to close it)");
-                else if (lastPrompt is object) Console.WriteLine("[tutorial] prompt closed");
+                if (prompt != null && prompt.prompt == null) Console.WriteLine("[tutorial] " + prompt.text + " (click Next to close it)"); // TutorialScene prints prompts with their own layout
+                else if (prompt == null && lastPrompt is object) Console.WriteLine("[tutorial] prompt closed");
                 lastPrompt = prompt;
             }
         }

@@ -152,11 +152,9 @@ namespace Game.Tests
             MenuCommands.Click("Next");
             EngineLoop.Step(Frame);
 
-            Assert.Null(Tutorial.Instance.Current);
-            Assert.False(Tutorial.Instance.parent.activeInHierarchy);
-            Input.Tap(KeyCode.Return);
-            Run(() => TurnManager.Instance.TurnCount < 2, 30);
-            Assert.Equal(TurnManager.TurnType.Human, TurnManager.Instance.CurrentTurn);
+            // The prompt is closed; the tutorial's next prompts follow it (TutorialTests).
+            Assert.False(Tutorial.Instance.parent.GetComponentInChildren<UnityEngine.UI.Text>(true).gameObject.activeSelf);
+            Assert.Equal("AbilityTutorial", Tutorial.Instance.Current.name);
         }
     }
 }
