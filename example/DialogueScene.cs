@@ -50,8 +50,8 @@ namespace Example
             _managers.GetComponentInChildren<DialogueSystem>().textAssets.Add(new TextAsset(DialogueXml) { name = "Dialogue_Units" });
         }
 
-        /// <summary>The story level's speech: the cutscene's talk and its triggers, and what the guard carries.</summary>
-        public static void Level(Cutscene _cutscene, Entity _guard)
+        /// <summary>The story level's speech: the cutscene's talk and its triggers, and what the guard carries; returns the guard's shout.</summary>
+        public static Ability Level(Cutscene _cutscene, Entity _guard)
         {
             var talk = Wire.Add<DialogueAction>("GuardTalk", _cutscene.transform);
             talk.Set("entities", new List<Entity> { _guard }).Set("dialogueTitle", TalkTitle);
@@ -70,10 +70,12 @@ namespace Example
             _guard.gameObject.AddComponent<Game.EntitySpeech>();
             var abilities = _guard.GetComponent<EntityAbilities>();
             var starting = (List<Ability>)typeof(EntityAbilities).GetField("startingAbilities", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(abilities);
-            starting.Add(Shout());
+            Ability shout = Shout();
+            starting.Add(shout);
             var simlish = EngineLoop.NewPrefab("SimlishManager_Guard").AddComponent<SimlishManager>();
             simlish.emotions.Add(new SimlishConfig { emotion = "worried", library = EngineLoop.NewPrefab("Simlish_Worried").AddComponent<AudioLibrary>() });
             _guard.GetComponent<EntityAudio>().Set("simlishManager", simlish);
+            return shout;
         }
 
         /// <summary>The guard's shout when hit: a triggered ability (OnBeingHitTrigger) whose SpeechEffect says a GuardHit line.</summary>

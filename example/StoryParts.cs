@@ -17,6 +17,7 @@ namespace Example
         {
             DialogueScene.Report();
             TutorialScene.Report();
+            HudScene.Report();
             PauseMenu pause = UnityEngine.Object.FindObjectOfType<PauseMenu>();
             if (pause != null && pause.IsPauseMenuActive != lastPaused)
             {

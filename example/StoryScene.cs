@@ -61,6 +61,7 @@ namespace Example
 
             _managers.GetComponentInChildren<DialogueSystem>().textAssets.Add(new TextAsset(DialogueXml) { name = "Dialogue_Story" });
             DialogueScene.Master(_managers);
+            HudScene.Master(_managers); // ability tooltips' templates, the unit canvas's pieces
         }
 
         /// <summary>What shows over a cutscene: the skip text (Space skips) and the pause overlay (Escape pauses).</summary>
@@ -102,7 +103,8 @@ namespace Example
             GameObject root = Scenes.Make("Story");
             Transform r = root.transform;
             Cutscene cutscene = MakeCutscene(r, guard);
-            DialogueScene.Level(cutscene, guard); // the cutscene's talk, the guard's barks and shout
+            Game.Abilities.Ability shout = DialogueScene.Level(cutscene, guard); // the cutscene's talk, the guard's barks and shout
+            HudScene.Level(GameObject.Find("Lifeform").GetComponent<Entity>(), guard, shout); // unit tooltips, Spit's cooldown, armour, the shout's buff
 
             // At game start: the cutscene is queued, the PA's opening message raised, and the
             // tutorial prompt added (it waits for the cutscene to end).
