@@ -18,6 +18,7 @@ namespace Example
             DialogueScene.Report();
             TutorialScene.Report();
             HudScene.Report();
+            CutsceneScene.Report();
             PauseMenu pause = UnityEngine.Object.FindObjectOfType<PauseMenu>();
             if (pause != null && pause.IsPauseMenuActive != lastPaused)
             {

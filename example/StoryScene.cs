@@ -62,6 +62,7 @@ namespace Example
             _managers.GetComponentInChildren<DialogueSystem>().textAssets.Add(new TextAsset(DialogueXml) { name = "Dialogue_Story" });
             DialogueScene.Master(_managers);
             HudScene.Master(_managers); // ability tooltips' templates, the unit canvas's pieces
+            CutsceneScene.Master(hud, _managers); // the black bars
         }
 
         /// <summary>What shows over a cutscene: the skip text (Space skips) and the pause overlay (Escape pauses).</summary>
@@ -102,7 +103,7 @@ namespace Example
             Entity guard = GameObject.Find("Guard").GetComponent<Entity>();
             GameObject root = Scenes.Make("Story");
             Transform r = root.transform;
-            Cutscene cutscene = MakeCutscene(r, guard);
+            Cutscene cutscene = MakeCutscene(r, guard, out AnimationClip clip);
             Game.Abilities.Ability shout = DialogueScene.Level(cutscene, guard); // the cutscene's talk, the guard's barks and shout
             HudScene.Level(GameObject.Find("Lifeform").GetComponent<Entity>(), guard, shout); // unit tooltips, Spit's cooldown, armour, the shout's buff
 
@@ -123,7 +124,8 @@ namespace Example
             tutorial.onAllPromptsCloseOnce = new Button.ButtonClickedEvent();
             tutorial.Set("statAPIKey", string.Empty);
             start.onTriggered.AddListener(tutorial.BeginPrompts);
-            TutorialScene.Level(r, start, tutorial); // queues it unless the tutorial mission is completed; the prompts after it
+            TutorialAction lastPrompt = TutorialScene.Level(r, start, tutorial); // queues it unless the tutorial mission is completed; the prompts after it
+            CutsceneScene.Level(cutscene, clip, GameObject.Find("Lifeform").GetComponent<Entity>(), lastPrompt, r); // camera shot, highlight, sound; the crate's cutscene
         }
 
         /// <summary>
@@ -132,7 +134,7 @@ namespace Example
         /// clip's events call), the focus point its first event pans to, and the alarm light its
         /// second event switches on.
         /// </summary>
-        static Cutscene MakeCutscene(Transform _parent, Entity _guard)
+        static Cutscene MakeCutscene(Transform _parent, Entity _guard, out AnimationClip _clip)
         {
             GameObject go = Scenes.Make("Cutscene_" + CutsceneName, _parent);
             var cutscene = go.AddComponent<Cutscene>();
@@ -145,7 +147,7 @@ namespace Example
             GameObject alarm = Scenes.Make("AlarmLight", go.transform, typeof(Light));
             alarm.SetActive(false);
 
-            var clip = new AnimationClip { name = "Intro", length = TimelineLength };
+            var clip = _clip = new AnimationClip { name = "Intro", length = TimelineLength };
             clip.AddEvent(new AnimationEvent { time = FocusEventTime, functionName = "SetFocusPoint", stringParameter = "GuardFocus" });
             clip.AddEvent(new AnimationEvent { time = AlarmEventTime, functionName = "EnableGameObject", stringParameter = "AlarmLight" });
             var controller = new RuntimeAnimatorController();

@@ -53,8 +53,8 @@ namespace Example
             instructions.TurnOnPanel(false);
         }
 
-        /// <summary>The story level's tutorial: the check at game start, the restrictions, the two prompts and the objective's hint.</summary>
-        public static void Level(Transform _root, GameStartTrigger _start, TutorialAction _first)
+        /// <summary>The story level's tutorial: the check at game start, the restrictions, the two prompts and the objective's hint; returns the last prompt.</summary>
+        public static TutorialAction Level(Transform _root, GameStartTrigger _start, TutorialAction _first)
         {
             var check = Wire.Add<TutorialDependantTrigger>("TutorialCheck", _root);
             ((UnityEngine.Events.UnityEvent)Field(check, "noTutorialCompleted")).AddListener(_first.DoAction);
@@ -77,6 +77,7 @@ namespace Example
             endTurn.onAllPromptsCloseOnce.AddListener(enableSpit.DoAction);
 
             GameObject.Find("ReachTheExit").GetComponent<Objective>().Set("hint", HintTerm);
+            return endTurn;
         }
 
         /// <summary>What the disable and enable actions name: the player's units' Spit.</summary>

@@ -71,6 +71,7 @@ namespace Game.Tests
             Assert.True(HandleScreenOverlays.Instance.IsEndTurnButtonActive);
             Assert.Equal(TurnManager.TurnType.Alien, TurnManager.Instance.CurrentTurn);
             Assert.Equal(1, TurnManager.Instance.TurnCount); // the key pressed during it was not kept
+            Assert.Equal(0f, FadePanel.Instance.GetComponent<UnityEngine.UI.Image>().color.a); // the tutorial mission is faded in
         }
 
         [Fact]

@@ -52,6 +52,7 @@ namespace Game.Tests
             Click("DISMISS");
             EngineLoop.Step(Frame);
             Assert.Null(Tutorial.Instance.Current);
+            Run(() => Cutscene.current != null, 90); // the crate's short cutscene, which the dismissal plays
 
             Assert.True(HandleScreenOverlays.Instance.IsEndTurnButtonActive);
             WorldCommands.Select("Lifeform");
