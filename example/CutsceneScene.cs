@@ -107,8 +107,8 @@ namespace Example
 
             GameObject lifeform = GameObject.Find("Lifeform");
             HighlightingSystem.Highlighter h = lifeform != null ? lifeform.GetComponent<HighlightingSystem.Highlighter>() : null;
-            string highlight = h == null ? null : h.flashing ? "pulses " + h.flashingEndColor : h.constantly ? "glows " + h.constantColor : "off";
-            if (highlight != lastHighlight && highlight != null && (lastHighlight != null || highlight != "off")) Console.WriteLine("[cutscene] the lifeform's highlight " + highlight);
+            string highlight = h == null ? null : h.flashing ? "pulses (" + h.flashingEndColor + ")" : "stops pulsing"; // the selection glow (HighlighterController's) is not the cutscene's
+            if (highlight != lastHighlight && highlight != null && (lastHighlight != null || h.flashing)) Console.WriteLine("[cutscene] the lifeform's highlight " + highlight);
             lastHighlight = highlight;
 
             GridObject crate = GameObject.Find("SupplyCrate") is GameObject c ? c.GetComponent<GridObject>() : null;
