@@ -71,6 +71,7 @@ namespace Game.Tests
             Assert.True(HandleScreenOverlays.Instance.IsEndTurnButtonActive);
             Assert.Equal(TurnManager.TurnType.Alien, TurnManager.Instance.CurrentTurn);
             Assert.Equal(1, TurnManager.Instance.TurnCount); // the key pressed during it was not kept
+            Assert.Equal(0f, FadePanel.Instance.GetComponent<UnityEngine.UI.Image>().color.a); // the tutorial mission is faded in
         }
 
         [Fact]
@@ -152,11 +153,9 @@ namespace Game.Tests
             MenuCommands.Click("Next");
             EngineLoop.Step(Frame);
 
-            Assert.Null(Tutorial.Instance.Current);
-            Assert.False(Tutorial.Instance.parent.activeInHierarchy);
-            Input.Tap(KeyCode.Return);
-            Run(() => TurnManager.Instance.TurnCount < 2, 30);
-            Assert.Equal(TurnManager.TurnType.Human, TurnManager.Instance.CurrentTurn);
+            // The prompt is closed; the tutorial's next prompts follow it (TutorialTests).
+            Assert.False(Tutorial.Instance.parent.GetComponentInChildren<UnityEngine.UI.Text>(true).gameObject.activeSelf);
+            Assert.Equal("AbilityTutorial", Tutorial.Instance.Current.name);
         }
     }
 }
