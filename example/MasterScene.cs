@@ -244,9 +244,12 @@ namespace Example
             SaveLoadScene.PauseMenu(pause);
             // The editor's button wiring: the menu button opens the pause menu, Resume closes it,
             // Restart and Quit run the game's RestartAndQuitButtons.
-            pause.menuButton.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(pause.Enable);
+            var menuButton = pause.menuButton.AddComponent<UnityEngine.UI.Button>();
+            menuButton.onClick.AddListener(pause.Enable);
             pause.menuButton.AddComponent<PauseMenuButton>();
-            Wire.Button("Resume", pause.ui.transform).onClick.AddListener(pause.Disable);
+            UnityEngine.UI.Button resume = Wire.Button("Resume", pause.ui.transform);
+            resume.onClick.AddListener(pause.Disable);
+            PauseScene.Wire(menuButton, resume); // they pause and resume the game (TimeManager); the pause key presses Resume
             var restartAndQuit = pause.ui.AddComponent<RestartAndQuitButtons>();
             Wire.Button("Restart", pause.ui.transform).onClick.AddListener(restartAndQuit.OnRestartButtonClicked);
             Wire.Button("Quit", pause.ui.transform).onClick.AddListener(restartAndQuit.OnQuitButtonClicked);

@@ -72,7 +72,8 @@ namespace UnityEngine
         /// <summary>Awake once, then OnEnable if enabled; called when the object becomes active in the hierarchy.</summary>
         internal void Activate()
         {
-            if (destroyed || SceneManagement.SceneManager.IsBuilding) return;
+            // An object that an earlier Awake of the same activation switched off wakes later, when it is switched on.
+            if (destroyed || SceneManagement.SceneManager.IsBuilding || !gameObject.activeInHierarchy) return;
             if (!awoken)
             {
                 awoken = true;

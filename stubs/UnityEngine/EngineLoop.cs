@@ -47,7 +47,8 @@ namespace UnityEngine
                 Physics.UpdateTriggers();
             }
 
-            foreach (MonoBehaviour mb in Snapshot()) if (mb.started && mb.isActiveAndEnabled) mb.Call("Update");
+            // A behaviour switched on during this pass gets its first Update on the next frame.
+            foreach (MonoBehaviour mb in Snapshot().Where(m => m.started && m.isActiveAndEnabled).ToArray()) if (mb.isActiveAndEnabled) mb.Call("Update");
             RunScheduled();
             RunInvokes();
             StepCoroutines(false);

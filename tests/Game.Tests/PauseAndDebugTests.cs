@@ -1,0 +1,44 @@
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class PauseAndDebugTests : EngineHost
+    {
+        const float Frame = 1f / 30f;
+
+        static void StartTestLevel()
+        {
+            Scenes.RegisterAll();
+            Scenes.StartLevel(Scenes.TestLevel);
+            EngineLoop.Run(60, Frame);
+        }
+
+        [Fact]
+        public void ThePauseMenuStopsTheTurnAndThePauseKeyResumes()
+        {
+            StartTestLevel();
+            Input.Tap(KeyCode.Escape);
+            EngineLoop.Run(5, Frame);
+            Assert.True(PauseMenu.Instance.IsPauseMenuActive);
+            Assert.True(TimeManager.Instance.paused);
+            Assert.Equal(0f, Time.timeScale);
+
+            // The end-turn key does nothing while paused.
+            Input.Tap(KeyCode.Return);
+            EngineLoop.Run(30, Frame);
+            Assert.Equal(TurnManager.TurnType.Alien, TurnManager.Instance.CurrentTurn);
+            Assert.Equal(1, TurnManager.Instance.TurnCount);
+
+            Input.Tap(KeyCode.Escape);
+            EngineLoop.Run(5, Frame);
+            Assert.False(PauseMenu.Instance.IsPauseMenuActive);
+            Assert.False(TimeManager.Instance.paused);
+            Assert.Equal(1f, Time.timeScale);
+            Input.Tap(KeyCode.Return);
+            EngineLoop.Run(30, Frame);
+            Assert.Equal(TurnManager.TurnType.Human, TurnManager.Instance.CurrentTurn);
+        }
+    }
+}
