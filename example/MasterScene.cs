@@ -167,6 +167,7 @@ namespace Example
             go.AddComponent<FocusPointCam>();
             go.AddComponent<TrackingCam>().lookAtPointCam = look;
             CameraScene.Controllers(go);
+            DebugScene.Rig(manager, camera); // the debug camera, UI and line-of-sight cameras, system HUD that the debug panel switches
         }
 
         static GameObject UpgradeButtonPrefab()
@@ -223,6 +224,7 @@ namespace Example
             var canvas = Wire.Add<Canvas>("HUD Canvas");
             Transform c = canvas.transform;
             var hud = Wire.Add<HUD>("HUD", c);
+            hud.gameObject.AddComponent<Canvas>(); // the canvas HideUI / ShowUI switch
             hud.abilityBar = Wire.Add<AbilityBar>("AbilityBar", c);
             hud.abilityBar.Set("entityButtonPrefab", AbilityButtonPrefab())
                 .Set("layoutGroup", hud.abilityBar.gameObject.AddComponent<UnityEngine.UI.GridLayoutGroup>())

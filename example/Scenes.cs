@@ -29,6 +29,7 @@ namespace Example
             SceneManager.Register(MutagenScene.Name, MutagenScene.Build);
             SceneManager.Register(MissionScene.NextLevel, TestLevelScene.Build); // the campaign's second mission: a second copy of the test level
             SceneManager.Register(StoryScene.Level, StoryScene.BuildLevel); // the test level with its opening cutscene, PA message and tutorial
+            DebugScene.RegisterMissions(); // the debug panel's Load mission entries
             GameResources.RegisterAll();
         }
 

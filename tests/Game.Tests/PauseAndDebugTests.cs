@@ -1,4 +1,6 @@
+using System.Linq;
 using Example;
+using SRDebugger.Internal;
 using UnityEngine;
 using Xunit;
 
@@ -39,6 +41,30 @@ namespace Game.Tests
             Input.Tap(KeyCode.Return);
             EngineLoop.Run(30, Frame);
             Assert.Equal(TurnManager.TurnType.Human, TurnManager.Instance.CurrentTurn);
+        }
+    
+        [Fact]
+        public void InfiniteAPSetThroughTheDebugPanelKeepsTheLifeformsAPAfterAMove()
+        {
+            StartTestLevel();
+            SRDebug.Instance.ShowDebugPanel();
+            OptionDefinition infiniteAP = SRDebug.Instance.Options.Single(o => o.Name == "InfiniteAP");
+            Assert.Equal("Cheats", infiniteAP.Category);
+            infiniteAP.Value = "true";
+            try
+            {
+                WorldCommands.Select("Lifeform");
+                WorldCommands.Tile("2", "0", 1);
+                EngineLoop.Run(60, Frame);
+                Entity lifeform = LifeformManager.Instance.allEntities.Single(e => e.name == "Lifeform");
+                Assert.Equal(2, lifeform.CurrentTile.gridObject.x);
+                Assert.Equal(lifeform.AP.Max.Value, lifeform.AP.Current.Value);
+            }
+            finally
+            {
+                infiniteAP.Value = false;
+                SRDebug.Instance.HideDebugPanel();
+            }
         }
     }
 }
