@@ -251,12 +251,13 @@ namespace Example
             pause.menuButton.AddComponent<PauseMenuButton>();
             UnityEngine.UI.Button resume = Wire.Button("Resume", pause.ui.transform);
             resume.onClick.AddListener(pause.Disable);
-            PauseScene.Wire(menuButton, resume); // they pause and resume the game (TimeManager); the pause key presses Resume
+            PauseScene.Build(menuButton, resume); // they pause and resume the game (TimeManager); the pause key presses Resume
             var restartAndQuit = pause.ui.AddComponent<RestartAndQuitButtons>();
             Wire.Button("Restart", pause.ui.transform).onClick.AddListener(restartAndQuit.OnRestartButtonClicked);
             Wire.Button("Quit", pause.ui.transform).onClick.AddListener(restartAndQuit.OnQuitButtonClicked);
             OptionsScene.Build(pause.ui.transform, pause.ui.transform, null);
             TurnOverlays(c);
+            SpeedScene.Hud(c); // the game speed control
         }
 
         /// <summary>The end-turn button (the first of the player's controls) and the turn banners.</summary>

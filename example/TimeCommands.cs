@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Example
 {
-    /// <summary>Prints the game's time: pause and resume (TimeManager), and the game speed (Time.timeScale) once it settles after a change.</summary>
+    /// <summary>Prints the game's time: pause and resume (TimeManager), and the game speed (Time.timeScale) once it settles after a change, with the pitch of the sounds that follow it (PitchTimeController).</summary>
     public static class TimeCommands
     {
         static bool paused;
@@ -28,6 +28,8 @@ namespace Example
             else if (changeStarted >= 0f)
             {
                 Console.WriteLine("[time] timeScale " + Format(from) + " -> " + Format(scale) + " over " + Format(lastChange - changeStarted) + " s");
+                foreach (PitchTimeController pitch in UnityEngine.Object.FindObjectsOfType<PitchTimeController>())
+                    if (pitch.GetComponent<AudioSource>() is AudioSource source) Console.WriteLine("[audio] " + source.name + " pitch " + Format(source.pitch));
                 changeStarted = -1f;
             }
             scale = Time.timeScale;

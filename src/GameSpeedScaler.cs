@@ -50,7 +50,7 @@ public class GameSpeedScaler : MonoBehaviour
             }
             else
             {
-                TimeManager.Instance.ResetTimeOverTime(_timeToTake);
+                TimeManager.Instance.StartCoroutine(TimeManager.Instance.ResetTimeOverTime(_timeToTake));
             }
         }
     }
