@@ -1,5 +1,6 @@
 // Stand-in for InControl's Key and Mouse enums (the keyboard keys and mouse controls that bindings
 // name), with their mapping to the stand-in engine's Input.
+using System;
 using UnityEngine;
 
 namespace InControl
@@ -7,18 +8,23 @@ namespace InControl
     public enum Key
     {
         None,
-        Control,
-        Tab,
-        Return,
+        Shift, Alt, Command, Control,
+        LeftShift, LeftAlt, LeftCommand, LeftControl,
+        RightShift, RightAlt, RightCommand, RightControl,
         Escape,
-        Minus,
-        Equals,
+        F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
         Key0, Key1, Key2, Key3, Key4, Key5, Key6, Key7, Key8, Key9,
-        A, D, E, Q, S, W,
-        UpArrow, DownArrow, LeftArrow, RightArrow,
-        F1,
-        PadMinus,
-        PadPlus
+        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Backquote, Minus, Equals, Backspace, Tab,
+        LeftBracket, RightBracket, Backslash, Semicolon, Quote, Return, Comma, Period, Slash, Space,
+        Insert, Delete, Home, End, PageUp, PageDown,
+        LeftArrow, RightArrow, UpArrow, DownArrow,
+        Pad1, Pad2, Pad3, Pad4, Pad5, Pad6, Pad7, Pad8, Pad9, Pad0,
+        Numlock, PadDivide, PadMultiply, PadMinus, PadPlus, PadEnter, PadPeriod,
+        Clear, PadEquals, F13, F14, F15, AltGr, CapsLock,
+        ExclamationMark, Tilde, At, Hash, Dollar, Percent, Caret, Ampersand, Asterisk,
+        LeftParen, RightParen, Underscore, Plus, LeftBrace, RightBrace, Pipe, Colon, DoubleQuote,
+        LessThan, GreaterThan, QuestionMark
     }
 
     public enum Mouse
@@ -33,39 +39,30 @@ namespace InControl
 
     internal static class KeyMap
     {
-        // Unity's codes for keys the engine stand-in's KeyCode does not name.
-        const KeyCode MinusCode = (KeyCode)45;
-        const KeyCode EqualsCode = (KeyCode)61;
-        const KeyCode KeypadMinusCode = (KeyCode)269;
-        const KeyCode KeypadPlusCode = (KeyCode)270;
-
-        /// <summary>The engine keys that count as this key (Control is either control key).</summary>
+        /// <summary>
+        /// The engine keys that count as this key: either side's for Shift, Alt, Command and
+        /// Control; the keypad's for PadN and Pad*; else the engine key of the same name.
+        /// </summary>
         internal static KeyCode[] Codes(Key _key)
         {
             switch (_key)
             {
+                case Key.Shift: return new[] { KeyCode.LeftShift, KeyCode.RightShift };
+                case Key.Alt: return new[] { KeyCode.LeftAlt, KeyCode.RightAlt };
+                case Key.Command: return new[] { KeyCode.LeftCommand, KeyCode.RightCommand };
                 case Key.Control: return new[] { KeyCode.LeftControl, KeyCode.RightControl };
-                case Key.Tab: return new[] { KeyCode.Tab };
-                case Key.Return: return new[] { KeyCode.Return };
-                case Key.Escape: return new[] { KeyCode.Escape };
-                case Key.Minus: return new[] { MinusCode };
-                case Key.Equals: return new[] { EqualsCode };
-                case Key.PadMinus: return new[] { KeypadMinusCode };
-                case Key.PadPlus: return new[] { KeypadPlusCode };
-                case Key.UpArrow: return new[] { KeyCode.UpArrow };
-                case Key.DownArrow: return new[] { KeyCode.DownArrow };
-                case Key.LeftArrow: return new[] { KeyCode.LeftArrow };
-                case Key.RightArrow: return new[] { KeyCode.RightArrow };
-                case Key.F1: return new[] { KeyCode.F1 };
-                case Key.A: return new[] { KeyCode.A };
-                case Key.D: return new[] { KeyCode.D };
-                case Key.E: return new[] { KeyCode.E };
-                case Key.Q: return new[] { KeyCode.Q };
-                case Key.S: return new[] { KeyCode.S };
-                case Key.W: return new[] { KeyCode.W };
+                case Key.Backquote: return new[] { KeyCode.BackQuote };
+                case Key.ExclamationMark: return new[] { KeyCode.Exclaim };
+                case Key.LeftBrace: return new[] { KeyCode.LeftCurlyBracket };
+                case Key.RightBrace: return new[] { KeyCode.RightCurlyBracket };
+                case Key.LessThan: return new[] { KeyCode.Less };
+                case Key.GreaterThan: return new[] { KeyCode.Greater };
+                case Key.QuestionMark: return new[] { KeyCode.Question };
             }
             if (_key >= Key.Key0 && _key <= Key.Key9) return new[] { KeyCode.Alpha0 + (_key - Key.Key0) };
-            return new KeyCode[0];
+            string name = _key.ToString();
+            if (name.StartsWith("Pad")) name = "Keypad" + name.Substring(3);
+            return Enum.TryParse(name, out KeyCode code) ? new[] { code } : new KeyCode[0];
         }
 
         /// <summary>Whether any of the codes is held now, or (_previousFrame) was held on the frame before.</summary>
