@@ -13,6 +13,7 @@ namespace Example
             MainMenuScene.Campaign();
             AchievementScene.Singletons();
             MutagenScene.Manager();
+            OptionsScene.Handlers(); // they load the options first, so the rig's LoadOptions gives the camera last
         }
 
         public static void Build()
@@ -167,6 +168,7 @@ namespace Example
             go.AddComponent<FocusPointCam>();
             go.AddComponent<TrackingCam>().lookAtPointCam = look;
             CameraScene.Controllers(go);
+            GfxScene.Rig(manager, camera); // the image effects the graphics options set, and LoadOptions
             DebugScene.Rig(manager, camera); // the debug camera, UI and line-of-sight cameras, system HUD that the debug panel switches
         }
 

@@ -36,6 +36,7 @@ namespace Example
             go.AddComponent<GameplayHandler>();
             go.AddComponent<AudioMenuOptions>().Set("audioMixer", Mixer);
             go.AddComponent<LoadOptions>();
+            GfxScene.Handlers(go); // the brightness camera
             go.SetActive(true);
         }
 
@@ -101,16 +102,12 @@ namespace Example
             return audio;
         }
 
-        /// <summary>The quality preset and the settings it sets, the screen; Apply saves, Back asks to keep or discard unsaved changes.</summary>
+        /// <summary>Every graphics option (the quality preset and the settings it sets, the screen, the camera's effects, brightness, vsync); Apply saves, Back asks to keep or discard unsaved changes.</summary>
         static GraphicsMenu Graphics(Transform _menu, GameObject _tabs, OptionActions _actions)
         {
             GameObject go = Scenes.Make("GraphicsMenu", _menu);
-            Option(go.transform, "GFX/Preset", DropdownPrefab());
-            Option(go.transform, "GFX/Resolution", DropdownPrefab());
-            Option(go.transform, "GFX/Fullscreen", TogglePrefab());
-            Option(go.transform, "GFX/TextureQuality", DropdownPrefab());
-            Option(go.transform, "GFX/ShadowsToggle", TogglePrefab());
-            Option(go.transform, "GFX/PixelLights", SliderPrefab());
+            foreach (string option in GfxScene.Options) // each GFX option, with its widget
+                Option(go.transform, "GFX/" + option.Split(' ')[0], option.EndsWith(" d") ? DropdownPrefab() : option.EndsWith(" t") ? TogglePrefab() : SliderPrefab());
             var graphics = go.AddComponent<GraphicsMenu>();
             GameObject prompt = SavePrompt(go.transform, _actions, graphics.ExitMenu);
             graphics.Set("onEnter", new UnityEvent()).Set("onQuit", Event(() => _tabs.SetActive(true)))

@@ -28,6 +28,7 @@ namespace Example
             EngineLoop.FrameEnded += AchievementCommands.Report;
             EngineLoop.FrameEnded += TimeCommands.Report;
             EngineLoop.FrameEnded += DebugCommands.Report;
+            EngineLoop.FrameEnded += GfxScene.Report;
             // The game starts at its first scene; "--level [NAME]" starts a level directly instead.
             int level = Array.IndexOf(_args, "--level");
             if (level >= 0) Scenes.StartLevel(level + 1 < _args.Length && !_args[level + 1].StartsWith("--") ? _args[level + 1] : Scenes.TestLevel);
