@@ -22,6 +22,7 @@ namespace Example
             MainMenuScene.Singletons();
             OptionsScene.Handlers();
             Scenes.Make("EventSystem", null, typeof(EventSystem));
+            Scenes.Make("SystemInfoDump", null, typeof(SystemInfoDump)); // logs the machine's facts at start
 
             var toMenu = Wire.Add<LoadSceneByName>("LoadMainMenu");
             toMenu.sceneName = Scenes.MainMenu;

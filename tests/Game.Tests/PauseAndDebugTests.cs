@@ -42,7 +42,7 @@ namespace Game.Tests
             EngineLoop.Run(30, Frame);
             Assert.Equal(TurnManager.TurnType.Human, TurnManager.Instance.CurrentTurn);
         }
-    
+
         [Fact]
         public void InfiniteAPSetThroughTheDebugPanelKeepsTheLifeformsAPAfterAMove()
         {
@@ -65,6 +65,19 @@ namespace Game.Tests
                 infiniteAP.Value = false;
                 SRDebug.Instance.HideDebugPanel();
             }
+        }
+
+        [Fact]
+        public void ASavedBindingToANonDefaultKeyEndsTheTurn()
+        {
+            PlayerPrefs.SetString("Bindings", "End Turn\tKey:Space\n");
+            StartTestLevel();
+            Input.Tap(KeyCode.Return);
+            EngineLoop.Run(10, Frame);
+            Assert.Equal(TurnManager.TurnType.Alien, TurnManager.Instance.CurrentTurn);
+            Input.Tap(KeyCode.Space);
+            EngineLoop.Run(10, Frame);
+            Assert.Equal(TurnManager.TurnType.Human, TurnManager.Instance.CurrentTurn);
         }
     }
 }
