@@ -13,7 +13,7 @@ namespace Example
             MainMenuScene.Campaign();
             AchievementScene.Singletons();
             MutagenScene.Manager();
-            OptionsScene.Handlers(); // they load the options first, so the rig's LoadOptions gives the camera last
+            OptionsScene.Handlers(); // before the rig, so the rig's LoadOptions (over the main camera) starts after theirs (no camera)
         }
 
         public static void Build()
