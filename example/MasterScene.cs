@@ -14,6 +14,7 @@ namespace Example
             AchievementScene.Singletons();
             MutagenScene.Manager();
             MissionProgressScene.PlayTimer();
+            OptionsScene.Handlers(); // before the rig, so the rig's LoadOptions (over the main camera) starts after theirs (no camera)
         }
 
         public static void Build()
@@ -168,6 +169,8 @@ namespace Example
             go.AddComponent<FocusPointCam>();
             go.AddComponent<TrackingCam>().lookAtPointCam = look;
             CameraScene.Controllers(go);
+            GfxScene.Rig(manager, camera); // the image effects the graphics options set, and LoadOptions
+            DebugScene.Rig(manager, camera); // the debug camera, UI and line-of-sight cameras, system HUD that the debug panel switches
         }
 
         static GameObject UpgradeButtonPrefab()
@@ -224,6 +227,7 @@ namespace Example
             var canvas = Wire.Add<Canvas>("HUD Canvas");
             Transform c = canvas.transform;
             var hud = Wire.Add<HUD>("HUD", c);
+            hud.gameObject.AddComponent<Canvas>(); // the canvas HideUI / ShowUI switch
             hud.abilityBar = Wire.Add<AbilityBar>("AbilityBar", c);
             hud.abilityBar.Set("entityButtonPrefab", AbilityButtonPrefab())
                 .Set("layoutGroup", hud.abilityBar.gameObject.AddComponent<UnityEngine.UI.GridLayoutGroup>())
@@ -245,14 +249,18 @@ namespace Example
             SaveLoadScene.PauseMenu(pause);
             // The editor's button wiring: the menu button opens the pause menu, Resume closes it,
             // Restart and Quit run the game's RestartAndQuitButtons.
-            pause.menuButton.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(pause.Enable);
+            var menuButton = pause.menuButton.AddComponent<UnityEngine.UI.Button>();
+            menuButton.onClick.AddListener(pause.Enable);
             pause.menuButton.AddComponent<PauseMenuButton>();
-            Wire.Button("Resume", pause.ui.transform).onClick.AddListener(pause.Disable);
+            UnityEngine.UI.Button resume = Wire.Button("Resume", pause.ui.transform);
+            resume.onClick.AddListener(pause.Disable);
+            PauseScene.Build(menuButton, resume); // they pause and resume the game (TimeManager); the pause key presses Resume
             var restartAndQuit = pause.ui.AddComponent<RestartAndQuitButtons>();
             Wire.Button("Restart", pause.ui.transform).onClick.AddListener(restartAndQuit.OnRestartButtonClicked);
             Wire.Button("Quit", pause.ui.transform).onClick.AddListener(restartAndQuit.OnQuitButtonClicked);
             OptionsScene.Build(pause.ui.transform, pause.ui.transform, null);
             TurnOverlays(c);
+            SpeedScene.Hud(c); // the game speed control
         }
 
         /// <summary>The end-turn button (the first of the player's controls) and the turn banners.</summary>

@@ -23,6 +23,7 @@ namespace Example
             MainMenuScene.Singletons();
             OptionsScene.Handlers();
             Scenes.Make("EventSystem", null, typeof(EventSystem));
+            Scenes.Make("SystemInfoDump", null, typeof(SystemInfoDump)); // logs the machine's facts at start
 
             // The main menu loads in the background from the start and shows once the language is settled.
             var toMenu = Wire.Add<AsynchronousLoad>("LoadMainMenu");
