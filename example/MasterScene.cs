@@ -40,6 +40,7 @@ namespace Example
             Wire.Add<SFXAudioManager>("SFXAudioManager", t).audioMixer = Wire.Mixer();
             GameObject investigateTile = EngineLoop.NewPrefab("InvestigateTile");
             Wire.Add<SpriteRenderer>("Sprite", investigateTile.transform); // the marker InvestigateTileController tints
+            investigateTile.AddComponent<InvestigateTile>(); // logs the marker it is on
             Wire.Add<Prefabs>("Prefabs", t).investigateTilePrefab = investigateTile;
             Scenes.Make("LevelDataManager", t, typeof(LevelDataManager));
             Scenes.Make("PathPrediction", t, typeof(PathPrediction));

@@ -36,6 +36,7 @@ namespace Example
             AchievementScene.Level(grid.transform); // the first kill's achievement
             StealthScene.Build(grid.transform); // a locker and two vents in the walls, a door between 1,1 and 1,2
             CheckpointScene.Level(grid.transform); // the checkpoint trigger on tile 0,2 (an autosave)
+            SenseScene.Level(grid.transform); // a loud door, a trigger when the guard hears
             SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }
 
@@ -61,6 +62,7 @@ namespace Example
             prediction.apCounter.apValueTest = Wire.Add<TMPro.TextMeshProUGUI>("APValue", prediction.apCanvas.transform).gameObject.AddComponent<APValueText>();
             prefab.AddComponent<TileEffects>().tileSelect = Wire.Add<SpriteRenderer>("TileSelect", prefab.transform); // an ability's pick marker
             prefab.AddComponent<PathNode>();
+            prefab.AddComponent<TileHearing>(); // passes a sound on to the units on the tile
             prefab.AddComponent<BoxCollider>();
             return prefab;
         }

@@ -32,7 +32,7 @@ namespace Example
             ranges = new System.Collections.Generic.List<HearingSystem.SoundRangeGameObject>();
             float[] radius = { 1f, 2f, 3f, 4f, 5f, 1f, 2f, 3f, 0f }; // SoundMade, Range2..Range5, Door1..Door3, NoSound
             for (int i = 0; i < radius.Length; i++)
-                ranges.Add(new HearingSystem.SoundRangeGameObject { soundRangeEnum = (HearingSystem.SoundRangeEnum)i, soundRange = radius[i] });
+                ranges.Add(new HearingSystem.SoundRangeGameObject { soundRangeEnum = (HearingSystem.SoundRangeEnum)i, soundRange = radius[i], gameObject = SenseScene.SoundPrefab((HearingSystem.SoundRangeEnum)i, radius[i]) });
             hearing.Set("soundRangeGameObjects", ranges);
         }
 
@@ -69,7 +69,8 @@ namespace Example
             unit.showLastEnemyTile = true;
             unit.showInvestigateTile = true;
             unit.patrolRoute = PatrolRoute(_level, _guard.transform.position, new Vector3(1f, 0f, _guard.transform.position.z));
-            StartingAbilities(_guard, GuardAI(), SpotEnemy());
+            _guard.GetComponent<EntityVision>().Set("revealFog", false); // only the player's side lifts the fog
+            StartingAbilities(_guard, GuardAI(), SpotEnemy(), SenseScene.HearNoise());
             return _guard;
         }
 

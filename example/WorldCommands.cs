@@ -24,7 +24,21 @@ namespace Example
         public static bool Tile(string _x, string _z, int _button)
         {
             if (!int.TryParse(_x, out int x) || !int.TryParse(_z, out int z) || Grid.Instance == null) return false;
-            ClickAt(Grid.Instance.GetPositionFromGridSpace(new IntVector2(x, z)), _button);
+            Vector3 centre = Grid.Instance.GetPositionFromGridSpace(new IntVector2(x, z));
+            Tile tile = Grid.Instance.GetGridObject<Tile>(centre);
+            // The pick boxes of the units standing in front of the tile are set aside for the
+            // click, as a player aims past a unit at the floor behind it.
+            var aside = new System.Collections.Generic.List<Collider>();
+            for (int i = 0; i < 4 && tile != null && Physics.Raycast(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(centre)), out RaycastHit hit, 100f)
+                && hit.collider.GetComponentInParent<Tile>() != tile && hit.collider.GetComponentInParent<Entity>() != null; i++)
+            {
+                hit.collider.enabled = false;
+                aside.Add(hit.collider);
+            }
+            ClickAt(centre, _button);
+            aside.ForEach(c => c.enabled = true);
+            if (_button == 1 && tile != null && tile.TileFOW.FOWState == TileVisibilityState.Blackout && !TurnManager.IsSomeoneDoingSomething)
+                Console.WriteLine("[fog] tile " + x + "," + z + " is in Blackout: nobody goes there");
             return true;
         }
 

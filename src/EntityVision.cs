@@ -335,8 +335,10 @@ public class EntityVision : GameBehaviour
 			}
 		}
 
-		if (needsUpdate)
+		if (needsUpdate) {
 			UpdateVision(true);
+			FogOfWarManager.Instance.DelayedRecalculate();
+		}
 		workingSet = null;
 	}
 
