@@ -130,6 +130,7 @@ namespace Example
             _actions.investigate = Action<Game.Actions.EntityInvestigateAction>("Investigate");
             _actions.flee = Action<Game.Actions.EntityFleeAction>("Flee");
             _actions.maintenanceAction = Action<Game.Actions.EntityMaintenanceAction>("Maintenance").GetComponent<Game.Actions.EntityMaintenanceAction>();
+            _actions.maintenanceAction.isPersistent = true; // one instance a unit: it counts the turns of work left
             _actions.patrolAction = Action<Game.Actions.EntityPatrolAction>("Patrol");
             _actions.groupAttackProxy = Action<Game.Actions.Attack>("GroupAttackProxy");
         }

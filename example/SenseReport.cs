@@ -56,6 +56,7 @@ namespace Example
                 lastInvestigate[entity] = marks;
             }
             Sounds();
+            EnemyScene.Report();
         }
 
         static void Fog(FogOfWarManager _fog)

@@ -40,7 +40,7 @@ namespace Example
             SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }
 
-        static GameObject TilePrefab()
+        internal static GameObject TilePrefab()
         {
             GameObject prefab = EngineLoop.NewPrefab("Tile");
             prefab.tag = "Tile";
@@ -109,7 +109,7 @@ namespace Example
         }
 
         /// <summary>A unit with the components the game reads on every entity.</summary>
-        static Entity Lifeform(string _name, Faction _faction, TurnManager.TurnType _turn, Vector3 _position, float _facing, Transform _parent)
+        internal static Entity Lifeform(string _name, Faction _faction, TurnManager.TurnType _turn, Vector3 _position, float _facing, Transform _parent)
         {
             GameObject go = Scenes.Make(_name, _parent);
             go.transform.position = _position;

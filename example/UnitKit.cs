@@ -52,7 +52,7 @@ namespace Example
         }
 
         /// <summary>The unit's main attack: _damage to a unit on a neighbouring tile (diagonals too).</summary>
-        static AttackConfig Attack(Entity _unit, int _damage)
+        internal static AttackConfig Attack(Entity _unit, int _damage)
         {
             var attack = _unit.gameObject.AddComponent<AttackConfig>();
             attack.Set("damage", _damage);
@@ -82,14 +82,14 @@ namespace Example
             return _lifeform;
         }
 
-        static void StartingAbilities(Entity _unit, params Ability[] _abilities)
+        internal static void StartingAbilities(Entity _unit, params Ability[] _abilities)
         {
             _unit.GetComponent<EntityAbilities>().Set("startingAbilities", new System.Collections.Generic.List<Ability>(_abilities))
                 .Set("disabledAbilityPrefabs", new System.Collections.Generic.List<Ability>());
         }
 
         /// <summary>A patrol route through stops at the given points; the guard ends its turn at each stop.</summary>
-        static PatrolRoute PatrolRoute(Transform _parent, params Vector3[] _points)
+        internal static PatrolRoute PatrolRoute(Transform _parent, params Vector3[] _points)
         {
             var route = Wire.Add<PatrolRoute>("PatrolRoute", _parent);
             route.patrolType = global::PatrolRoute.PatrolType.BounceBack;
@@ -117,7 +117,7 @@ namespace Example
         /// The guard's sighting reaction: when an enemy enters its vision it becomes alert (a
         /// triggered reaction ability: OnSeeTrigger and ChangeAlertStateEffect on the user).
         /// </summary>
-        static Ability SpotEnemy()
+        internal static Ability SpotEnemy()
         {
             GameObject prefab = EngineLoop.NewPrefab("abl_triggered_spotEnemy");
             var ability = prefab.AddComponent<Ability>();
@@ -158,7 +158,7 @@ namespace Example
         }
 
         /// <summary>Sets an enum field whose type is private to its class, by its value.</summary>
-        static void SetEnum(object _target, string _field, int _value)
+        internal static void SetEnum(object _target, string _field, int _value)
         {
             var f = Field(_target, _field);
             f.SetValue(_target, Enum.ToObject(f.FieldType, _value));

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The senses: a noise the guard hears is marked and investigated on its turn.</summary>
+    /// <summary>The senses and the enemy kinds: a noise the guard hears is investigated on its turn; a civilian that sees the lifeform flees.</summary>
     public class SenseTests : EngineHost
     {
         [Fact]
@@ -34,6 +34,29 @@ namespace Game.Tests
             Assert.NotEqual(start, guard.CurrentTile);
             Assert.True(Vector3.Distance(guard.CurrentTile.transform.position, beside.transform.position) < Vector3.Distance(start.transform.position, beside.transform.position));
             Assert.Equal(Unit.AlertState.Alert, guard.Unit.alertState);
+        }
+
+        [Fact]
+        public void ACivilianThatSeesTheLifeformFleesToTheExitOnItsTurnAndEscapes()
+        {
+            Scenes.RegisterAll();
+            Scenes.StartLevel(EnemyScene.Name);
+            EngineLoop.Run(60, 1f / 30f);
+            Entity civilian = GameObject.Find("Civilian").GetComponent<Entity>();
+            var escaped = GameObject.Find("CivilianEscaped").GetComponent<EscapedTrigger>();
+            Assert.Equal(Unit.AlertState.Calm, civilian.Unit.alertState);
+
+            // The lifeform steps into its sight: it turns alert.
+            Assert.True(Commands.Run(new[] { "select", "Lifeform" }));
+            Assert.True(Commands.Run(new[] { "move", "1", "0" }));
+            EngineLoop.Run(60, 1f / 30f);
+            Assert.Equal(Unit.AlertState.Alert, civilian.Unit.alertState);
+
+            // On its turn it runs to the exit tile and leaves the level.
+            Assert.True(Commands.Run(new[] { "end" }));
+            Assert.Equal(new IntVector2(5, 1), civilian.CurrentTile.gridObject.position);
+            Assert.True(civilian.IsExiled);
+            Assert.Equal(1, escaped.CurrentEscapes);
         }
     }
 }
