@@ -10,20 +10,22 @@ using UnityEngine;
 namespace Example
 {
     /// <summary>
-    /// "Level_Enemies": a 6 x 3 room with every other kind of enemy, as a level designer places
+    /// "Level_Enemies": a 6 x 4 room with every other kind of enemy, as a level designer places
     /// them, each with what its AI reads. The lifeform starts at 0,1 facing east. A civilian
     /// (CivEntityAI) at 2,1 faces south: seeing it, it turns alert and on its turn flees
     /// (EntityFleeAction) to the exit tile at 5,1, where it escapes (an EscapedTrigger counts it).
-    /// A worker (CivEntityAI with a point of interest) works its workstation at 3,2
+    /// A worker (CivEntityAI with a point of interest) works its workstation at 4,2
     /// (EntityMaintenanceAction). A Motivatio (MotivatioEntityAI) only walks its patrol in the
-    /// north row and escapes when it stands on the exit at 5,2 (AttemptEscapeEffect). A Blitzit
-    /// (BlitzitEntityAI) patrols the south-east corner. A mech (MechEntityAI, a guard) at 3,0, facing
-    /// east, turns its upper half to face a sound it hears (MechRotationEffect).
+    /// north row and escapes when it stands on the exit at 5,3 (AttemptEscapeEffect). A Blitzit
+    /// (BlitzitEntityAI) patrols the south-east corner. A mech (MechEntityAI, a guard) at 3,2,
+    /// facing west, sees the lifeform from the start; when the lifeform leaves its sight, or when
+    /// it hears a sound, it marks the tile, turns its upper half to face it (MechRotationEffect)
+    /// and turns Suspicious.
     /// </summary>
     public static class EnemyScene
     {
         public const string Name = "Level_Enemies";
-        public const int Width = 6, Depth = 3;
+        public const int Width = 6, Depth = 4;
 
         public static void Build()
         {
@@ -52,19 +54,19 @@ namespace Example
             escaped.onUpdate = new UnityEngine.Events.UnityEvent();
             escaped.onTriggered.AddListener(() => Console.WriteLine("[trigger] " + escaped.name + ": " + escaped.CurrentEscapes + " of " + escaped.RequiredEscapes + " escaped"));
 
-            Entity worker = Enemy("Worker", Faction.Human, 3, 2, 0f, t);
+            Entity worker = Enemy("Worker", Faction.Human, 4, 2, 0f, t);
             var station = Wire.Add<InterestPoint>("Workstation", t);
-            station.transform.position = new Vector3(3f, 0f, 2f);
+            station.transform.position = new Vector3(4f, 0f, 2f);
             station.interestPointAnimations.Add(new InterestAniConfig());
             station.focusPoint = Scenes.Make("Focus", station.transform);
-            station.focusPoint.transform.position = new Vector3(3f, 0f, 2.6f);
+            station.focusPoint.transform.position = new Vector3(4f, 0f, 2.6f);
             worker.GetComponent<Game.Unit>().pointsOfInterest.Add(station);
             worker.GetComponent<Game.Unit>().randomiseInterestNavigation = false; // its one station, again after an interruption
             UnitKit.StartingAbilities(worker, AI<CivEntityAI>("workerAI"));
 
-            Entity motivatio = Enemy("Motivatio", Faction.Human, 2, 2, 90f, t);
-            Exit("NorthExit", 5, 2, t);
-            motivatio.GetComponent<Game.Unit>().patrolRoute = UnitKit.PatrolRoute(t, new Vector3(2f, 0f, 2f), new Vector3(5f, 0f, 2f));
+            Entity motivatio = Enemy("Motivatio", Faction.Human, 2, 3, 90f, t);
+            Exit("NorthExit", 5, 3, t);
+            motivatio.GetComponent<Game.Unit>().patrolRoute = UnitKit.PatrolRoute(t, new Vector3(2f, 0f, 3f), new Vector3(5f, 0f, 3f));
             UnitKit.StartingAbilities(motivatio, AI<MotivatioEntityAI>("motivatioAI"), EscapeOnExit());
 
             Entity blitzit = Enemy("Blitzit", Faction.Human, 5, 0, 90f, t);
@@ -72,9 +74,11 @@ namespace Example
             blitzit.GetComponent<Game.Unit>().patrolRoute = UnitKit.PatrolRoute(t, new Vector3(5f, 0f, 0f), new Vector3(4f, 0f, 0f));
             UnitKit.StartingAbilities(blitzit, AI<BlitzitEntityAI>("blitzitAI"), UnitKit.SpotEnemy());
 
-            Entity mech = Enemy("Mech", Faction.Human, 3, 0, 90f, t);
+            Entity mech = Enemy("Mech", Faction.Human, 3, 2, 270f, t);
             UnitKit.Attack(mech, 1);
-            UnitKit.StartingAbilities(mech, AI<MechEntityAI>("mechAI"), UnitKit.SpotEnemy(), TurnToSound());
+            mech.GetComponent<Game.Unit>().showInvestigateTile = true;
+            UnitKit.StartingAbilities(mech, AI<MechEntityAI>("mechAI"), UnitKit.SpotEnemy(),
+                TurnTo(SenseScene.HearNoise(), "abl_triggered_mechHearNoise"), TurnTo(SenseScene.LoseSight(), "abl_triggered_mechLoseSight"));
         }
 
         static readonly Dictionary<Entity, string> lastShown = new Dictionary<Entity, string>();
@@ -150,13 +154,13 @@ namespace Example
         }
 
         /// <summary>
-        /// The mech's hearing: it marks the sound's tile and turns its upper half to face it
-        /// (MechRotationEffect, FaceSound), then turns Suspicious.
+        /// A mech's reaction that marks a tile to investigate (a sound's, or where it lost sight
+        /// of an enemy): it also turns its upper half to face the tile (MechRotationEffect, FaceSound).
         /// </summary>
-        static Ability TurnToSound()
+        static Ability TurnTo(Ability _marksTile, string _name)
         {
-            Ability ability = SenseScene.HearNoise();
-            ability.gameObject.name = "abl_triggered_mechHearNoise";
+            Ability ability = _marksTile;
+            ability.gameObject.name = _name;
             var rotate = ability.gameObject.AddComponent<MechRotationEffect>().Set("usePreviousAoE", false).Set("aoeConfig", OnUser());
             rotate.rotTarget = MechRotationEffect.RotateTarget.FaceSound;
             return ability;

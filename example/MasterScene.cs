@@ -45,6 +45,7 @@ namespace Example
             Scenes.Make("LevelDataManager", t, typeof(LevelDataManager));
             Scenes.Make("PathPrediction", t, typeof(PathPrediction));
             Scenes.Make("HearingSystem", t, typeof(HearingSystem));
+            SenseScene.Master(t); // the vision cones' colours
             TileHighlights(t);
             UnitPrefabs(Wire.Add<DefaultPrefabs>("DefaultPrefabs", t));
             Actions(Wire.Add<DefaultActions>("DefaultActions", t));

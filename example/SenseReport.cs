@@ -17,6 +17,7 @@ namespace Example
         static readonly Dictionary<TileFogOfWar, TileVisibilityState> lastFog = new Dictionary<TileFogOfWar, TileVisibilityState>();
         static readonly Dictionary<Entity, bool> lastSeen = new Dictionary<Entity, bool>();
         static readonly Dictionary<Entity, string> lastInvestigate = new Dictionary<Entity, string>();
+        static readonly Dictionary<Entity, string> lastCone = new Dictionary<Entity, string>();
         static readonly HashSet<Entity> listening = new HashSet<Entity>();
         static readonly HashSet<GameObject> soundsShown = new HashSet<GameObject>();
         static readonly List<KeyValuePair<Tile, string>> heard = new List<KeyValuePair<Tile, string>>();
@@ -29,7 +30,7 @@ namespace Example
             if (fog != lastManager)
             {
                 lastManager = fog;
-                lastFog.Clear(); lastSeen.Clear(); lastInvestigate.Clear(); listening.Clear(); soundsShown.Clear(); heard.Clear();
+                lastFog.Clear(); lastSeen.Clear(); lastCone.Clear(); lastInvestigate.Clear(); listening.Clear(); soundsShown.Clear(); heard.Clear();
             }
             Fog(fog);
             LifeformManager lifeforms = UnityEngine.Object.FindObjectOfType<LifeformManager>();
@@ -50,6 +51,7 @@ namespace Example
                     if (entity.Faction != Faction.Alien) Console.WriteLine("[fog] " + entity.name + (seen ? " can be seen" : " is hidden by the fog"));
                 }
                 if (entity.Unit == null || entity.Faction == Faction.Alien) continue;
+                Cone(entity);
                 string marks = string.Join(" ", entity.Unit.investigateTileList.Where(t => t != null).Select(Name));
                 if ((lastInvestigate.TryGetValue(entity, out string lastMarks) ? lastMarks : "") != marks)
                     Console.WriteLine("[investigate] " + entity.name + (marks.Length > 0 ? " goes to investigate tile " + marks : " has nothing left to investigate"));
@@ -57,6 +59,27 @@ namespace Example
             }
             Sounds();
             EnemyScene.Report();
+        }
+
+        /// <summary>The unit's vision cones as drawn: how many are shown and in which colour (its alert state's, from VisionConeRendering).</summary>
+        static void Cone(Entity _entity)
+        {
+            var shown = new List<string>();
+            Transform cones = _entity.transform.Find("VisionCones");
+            if (cones != null)
+                foreach (LOS.LOSSource source in cones.GetComponentsInChildren<LOS.LOSSource>())
+                    shown.Add(source.name + " " + ColourName(source.MaskColor));
+            string text = shown.Count > 0 ? string.Join(", ", shown) : "none";
+            if ((lastCone.TryGetValue(_entity, out string last) ? last : "none") != text)
+                Console.WriteLine("[cone] " + _entity.name + "'s vision cone: " + text);
+            lastCone[_entity] = text;
+        }
+
+        static string ColourName(Color _colour)
+        {
+            foreach (var named in new[] { ("green", Color.green), ("yellow", Color.yellow), ("red", Color.red), ("magenta", Color.magenta) })
+                if (named.Item2 == _colour) return named.Item1;
+            return _colour.ToString();
         }
 
         static void Fog(FogOfWarManager _fog)

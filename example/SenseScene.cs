@@ -29,8 +29,8 @@ namespace Example
         }
 
         /// <summary>
-        /// The level's part: the door is loud (heard three tiles away), and a UnitEventTrigger
-        /// (HearsSound) on the guard, whose firing the host prints.
+        /// The level's part: the door is loud (heard three tiles away), a UnitEventTrigger
+        /// (HearsSound) on the guard, whose firing the host prints, and the window onto the west wall.
         /// </summary>
         public static void Level(Transform _grid)
         {
@@ -42,6 +42,44 @@ namespace Example
             trigger.repeatingTrigger = true;
             trigger.onTriggered = new UnityEngine.Events.UnityEvent();
             trigger.onTriggered.AddListener(() => Console.WriteLine("[trigger] " + trigger.name + ": the guard heard a sound"));
+            Window(_grid);
+        }
+
+        /// <summary>The Master scene's part: the colours the units' vision cones are drawn in (VisionConeRendering).</summary>
+        public static void Master(Transform _parent)
+        {
+            Wire.Add<VisionConeRendering>("VisionConeRendering", _parent);
+        }
+
+        /// <summary>
+        /// The level's window onto the west wall: a TileVisibleTrigger on the tile behind the door
+        /// that, once that tile is seen, switches on a FogRevealArea over tiles 0,1 and 0,2 (its box
+        /// lies under the floor, where no click meets it).
+        /// </summary>
+        static void Window(Transform _grid)
+        {
+            var area = Wire.Add<FogRevealArea>("WestWallReveal", _grid);
+            var box = Wire.Add<BoxCollider>("Area", area.transform);
+            box.transform.position = new Vector3(0f, -5f, 1.5f);
+            box.size = new Vector3(0.5f, 0.1f, 1.5f);
+            var seen = Scenes.Make("BehindTheDoor", _grid, typeof(GridObject));
+            seen.transform.position = new Vector3(1f, 0f, 2f);
+            var trigger = Wire.Add<TileVisibleTrigger>("BehindTheDoorSeen", _grid)
+                .Set("gridObjects", new System.Collections.Generic.List<GridObject> { seen.GetComponent<GridObject>() }).Set("logicType", TileVisibleTrigger.LogicType.Or);
+            trigger.onTriggered = new UnityEngine.Events.UnityEvent();
+            trigger.onTriggered.AddListener(() => Console.WriteLine("[trigger] " + trigger.name + ": tile 1,2 is seen; " + area.name + " reveals tiles 0,1 and 0,2"));
+            trigger.onTriggered.AddListener(area.SwitchOn);
+        }
+
+        /// <summary>
+        /// A reaction to an enemy leaving the user's sight (OnLeaveSightTrigger): it marks the
+        /// tile the enemy was last seen on for investigation and, if calm, turns Suspicious.
+        /// </summary>
+        public static Ability LoseSight()
+        {
+            Ability ability = MarksTile("abl_triggered_loseSight", "Lose Sight", OverwritePriority.Sight);
+            ability.gameObject.AddComponent<OnLeaveSightTrigger>().Set("targetTypes", new TargetConfig(TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsAlive));
+            return ability;
         }
 
         /// <summary>
@@ -50,13 +88,20 @@ namespace Example
         /// </summary>
         public static Ability HearNoise()
         {
-            GameObject prefab = EngineLoop.NewPrefab("abl_triggered_hearNoise");
+            Ability ability = MarksTile("abl_triggered_hearNoise", "Hear Noise", OverwritePriority.Sound);
+            ability.gameObject.AddComponent<OnSoundHeardTrigger>();
+            return ability;
+        }
+
+        /// <summary>A reaction ability that marks its trigger target's tile (MarkTileEffect) and turns the user Suspicious.</summary>
+        static Ability MarksTile(string _name, string _displayName, OverwritePriority _priority)
+        {
+            GameObject prefab = EngineLoop.NewPrefab(_name);
             var ability = prefab.AddComponent<Ability>();
-            ability.Set("abilityType", AbilityType.Triggered).Set("displayName", "Hear Noise")
+            ability.Set("abilityType", AbilityType.Triggered).Set("displayName", _displayName)
                 .Set("displayOnAbilityBar", false).Set("shouldDisplayInPassives", false)
                 .Set("isReactionAbility", true).Set("cameraPan", false);
-            ability.ReactionConfig.overwritePriority = OverwritePriority.Sound;
-            prefab.AddComponent<OnSoundHeardTrigger>();
+            ability.ReactionConfig.overwritePriority = _priority;
             prefab.AddComponent<MarkTileEffect>().Set("investigatingUnit", TargetType.User)
                 .Set("aoeConfig", new AoEConfig(TargetType.TriggerTarget, TargetConfig.EffectTargetTypes.Tile, AoEConfig.AoEArea.Circle, 0f, new IntVector2(1, 1), 0f, true, true));
             prefab.AddComponent<ChangeAlertStateEffect>().Set("stateToChangeTo", Unit.AlertState.Suspicious).Set("usePreviousAoE", false)

@@ -60,7 +60,7 @@ namespace Example
             return attack;
         }
 
-        /// <summary>The guard: its attack, its AI and spotting abilities, what its AI reads on the unit, and a patrol route of two stops.</summary>
+        /// <summary>The guard: its attack, its AI, spotting and hearing abilities, what its AI reads on the unit, and a patrol route of two legs.</summary>
         public static Entity Guard(Entity _guard, Transform _level)
         {
             Attack(_guard, 1);
@@ -68,8 +68,8 @@ namespace Example
             // Alert guards chase the enemy they last saw and go to the tiles they investigate.
             unit.showLastEnemyTile = true;
             unit.showInvestigateTile = true;
-            unit.patrolRoute = PatrolRoute(_level, _guard.transform.position, new Vector3(1f, 0f, _guard.transform.position.z));
-            _guard.GetComponent<EntityVision>().Set("revealFog", false); // only the player's side lifts the fog
+            unit.patrolRoute = PatrolRoute(_level, _guard.transform.position, new Vector3(_guard.transform.position.x, 0f, 0f), new Vector3(1f, 0f, 0f)); // down the east wall, then west along the south wall
+            _guard.GetComponent<EntityVision>().Set("revealFog", false).Set("showVisionCone", true); // only the player's side lifts the fog; its cone is drawn
             StartingAbilities(_guard, GuardAI(), SpotEnemy(), SenseScene.HearNoise());
             return _guard;
         }

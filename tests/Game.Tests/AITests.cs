@@ -17,14 +17,18 @@ namespace Game.Tests
             Entity lifeform = GameObject.Find("Lifeform").GetComponent<Entity>();
             Assert.Equal(Unit.AlertState.Calm, guard.Unit.alertState);
 
+            // Its first patrol leg runs down the east wall, the lifeform out of its sight: it stops there, calm.
             Assert.True(Commands.Run(new[] { "end" }));
+            Assert.Equal(Unit.AlertState.Calm, guard.Unit.alertState);
+            Assert.Equal(new Vector3(3f, 0f, 0f), guard.CurrentTile.transform.position);
 
-            // Its patrol turned it towards the lifeform, which it saw: alert, it chased it to the
-            // next tile and hit it once (its one attack action, 1 damage).
+            // On the second leg, west along the south wall, it turns towards the lifeform, which
+            // it sees: alert, it chased it to the next tile and hit it once (its one attack action, 1 damage).
+            Assert.True(Commands.Run(new[] { "end" }));
             Assert.Equal(TurnManager.TurnType.Alien, TurnManager.Instance.CurrentTurn);
-            Assert.Equal(3, TurnManager.Instance.TurnCount);
+            Assert.Equal(5, TurnManager.Instance.TurnCount);
             Assert.Equal(Unit.AlertState.Alert, guard.Unit.alertState);
-            Assert.Equal(new Vector3(1f, 0f, 1f), guard.CurrentTile.transform.position);
+            Assert.Equal(new Vector3(1f, 0f, 0f), guard.CurrentTile.transform.position);
             Assert.Equal(2, lifeform.Health.Current.Value);
             Assert.Equal(0, guard.AttackActions.Current.Value);
         }
