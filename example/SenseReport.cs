@@ -17,8 +17,10 @@ namespace Example
         static readonly Dictionary<TileFogOfWar, TileVisibilityState> lastFog = new Dictionary<TileFogOfWar, TileVisibilityState>();
         static readonly Dictionary<Entity, bool> lastSeen = new Dictionary<Entity, bool>();
         static readonly Dictionary<Entity, string> lastInvestigate = new Dictionary<Entity, string>();
+        static readonly Dictionary<Door, string> lastLock = new Dictionary<Door, string>();
         static readonly Dictionary<Entity, string> lastCone = new Dictionary<Entity, string>();
         static readonly HashSet<Entity> listening = new HashSet<Entity>();
+        static readonly Dictionary<GameObject, int> previews = new Dictionary<GameObject, int>();
         static readonly HashSet<GameObject> soundsShown = new HashSet<GameObject>();
         static readonly List<KeyValuePair<Tile, string>> heard = new List<KeyValuePair<Tile, string>>();
         static FogOfWarManager lastManager;
@@ -30,7 +32,7 @@ namespace Example
             if (fog != lastManager)
             {
                 lastManager = fog;
-                lastFog.Clear(); lastSeen.Clear(); lastCone.Clear(); lastInvestigate.Clear(); listening.Clear(); soundsShown.Clear(); heard.Clear();
+                lastFog.Clear(); lastSeen.Clear(); lastCone.Clear(); lastLock.Clear(); lastInvestigate.Clear(); listening.Clear(); soundsShown.Clear(); previews.Clear(); heard.Clear();
             }
             Fog(fog);
             LifeformManager lifeforms = UnityEngine.Object.FindObjectOfType<LifeformManager>();
@@ -58,6 +60,7 @@ namespace Example
                 lastInvestigate[entity] = marks;
             }
             Sounds();
+            Locks();
             EnemyScene.Report();
         }
 
@@ -82,6 +85,18 @@ namespace Example
             return _colour.ToString();
         }
 
+        /// <summary>Each door's lock, as it changes, and which of its lights (the Locked or Unlocked child) shows.</summary>
+        static void Locks()
+        {
+            foreach (Door door in UnityEngine.Object.FindObjectsOfType<Door>())
+            {
+                Transform light = door.transform.Find("Locked");
+                string text = door.name + (door.IsLocked ? " is locked" : " is unlocked") + (light != null ? " (its " + (light.gameObject.activeSelf ? "Locked" : "Unlocked") + " light shows)" : "");
+                if (lastLock.TryGetValue(door, out string last) && last != text) Console.WriteLine("[door] " + text);
+                lastLock[door] = text;
+            }
+        }
+
         static void Fog(FogOfWarManager _fog)
         {
             var changed = new SortedDictionary<TileVisibilityState, List<string>>();
@@ -104,10 +119,22 @@ namespace Example
         static void Sounds()
         {
             soundsShown.RemoveWhere(x => x == null);
+            foreach (GameObject gone in previews.Keys.Where(x => x == null).ToList()) previews.Remove(gone);
             foreach (Renderer effect in UnityEngine.Object.FindObjectsOfType<Renderer>())
             {
                 GameObject go = effect.gameObject;
-                if (!go.name.StartsWith(SenseScene.SoundPrefix) || go.GetComponent<HighlightUnitsPreview>() != null || !soundsShown.Add(go)) continue;
+                if (!go.name.StartsWith(SenseScene.SoundPrefix)) continue;
+                HighlightUnitsPreview preview = go.GetComponent<HighlightUnitsPreview>();
+                if (preview != null)
+                {
+                    // A preview (a door hovered) finds the units it would reach a moment after it shows.
+                    previews[go] = previews.TryGetValue(go, out int frames) ? frames + 1 : 1;
+                    if (previews[go] == 6)
+                        Console.WriteLine("[sound] preview of " + go.name.Substring(SenseScene.SoundPrefix.Length).Replace("(Clone)", "") + ": would be heard by "
+                            + (preview.affectedHumans.Count > 0 ? string.Join(", ", preview.affectedHumans.Where(x => x != null).Select(x => x.name)) : "nobody"));
+                    continue;
+                }
+                if (!soundsShown.Add(go)) continue;
                 Tile tile = Grid.Instance != null ? Grid.Instance.GetGridObject<Tile>(go.transform.position) : null;
                 // A door's sound shows at the door's middle, and is heard from the opener's tile.
                 var mine = heard.FindAll(x => x.Key == tile || x.Key == null || Vector3.Distance(x.Key.transform.position, go.transform.position) < 1f);

@@ -30,7 +30,8 @@ namespace Example
 
         /// <summary>
         /// The level's part: the door is loud (heard three tiles away), a UnitEventTrigger
-        /// (HearsSound) on the guard, whose firing the host prints, and the window onto the west wall.
+        /// (HearsSound) on the guard, whose firing the host prints, the window onto the west wall,
+        /// and the door's lock.
         /// </summary>
         public static void Level(Transform _grid)
         {
@@ -43,6 +44,31 @@ namespace Example
             trigger.onTriggered = new UnityEngine.Events.UnityEvent();
             trigger.onTriggered.AddListener(() => Console.WriteLine("[trigger] " + trigger.name + ": the guard heard a sound"));
             Window(_grid);
+            DoorLock(_grid);
+        }
+
+        /// <summary>
+        /// The door's lock: its Locked and Unlocked lights (DoorLockEffects shows the one that
+        /// fits), a HidingTrigger that locks it when the lifeform hides, and the switch on tile 0,1
+        /// (a TileReachedTrigger) that unlocks it when the lifeform steps there.
+        /// </summary>
+        static void DoorLock(Transform _grid)
+        {
+            Door door = _grid.GetComponentInChildren<Door>();
+            Scenes.Make("Locked", door.transform, typeof(MeshRenderer)).SetActive(false);
+            Scenes.Make("Unlocked", door.transform, typeof(MeshRenderer));
+
+            var hides = Wire.Add<HidingTrigger>("LifeformHides", _grid).Set("entity", _grid.Find("Lifeform").GetComponent<Entity>());
+            hides.repeatingTrigger = true;
+            hides.onTriggered = new UnityEngine.Events.UnityEvent();
+            hides.onTriggered.AddListener(() => Console.WriteLine("[trigger] " + hides.name + ": the lifeform hid, the door locks"));
+            hides.onTriggered.AddListener(door.Lock);
+
+            GameObject button = Scenes.Make("DoorSwitch", _grid, typeof(GridObject));
+            button.transform.position = new Vector3(0f, 0f, 1f);
+            var reached = button.AddComponent<TileReachedTrigger>().Set("label", MissionScene.PlayerLabel);
+            reached.onTriggered.AddListener(() => Console.WriteLine("[trigger] " + button.name + ": the lifeform is on the switch, the door unlocks"));
+            reached.onTriggered.AddListener(door.Unlock);
         }
 
         /// <summary>The Master scene's part: the colours the units' vision cones are drawn in (VisionConeRendering).</summary>

@@ -50,7 +50,7 @@ namespace Example
             WorldCommands.ClickAt(box.center + Vector3.up * box.extents.y * 0.8f, 1);
             for (int i = 0; i < 90 && door.CurrentState == Door.DoorState.Opening; i++)
                 EngineLoop.Step(FrameTime);
-            Console.WriteLine("[door] " + _name + " " + door.CurrentState);
+            Console.WriteLine("[door] " + _name + " " + door.CurrentState + (door.IsLocked ? ", locked: it does not open" : ""));
             return true;
         }
 
