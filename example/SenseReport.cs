@@ -17,6 +17,7 @@ namespace Example
         static readonly Dictionary<TileFogOfWar, TileVisibilityState> lastFog = new Dictionary<TileFogOfWar, TileVisibilityState>();
         static readonly Dictionary<Entity, bool> lastSeen = new Dictionary<Entity, bool>();
         static readonly Dictionary<Entity, string> lastInvestigate = new Dictionary<Entity, string>();
+        static readonly Dictionary<InvestigateTile, string> lastMarker = new Dictionary<InvestigateTile, string>();
         static readonly Dictionary<Door, string> lastLock = new Dictionary<Door, string>();
         static readonly Dictionary<Entity, string> lastCone = new Dictionary<Entity, string>();
         static readonly HashSet<Entity> listening = new HashSet<Entity>();
@@ -32,7 +33,7 @@ namespace Example
             if (fog != lastManager)
             {
                 lastManager = fog;
-                lastFog.Clear(); lastSeen.Clear(); lastCone.Clear(); lastLock.Clear(); lastInvestigate.Clear(); listening.Clear(); soundsShown.Clear(); previews.Clear(); heard.Clear();
+                lastFog.Clear(); lastSeen.Clear(); lastCone.Clear(); lastLock.Clear(); lastMarker.Clear(); lastInvestigate.Clear(); listening.Clear(); soundsShown.Clear(); previews.Clear(); heard.Clear();
             }
             Fog(fog);
             LifeformManager lifeforms = UnityEngine.Object.FindObjectOfType<LifeformManager>();
@@ -60,6 +61,7 @@ namespace Example
                 lastInvestigate[entity] = marks;
             }
             Sounds();
+            Markers();
             Locks();
             EnemyScene.Report();
         }
@@ -83,6 +85,21 @@ namespace Example
             foreach (var named in new[] { ("green", Color.green), ("yellow", Color.yellow), ("red", Color.red), ("magenta", Color.magenta) })
                 if (named.Item2 == _colour) return named.Item1;
             return _colour.ToString();
+        }
+
+        /// <summary>The investigate markers (InvestigateTileController's, on InvestigateTile objects): where each shows, and its colour.</summary>
+        static void Markers()
+        {
+            GameObject folder = GameObject.Find("InvestigateTileControllers");
+            if (folder == null) return;
+            foreach (InvestigateTile marker in folder.GetComponentsInChildren<InvestigateTile>(true))
+            {
+                Tile tile = Grid.Instance != null ? Grid.Instance.GetGridObject<Tile>(marker.transform.position) : null;
+                SpriteRenderer sprite = marker.GetComponentInChildren<SpriteRenderer>(true);
+                string text = marker.gameObject.activeInHierarchy && tile != null ? "shows on tile " + Name(tile) + (sprite != null ? " (" + ColourName(sprite.color) + ")" : "") : "is hidden";
+                if ((lastMarker.TryGetValue(marker, out string last) ? last : "is hidden") != text) Console.WriteLine("[investigate] a marker " + text);
+                lastMarker[marker] = text;
+            }
         }
 
         /// <summary>Each door's lock, as it changes, and which of its lights (the Locked or Unlocked child) shows.</summary>
