@@ -28,8 +28,8 @@ namespace Example
             SceneManager.Register(TestLevel, TestLevelScene.Build);
             SceneManager.Register(MutagenScene.Name, MutagenScene.Build);
             SceneManager.Register(MissionScene.NextLevel, TestLevelScene.Build); // the campaign's second mission: a second copy of the test level
-            SceneManager.Register(StoryScene.Level, StoryScene.BuildLevel);
-            SceneManager.Register(EnemyScene.Name, EnemyScene.Build); // the other kinds of enemy // the test level with its opening cutscene, PA message and tutorial
+            SceneManager.Register(StoryScene.Level, StoryScene.BuildLevel); // the test level with its opening cutscene, PA message and tutorial
+            SceneManager.Register(EnemyScene.Name, EnemyScene.Build); // a room with the other kinds of enemy
             GameResources.RegisterAll();
         }
 

@@ -10,9 +10,10 @@ namespace Example
 {
     /// <summary>
     /// The senses of the test level, as its prefabs and level designer place them: the sound
-    /// effect of each range kind that the hearing system shows (and previews), the guard's
-    /// hearing reaction (OnSoundHeardTrigger: it marks the sound's tile to investigate and turns
-    /// Suspicious), and a level trigger that fires when the guard hears a sound.
+    /// effect of each range kind that the hearing system shows (and previews), the reactions that
+    /// mark a tile to investigate and turn the unit Suspicious (hearing a sound, losing sight of
+    /// an enemy), the vision cones' colours, a level trigger that fires when the guard hears a
+    /// sound, a window that reveals fog once the tile behind the door is seen, and the door's lock.
     /// </summary>
     public static class SenseScene
     {
