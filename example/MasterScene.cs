@@ -42,10 +42,12 @@ namespace Example
             Wire.Add<SFXAudioManager>("SFXAudioManager", t).audioMixer = Wire.Mixer();
             GameObject investigateTile = EngineLoop.NewPrefab("InvestigateTile");
             Wire.Add<SpriteRenderer>("Sprite", investigateTile.transform); // the marker InvestigateTileController tints
+            investigateTile.AddComponent<InvestigateTile>(); // logs the marker it is on
             Wire.Add<Prefabs>("Prefabs", t).investigateTilePrefab = investigateTile;
             Scenes.Make("LevelDataManager", t, typeof(LevelDataManager));
             Scenes.Make("PathPrediction", t, typeof(PathPrediction));
             Scenes.Make("HearingSystem", t, typeof(HearingSystem));
+            SenseScene.Master(t); // the vision cones' colours
             TileHighlights(t);
             UnitPrefabs(Wire.Add<DefaultPrefabs>("DefaultPrefabs", t));
             Actions(Wire.Add<DefaultActions>("DefaultActions", t));
@@ -131,6 +133,7 @@ namespace Example
             _actions.investigate = Action<Game.Actions.EntityInvestigateAction>("Investigate");
             _actions.flee = Action<Game.Actions.EntityFleeAction>("Flee");
             _actions.maintenanceAction = Action<Game.Actions.EntityMaintenanceAction>("Maintenance").GetComponent<Game.Actions.EntityMaintenanceAction>();
+            _actions.maintenanceAction.isPersistent = true; // one instance a unit: it counts the turns of work left
             _actions.patrolAction = Action<Game.Actions.EntityPatrolAction>("Patrol");
             _actions.groupAttackProxy = Action<Game.Actions.Attack>("GroupAttackProxy");
         }

@@ -31,6 +31,7 @@ namespace Example
             EngineLoop.FrameEnded += TimeCommands.Report;
             EngineLoop.FrameEnded += DebugCommands.Report;
             EngineLoop.FrameEnded += GfxScene.Report;
+            EngineLoop.FrameEnded += SenseReport.Frame;
             // The game starts at its first scene; "--level [NAME]" starts a level directly instead.
             int level = Array.IndexOf(_args, "--level");
             if (level >= 0) Scenes.StartLevel(level + 1 < _args.Length && !_args[level + 1].StartsWith("--") ? _args[level + 1] : Scenes.TestLevel);

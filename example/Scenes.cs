@@ -30,6 +30,7 @@ namespace Example
             SceneManager.Register(MissionScene.NextLevel, TestLevelScene.Build); // the campaign's second mission: a second copy of the test level
             SceneManager.Register(StoryScene.Level, StoryScene.BuildLevel); // the test level with its opening cutscene, PA message and tutorial
             DebugScene.RegisterMissions(); // the debug panel's Load mission entries
+            SceneManager.Register(EnemyScene.Name, EnemyScene.Build); // a room with the other kinds of enemy
             GameResources.RegisterAll();
         }
 

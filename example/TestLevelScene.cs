@@ -37,10 +37,11 @@ namespace Example
             StealthScene.Build(grid.transform); // a locker and two vents in the walls, a door between 1,1 and 1,2
             CheckpointScene.Level(grid.transform); // the checkpoint trigger on tile 0,2 (an autosave)
             MissionProgressScene.ParTurns(grid.transform); // won within par turns: an achievement
+            SenseScene.Level(grid.transform); // a loud door, a trigger when the guard hears
             SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }
 
-        static GameObject TilePrefab()
+        internal static GameObject TilePrefab()
         {
             GameObject prefab = EngineLoop.NewPrefab("Tile");
             prefab.tag = "Tile";
@@ -62,6 +63,7 @@ namespace Example
             prediction.apCounter.apValueTest = Wire.Add<TMPro.TextMeshProUGUI>("APValue", prediction.apCanvas.transform).gameObject.AddComponent<APValueText>();
             prefab.AddComponent<TileEffects>().tileSelect = Wire.Add<SpriteRenderer>("TileSelect", prefab.transform); // an ability's pick marker
             prefab.AddComponent<PathNode>();
+            prefab.AddComponent<TileHearing>(); // passes a sound on to the units on the tile
             prefab.AddComponent<BoxCollider>();
             return prefab;
         }
@@ -108,7 +110,7 @@ namespace Example
         }
 
         /// <summary>A unit with the components the game reads on every entity.</summary>
-        static Entity Lifeform(string _name, Faction _faction, TurnManager.TurnType _turn, Vector3 _position, float _facing, Transform _parent)
+        internal static Entity Lifeform(string _name, Faction _faction, TurnManager.TurnType _turn, Vector3 _position, float _facing, Transform _parent)
         {
             GameObject go = Scenes.Make(_name, _parent);
             go.transform.position = _position;

@@ -32,7 +32,7 @@ namespace Example
             ranges = new System.Collections.Generic.List<HearingSystem.SoundRangeGameObject>();
             float[] radius = { 1f, 2f, 3f, 4f, 5f, 1f, 2f, 3f, 0f }; // SoundMade, Range2..Range5, Door1..Door3, NoSound
             for (int i = 0; i < radius.Length; i++)
-                ranges.Add(new HearingSystem.SoundRangeGameObject { soundRangeEnum = (HearingSystem.SoundRangeEnum)i, soundRange = radius[i] });
+                ranges.Add(new HearingSystem.SoundRangeGameObject { soundRangeEnum = (HearingSystem.SoundRangeEnum)i, soundRange = radius[i], gameObject = SenseScene.SoundPrefab((HearingSystem.SoundRangeEnum)i, radius[i]) });
             hearing.Set("soundRangeGameObjects", ranges);
         }
 
@@ -52,7 +52,7 @@ namespace Example
         }
 
         /// <summary>The unit's main attack: _damage to a unit on a neighbouring tile (diagonals too).</summary>
-        static AttackConfig Attack(Entity _unit, int _damage)
+        internal static AttackConfig Attack(Entity _unit, int _damage)
         {
             var attack = _unit.gameObject.AddComponent<AttackConfig>();
             attack.Set("damage", _damage);
@@ -60,7 +60,7 @@ namespace Example
             return attack;
         }
 
-        /// <summary>The guard: its attack, its AI and spotting abilities, what its AI reads on the unit, and a patrol route of two stops.</summary>
+        /// <summary>The guard: its attack, its AI, spotting and hearing abilities, what its AI reads on the unit, and a patrol route of two legs.</summary>
         public static Entity Guard(Entity _guard, Transform _level)
         {
             Attack(_guard, 1);
@@ -68,8 +68,9 @@ namespace Example
             // Alert guards chase the enemy they last saw and go to the tiles they investigate.
             unit.showLastEnemyTile = true;
             unit.showInvestigateTile = true;
-            unit.patrolRoute = PatrolRoute(_level, _guard.transform.position, new Vector3(1f, 0f, _guard.transform.position.z));
-            StartingAbilities(_guard, GuardAI(), SpotEnemy());
+            unit.patrolRoute = PatrolRoute(_level, _guard.transform.position, new Vector3(_guard.transform.position.x, 0f, 0f), new Vector3(1f, 0f, 0f)); // down the east wall, then west along the south wall
+            _guard.GetComponent<EntityVision>().Set("revealFog", false).Set("showVisionCone", true); // only the player's side lifts the fog; its cone is drawn
+            StartingAbilities(_guard, GuardAI(), SpotEnemy(), SenseScene.HearNoise());
             return _guard;
         }
 
@@ -81,14 +82,14 @@ namespace Example
             return _lifeform;
         }
 
-        static void StartingAbilities(Entity _unit, params Ability[] _abilities)
+        internal static void StartingAbilities(Entity _unit, params Ability[] _abilities)
         {
             _unit.GetComponent<EntityAbilities>().Set("startingAbilities", new System.Collections.Generic.List<Ability>(_abilities))
                 .Set("disabledAbilityPrefabs", new System.Collections.Generic.List<Ability>());
         }
 
         /// <summary>A patrol route through stops at the given points; the guard ends its turn at each stop.</summary>
-        static PatrolRoute PatrolRoute(Transform _parent, params Vector3[] _points)
+        internal static PatrolRoute PatrolRoute(Transform _parent, params Vector3[] _points)
         {
             var route = Wire.Add<PatrolRoute>("PatrolRoute", _parent);
             route.patrolType = global::PatrolRoute.PatrolType.BounceBack;
@@ -116,7 +117,7 @@ namespace Example
         /// The guard's sighting reaction: when an enemy enters its vision it becomes alert (a
         /// triggered reaction ability: OnSeeTrigger and ChangeAlertStateEffect on the user).
         /// </summary>
-        static Ability SpotEnemy()
+        internal static Ability SpotEnemy()
         {
             GameObject prefab = EngineLoop.NewPrefab("abl_triggered_spotEnemy");
             var ability = prefab.AddComponent<Ability>();
@@ -157,7 +158,7 @@ namespace Example
         }
 
         /// <summary>Sets an enum field whose type is private to its class, by its value.</summary>
-        static void SetEnum(object _target, string _field, int _value)
+        internal static void SetEnum(object _target, string _field, int _value)
         {
             var f = Field(_target, _field);
             f.SetValue(_target, Enum.ToObject(f.FieldType, _value));
