@@ -29,6 +29,7 @@ namespace Example
             SceneManager.Register(MutagenScene.Name, MutagenScene.Build);
             SceneManager.Register(MissionScene.NextLevel, TestLevelScene.Build); // the campaign's second mission: a second copy of the test level
             SceneManager.Register(StoryScene.Level, StoryScene.BuildLevel); // the test level with its opening cutscene, PA message and tutorial
+            SceneManager.Register(ScriptScene.Level, ScriptScene.Build); // the scripted level: triggers, conditions, actions, level systems, objectives
             GameResources.RegisterAll();
         }
 

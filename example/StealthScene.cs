@@ -28,7 +28,7 @@ namespace Example
         /// and the door leaf across the edge between them, a box taller than a unit on the "Vision"
         /// layer that stops sight while the door is shut and slides into the floor when it opens.
         /// </summary>
-        static Door Door(string _name, IntVector2 _a, IntVector2 _b, Transform _grid)
+        public static Door Door(string _name, IntVector2 _a, IntVector2 _b, Transform _grid)
         {
             GameObject go = Scenes.Make(_name, _grid);
             go.transform.position = new Vector3(_a.x, 0f, (_a.y + _b.y) * 0.5f);

@@ -39,7 +39,7 @@ namespace Example
             SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }
 
-        static GameObject TilePrefab()
+        public static GameObject TilePrefab()
         {
             GameObject prefab = EngineLoop.NewPrefab("Tile");
             prefab.tag = "Tile";
@@ -107,7 +107,7 @@ namespace Example
         }
 
         /// <summary>A unit with the components the game reads on every entity.</summary>
-        static Entity Lifeform(string _name, Faction _faction, TurnManager.TurnType _turn, Vector3 _position, float _facing, Transform _parent)
+        public static Entity Lifeform(string _name, Faction _faction, TurnManager.TurnType _turn, Vector3 _position, float _facing, Transform _parent)
         {
             GameObject go = Scenes.Make(_name, _parent);
             go.transform.position = _position;

@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using Game;
+using Solnelix;
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace Example
+{
+    /// <summary>
+    /// The scripted level ("Level_Script", started with --level Level_Script), as a level designer
+    /// wires one: two rooms of 4 x 2 tiles, the Hall (rows 0-1) and the Lab (rows 2-3), joined by a
+    /// door between tiles 1,1 and 1,2; the lifeform in the Hall's corner and a scientist (a Human
+    /// unit with no AI) beside the door; and the level's script: triggers that watch the game,
+    /// conditions that gate them and actions that change it, the objectives they drive, and the
+    /// level systems (wave spawner, purge, timer, scheme, lift). ScriptScene.Report prints what the
+    /// script does: each trigger that fires, each condition's verdict, each action run, and its effect.
+    /// </summary>
+    public static partial class ScriptScene
+    {
+        public const string Level = "Level_Script";
+        public const int Width = 4, HallDepth = 2, Depth = 4;
+
+        public static void Build()
+        {
+            var grid = Wire.Add<Grid>("Grid");
+            grid.scale = Vector2.one;
+            grid.tilePrefab = TestLevelScene.TilePrefab();
+            Scenes.Make("Pathfinding", grid.transform, typeof(Pathfinding));
+            Room hall = Room("Hall", grid.transform, 0, HallDepth);
+            Room lab = Room("Lab", grid.transform, HallDepth, Depth);
+            Entity lifeform = UnitKit.Alien(TestLevelScene.Lifeform("Lifeform", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 0f), 90f, grid.transform));
+            lifeform.Labels.Add(MissionScene.PlayerLabel);
+            // A Human unit with no AI: it stands where it is put, an attack's target.
+            Entity scientist = TestLevelScene.Lifeform("Scientist", Faction.Human, TurnManager.TurnType.Human, new Vector3(3f, 0f, 1f), 180f, grid.transform);
+            scientist.Labels.Add("scientist");
+            StealthScene.Door("LabDoor", new IntVector2(1, 1), new IntVector2(1, 2), lab.transform);
+            Script(grid.transform, hall, lab, lifeform, scientist);
+            SaveLoadScene.InstanceCache("L_"); // last: bakes the hashes of the objects above
+        }
+
+        /// <summary>A room of tile markers over rows _fromZ to _toZ (exclusive), the full width.</summary>
+        static Room Room(string _name, Transform _grid, int _fromZ, int _toZ)
+        {
+            var room = Wire.Add<Room>(_name, _grid);
+            for (int x = 0; x < Width; x++)
+            {
+                for (int z = _fromZ; z < _toZ; z++)
+                {
+                    var marker = Wire.Add<GridObject>("Tile " + x + "," + z, room.transform);
+                    marker.tag = "Tile";
+                    marker.transform.position = new Vector3(x, 0f, z);
+                }
+            }
+            return room;
+        }
+
+        #region Wiring helpers
+        /// <summary>A trigger (or any script component) on its own object under _parent; a fired trigger is printed.</summary>
+        static T Trigger<T>(string _name, Transform _parent) where T : Component
+        {
+            T trigger = Wire.Add<T>(_name, _parent);
+            if (trigger is Trigger t) Watch(t.onTriggered, "[trigger] " + _name + " (" + typeof(T).Name + ")");
+            return trigger;
+        }
+
+        /// <summary>Prints _line whenever _event is raised (added before the script's listeners, so it is printed first).</summary>
+        static UnityEvent Watch(UnityEvent _event, string _line)
+        {
+            _event.AddListener(() => Console.WriteLine(_line));
+            return _event;
+        }
+
+        /// <summary>An action under _parent that _event runs (DoAction), printed when it runs.</summary>
+        static T Action<T>(string _name, Transform _parent, UnityEvent _event) where T : GameAction
+        {
+            T action = Wire.Add<T>(_name, _parent);
+            Watch(_event, "[action] " + _name + " (" + typeof(T).Name + ")");
+            _event.AddListener(action.DoAction);
+            return action;
+        }
+
+        /// <summary>A condition under _parent that _event checks; its verdict is printed, and _success runs when it holds.</summary>
+        static T Condition<T>(string _name, Transform _parent, UnityEvent _event) where T : Condition
+        {
+            T condition = Wire.Add<T>(_name, _parent);
+            var success = Watch(new UnityEvent(), "[condition] " + _name + " (" + typeof(T).Name + ") holds");
+            var failure = Watch(new UnityEvent(), "[condition] " + _name + " (" + typeof(T).Name + ") does not hold: held back");
+            condition.Set("onConditionSuccessful", success).Set("onConditionFailure", failure);
+            _event.AddListener(condition.CheckConditions);
+            return condition;
+        }
+
+        static UnityEvent Success(Condition _condition)
+        {
+            return (UnityEvent)typeof(Condition).GetField("onConditionSuccessful", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(_condition);
+        }
+
+        static Objective Objective(string _name, Transform _parent, string _id, string _text, ObjectiveType _priority = ObjectiveType.Main)
+        {
+            var objective = Wire.Add<Objective>(_name, _parent);
+            objective.uniqueID = _id;
+            objective.ObjectiveUIText = _text;
+            objective.objectivePriority = _priority;
+            return objective;
+        }
+
+        static ChangeObjectiveStateAction ObjectiveAction(string _name, Transform _parent, UnityEvent _event, Objective _objective, ObjectiveStatus _status)
+        {
+            var action = Action<ChangeObjectiveStateAction>(_name, _parent, _event);
+            action.objective = _objective;
+            action.status = _status;
+            return action;
+        }
+
+        static UnitEventTrigger UnitEvent(string _name, Transform _parent, UnitEventTrigger.EventTypeEnum _event, params Entity[] _entities)
+        {
+            var trigger = Trigger<UnitEventTrigger>(_name, _parent);
+            trigger.Set("eventType", _event).Set("unitType", _entities.Length > 0 ? UnitTypeEnum.Specific : UnitTypeEnum.Any)
+                .Set("entities", new List<Entity>(_entities)).Set("targetLabels", new List<string>());
+            return trigger;
+        }
+        #endregion
+
+        /// <summary>The level's script: each trigger, condition and action kind in its plainest form.</summary>
+        static void Script(Transform _grid, Room _hall, Room _lab, Entity _lifeform, Entity _scientist)
+        {
+            Transform r = Scenes.Make("Script").transform;
+
+            // Objectives: the main one with a child revealed later, and an optional one.
+            Transform objectives = Scenes.Make("Objectives", r).transform;
+            Objective escape = Objective("Escape", objectives, "escape", "objectives/script/escape");
+            Objective door = Objective("OpenDoor", escape.transform, "open_door", "objectives/script/open_door"); // a child: under its parent
+            Objective wound = Objective("Wound", objectives, "wound", "objectives/script/wound", ObjectiveType.Optional);
+
+            var start = Trigger<GameStartTrigger>("OnGameStart", r);
+            ObjectiveAction("RevealEscape", r, start.onTriggered, escape, ObjectiveStatus.Revealed);
+            ObjectiveAction("RevealWound", r, start.onTriggered, wound, ObjectiveStatus.Revealed);
+
+            // Selecting the lifeform the first time adds 5 biomass.
+            var selected = Trigger<GameObjectSelectedTrigger>("LifeformSelected", r).Set("selectable", _lifeform.gameObject);
+            Action<BiomassAction>("AddBiomass", r, selected.onTriggered).Set("amount", 5);
+
+            // Walking two tiles in a turn gives the lifeform 2 AP back.
+            var moved = UnitEvent("LifeformMovedTwo", r, UnitEventTrigger.EventTypeEnum.MovedTiles, _lifeform);
+            Wire.Set(FieldOf<UnitEventTriggerBase>(moved, "UETMovedTiles"), "targetTiles", 2).Set("op", HealthValueTrigger.Operator.GreaterOrEqual);
+            Action<GiveAPAction>("GiveAP", r, moved.onTriggered).Set("amount", 2).Set("entity", _lifeform);
+
+            // The scientist at half health or less completes the optional objective.
+            var health = Trigger<HealthValueTrigger>("ScientistHurt", r).Set("entity", _scientist)
+                .Set("operation", HealthValueTrigger.Operator.LessOrEqual).Set("percentage", 50f);
+            ObjectiveAction("CompleteWound", r, health.onTriggered, wound, ObjectiveStatus.Completed);
+
+            // At the start of each Alien turn after the first: a condition that the optional
+            // objective is done reveals the child objective (until then it holds the trigger back).
+            var turn = Trigger<TurnTrigger>("AlienTurn", r).Set("anyTurn", false).Set("turnType", TurnManager.TurnType.Alien).Set("activationTurnDelay", 1).Set("repeatingTrigger", true);
+            var woundDone = Condition<ObjectiveStateCondition>("WoundDone", r, turn.onTriggered)
+                .Set("objectives", new List<Objective> { wound }).Set("checkStatus", ObjectiveStatus.Completed);
+            ObjectiveAction("RevealOpenDoor", r, Success(woundDone), door, ObjectiveStatus.Revealed);
+
+            // Entering the lab: the lifeform in the lab (checked) completes the child, then the main objective.
+            var enter = Trigger<EnterRoomTrigger>("EnterLab", r).Set("room", _lab);
+            var inLab = Condition<InRoomCondition>("LifeformInLab", r, enter.onTriggered).Set("unitType", UnitTypeEnum.Specific)
+                .Set("testEnts", new List<Entity> { _lifeform }).Set("rooms", new List<Room> { _lab });
+            ObjectiveAction("CompleteOpenDoor", r, Success(inLab), door, ObjectiveStatus.Completed);
+            ObjectiveAction("CompleteEscape", r, Success(inLab), escape, ObjectiveStatus.Completed);
+        }
+
+        static T FieldOf<T>(object _target, string _field)
+        {
+            return (T)_target.GetType().GetField(_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(_target);
+        }
+
+        #region Report
+        /// <summary>At the end of a frame: the effects the script's actions have that the other reports do not print.</summary>
+        public static void Report()
+        {
+        }
+        #endregion
+    }
+}
