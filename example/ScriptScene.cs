@@ -9,9 +9,10 @@ namespace Example
 {
     /// <summary>
     /// The scripted level ("Level_Script", started with --level Level_Script), as a level designer
-    /// wires one: two rooms of 4 x 2 tiles, the Hall (rows 0-1) and the Lab (rows 2-3), joined by a
-    /// door between tiles 1,1 and 1,2; the lifeform in the Hall's corner and a scientist (a Human
-    /// unit with no AI) beside the door; and the level's script: triggers that watch the game,
+    /// wires one: two rooms of 4 x 2 tiles, the Hall (rows 0-1) and the Lab (rows 2-3), with a door
+    /// between tiles 1,1 and 1,2 and a lift from the Hall (tile 0,1) to the Lab (tile 0,3); the
+    /// lifeform in the Hall's corner, a scientist and a hazmat-suited worker (Human units with no
+    /// AI) across the Hall; and the level's script: triggers that watch the game,
     /// conditions that gate them and actions that change it, the objectives they drive, and the
     /// level systems (wave spawner, purge, timer, scheme, lift). ScriptScene.Report prints what the
     /// script does: each trigger that fires, each condition's verdict, each action run, and its effect.
@@ -29,12 +30,15 @@ namespace Example
             Scenes.Make("Pathfinding", grid.transform, typeof(Pathfinding));
             Room hall = Room("Hall", grid.transform, 0, HallDepth);
             Room lab = Room("Lab", grid.transform, HallDepth, Depth);
-            Entity lifeform = UnitKit.Alien(TestLevelScene.Lifeform("Lifeform", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 0f), 90f, grid.transform));
+            Entity lifeform = UnitKit.Alien(TestLevelScene.Lifeform("Lifeform", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 0f), 45f, grid.transform)); // it sees the Hall and the lift tile
             lifeform.Labels.Add(MissionScene.PlayerLabel);
             // A Human unit with no AI: it stands where it is put, an attack's target.
             Entity scientist = TestLevelScene.Lifeform("Scientist", Faction.Human, TurnManager.TurnType.Human, new Vector3(3f, 0f, 1f), 180f, grid.transform);
             scientist.Labels.Add("scientist");
-            StealthScene.Door("LabDoor", new IntVector2(1, 1), new IntVector2(1, 2), lab.transform);
+            // A Human unit in a hazmat suit: the purge spares it.
+            TestLevelScene.Lifeform("Hazmat", Faction.Human, TurnManager.TurnType.Human, new Vector3(2f, 0f, 1f), 180f, grid.transform).gameObject.AddComponent<PurgeImmunity>();
+            // The door stands in the Hall, which the purge covers (it locks the door).
+            StealthScene.Door("LabDoor", new IntVector2(1, 1), new IntVector2(1, 2), hall.transform);
             Script(grid.transform, hall, lab, lifeform, scientist);
             SaveLoadScene.InstanceCache("L_"); // last: bakes the hashes of the objects above
         }
@@ -130,7 +134,7 @@ namespace Example
             // Objectives: the main one with a child revealed later, and an optional one.
             Transform objectives = Scenes.Make("Objectives", r).transform;
             Objective escape = Objective("Escape", objectives, "escape", "objectives/script/escape");
-            Objective door = Objective("OpenDoor", escape.transform, "open_door", "objectives/script/open_door"); // a child: under its parent
+            Objective door = Objective("TakeLift", escape.transform, "take_lift", "objectives/script/take_lift"); // a child: under its parent
             Objective wound = Objective("Wound", objectives, "wound", "objectives/script/wound", ObjectiveType.Optional);
 
             var start = Trigger<GameStartTrigger>("OnGameStart", r);
@@ -156,14 +160,17 @@ namespace Example
             var turn = Trigger<TurnTrigger>("AlienTurn", r).Set("anyTurn", false).Set("turnType", TurnManager.TurnType.Alien).Set("activationTurnDelay", 1).Set("repeatingTrigger", true);
             var woundDone = Condition<ObjectiveStateCondition>("WoundDone", r, turn.onTriggered)
                 .Set("objectives", new List<Objective> { wound }).Set("checkStatus", ObjectiveStatus.Completed);
-            ObjectiveAction("RevealOpenDoor", r, Success(woundDone), door, ObjectiveStatus.Revealed);
+            ObjectiveAction("RevealTakeLift", r, Success(woundDone), door, ObjectiveStatus.Revealed);
 
-            // Entering the lab: the lifeform in the lab (checked) completes the child, then the main objective.
+            // Entering the lab (by the lift): the lifeform in the lab (checked) completes the child,
+            // then the main objective, and starts the purge's countdown.
             var enter = Trigger<EnterRoomTrigger>("EnterLab", r).Set("room", _lab);
             var inLab = Condition<InRoomCondition>("LifeformInLab", r, enter.onTriggered).Set("unitType", UnitTypeEnum.Specific)
                 .Set("testEnts", new List<Entity> { _lifeform }).Set("rooms", new List<Room> { _lab });
-            ObjectiveAction("CompleteOpenDoor", r, Success(inLab), door, ObjectiveStatus.Completed);
+            ObjectiveAction("CompleteTakeLift", r, Success(inLab), door, ObjectiveStatus.Completed);
             ObjectiveAction("CompleteEscape", r, Success(inLab), escape, ObjectiveStatus.Completed);
+            Lift(r, _grid, _lifeform);
+            Systems(r, _grid, _hall, _lab, _lifeform, Success(inLab));
         }
 
         static T FieldOf<T>(object _target, string _field)
@@ -175,6 +182,30 @@ namespace Example
         /// <summary>At the end of a frame: the effects the script's actions have that the other reports do not print.</summary>
         public static void Report()
         {
+            foreach (Door door in UnityEngine.Object.FindObjectsOfType<Door>())
+                Changed(door.name + " locked", door.IsLocked, "[door] " + door.name + (door.IsLocked ? " locked" : " unlocked"));
+            foreach (PurgeWhiteOut whiteOut in UnityEngine.Object.FindObjectsOfType<PurgeWhiteOut>())
+                Changed("white-out", whiteOut.whiteOutPanel.activeSelf, "[purge] white-out panel " + (whiteOut.whiteOutPanel.activeSelf ? "shown" : "hidden"));
+            foreach (LiftDoorControl doors in liftDoors)
+            {
+                if (doors == null) continue;
+                bool open = FieldOf<bool>(doors, "opened");
+                Changed("lift doors", open, "[lift] doors " + (open ? "open" : "closed"));
+                GameObject gate = doors.GetComponent<LiftControl>().pathObstructions;
+                Changed("lift gate", gate.activeSelf, "[lift] gate " + (gate.activeSelf ? "shut" : "open: the lift is here"));
+            }
+            foreach (Transform t in schemeObjects)
+                if (t != null) Changed(t.name, t.gameObject.activeSelf, "[scheme] " + t.name + (t.gameObject.activeSelf ? " on" : " off"));
+        }
+
+        static readonly Dictionary<string, bool> lastState = new Dictionary<string, bool>();
+
+        /// <summary>Prints _line when _value differs from the value last seen under _key (the first value seen is taken silently).</summary>
+        static void Changed(string _key, bool _value, string _line)
+        {
+            bool seen = lastState.TryGetValue(_key, out bool last);
+            lastState[_key] = _value;
+            if (seen && last != _value) Console.WriteLine(_line);
         }
         #endregion
     }

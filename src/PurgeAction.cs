@@ -172,7 +172,8 @@ public class PurgeAction : GameAction
         { 
             if (x != null)
             {
-                if (x.IsAlive)
+                // A unit with PurgeImmunity is spared.
+                if (x.IsAlive && x.GetComponent<PurgeImmunity>() == null)
                 {
                     var tile = x.CurrentTile;
                     if (tiles.Contains(tile))

@@ -39,21 +39,38 @@ namespace Game.Tests
             Assert.Equal(ObjectiveStatus.Revealed, Objective("escape").CurrentStatus);
             Assert.Equal(ObjectiveStatus.Revealed, Objective("wound").CurrentStatus);
 
-            // Selecting adds biomass; two tiles walked give 2 AP back.
+            // Selecting adds biomass; two tiles walked give 2 AP back; the lift's switch on the
+            // way calls the lift (its gate opens).
             Run("select Lifeform", "move 2 0", "wait 60");
             Assert.Equal(5, BiomassManager.Instance.Biomass.Value);
             Assert.Equal(6, Unit("Lifeform").AP.Current.Value);
+            Assert.False(Object.FindObjectOfType<LiftControl>().pathObstructions.activeSelf);
 
             // The turn's condition holds the child objective back while the optional one is open.
             Run("end", "wait 30");
-            Assert.Equal(ObjectiveStatus.Hidden, Objective("open_door").CurrentStatus);
+            Assert.Equal(ObjectiveStatus.Hidden, Objective("take_lift").CurrentStatus);
 
             // Wounding the scientist to half health completes the optional objective; the next
             // turn's condition then reveals the child objective.
             Run("select Lifeform", "attack Scientist", "wait 60");
             Assert.Equal(ObjectiveStatus.Completed, Objective("wound").CurrentStatus);
             Run("end", "wait 30");
-            Assert.Equal(ObjectiveStatus.Revealed, Objective("open_door").CurrentStatus);
+            Assert.Equal(ObjectiveStatus.Revealed, Objective("take_lift").CurrentStatus);
+
+            // The lift carries the lifeform into the lab: both objectives are done, and the
+            // countdown starts; when it runs out the Hall is purged: the scientist dies, the
+            // hazmat worker is spared, the door is locked and the alarm scheme is on.
+            Run("select Lifeform", "move 0 1", "wait 90");
+            Assert.Equal("Lab", Unit("Lifeform").CurrentRoom.name);
+            Assert.Equal(ObjectiveStatus.Completed, Objective("take_lift").CurrentStatus);
+            Assert.Equal(ObjectiveStatus.Completed, Objective("escape").CurrentStatus);
+            Run("wait " + (ScriptScene.PurgeSeconds * 30 + 60));
+            Assert.False(Unit("Scientist").IsAlive);
+            Assert.True(Unit("Hazmat").IsAlive);
+            Assert.True(GameObject.Find("LabDoor").GetComponent<Door>().IsLocked);
+            Transform schemes = GameObject.Find("SchemeObjects").transform;
+            Assert.True(schemes.Find("AlarmLights").gameObject.activeSelf);
+            Assert.False(schemes.Find("NormalLights").gameObject.activeSelf);
         }
     }
 }
