@@ -122,6 +122,17 @@ namespace Example
             var trigger = Trigger<UnitEventTrigger>(_name, _parent);
             trigger.Set("eventType", _event).Set("unitType", _entities.Length > 0 ? UnitTypeEnum.Specific : UnitTypeEnum.Any)
                 .Set("entities", new List<Entity>(_entities)).Set("targetLabels", new List<string>());
+            // The handler of the event kind: its lists empty, and any unit on the other side (the attacker, defender, seen...).
+            foreach (var f in typeof(UnitEventTrigger).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+            {
+                if (!typeof(UnitEventTriggerBase).IsAssignableFrom(f.FieldType)) continue;
+                object handler = f.GetValue(trigger);
+                foreach (var h in f.FieldType.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (h.FieldType == typeof(UnitTypeEnum)) h.SetValue(handler, UnitTypeEnum.Any);
+                    else if (h.FieldType.IsGenericType && h.FieldType.GetGenericTypeDefinition() == typeof(List<>) && h.GetValue(handler) == null) h.SetValue(handler, Activator.CreateInstance(h.FieldType));
+                }
+            }
             return trigger;
         }
         #endregion
@@ -169,9 +180,51 @@ namespace Example
                 .Set("testEnts", new List<Entity> { _lifeform }).Set("rooms", new List<Room> { _lab });
             ObjectiveAction("CompleteTakeLift", r, Success(inLab), door, ObjectiveStatus.Completed);
             ObjectiveAction("CompleteEscape", r, Success(inLab), escape, ObjectiveStatus.Completed);
-            Lift(r, _grid, _lifeform);
+            Lift(r, _grid, _lifeform, door);
             Systems(r, _grid, _hall, _lab, _lifeform, Success(inLab));
+
+            // The scientist killed by the lifeform from the other room completes a second optional objective.
+            Objective remote = Objective("KillFromLab", objectives, "kill_from_lab", "objectives/script/kill_from_lab", ObjectiveType.Optional);
+            ObjectiveAction("RevealKillFromLab", r, start.onTriggered, remote, ObjectiveStatus.Revealed);
+            var dies = UnitEvent("ScientistDies", r, UnitEventTrigger.EventTypeEnum.Dies, _scientist).Set("aliveOnly", false); // it is dead when it fires
+            Wire.Set(dies.DiesTrigger, "unitType", UnitTypeEnum.Specific).Set("attackingEnts", new List<Entity> { _lifeform }); // killed by the lifeform
+            var apart = Condition<DifferentRoomsCondition>("KilledFromAnotherRoom", r, dies.onTriggered)
+                .Set("firstEntityEventTrigger", dies).Set("secondEntityEventTrigger", dies);
+            ObjectiveAction("CompleteKillFromLab", r, Success(apart), remote, ObjectiveStatus.Completed);
+
+            // The main objective's hint, added after 20 seconds on screen (ObjectiveUpdater with an ObjectiveAlteration).
+            var updater = escape.gameObject.AddComponent<ObjectiveUpdater>();
+            updater.objectiveToUpdate = escape;
+            var hint = Wire.Add<ObjectiveAlteration>("LiftHint", escape.transform);
+            hint.textToAdd = "The lift is in the Hall's corner";
+            hint.alterationTime = HintSeconds;
+            updater.objectiveAlterations.Add(hint);
+
+            Turns(r, _scientist);
+            Waves(r, _grid, _hall);
+            Ambient(r, start, _lifeform, _scientist, GameObject.Find("Hazmat").GetComponent<Entity>(), _lab);
+            UnitEvents(r, _lifeform, _scientist);
         }
+
+        public const int HintSeconds = 20;
+
+        /// <summary>
+        /// Turns: each end of the Alien turn is counted (a TurnChangeTrigger drives a CountTrigger);
+        /// at two the reinforcements' wave begins (a CustomAction runs WaveSpawner.Begin).
+        /// </summary>
+        static void Turns(Transform _r, Entity _scientist)
+        {
+            var turnEnd = Trigger<TurnChangeTrigger>("AlienTurnEnds", _r).Set("triggeredOn", OnTurnChangedTrigger.TriggerTime.TurnEnd)
+                .Set("turnType", TurnManager.TurnType.Alien).Set("repeatingTrigger", true);
+            var count = Trigger<CountTrigger>("TwoTurnsEnded", _r).Set("startValue", 0).Set("targetValue", 2).Set("updateWithEvent", turnEnd);
+            Watch(count.onUpdate, "[count] TwoTurnsEnded: an Alien turn has ended");
+            Type countEvent = typeof(CountTrigger).GetNestedType("CountEvent", System.Reflection.BindingFlags.NonPublic);
+            var countEvents = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(countEvent));
+            count.Set("countEvents", countEvents);
+            var begin = Action<CustomAction>("BeginWave", _r, count.onTriggered);
+            FieldOf<UnityEvent>(begin, "action").AddListener(() => UnityEngine.Object.FindObjectOfType<WaveSpawner>().Begin(0));
+        }
+
 
         static T FieldOf<T>(object _target, string _field)
         {
@@ -194,6 +247,8 @@ namespace Example
                 GameObject gate = doors.GetComponent<LiftControl>().pathObstructions;
                 Changed("lift gate", gate.activeSelf, "[lift] gate " + (gate.activeSelf ? "shut" : "open: the lift is here"));
             }
+            foreach (HighlighterController h in highlights)
+                if (h != null) Changed("highlight " + h.name, h.IsObjectiveGradientHighlight, "[highlight] " + h.name + (h.IsObjectiveGradientHighlight ? " highlighted for its objective" : " no longer highlighted"));
             foreach (Transform t in schemeObjects)
                 if (t != null) Changed(t.name, t.gameObject.activeSelf, "[scheme] " + t.name + (t.gameObject.activeSelf ? " on" : " off"));
         }

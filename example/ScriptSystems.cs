@@ -16,7 +16,7 @@ namespace Example
     {
         public const int PurgeSeconds = 5, PurgeWarningSeconds = 3;
         /// <summary>The lift's tile (in the Hall), the switch tile that calls it, and the tile in the Lab it carries a unit to.</summary>
-        public static readonly IntVector2 LiftTile = new IntVector2(0, 1), SwitchTile = new IntVector2(1, 0), LiftArrival = new IntVector2(0, 3);
+        public static readonly IntVector2 LiftTile = new IntVector2(0, 1), SwitchTile = new IntVector2(1, 0), LiftArrival = new IntVector2(1, 3);
 
         static GameObject OnTile(string _name, Transform _parent, IntVector2 _tile)
         {
@@ -31,7 +31,7 @@ namespace Example
         /// final-switch event, then LiftControl, which takes the gate away) and opens its doors;
         /// a unit that steps in is carried up to the Lab (a teleport) and the doors close.
         /// </summary>
-        static void Lift(Transform _r, Transform _grid, Entity _lifeform)
+        static void Lift(Transform _r, Transform _grid, Entity _lifeform, Objective _takeLift)
         {
             GameObject lift = OnTile("Lift", _grid, LiftTile);
             var control = lift.AddComponent<LiftControl>();
@@ -59,10 +59,23 @@ namespace Example
             stepIn.transform.position = lift.transform.position;
             stepIn.gameObject.AddComponent<GridObject>();
             GameObject arrival = OnTile("LiftArrival", _grid, LiftArrival);
+            arrival.transform.rotation = Quaternion.Euler(0f, 135f, 0f); // out of the lift, looking down into the Hall
             var ride = Action<TeleportUnitAction>("RideLift", _r, stepIn.onTriggered).Set("teleportObject", _lifeform.gameObject)
                 .Set("position", arrival).Set("positionsPool", new List<GameObject>());
             stepIn.onTriggered.AddListener(doors.CloseLiftDoors);
+
+            // The lift is highlighted (its outline pulses) while the objective to take it is open.
+            var highlight = lift.AddComponent<ObjectiveHighlight>();
+            highlight.isObject = true;
+            highlight.objectToHighlight = lift;
+            lift.AddComponent<HighlighterController>();
+            highlight.objectiveGradient = new Gradient();
+            _takeLift.OnObjectiveReveal.AddListener(highlight.TurnOnHighLighting);
+            _takeLift.OnObjectiveSuccess.AddListener(highlight.TurnOffHighLighting);
+            highlights.Add(lift.GetComponent<HighlighterController>());
         }
+
+        static readonly List<HighlighterController> highlights = new List<HighlighterController>();
 
         static readonly List<LiftDoorControl> liftDoors = new List<LiftDoorControl>();
 

@@ -57,15 +57,23 @@ namespace Game.Tests
             Run("end", "wait 30");
             Assert.Equal(ObjectiveStatus.Revealed, Objective("take_lift").CurrentStatus);
 
+            // Two Alien turns have ended: the reinforcements' wave spawned a guard in the Hall.
+            Entity guard = Object.FindObjectsOfType<Entity>().Single(e => e.HasLabel("guard"));
+            Assert.Equal(ScriptScene.SpawnTile, guard.CurrentTile.gridObject.position);
+
             // The lift carries the lifeform into the lab: both objectives are done, and the
-            // countdown starts; when it runs out the Hall is purged: the scientist dies, the
-            // hazmat worker is spared, the door is locked and the alarm scheme is on.
+            // countdown starts. Killed from the lab, the scientist completes the second optional
+            // objective (its rooms differ). When the countdown runs out the Hall is purged: the
+            // guard dies, the hazmat worker is spared, the door is locked and the alarm scheme is on.
             Run("select Lifeform", "move 0 1", "wait 90");
             Assert.Equal("Lab", Unit("Lifeform").CurrentRoom.name);
             Assert.Equal(ObjectiveStatus.Completed, Objective("take_lift").CurrentStatus);
             Assert.Equal(ObjectiveStatus.Completed, Objective("escape").CurrentStatus);
-            Run("wait " + (ScriptScene.PurgeSeconds * 30 + 60));
+            Run("ability 1 Scientist", "wait 30");
             Assert.False(Unit("Scientist").IsAlive);
+            Assert.Equal(ObjectiveStatus.Completed, Objective("kill_from_lab").CurrentStatus);
+            Run("wait " + (ScriptScene.PurgeSeconds * 30 + 60));
+            Assert.False(guard.IsAlive);
             Assert.True(Unit("Hazmat").IsAlive);
             Assert.True(GameObject.Find("LabDoor").GetComponent<Door>().IsLocked);
             Transform schemes = GameObject.Find("SchemeObjects").transform;
