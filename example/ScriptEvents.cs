@@ -109,6 +109,18 @@ namespace Example
             Watch(FieldOf<UnityEvent>(play, "onAnimationFinished"), "[animation] LabScreen's Welcome has finished");
         }
 
+        /// <summary>
+        /// What the player's input sets off: the H key (InputTrigger) and the mouse wheel (AxisTrigger,
+        /// the zoom); and, at load, that no mutagen has been spent yet (MutagenSpentTrigger, when
+        /// the campaign's mutagens are there).
+        /// </summary>
+        static void Inputs(Transform _r)
+        {
+            Trigger<InputTrigger>("HelpKey", _r).Set("buttons", new List<KeyCode> { KeyCode.H }).Set("playerActions", new List<string>());
+            Trigger<AxisTrigger>("MouseWheel", _r);
+            Trigger<MutagenSpentTrigger>("NoMutagenSpent", _r).Set("spentValue", 0).Set("operation", HealthValueTrigger.Operator.Equal);
+        }
+
         /// <summary>A unit event trigger for each kind of unit event that play raises here; each prints when it fires.</summary>
         static void UnitEvents(Transform _r, Entity _lifeform, Entity _scientist)
         {
@@ -124,6 +136,10 @@ namespace Example
             var alert = UnitEvent("ScientistAlerted", events, UnitEventTrigger.EventTypeEnum.ChangesAlertState, _scientist);
             Wire.Set(FieldOf<object>(alert, "UETChangesAlertState"), "fromState", Unit.AlertState.Calm).Set("toState", Unit.AlertState.Alert);
             UnitEvent("GuardSpawns", events, UnitEventTrigger.EventTypeEnum.Spawns).Set("unitType", UnitTypeEnum.Label).Set("targetLabels", new List<string> { "guard" });
+            var sees = UnitEvent("LifeformSeesScientist", events, UnitEventTrigger.EventTypeEnum.Sees, _lifeform);
+            Wire.Set(FieldOf<object>(sees, "UETSees"), "canSeeType", UnitTypeEnum.Specific).Set("canSeeEnts", new List<Entity> { _scientist });
+            UnitEvent("LifeformHides", events, UnitEventTrigger.EventTypeEnum.EntersHidingSpot, _lifeform);
+            UnitEvent("LifeformLeavesHiding", events, UnitEventTrigger.EventTypeEnum.ExitsHidingSpot, _lifeform);
             UnitEvent("SomeoneDies", events, UnitEventTrigger.EventTypeEnum.Dies).Set("repeatingTrigger", true).Set("aliveOnly", false);
         }
     }

@@ -11,8 +11,8 @@ namespace Example
     /// The scripted level ("Level_Script", started with --level Level_Script), as a level designer
     /// wires one: two rooms of 4 x 2 tiles, the Hall (rows 0-1) and the Lab (rows 2-3), with a door
     /// between tiles 1,1 and 1,2 and a lift from the Hall (tile 0,1) to the Lab (tile 0,3); the
-    /// lifeform in the Hall's corner, a scientist and a hazmat-suited worker (Human units with no
-    /// AI) across the Hall; and the level's script: triggers that watch the game,
+    /// lifeform in the Hall's corner (a locker in the wall behind it), a scientist and a
+    /// hazmat-suited worker (Human units with no AI) across the Hall; and the level's script: triggers that watch the game,
     /// conditions that gate them and actions that change it, the objectives they drive, and the
     /// level systems (wave spawner, purge, timer, scheme, lift). ScriptScene.Report prints what the
     /// script does: each trigger that fires, each condition's verdict, each action run, and its effect.
@@ -37,6 +37,8 @@ namespace Example
             scientist.Labels.Add("scientist");
             // A Human unit in a hazmat suit: the purge spares it.
             TestLevelScene.Lifeform("Hazmat", Faction.Human, TurnManager.TurnType.Human, new Vector3(2f, 0f, 1f), 180f, grid.transform).gameObject.AddComponent<PurgeImmunity>();
+            // A locker in the Hall's south wall, entered from the lifeform's tile.
+            StealthScene.Spot("Locker", HidingSpotType.Locker, new Vector3(0f, 0f, -0.7f), Vector3.zero, Vector3.back, grid.transform);
             // The door stands in the Hall, which the purge covers (it locks the door).
             StealthScene.Door("LabDoor", new IntVector2(1, 1), new IntVector2(1, 2), hall.transform);
             Script(grid.transform, hall, lab, lifeform, scientist);
@@ -192,21 +194,28 @@ namespace Example
                 .Set("firstEntityEventTrigger", dies).Set("secondEntityEventTrigger", dies);
             ObjectiveAction("CompleteKillFromLab", r, Success(apart), remote, ObjectiveStatus.Completed);
 
-            // The main objective's hint, added after 20 seconds on screen (ObjectiveUpdater with an ObjectiveAlteration).
+            // The main objective's hint, shown after 10 seconds on screen (ObjectiveUpdater with an
+            // ObjectiveAlteration of the hint kind). It goes to the objective UI that ObjectiveText
+            // points at: the editor sets that reference; here the objective's UI is made when it
+            // shows, so the level points ObjectiveText at it then.
             var updater = escape.gameObject.AddComponent<ObjectiveUpdater>();
             updater.objectiveToUpdate = escape;
             var hint = Wire.Add<ObjectiveAlteration>("LiftHint", escape.transform);
             hint.textToAdd = "The lift is in the Hall's corner";
             hint.alterationTime = HintSeconds;
+            hint.addTextToOrginal = false;
+            hint.objectiveHint = true;
             updater.objectiveAlterations.Add(hint);
+            escape.OnObjectiveReveal.AddListener(() => ObjectiveText.Instance.objectiveToUpdate = escape.ui.gameObject);
 
             Turns(r, _scientist);
             Waves(r, _grid, _hall);
             Ambient(r, start, _lifeform, _scientist, GameObject.Find("Hazmat").GetComponent<Entity>(), _lab);
             UnitEvents(r, _lifeform, _scientist);
+            Inputs(r);
         }
 
-        public const int HintSeconds = 20;
+        public const int HintSeconds = 10;
 
         /// <summary>
         /// Turns: each end of the Alien turn is counted (a TurnChangeTrigger drives a CountTrigger);
@@ -246,6 +255,14 @@ namespace Example
                 Changed("lift doors", open, "[lift] doors " + (open ? "open" : "closed"));
                 GameObject gate = doors.GetComponent<LiftControl>().pathObstructions;
                 Changed("lift gate", gate.activeSelf, "[lift] gate " + (gate.activeSelf ? "shut" : "open: the lift is here"));
+            }
+            foreach (ObjectiveUI row in UnityEngine.Object.FindObjectsOfType<ObjectiveUI>())
+            {
+                var box = FieldOf<CheckboxUI>(row, "checkbox");
+                if (box == null) continue;
+                string text = FieldOf<TMPro.TextMeshProUGUI>(row, "mainTextTMP").text;
+                Changed("tick " + row.GetInstanceID(), FieldOf<GameObject>(box, "tick").activeInHierarchy, "[objective] \"" + text + "\" ticked");
+                Changed("cross " + row.GetInstanceID(), FieldOf<GameObject>(box, "cross").activeInHierarchy, "[objective] \"" + text + "\" crossed");
             }
             foreach (HighlighterController h in highlights)
                 if (h != null) Changed("highlight " + h.name, h.IsObjectiveGradientHighlight, "[highlight] " + h.name + (h.IsObjectiveGradientHighlight ? " highlighted for its objective" : " no longer highlighted"));

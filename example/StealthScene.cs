@@ -60,7 +60,7 @@ namespace Example
         /// _inwards (the way a unit turns to get in), its inside point a little into the wall
         /// (still on that tile's cell), and a box to click.
         /// </summary>
-        static HidingSpot Spot(string _name, HidingSpotType _type, Vector3 _position, Vector3 _outside, Vector3 _inwards, Transform _grid)
+        public static HidingSpot Spot(string _name, HidingSpotType _type, Vector3 _position, Vector3 _outside, Vector3 _inwards, Transform _grid)
         {
             GameObject go = Scenes.Make(_name, _grid);
             go.transform.position = _position;

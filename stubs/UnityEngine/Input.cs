@@ -72,6 +72,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
-        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
+        /// <summary>An axis the host set; "Mouse ScrollWheel" is otherwise the wheel's turn this frame, as the engine's default axis.</summary>
+        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : axisName == "Mouse ScrollWheel" ? mouseScrollDelta.y : 0f; }
     }
 }

@@ -39,11 +39,11 @@ namespace Game.Tests
             Assert.Equal(ObjectiveStatus.Revealed, Objective("escape").CurrentStatus);
             Assert.Equal(ObjectiveStatus.Revealed, Objective("wound").CurrentStatus);
 
-            // Selecting adds biomass; two tiles walked give 2 AP back; the lift's switch on the
-            // way calls the lift (its gate opens).
-            Run("select Lifeform", "move 2 0", "wait 60");
+            // Selecting adds biomass; two tiles walked (out of the locker) give 2 AP back; the
+            // lift's switch on the way calls the lift (its gate opens).
+            Run("select Lifeform", "hide Locker", "wait 30", "move 2 0", "wait 90");
             Assert.Equal(5, BiomassManager.Instance.Biomass.Value);
-            Assert.Equal(6, Unit("Lifeform").AP.Current.Value);
+            Assert.Equal(5, Unit("Lifeform").AP.Current.Value);
             Assert.False(Object.FindObjectOfType<LiftControl>().pathObstructions.activeSelf);
 
             // The turn's condition holds the child objective back while the optional one is open.
