@@ -94,6 +94,14 @@ namespace Example
             check.enteredRoomEvent = Watch(new UnityEvent(), "[trigger] LifeformInLabCheck (RoomCheckTrigger): the lifeform entered the Lab");
             check.leftRoomEvent = Watch(new UnityEvent(), "[trigger] LifeformInLabCheck (RoomCheckTrigger): the lifeform left the Lab");
 
+            // Whether a campaign mission is being played (started with --level, none is: it fails).
+            var dependant = Wire.Add<MissionDependantTriggerV2>("CampaignMissionCheck", _r);
+            dependant.missionToEvaluate = MainMenuScene.Campaign().missions[0];
+            dependant.requirements = MissionDependantTriggerV2.EvaluationEnum.MissionStarted;
+            dependant.onPassed = Watch(new UnityEvent(), "[trigger] CampaignMissionCheck (MissionDependantTriggerV2): passed, a campaign mission is being played");
+            dependant.onFailed = Watch(new UnityEvent(), "[trigger] CampaignMissionCheck (MissionDependantTriggerV2): failed, no campaign mission is being played");
+            _start.onTriggered.AddListener(dependant.DoCheck);
+
             var mission = EngineLoop.NewPrefab("Mission_Script").AddComponent<Mission>();
             mission.sceneName = Level;
             var state = Trigger<MissionStateTrigger>("MissionNotCompleted", _r).Set("mission", mission).Set("completed", false);

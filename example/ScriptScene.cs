@@ -266,6 +266,8 @@ namespace Example
             }
             foreach (HighlighterController h in highlights)
                 if (h != null) Changed("highlight " + h.name, h.IsObjectiveGradientHighlight, "[highlight] " + h.name + (h.IsObjectiveGradientHighlight ? " highlighted for its objective" : " no longer highlighted"));
+            foreach (Light light in liftLights)
+                if (light != null) Changed("lift light", light.enabled, "[lift] warning light " + (light.enabled ? "on, spinning" : "off"));
             foreach (Transform t in schemeObjects)
                 if (t != null) Changed(t.name, t.gameObject.activeSelf, "[scheme] " + t.name + (t.gameObject.activeSelf ? " on" : " off"));
         }

@@ -47,6 +47,16 @@ namespace Example
             doors.lowerDoors.Add(Scenes.Make("LowerDoor", lift.transform).transform);
             liftDoors.Add(doors);
 
+            // Its steam and spinning warning light, on while the lift is called.
+            GameObject effectsObject = Scenes.Make("LiftEffects", lift.transform);
+            effectsObject.SetActive(false);
+            var effects = effectsObject.AddComponent<LiftDoorEffects>();
+            effects.systems = new List<ParticleSystem> { Wire.Add<ParticleSystem>("Steam", effectsObject.transform) };
+            effects.spinLights = new List<Light> { Wire.Add<Light>("WarningLight", effectsObject.transform) };
+            effects.spinTransforms = new List<Transform> { effects.spinLights[0].transform };
+            effectsObject.SetActive(true);
+            liftLights.Add(effects.spinLights[0]);
+
             var sensor = Trigger<ColliderTrigger>("LiftSwitch", _grid);
             sensor.transform.position = new Vector3(SwitchTile.x, 0f, SwitchTile.y);
             sensor.stopMovementOnTrigger = false;
@@ -54,6 +64,8 @@ namespace Example
             
             sensor.onTriggered.AddListener(liftEvent.StartLiftEvent);
             sensor.onTriggered.AddListener(doors.OpenLiftDoors);
+            sensor.onTriggered.AddListener(effects.ShowSteam);
+            sensor.onTriggered.AddListener(effects.ShowLight);
 
             var stepIn = Trigger<TileReachedTrigger>("StepIntoLift", lift.transform).Set("label", MissionScene.PlayerLabel);
             stepIn.transform.position = lift.transform.position;
@@ -63,6 +75,8 @@ namespace Example
             var ride = Action<TeleportUnitAction>("RideLift", _r, stepIn.onTriggered).Set("teleportObject", _lifeform.gameObject)
                 .Set("position", arrival).Set("positionsPool", new List<GameObject>());
             stepIn.onTriggered.AddListener(doors.CloseLiftDoors);
+            stepIn.onTriggered.AddListener(effects.HideSteam);
+            stepIn.onTriggered.AddListener(effects.HideLight);
 
             // The lift is highlighted (its outline pulses) while the objective to take it is open.
             var highlight = lift.AddComponent<ObjectiveHighlight>();
@@ -78,6 +92,7 @@ namespace Example
         static readonly List<HighlighterController> highlights = new List<HighlighterController>();
 
         static readonly List<LiftDoorControl> liftDoors = new List<LiftDoorControl>();
+        static readonly List<Light> liftLights = new List<Light>();
 
         static void Systems(Transform _r, Transform _grid, Room _hall, Room _lab, Entity _lifeform, UnityEvent _inLab)
         {
