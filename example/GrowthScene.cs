@@ -100,7 +100,7 @@ namespace Example
         }
 
         /// <summary>The lifeform's upgrade tree: one row of two upgrades (Lash, then Carapace), each unlocking an ability.</summary>
-        static BiomassUpgradeTree Tree()
+        public static BiomassUpgradeTree Tree()
         {
             if (tree != null) return tree;
             tree = EngineLoop.NewPrefab("LifeformUpgradeTree").AddComponent<BiomassUpgradeTree>();

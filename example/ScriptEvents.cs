@@ -148,6 +148,8 @@ namespace Example
             Wire.Set(FieldOf<object>(sees, "UETSees"), "canSeeType", UnitTypeEnum.Specific).Set("canSeeEnts", new List<Entity> { _scientist });
             UnitEvent("LifeformHides", events, UnitEventTrigger.EventTypeEnum.EntersHidingSpot, _lifeform);
             UnitEvent("LifeformLeavesHiding", events, UnitEventTrigger.EventTypeEnum.ExitsHidingSpot, _lifeform);
+            var gains = UnitEvent("LifeformGainsLash", events, UnitEventTrigger.EventTypeEnum.GainsAbility, _lifeform);
+            Wire.Set(FieldOf<object>(gains, "UETGainsAbility"), "ab", GrowthScene.Tree().GetUpgrade(0, 0).unlockAbilities[0]);
             UnitEvent("SomeoneDies", events, UnitEventTrigger.EventTypeEnum.Dies).Set("repeatingTrigger", true).Set("aliveOnly", false);
         }
     }

@@ -32,6 +32,7 @@ namespace Example
             Room lab = Room("Lab", grid.transform, HallDepth, Depth);
             Entity lifeform = UnitKit.Alien(TestLevelScene.Lifeform("Lifeform", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 0f), 45f, grid.transform)); // it sees the Hall and the lift tile
             lifeform.Labels.Add(MissionScene.PlayerLabel);
+            lifeform.gameObject.AddComponent<EntityUpgrades>().Set("upgradeTrees", new List<BiomassUpgradeTree> { GrowthScene.Tree() }); // the test level's upgrades
             // A Human unit with no AI: it stands where it is put, an attack's target.
             Entity scientist = TestLevelScene.Lifeform("Scientist", Faction.Human, TurnManager.TurnType.Human, new Vector3(3f, 0f, 1f), 180f, grid.transform);
             scientist.Labels.Add("scientist");

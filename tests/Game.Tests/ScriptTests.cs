@@ -45,6 +45,9 @@ namespace Game.Tests
             Assert.Equal(5, BiomassManager.Instance.Biomass.Value);
             Assert.Equal(5, Unit("Lifeform").AP.Current.Value);
             Assert.False(Object.FindObjectOfType<LiftControl>().pathObstructions.activeSelf);
+            // The biomass buys the Lash upgrade: the lifeform gains its ability (a unit event).
+            Run("upgrade 0 0");
+            Assert.True(GameObject.Find("LifeformGainsLash").GetComponent<UnitEventTrigger>().Triggered);
 
             // The turn's condition holds the child objective back while the optional one is open.
             Run("end", "wait 30");
