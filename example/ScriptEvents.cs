@@ -24,7 +24,7 @@ namespace Example
         /// spawn point in the Hall, begun by the script and spawned at the next Human turn's start;
         /// its spawn sets off an EntitySpawnedTrigger, which queues a reaction (ReactionAction).
         /// </summary>
-        static void Waves(Transform _r, Transform _grid, Room _hall)
+        static void Waves(Transform _r, Transform _grid)
         {
             GameObject prefab = EngineLoop.NewPrefab("Reinforcements");
             Entity guard = TestLevelScene.Lifeform("Guard", Faction.Human, TurnManager.TurnType.Human, Vector3.zero, 180f, prefab.transform);
@@ -133,8 +133,8 @@ namespace Example
         static void UnitEvents(Transform _r, Entity _lifeform, Entity _scientist)
         {
             Transform events = Scenes.Make("UnitEvents", _r).transform;
-            UnitEvent("LifeformSelected", events, UnitEventTrigger.EventTypeEnum.IsSelected, _lifeform);
-            UnitEvent("LifeformDeselected", events, UnitEventTrigger.EventTypeEnum.IsDeselected, _lifeform);
+            UnitEvent("LifeformIsSelected", events, UnitEventTrigger.EventTypeEnum.IsSelected, _lifeform);
+            UnitEvent("LifeformIsDeselected", events, UnitEventTrigger.EventTypeEnum.IsDeselected, _lifeform);
             UnitEvent("LifeformStartsTurn", events, UnitEventTrigger.EventTypeEnum.StartsTurn, _lifeform);
             UnitEvent("LifeformAttacks", events, UnitEventTrigger.EventTypeEnum.Attacks, _lifeform);
             var uses = UnitEvent("LifeformSpits", events, UnitEventTrigger.EventTypeEnum.UsesAbility, _lifeform);

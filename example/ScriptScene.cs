@@ -10,12 +10,14 @@ namespace Example
     /// <summary>
     /// The scripted level ("Level_Script", started with --level Level_Script), as a level designer
     /// wires one: two rooms of 4 x 2 tiles, the Hall (rows 0-1) and the Lab (rows 2-3), with a door
-    /// between tiles 1,1 and 1,2 and a lift from the Hall (tile 0,1) to the Lab (tile 0,3); the
+    /// between tiles 1,1 and 1,2 and a lift from the Hall (tile 0,1) up to the Lab (tile 1,3); the
     /// lifeform in the Hall's corner (a locker in the wall behind it), a scientist and a
-    /// hazmat-suited worker (Human units with no AI) across the Hall; and the level's script: triggers that watch the game,
-    /// conditions that gate them and actions that change it, the objectives they drive, and the
-    /// level systems (wave spawner, purge, timer, scheme, lift). ScriptScene.Report prints what the
-    /// script does: each trigger that fires, each condition's verdict, each action run, and its effect.
+    /// hazmat-suited worker (Human units with no AI) across the Hall; and the level's script:
+    /// triggers that watch the game, conditions that gate them and actions that change it, the
+    /// objectives they drive (a main one with a child, two optional ones), and the level systems
+    /// (the lift, the purge's countdown, the purge, the schemes, a wave of reinforcements).
+    /// Report prints what the script does that the other reports do not: each trigger that fires,
+    /// each condition's verdict, each action run, and their effects.
     /// </summary>
     public static partial class ScriptScene
     {
@@ -145,10 +147,11 @@ namespace Example
         {
             Transform r = Scenes.Make("Script").transform;
 
-            // Objectives: the main one with a child revealed later, and an optional one.
+            // Objectives: the main one with a child revealed later, and an optional one (a second
+            // optional one further down).
             Transform objectives = Scenes.Make("Objectives", r).transform;
             Objective escape = Objective("Escape", objectives, "escape", "objectives/script/escape");
-            Objective door = Objective("TakeLift", escape.transform, "take_lift", "objectives/script/take_lift"); // a child: under its parent
+            Objective takeLift = Objective("TakeLift", escape.transform, "take_lift", "objectives/script/take_lift"); // a child: under its parent
             Objective wound = Objective("Wound", objectives, "wound", "objectives/script/wound", ObjectiveType.Optional);
 
             var start = Trigger<GameStartTrigger>("OnGameStart", r);
@@ -174,17 +177,17 @@ namespace Example
             var turn = Trigger<TurnTrigger>("AlienTurn", r).Set("anyTurn", false).Set("turnType", TurnManager.TurnType.Alien).Set("activationTurnDelay", 1).Set("repeatingTrigger", true);
             var woundDone = Condition<ObjectiveStateCondition>("WoundDone", r, turn.onTriggered)
                 .Set("objectives", new List<Objective> { wound }).Set("checkStatus", ObjectiveStatus.Completed);
-            ObjectiveAction("RevealTakeLift", r, Success(woundDone), door, ObjectiveStatus.Revealed);
+            ObjectiveAction("RevealTakeLift", r, Success(woundDone), takeLift, ObjectiveStatus.Revealed);
 
             // Entering the lab (by the lift): the lifeform in the lab (checked) completes the child,
             // then the main objective, and starts the purge's countdown.
             var enter = Trigger<EnterRoomTrigger>("EnterLab", r).Set("room", _lab);
             var inLab = Condition<InRoomCondition>("LifeformInLab", r, enter.onTriggered).Set("unitType", UnitTypeEnum.Specific)
                 .Set("testEnts", new List<Entity> { _lifeform }).Set("rooms", new List<Room> { _lab });
-            ObjectiveAction("CompleteTakeLift", r, Success(inLab), door, ObjectiveStatus.Completed);
+            ObjectiveAction("CompleteTakeLift", r, Success(inLab), takeLift, ObjectiveStatus.Completed);
             ObjectiveAction("CompleteEscape", r, Success(inLab), escape, ObjectiveStatus.Completed);
-            Lift(r, _grid, _lifeform, door);
-            Systems(r, _grid, _hall, _lab, _lifeform, Success(inLab));
+            Lift(r, _grid, _lifeform, takeLift);
+            Systems(r, _hall, Success(inLab));
 
             // The scientist killed by the lifeform from the other room completes a second optional objective.
             Objective remote = Objective("KillFromLab", objectives, "kill_from_lab", "objectives/script/kill_from_lab", ObjectiveType.Optional);
@@ -210,7 +213,7 @@ namespace Example
             escape.OnObjectiveReveal.AddListener(() => ObjectiveText.Instance.objectiveToUpdate = escape.ui.gameObject);
 
             Turns(r, _scientist);
-            Waves(r, _grid, _hall);
+            Waves(r, _grid);
             Ambient(r, start, _lifeform, _scientist, GameObject.Find("Hazmat").GetComponent<Entity>(), _lab);
             UnitEvents(r, _lifeform, _scientist);
             Inputs(r);

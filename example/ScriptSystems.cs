@@ -94,7 +94,7 @@ namespace Example
         static readonly List<LiftDoorControl> liftDoors = new List<LiftDoorControl>();
         static readonly List<Light> liftLights = new List<Light>();
 
-        static void Systems(Transform _r, Transform _grid, Room _hall, Room _lab, Entity _lifeform, UnityEvent _inLab)
+        static void Systems(Transform _r, Room _hall, UnityEvent _inLab)
         {
             // The countdown: started when the lifeform is in the lab; a warning at 3 seconds left;
             // at 0 the purge begins.
