@@ -26,6 +26,11 @@ namespace Example
 
         public static void Build()
         {
+            // What Report watches, from this copy of the level on.
+            liftDoors.Clear();
+            liftLights.Clear();
+            highlights.Clear();
+            lastState.Clear();
             var grid = Wire.Add<Grid>("Grid");
             grid.scale = Vector2.one;
             grid.tilePrefab = TestLevelScene.TilePrefab();
