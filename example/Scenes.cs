@@ -31,6 +31,7 @@ namespace Example
             SceneManager.Register(StoryScene.Level, StoryScene.BuildLevel); // the test level with its opening cutscene, PA message and tutorial
             DebugScene.RegisterMissions(); // the debug panel's Load mission entries
             SceneManager.Register(EnemyScene.Name, EnemyScene.Build); // a room with the other kinds of enemy
+            SceneManager.Register(ScriptScene.Level, ScriptScene.Build); // the scripted level: triggers, conditions, actions, level systems, objectives
             GameResources.RegisterAll();
         }
 

@@ -28,7 +28,7 @@ namespace Example
         /// and the door leaf across the edge between them, a box taller than a unit on the "Vision"
         /// layer that stops sight while the door is shut and slides into the floor when it opens.
         /// </summary>
-        static Door Door(string _name, IntVector2 _a, IntVector2 _b, Transform _grid)
+        public static Door Door(string _name, IntVector2 _a, IntVector2 _b, Transform _grid)
         {
             GameObject go = Scenes.Make(_name, _grid);
             go.transform.position = new Vector3(_a.x, 0f, (_a.y + _b.y) * 0.5f);
@@ -60,7 +60,7 @@ namespace Example
         /// _inwards (the way a unit turns to get in), its inside point a little into the wall
         /// (still on that tile's cell), and a box to click.
         /// </summary>
-        static HidingSpot Spot(string _name, HidingSpotType _type, Vector3 _position, Vector3 _outside, Vector3 _inwards, Transform _grid)
+        public static HidingSpot Spot(string _name, HidingSpotType _type, Vector3 _position, Vector3 _outside, Vector3 _inwards, Transform _grid)
         {
             GameObject go = Scenes.Make(_name, _grid);
             go.transform.position = _position;
