@@ -186,8 +186,8 @@ namespace Example
         static GameObject AbilityButtonPrefab()
         {
             GameObject prefab = EngineLoop.NewPrefab("AbilityButton");
+            prefab.AddComponent<Canvas>(); // first: the Canvas makes the Transform a RectTransform
             Transform p = prefab.transform;
-            prefab.AddComponent<Canvas>();
             var button = prefab.AddComponent<EntityAbilityButton>();
             var cooldown = Scenes.Make("Cooldown", p);
             var mainButton = Wire.Add<UnityEngine.UI.Button>("Button", p);

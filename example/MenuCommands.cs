@@ -41,14 +41,16 @@ namespace Example
                 string kind = go.GetComponent<Toggle>() is Toggle t ? " [toggle " + (t.isOn ? "on" : "off") + "]"
                     : go.GetComponent<TMP_Dropdown>() is TMP_Dropdown d ? " [dropdown: " + string.Join(" | ", d.options.Select((o, i) => i + "=" + o.text)) + "; chosen " + d.value + "]"
                     : "";
-                Console.WriteLine("  " + go.name + (label.Length > 0 ? "  \"" + label + "\"" : "") + kind);
+                // Objects that share a name (the ability bar's buttons) are listed, and clicked, as Parent/Name.
+                string name = clickables.Count(g => g.name == go.name) > 1 && go.transform.parent != null ? go.transform.parent.name + "/" + go.name : go.name;
+                Console.WriteLine("  " + name + (label.Length > 0 ? "  \"" + label + "\"" : "") + kind);
             }
         }
 
         /// <summary>Clicks the clickable object named _name (or the active object at that name/path) through the EventSystem.</summary>
         public static bool Click(string _name)
         {
-            GameObject target = Clickables().FirstOrDefault(g => g.name == _name)
+            GameObject target = Clickables().FirstOrDefault(g => g.name == _name || (g.transform.parent != null && g.transform.parent.name + "/" + g.name == _name))
                 ?? Clickables().FirstOrDefault(g => string.Equals(g.name, _name, StringComparison.OrdinalIgnoreCase))
                 ?? GameObject.Find(_name);
             if (target == null)

@@ -161,10 +161,13 @@ namespace UnityEngine
             localPosition = other.localPosition;
             localRotation = other.localRotation;
             localScale = other.localScale;
+            // As the engine does: the children move over, and the object keeps its place among its siblings.
             Transform p = other.parentValue;
+            int index = other.GetSiblingIndex();
             other.SetParentRaw(null);
             foreach (Transform c in other.children.ToArray()) c.SetParentRaw(this);
             SetParentRaw(p);
+            SetSiblingIndex(index);
         }
     }
 }
