@@ -64,6 +64,7 @@ namespace Example
         public static Entity Guard(Entity _guard, Transform _level)
         {
             Attack(_guard, 1);
+            _guard.Armour.Current.BaseValue = 1; // a guard's vest: 1 off each hit that does not pierce it
             var unit = _guard.GetComponent<Unit>();
             // Alert guards chase the enemy they last saw and go to the tiles they investigate.
             unit.showLastEnemyTile = true;
@@ -73,10 +74,10 @@ namespace Example
             return _guard;
         }
 
-        /// <summary>The lifeform: its attack, and an activated ability on its ability bar (key 1).</summary>
+        /// <summary>The lifeform: its attack (3, 2 through the guard's armour), and an activated ability on its ability bar (key 1).</summary>
         public static Entity Alien(Entity _lifeform)
         {
-            Attack(_lifeform, 2);
+            Attack(_lifeform, 3);
             StartingAbilities(_lifeform, Spit());
             return _lifeform;
         }
@@ -132,8 +133,9 @@ namespace Example
         }
 
         /// <summary>
-        /// The lifeform's ability: spit at an enemy up to 3 tiles away for 1 damage, costing 2 AP
-        /// (an activated ability picked manually; a DamageEffect on the picked target).
+        /// The lifeform's ability: spit at an enemy up to 3 tiles away for 1 damage that the acid
+        /// takes through armour, costing 2 AP (an activated ability picked manually; a DamageEffect
+        /// on the picked target).
         /// </summary>
         static Ability Spit()
         {
@@ -144,7 +146,7 @@ namespace Example
                 AoEConfig.AoEArea.Circle, 3f, new IntVector2(1, 1), 0f, false, false));
             ability.Set("abilityType", AbilityType.Activated).Set("displayName", "Spit").Set("apCost", 2)
                 .Set("activatedAbilityConfig", pick).Set("cameraPan", false);
-            prefab.AddComponent<DamageEffect>().Set("damage", 1)
+            prefab.AddComponent<DamageEffect>().Set("damage", 1).Set("ignoreArmour", true)
                 .Set("aoeConfig", new AoEConfig(TargetType.PickTarget, TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsAlive,
                     AoEConfig.AoEArea.Circle, 0f, new IntVector2(1, 1), 0f, false, false));
             return ability;

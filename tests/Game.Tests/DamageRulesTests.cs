@@ -30,20 +30,20 @@ namespace Game.Tests
             (Entity lifeform, Entity guard) = StartLevel();
             guard.Armour.Current.Value = 1;
 
-            // The lifeform's attack (2) on the guard: 1 gets through, and the armour stays.
+            // The lifeform's attack (3) on the guard: 2 get through, and the armour stays.
             Assert.True(Commands.Run(new[] { "select", "Lifeform" }));
             Assert.True(Commands.Run(new[] { "attack", "Guard" }));
-            Assert.Equal(2, guard.Health.Current.Value);
+            Assert.Equal(1, guard.Health.Current.Value);
             Assert.Equal(1, guard.Armour.Current.Value);
 
             AttackConfig attack = lifeform.MainAttack;
             attack.DamageMultiplier = 200f;
             attack.DamageBonus = 1;
-            Assert.Equal(4, DamageOf(lifeform, guard)); // 2 x 200% + 1 - 1
+            Assert.Equal(6, DamageOf(lifeform, guard)); // 3 x 200% + 1 - 1
             guard.Armour.Current.Value = 9;
             Assert.Equal(0, DamageOf(lifeform, guard)); // never below 0
             attack.pierceArmour = true;
-            Assert.Equal(5, DamageOf(lifeform, guard));
+            Assert.Equal(7, DamageOf(lifeform, guard));
             attack.DamageBonus = -10;
             Assert.Equal(0, DamageOf(lifeform, guard));
             attack.DamageBonus = 1;
@@ -55,6 +55,7 @@ namespace Game.Tests
         public void HealthStopsAtZeroAndTheDeathEventsFireOnceWhileAHitThatDealsNothingIsNoDamage()
         {
             (Entity lifeform, Entity guard) = StartLevel();
+            guard.Armour.Current.Value = 0; // unarmoured: each hit counts in full
             int hits = 0, damaged = 0, deaths = 0, globalDeaths = 0;
             guard.Events.onBeenHit.AddListener(() => hits++);
             guard.Events.onTakeDamage.AddListener(() => damaged++);

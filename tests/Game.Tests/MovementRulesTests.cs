@@ -109,7 +109,7 @@ namespace Game.Tests
             Assert.DoesNotContain(At(guard), MoveArea(lifeform));
             Assert.Null(lifeform.Movement.GetPath(lifeform.CurrentTile.Node, guardNode, (x, y) => EntityMovement.AllowMove(x, y, lifeform)));
 
-            guard.Damage(new DamageInfo(guard.Health.Current.Value, DamageType.Melee, lifeform.gameObject, guard.gameObject, DefaultActions.Instance.attack));
+            guard.Damage(new DamageInfo(guard.Health.Current.Value, DamageType.Melee, lifeform.gameObject, guard.gameObject, DefaultActions.Instance.attack, true));
             Assert.False(guard.IsAlive);
 
             Assert.Contains(At(guard), MoveArea(lifeform));
