@@ -45,6 +45,7 @@ namespace Example
                     int number = (button.Ability.BarIndex + 1) % 10;
                     var main = (UnityEngine.UI.Button)typeof(EntityAbilityButton).GetField("mainButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(button);
                     Console.WriteLine("  " + number + "  " + button.Ability.DisplayName + " (" + button.Ability.APCost + " AP)"
+                        + (button.Ability.IsCoolingDown ? " [cooling down: " + button.Ability.CurrentCooldown + " turns]" : "")
                         + (main != null && main.interactable ? "" : " [not usable now]"));
                     shown++;
                 }

@@ -134,8 +134,8 @@ namespace Example
 
         /// <summary>
         /// The lifeform's ability: spit at an enemy up to 3 tiles away for 1 damage that the acid
-        /// takes through armour, costing 2 AP (an activated ability picked manually; a DamageEffect
-        /// on the picked target).
+        /// takes through armour, costing 2 AP, then cooling down for 2 of its user's turns (an
+        /// activated ability picked manually; a DamageEffect on the picked target).
         /// </summary>
         static Ability Spit()
         {
@@ -144,7 +144,7 @@ namespace Example
             var pick = new ActivatedAbilityConfig();
             pick.Set("pickConfig", new AoEConfig(TargetType.User, TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsAlive,
                 AoEConfig.AoEArea.Circle, 3f, new IntVector2(1, 1), 0f, false, false));
-            ability.Set("abilityType", AbilityType.Activated).Set("displayName", "Spit").Set("apCost", 2)
+            ability.Set("abilityType", AbilityType.Activated).Set("displayName", "Spit").Set("apCost", 2).Set("cooldown", 2)
                 .Set("activatedAbilityConfig", pick).Set("cameraPan", false);
             prefab.AddComponent<DamageEffect>().Set("damage", 1).Set("ignoreArmour", true)
                 .Set("aoeConfig", new AoEConfig(TargetType.PickTarget, TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsAlive,

@@ -1,0 +1,47 @@
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The ability bar's rules in play: a cooldown over the user's turns.</summary>
+    public class CombatTests : EngineHost
+    {
+        static Entity StartLevel()
+        {
+            Scenes.RegisterAll();
+            Scenes.StartLevel(Scenes.TestLevel);
+            EngineLoop.Run(60, 1f / 30f);
+            Assert.True(Commands.Run(new[] { "select", "Lifeform" }));
+            return GameObject.Find("Lifeform").GetComponent<Entity>();
+        }
+
+        static void Run(params string[] _words)
+        {
+            Assert.True(Commands.Run(_words));
+        }
+
+        [Fact]
+        public void SpitOnCooldownIsRefusedUntilItHasCountedDownOverTheLifeformsTurns()
+        {
+            Entity lifeform = StartLevel();
+            Entity guard = GameObject.Find("Guard").GetComponent<Entity>();
+            Run("move", "1", "0");
+            EngineLoop.Run(60, 1f / 30f);
+            Run("ability", "1", "Guard");
+            Assert.Equal(2, guard.Health.Current.Value);
+            Run("end");
+            Run("select", "Lifeform");
+            int ap = lifeform.AP.Current.Value;
+
+            Run("ability", "1", "Guard"); // one turn of its two left: refused
+
+            Assert.Equal(2, guard.Health.Current.Value);
+            Assert.Equal(ap, lifeform.AP.Current.Value);
+            Run("end");
+            Run("select", "Lifeform");
+            Run("ability", "1", "Guard");
+            Assert.Equal(1, guard.Health.Current.Value);
+        }
+    }
+}
