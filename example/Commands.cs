@@ -17,6 +17,7 @@ namespace Example
                     Console.WriteLine("select NAME    left-click the unit named NAME");
                     Console.WriteLine("move X Z       right-click tile X,Z (the selected unit's command)");
                     Console.WriteLine("attack NAME    right-click the unit named NAME (the selected unit attacks it)");
+                    Console.WriteLine("mark NAME      Ctrl + right-click the unit NAME (the selected unit marks it for a group attack; click GroupAttack strikes, GroupAttackCancel unmarks)");
                     Console.WriteLine("abilities      list the selected unit's ability bar (number key, name)");
                     Console.WriteLine("ability N [NAME]  press ability key N; NAME left-clicks the target to pick");
                     Console.WriteLine("buttons        list what can be clicked (name and label)");
@@ -60,6 +61,8 @@ namespace Example
                     return _words.Length > 1 && WorldCommands.Select(_words[1]);
                 case "attack":
                     return _words.Length > 1 && UnitCommands.Attack(_words[1]);
+                case "mark":
+                    return _words.Length > 1 && CombatCommands.Mark(_words[1]);
                 case "abilities":
                     UnitCommands.List();
                     return true;

@@ -53,6 +53,7 @@ namespace Example
             CameraRig();
             Hud();
             UnitKit.Managers(t);
+            CombatScene.Master(t); // the group attack's panel and marker, CancelMovement
             GrowthScene.Master(t);
             MissionScene.Master(t);
             CheckpointScene.Master(); // the lose screen's Last Checkpoint button

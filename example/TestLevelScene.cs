@@ -6,7 +6,7 @@ namespace Example
 {
     /// <summary>
     /// The smallest level that lets the jobs run: a 4 x 3 room of tiles under the grid, the tile
-    /// prefab the grid spawns, one player lifeform and one human guard.
+    /// prefab the grid spawns, two player lifeforms and one human guard.
     /// </summary>
     public static class TestLevelScene
     {
@@ -30,7 +30,9 @@ namespace Example
             }
             // The two face each other along the room, each outside the other's 90 degree view.
             UnitKit.Alien(Lifeform("Lifeform", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 0f), 90f, grid.transform));
+            UnitKit.Alien(Lifeform("Lifeform2", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 1f), 90f, grid.transform)); // a second, for the group attack
             UnitKit.Guard(Lifeform("Guard", Faction.Human, TurnManager.TurnType.Human, new Vector3(Width - 1, 0f, Depth - 1), 180f, grid.transform), grid.transform);
+            CombatScene.Level(); // the group-attack ability on both lifeforms
             MissionScene.Level(grid.transform);
             GrowthScene.Level();
             AchievementScene.Level(grid.transform); // the first kill's achievement

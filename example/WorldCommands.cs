@@ -16,7 +16,11 @@ namespace Example
         {
             GameObject target = GameObject.Find(_name);
             if (target == null) { Console.WriteLine("Nothing named " + _name); return false; }
-            ClickAt(target.transform.position + Vector3.up * 0.5f, _button);
+            // A unit is clicked high on its body (its pick volume, while it has one), so a unit standing in front doesn't take the click.
+            float height = 0.5f;
+            if (target.GetComponent<Entity>() != null)
+                foreach (Collider c in target.GetComponentsInChildren<Collider>()) if (c.enabled) height = Mathf.Max(height, c.bounds.max.y - target.transform.position.y - 0.4f);
+            ClickAt(target.transform.position + Vector3.up * height, _button);
             return true;
         }
 

@@ -14,7 +14,7 @@ namespace Game.Tests
             Scenes.StartLevel(Scenes.TestLevel);
             EngineLoop.Run(60, 1f / 30f);
             Entity guard = GameObject.Find("Guard").GetComponent<Entity>();
-            Entity lifeform = GameObject.Find("Lifeform").GetComponent<Entity>();
+            Entity lifeform = GameObject.Find("Lifeform2").GetComponent<Entity>(); // the lifeform nearer its patrol
             Assert.Equal(Unit.AlertState.Calm, guard.Unit.alertState);
 
             Assert.True(Commands.Run(new[] { "end" }));

@@ -54,12 +54,15 @@ namespace Game.Tests
             Assert.InRange(moved.x, 3f, 3.7f);
             Assert.Equal(0f, moved.z, 2);
 
-            // Tab selects the next unit of the player's side (the one lifeform) and pans to it.
-            Input.Tap(KeyCode.Tab);
-            EngineLoop.Run(30, Frame);
-            Vector3 lifeform = GameObject.Find("Lifeform").transform.position;
-            Assert.Equal("Lifeform", Solnelix.FindInteractableObjects.Instance.Selectable.name);
-            Assert.True(Vector3.Distance(new Vector3(lifeform.x, 0f, lifeform.z), new Vector3(look.LookAtPoint.x, 0f, look.LookAtPoint.z)) < 0.05f);
+            // Tab selects the next unit of the player's side and pans to it; again, the other lifeform.
+            foreach (string name in new[] { "Lifeform2", "Lifeform" })
+            {
+                Input.Tap(KeyCode.Tab);
+                EngineLoop.Run(30, Frame);
+                Vector3 lifeform = GameObject.Find(name).transform.position;
+                Assert.Equal(name, Solnelix.FindInteractableObjects.Instance.Selectable.name);
+                Assert.True(Vector3.Distance(new Vector3(lifeform.x, 0f, lifeform.z), new Vector3(look.LookAtPoint.x, 0f, look.LookAtPoint.z)) < 0.05f);
+            }
         }
 
         [Fact]

@@ -79,6 +79,10 @@ namespace Game.Tests
         public void ReachingTheCheckpointTileAutosavesAndAfterALossLastCheckpointBringsTheLevelBackThere()
         {
             StartTestLevel();
+            // The second lifeform, on the way to the corner, waits in a vent.
+            WorldCommands.Select("Lifeform2");
+            StealthCommands.Hide("VentA");
+            WorldCommands.Select("Lifeform");
             // The corner tile is out of sight from the start: round the room's middle to see it.
             MoveLifeform(2, 0);
             MoveLifeform(1, 1);

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The ability bar's rules in play: a cooldown over the user's turns.</summary>
+    /// <summary>Fighting beyond a plain attack: a cooldown over the user's turns, and the two lifeforms' group attack.</summary>
     public class CombatTests : EngineHost
     {
         static Entity StartLevel()
@@ -19,6 +19,25 @@ namespace Game.Tests
         static void Run(params string[] _words)
         {
             Assert.True(Commands.Run(_words));
+        }
+
+        [Fact]
+        public void BothLifeformsMarkTheGuardAndTheGroupAttackStrikesItWithBoth()
+        {
+            Entity lifeform = StartLevel();
+            Entity second = GameObject.Find("Lifeform2").GetComponent<Entity>();
+            Entity guard = GameObject.Find("Guard").GetComponent<Entity>();
+            Run("mark", "Guard"); // each walks into reach and marks it
+            Run("select", "Lifeform2");
+            Run("mark", "Guard");
+            Assert.Equal(3, guard.Health.Current.Value);
+
+            Run("click", "GroupAttack");
+            EngineLoop.Run(150, 1f / 30f);
+
+            Assert.False(guard.IsAlive); // 2 + 2 through its armour; one strike alone leaves it 1
+            Assert.Equal((0, 0), (lifeform.AttackActions.Current.Value, second.AttackActions.Current.Value));
+            Assert.Null(lifeform.MainAttack.GroupAttackTarget);
         }
 
         [Fact]

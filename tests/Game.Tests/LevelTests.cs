@@ -15,7 +15,7 @@ namespace Game.Tests
 
             Assert.False(InitialisationManager.Initialising);
             Assert.Equal(TestLevelScene.Width * TestLevelScene.Depth, Object.FindObjectsOfType<Tile>().Length);
-            Assert.Equal(2, LifeformManager.Instance.allEntities.Count);
+            Assert.Equal(3, LifeformManager.Instance.allEntities.Count); // two lifeforms and the guard
             Assert.Equal(TurnManager.TurnType.Alien, TurnManager.Instance.CurrentTurn);
             Assert.Equal(1, TurnManager.Instance.TurnCount);
 
