@@ -12,6 +12,8 @@ namespace Example
     public static class CombatCommands
     {
         static readonly Dictionary<Entity, Entity> lastMarks = new Dictionary<Entity, Entity>();
+        static readonly Dictionary<Entity, string> lastStats = new Dictionary<Entity, string>();
+        static GlobalEventsManager listened;
 
         /// <summary>Holds Ctrl and right-clicks the unit named _name: the selected unit marks it as its group attack target.</summary>
         public static bool Mark(string _name)
@@ -24,14 +26,31 @@ namespace Example
             return found;
         }
 
-        /// <summary>At the end of a frame: prints each unit whose group attack target changed.</summary>
+        /// <summary>
+        /// At the end of a frame: prints each unit whose group attack target or fighting stats
+        /// changed (what ability effects change), and, as they happen, the abilities that fire.
+        /// </summary>
         public static void Report()
         {
             LifeformManager lifeforms = UnityEngine.Object.FindObjectOfType<LifeformManager>();
             if (lifeforms == null) return;
+            GlobalEventsManager events = UnityEngine.Object.FindObjectOfType<GlobalEventsManager>();
+            if (events != null && events != listened)
+            {
+                listened = events;
+                events.onAbilityActivate.AddListener((prefab, ability, user) => Console.WriteLine("[ability] " + user.name + ": " + ability.DisplayName));
+            }
             foreach (Entity entity in lifeforms.allEntities)
             {
-                if (entity == null || entity.MainAttack == null) continue;
+                if (entity == null || entity.Abilities.Instances.Count == 0) continue; // not started yet
+                string stats = "armour " + entity.Armour.Current.Value + ", vision " + entity.Vision.Range.Value + ", max AP " + entity.AP.Max.Value
+                    + ", attacks " + entity.AttackActions.Current.Value + "/" + entity.AttackActions.Max.Value
+                    + (entity.MainAttack != null ? ", damage " + entity.MainAttack.Damage + (entity.MainAttack.DamageBonus != 0 ? " + " + entity.MainAttack.DamageBonus : "") : "")
+                    + (entity.Movement.IsImmobilized ? ", immobilised" : "") + (entity.IsExiled ? ", exiled" : "")
+                    + ", abilities " + string.Join("/", entity.Abilities.Instances.ConvertAll(a => a.DisplayName));
+                if (!lastStats.TryGetValue(entity, out string old) || old != stats) Console.WriteLine("[stats] " + entity.name + ": " + stats);
+                lastStats[entity] = stats;
+                if (entity.MainAttack == null) continue;
                 Entity target = entity.MainAttack.GroupAttackTarget;
                 lastMarks.TryGetValue(entity, out Entity last);
                 if (target == last) continue;

@@ -33,6 +33,7 @@ namespace Example
             UnitKit.Alien(Lifeform("Lifeform2", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 1f), 90f, grid.transform)); // a second, for the group attack
             UnitKit.Guard(Lifeform("Guard", Faction.Human, TurnManager.TurnType.Human, new Vector3(Width - 1, 0f, Depth - 1), 180f, grid.transform), grid.transform);
             CombatScene.Level(); // the group-attack ability on both lifeforms
+            AbilityKinds.Level(); // the units' passive and triggered abilities
             MissionScene.Level(grid.transform);
             GrowthScene.Level();
             AchievementScene.Level(grid.transform); // the first kill's achievement

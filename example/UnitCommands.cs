@@ -50,6 +50,8 @@ namespace Example
                     shown++;
                 }
             }
+            foreach (PassiveAbilityNode node in UnityEngine.Object.FindObjectsOfType<PassiveAbilityNode>())
+                if (node.Ability != null) Console.WriteLine("  passive: " + node.Ability.DisplayName);
             if (shown == 0) Console.WriteLine("(no ability bar: select a unit of yours that has abilities)");
         }
 
