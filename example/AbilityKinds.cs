@@ -16,11 +16,110 @@ namespace Example
     public static class AbilityKinds
     {
         const TargetConfig.EffectTargetTypes User = TargetConfig.EffectTargetTypes.User;
+        const TargetConfig.EffectTargetTypes Enemy = TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsAlive;
 
         /// <summary>Gives each unit of the level its abilities (before the units start).</summary>
         public static void Level()
         {
             Give("Lifeform", KeenEyes());
+            Give("Lifeform2", HardenedShell(), PackSense(), Flank(), Bloodlust(), Scavenger(), Regrowth(), LastStand(), Ambush());
+            Give("Guard", KeenWatch(), Search());
+        }
+
+        /// <summary>Hardened Shell: when a hit hurts the lifeform, its shell hardens, 1 more armour until its next turn (OnBeingHitTrigger, StatModEffect).</summary>
+        static Ability HardenedShell()
+        {
+            Ability ability = New("abl_triggered_hardenedShell", "Hardened Shell", AbilityType.Triggered);
+            Trigger<OnBeingHitTrigger>(ability).Set("onlyIfDamaged", true);
+            Effect<StatModEffect>(ability, OnUser()).Set("stat", StatModEffect.Stat.Armour).Set("value", 1f).Set("duration", 1);
+            return ability;
+        }
+
+        /// <summary>Pack Sense: as an ally is about to strike, the lifeform turns to face the one struck (OnPreHitTrigger, RotateEffect).</summary>
+        static Ability PackSense()
+        {
+            Ability ability = New("abl_triggered_packSense", "Pack Sense", AbilityType.Triggered);
+            Trigger<OnPreHitTrigger>(ability).Set("attackerTypes", TriggerTargetTypes.Ally);
+            Effect<RotateEffect>(ability, Area(TargetType.Defender, User, 5f)).faceTargetMethod = RotateEffect.RotateTargetType.RotateToFace;
+            return ability;
+        }
+
+        /// <summary>Flank: when an ally hits an enemy, the lifeform rears up for a moment (OnHitTrigger, PlayAnimationEffect, WaitForTimeEffect).</summary>
+        static Ability Flank()
+        {
+            Ability ability = New("abl_triggered_flank", "Flank", AbilityType.Triggered);
+            Trigger<OnHitTrigger>(ability).Set("attackerTypes", TriggerTargetTypes.Ally);
+            Effect<PlayAnimationEffect>(ability, OnUser()).Set("waitForAnimationEnd", false)
+                .Set("mecanimAction", new MecanimAction { parameterType = MecanimActionType.Trigger, parameterName = "Alerted" });
+            Effect<WaitForTimeEffect>(ability, OnUser()).Set("seconds", 0.5f);
+            return ability;
+        }
+
+        /// <summary>Bloodlust: a kill feeds the swarm 1 biomass (OnKillTrigger, ResourceModEffect).</summary>
+        static Ability Bloodlust()
+        {
+            Ability ability = New("abl_triggered_bloodlust", "Bloodlust", AbilityType.Triggered);
+            Trigger<OnKillTrigger>(ability).Set("killerTypes", TriggerTargetTypes.Enemy);
+            Effect<ResourceModEffect>(ability, OnUser()).Set("amount", 1);
+            return ability;
+        }
+
+        /// <summary>Scavenger: when an enemy dies, the lifeform heals 1 now and 1 at each of its next two turns (OnDeathTrigger, HealEffect over time).</summary>
+        static Ability Scavenger()
+        {
+            Ability ability = New("abl_triggered_scavenger", "Scavenger", AbilityType.Triggered);
+            Trigger<OnDeathTrigger>(ability).Set("diedTypes", TriggerTargetTypes.Enemy);
+            Effect<HealEffect>(ability, OnUser()).Set("amount", 1).Set("duration", 2);
+            return ability;
+        }
+
+        /// <summary>Regrowth: when the lifeform is healed, it stands firm (OnHealTrigger, which the game leaves unhooked: it never fires; ImmobilizeEffect).</summary>
+        static Ability Regrowth()
+        {
+            Ability ability = New("abl_triggered_regrowth", "Regrowth", AbilityType.Triggered);
+            Trigger<OnHealTrigger>(ability).Set("healedTypes", TriggerTargetTypes.User);
+            Effect<ImmobilizeEffect>(ability, OnUser()).Set("duration", 1);
+            return ability;
+        }
+
+        /// <summary>Last Stand: at 1 health, 1 more damage (OnThresholdTrigger, which the game leaves unhooked: it never fires; StatModEffect).</summary>
+        static Ability LastStand()
+        {
+            Ability ability = New("abl_triggered_lastStand", "Last Stand", AbilityType.Triggered);
+            Trigger<OnThresholdTrigger>(ability).Set("thresholdTypes", TriggerTargetTypes.User);
+            Effect<StatModEffect>(ability, OnUser()).Set("stat", StatModEffect.Stat.DamageBonus).Set("value", 1f).Set("duration", -1);
+            return ability;
+        }
+
+        /// <summary>Ambush: an enemy that steps next to the lifeform is stopped in its tracks (OnOtherEntersUserAreaTrigger, CancelMovementEffect).</summary>
+        static Ability Ambush()
+        {
+            Ability ability = New("abl_triggered_ambush", "Ambush", AbilityType.Triggered);
+            Trigger<OnOtherEntersUserAreaTrigger>(ability).Set("triggerArea", Area(TargetType.User, Enemy, 1.5f));
+            Effect<CancelMovementEffect>(ability, Area(TargetType.Attacker, Enemy, 0f));
+            return ability;
+        }
+
+        /// <summary>Keen Watch: a guard that turns alert watches further, 1 more vision range (OnChangeAlertStateTrigger, StatModEffect).</summary>
+        static Ability KeenWatch()
+        {
+            Ability ability = New("abl_triggered_keenWatch", "Keen Watch", AbilityType.Triggered);
+            Trigger<OnChangeAlertStateTrigger>(ability).Set("fromAlertState", Unit.AlertState.Calm | Unit.AlertState.Suspicious).Set("toAlertState", Unit.AlertState.Alert);
+            Effect<StatModEffect>(ability, OnUser()).Set("stat", StatModEffect.Stat.VisionRange).Set("value", 1f).Set("duration", -1);
+            return ability;
+        }
+
+        /// <summary>
+        /// Search: when the guard reaches the tile where it last saw an enemy, it drops its marks
+        /// and looks around (OnReachedDestinationTrigger, ClearTilesEffect, LookAroundEffect).
+        /// </summary>
+        static Ability Search()
+        {
+            Ability ability = New("abl_triggered_search", "Search", AbilityType.Triggered);
+            Trigger<OnReachedDestinationTrigger>(ability).Set("triggerArea", Area(TargetType.User, User, 0f));
+            Effect<ClearTilesEffect>(ability, OnUser());
+            Effect<LookAroundEffect>(ability, OnUser());
+            return ability;
         }
 
         /// <summary>Keen Eyes: a passive (shown on the passives grid) that adds 1 to the lifeform's vision range for good.</summary>
