@@ -22,7 +22,9 @@ namespace Example
         public static void Level()
         {
             Give("Lifeform", KeenEyes());
-            Give("Lifeform2", HardenedShell(), PackSense(), Flank(), Bloodlust(), Scavenger(), Regrowth(), LastStand(), Ambush());
+            Ability shell = HardenedShell();
+            Give("Lifeform2", shell, PackSense(), Flank(), Bloodlust(), Scavenger(), Regrowth(), LastStand(), Ambush(),
+                Web(), Pounce(), Shed(shell), Regrow(shell), Rally(), Dissolve());
             Give("Guard", KeenWatch(), Search());
         }
 
@@ -122,6 +124,70 @@ namespace Example
             return ability;
         }
 
+        /// <summary>
+        /// Web (bar): spit a web at an enemy up to 3 tiles away, 2 AP: it cannot move until its
+        /// side's next turn, and the acid burns 1 at each of its next two turns, through armour
+        /// (AoERangeEffect shows the reach; ImmobilizeEffect; DamageEffect over time).
+        /// </summary>
+        static Ability Web()
+        {
+            Ability ability = Activated("abl_active_web", "Web", 2, Area(TargetType.User, Enemy, 3f));
+            Effect<AoERangeEffect>(ability, Area(TargetType.User, Enemy, 3f));
+            Effect<ImmobilizeEffect>(ability, Picked(Enemy)).Set("duration", 1);
+            Effect<DamageEffect>(ability, Picked(Enemy)).Set("damage", 1).Set("ignoreArmour", true).Set("duration", 2);
+            return ability;
+        }
+
+        /// <summary>
+        /// Pounce (bar): leap next to an enemy up to 4 tiles away and strike it, 1 AP and the
+        /// attack action (PathPredictionAbilityEffect shows the way while picking; MoveEffect to
+        /// the nearest free tile beside it; WaitForAbilityTriggerEffect gives the leap its moment;
+        /// AttackEffect).
+        /// </summary>
+        static Ability Pounce()
+        {
+            Ability ability = Activated("abl_active_pounce", "Pounce", 1, Area(TargetType.User, Enemy, 4f)).Set("attackActionRequirement", 1);
+            Effect<PathPredictionAbilityEffect>(ability, Picked(Enemy));
+            Effect<MoveEffect>(ability, Area(TargetType.PickTarget, TargetConfig.EffectTargetTypes.EmptyTile | TargetConfig.EffectTargetTypes.NotUserTile, 1.5f));
+            Effect<WaitForAbilityTriggerEffect>(ability, OnUser()).timeOut = 0.3f;
+            Effect<AttackEffect>(ability, Picked(Enemy)).Set("apCostMode", AbilityEffect.CostMode.Custom).Set("apCost", 0);
+            return ability;
+        }
+
+        /// <summary>Shed (bar): the lifeform sheds its shell, losing Hardened Shell, 1 AP (RemoveAbilityEffect).</summary>
+        static Ability Shed(Ability _shell)
+        {
+            Ability ability = Activated("abl_active_shed", "Shed", 1, null);
+            Effect<RemoveAbilityEffect>(ability, OnUser()).Set("abilitiesToRemove", new List<Ability> { _shell });
+            return ability;
+        }
+
+        /// <summary>Regrow (bar): the lifeform grows its shell back, gaining Hardened Shell, 2 AP (AddAbilitiesEffect).</summary>
+        static Ability Regrow(Ability _shell)
+        {
+            Ability ability = Activated("abl_active_regrow", "Regrow", 2, null);
+            Effect<AddAbilitiesEffect>(ability, OnUser()).Set("abilitiesToAdd", new List<Ability> { _shell });
+            return ability;
+        }
+
+        /// <summary>Rally (bar): call an ally up to 5 tiles away, which is then selected, free (SelectUnitEffect).</summary>
+        static Ability Rally()
+        {
+            var ally = TargetConfig.EffectTargetTypes.Friend | TargetConfig.EffectTargetTypes.NotUser | TargetConfig.EffectTargetTypes.IsAlive;
+            Ability ability = Activated("abl_active_rally", "Rally", 0, Area(TargetType.User, ally, 5f));
+            Effect<SelectUnitEffect>(ability, Picked(ally));
+            return ability;
+        }
+
+        /// <summary>Dissolve (bar): melt a dead enemy beside the lifeform away, 1 AP (ExileEffect).</summary>
+        static Ability Dissolve()
+        {
+            var dead = TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsDead;
+            Ability ability = Activated("abl_active_dissolve", "Dissolve", 1, Area(TargetType.User, dead, 1.5f));
+            Effect<ExileEffect>(ability, Picked(dead));
+            return ability;
+        }
+
         /// <summary>Keen Eyes: a passive (shown on the passives grid) that adds 1 to the lifeform's vision range for good.</summary>
         static Ability KeenEyes()
         {
@@ -145,9 +211,25 @@ namespace Example
             return ability;
         }
 
+        /// <summary>An ability of the bar for _ap AP that picks its target in _pick (none picked when _pick is null).</summary>
+        static Ability Activated(string _prefab, string _name, int _ap, AoEConfig _pick)
+        {
+            var config = new ActivatedAbilityConfig();
+            config.Set("pickConfig", _pick ?? OnUser());
+            if (_pick == null) config.Set("pickMode", ActivatedAbilityConfig.PickMode.None);
+            return New(_prefab, _name, AbilityType.Activated).Set("apCost", _ap).Set("activatedAbilityConfig", config);
+        }
+
+        /// <summary>The picked target, if it is of _targets.</summary>
+        static AoEConfig Picked(TargetConfig.EffectTargetTypes _targets)
+        {
+            return Area(TargetType.PickTarget, _targets, 0f);
+        }
+
         static T Effect<T>(Ability _ability, AoEConfig _area) where T : AbilityEffect
         {
-            return _ability.gameObject.AddComponent<T>().Set("aoeConfig", _area).Set("usePreviousAoE", false);
+            // Each effect waits for the one before it to finish.
+            return _ability.gameObject.AddComponent<T>().Set("aoeConfig", _area).Set("usePreviousAoE", false).Set("waitForFinish", true);
         }
 
         static T Trigger<T>(Ability _ability) where T : AbilityTrigger

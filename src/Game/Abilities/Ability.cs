@@ -166,6 +166,11 @@ namespace Game.Abilities
         private void OnDestroy()
         {
             GlobalEventsManager.Instance.onStartTurn -= OnTurnStart;
+            // A removed ability stops listening to its user and the clicks it hooked in Init.
+            if (user == null) return;
+            user.Events.onDeselected.RemoveListener(OnEndPreview);
+            FindInteractableObjects.Instance.onGameObjectClick -= OnGameObjectClick;
+            FindInteractableObjects.Instance.onClick.RemoveListener(OnClick);
         }
 
         /// <summary>

@@ -16,7 +16,8 @@ namespace UnityEngine.Events
         [NonSerialized] readonly List<Delegate> listeners = new List<Delegate>();
 
         protected void Add(Delegate call) { listeners.Add(call); }
-        protected void Remove(Delegate call) { listeners.Remove(call); }
+        /// <summary>As the engine does, takes off every registration of the listener.</summary>
+        protected void Remove(Delegate call) { listeners.RemoveAll(d => d.Equals(call)); }
 
         /// <summary>Calls the listeners in the order they were added; one added or removed during the call counts from the next.</summary>
         protected void Raise(Action<Delegate> call)
