@@ -21,7 +21,10 @@ namespace Example
         /// <summary>Gives each unit of the level its abilities (before the units start).</summary>
         public static void Level()
         {
-            Give("Lifeform", KeenEyes());
+            // After the bar's Spit and Consume (keys 3 to 7).
+            GameObject egg = Egg();
+            Give("Lifeform", KeenEyes(), AcidPool().Set("sortOrder", 1), LayEgg(egg).Set("sortOrder", 1), Hatch(egg).Set("sortOrder", 1),
+                Overwatch().Set("sortOrder", 1), AcidClaws().Set("sortOrder", 1));
             Ability shell = HardenedShell();
             Give("Lifeform2", shell, PackSense(), Flank(), Bloodlust(), Scavenger(), Regrowth(), LastStand(), Ambush(),
                 Web(), Pounce(), Shed(shell), Regrow(shell), Rally(), Dissolve());
@@ -185,6 +188,67 @@ namespace Example
             var dead = TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsDead;
             Ability ability = Activated("abl_active_dissolve", "Dissolve", 1, Area(TargetType.User, dead, 1.5f));
             Effect<ExileEffect>(ability, Picked(dead));
+            return ability;
+        }
+
+        /// <summary>
+        /// Acid Pool (bar): a pool of acid around an enemy up to 3 away for 2 turns, 2 AP; an enemy
+        /// in it is burnt, 1 armour less until its next turn (AbilityZoneEffect giving the
+        /// debuff Acid Burn, a StatModEffect).
+        /// </summary>
+        static Ability AcidPool()
+        {
+            Ability burn = New("abl_passive_acidBurn", "Acid Burn", AbilityType.Passive).Set("isDebuff", true);
+            Effect<StatModEffect>(burn, OnUser()).Set("stat", StatModEffect.Stat.Armour).Set("value", -1f).Set("duration", 1);
+            Ability ability = Activated("abl_active_acidPool", "Acid Pool", 2, Area(TargetType.User, Enemy, 3f));
+            Effect<AbilityZoneEffect>(ability, Area(TargetType.PickTarget, Enemy, 1f)).Set("abilitiesGained", new List<Ability> { burn }).Set("duration", 2);
+            return ability;
+        }
+
+        /// <summary>The egg the lifeform lays: a blank placeholder, found again by its name.</summary>
+        static GameObject Egg()
+        {
+            GameObject egg = EngineLoop.NewPrefab("Egg");
+            egg.AddComponent<EffectSettings>();
+            return egg;
+        }
+
+        /// <summary>Lay Egg (bar): the lifeform lays an egg that it carries, 1 AP (SpawnEffect).</summary>
+        static Ability LayEgg(GameObject _egg)
+        {
+            Ability ability = Activated("abl_active_layEgg", "Lay Egg", 1, null);
+            Effect<SpawnEffect>(ability, OnUser()).Set("prefab", _egg).Set("parentToOrigin", true).Set("spawnLimit", 1);
+            return ability;
+        }
+
+        /// <summary>Hatch (bar): the egg the lifeform carries hatches and is gone, free (RemoveSpawnEffect).</summary>
+        static Ability Hatch(GameObject _egg)
+        {
+            Ability ability = Activated("abl_active_hatch", "Hatch", 0, null);
+            Effect<RemoveSpawnEffect>(ability, OnUser()).effectToRemove = _egg;
+            return ability;
+        }
+
+        /// <summary>
+        /// Overwatch (bar): the lifeform marks the tile of an enemy up to 4 away to watch and crouches, 1 AP
+        /// (OverwatchTileEffect; PlayAnimationEffect; WaitForAnimationEventEffect waits a moment
+        /// for the crouch's event).
+        /// </summary>
+        static Ability Overwatch()
+        {
+            Ability ability = Activated("abl_active_overwatch", "Overwatch", 1, Area(TargetType.User, Enemy, 4f));
+            Effect<OverwatchTileEffect>(ability, Picked(Enemy)).isAddTile = true;
+            Effect<PlayAnimationEffect>(ability, OnUser()).Set("waitForAnimationEnd", false)
+                .Set("mecanimAction", new MecanimAction { parameterType = MecanimActionType.Bool, parameterName = "InOverwatch", boolValue = true });
+            Effect<WaitForAnimationEventEffect>(ability, OnUser()).timeOut = 0.3f;
+            return ability;
+        }
+
+        /// <summary>Acid Claws (bar): the lifeform's attacks pierce armour until its next turn, 1 AP (AttributeModEffect).</summary>
+        static Ability AcidClaws()
+        {
+            Ability ability = Activated("abl_active_acidClaws", "Acid Claws", 1, null);
+            Effect<AttributeModEffect>(ability, OnUser()).Set("attribute", EntAttribute.ArmourPiercing).Set("armourPiercing", true).Set("duration", 1);
             return ability;
         }
 

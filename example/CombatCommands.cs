@@ -14,6 +14,7 @@ namespace Example
         static readonly Dictionary<Entity, Entity> lastMarks = new Dictionary<Entity, Entity>();
         static readonly Dictionary<Entity, string> lastStats = new Dictionary<Entity, string>();
         static GlobalEventsManager listened;
+        static readonly System.Reflection.FieldInfo OverwatchTile = typeof(UIInfo).GetField("overwatchTile", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 
         /// <summary>Holds Ctrl and right-clicks the unit named _name: the selected unit marks it as its group attack target.</summary>
         public static bool Mark(string _name)
@@ -46,7 +47,9 @@ namespace Example
                 string stats = "armour " + entity.Armour.Current.Value + ", vision " + entity.Vision.Range.Value + ", max AP " + entity.AP.Max.Value
                     + ", attacks " + entity.AttackActions.Current.Value + "/" + entity.AttackActions.Max.Value
                     + (entity.MainAttack != null ? ", damage " + entity.MainAttack.Damage + (entity.MainAttack.DamageBonus != 0 ? " + " + entity.MainAttack.DamageBonus : "") : "")
-                    + (entity.Movement.IsImmobilized ? ", immobilised" : "") + (entity.IsExiled ? ", exiled" : "")
+                    + (entity.MainAttack != null && entity.MainAttack.pierceArmour ? ", pierces armour" : "") + (entity.Movement.IsImmobilized ? ", immobilised" : "")
+                    + (entity.GetComponentInChildren<EffectSettings>() is EffectSettings carried ? ", carries " + carried.name : "")
+                    + (entity.UI != null && OverwatchTile.GetValue(entity.UI) is GameObject watched && watched != null ? ", watches " + watched.transform.position : "") + (entity.IsExiled ? ", exiled" : "")
                     + ", abilities " + string.Join("/", entity.Abilities.Instances.ConvertAll(a => a.DisplayName));
                 if (!lastStats.TryGetValue(entity, out string old) || old != stats) Console.WriteLine("[stats] " + entity.name + ": " + stats);
                 lastStats[entity] = stats;
