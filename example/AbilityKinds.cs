@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Game;
 using Game.Abilities;
@@ -27,7 +28,7 @@ namespace Example
                 Overwatch().Set("sortOrder", 1), AcidClaws().Set("sortOrder", 1));
             Ability shell = HardenedShell();
             Give("Lifeform2", shell, PackSense(), Flank(), Bloodlust(), Scavenger(), Regrowth(), LastStand(), Ambush(),
-                Web(), Pounce(), Shed(shell), Regrow(shell), Rally(), Dissolve());
+                Web(), Pounce(), Shed(shell), Regrow(shell), Rally(), Dissolve(), Mutate());
             Give("Guard", KeenWatch(), Search());
         }
 
@@ -252,6 +253,22 @@ namespace Example
             return ability;
         }
 
+        /// <summary>
+        /// Mutate (bar): the lifeform turns into a Brute, a lifeform of 5 health that hits for 4,
+        /// keeping its wounds, AP and abilities, 3 AP (TransformEffect).
+        /// </summary>
+        static Ability Mutate()
+        {
+            Entity brute = TestLevelScene.Lifeform("Brute", Faction.Alien, TurnManager.TurnType.Alien, Vector3.zero, 0f, null);
+            brute.Health.Max.BaseValue = brute.Health.Current.BaseValue = 5;
+            brute.gameObject.AddComponent<AttackConfig>().Set("damage", 4).range = 1;
+            brute.GetComponent<EntityAbilities>().Set("startingAbilities", new List<Ability>()).Set("disabledAbilityPrefabs", new List<Ability>());
+            Ability ability = Activated("abl_active_mutate", "Mutate", 3, null);
+            Effect<TransformEffect>(ability, OnUser()).Set("setHealth", Enum.ToObject(Field(typeof(TransformEffect), "setHealth").FieldType, 4)) // AddMaxDifference
+                .Set("transformConfig", new List<TransformConfig> { new TransformConfig { toEntity = brute, fromSkin = "Any" } });
+            return ability;
+        }
+
         /// <summary>Keen Eyes: a passive (shown on the passives grid) that adds 1 to the lifeform's vision range for good.</summary>
         static Ability KeenEyes()
         {
@@ -294,6 +311,11 @@ namespace Example
         {
             // Each effect waits for the one before it to finish.
             return _ability.gameObject.AddComponent<T>().Set("aoeConfig", _area).Set("usePreviousAoE", false).Set("waitForFinish", true);
+        }
+
+        static System.Reflection.FieldInfo Field(Type _type, string _field)
+        {
+            return _type.GetField(_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
         }
 
         static T Trigger<T>(Ability _ability) where T : AbilityTrigger

@@ -109,10 +109,10 @@ namespace Example
             _stat.Current.BaseValue = _value;
         }
 
-        /// <summary>A unit with the components the game reads on every entity.</summary>
-        static Entity Lifeform(string _name, Faction _faction, TurnManager.TurnType _turn, Vector3 _position, float _facing, Transform _parent)
+        /// <summary>A unit with the components the game reads on every entity (a unit prefab when _parent is null).</summary>
+        internal static Entity Lifeform(string _name, Faction _faction, TurnManager.TurnType _turn, Vector3 _position, float _facing, Transform _parent)
         {
-            GameObject go = Scenes.Make(_name, _parent);
+            GameObject go = _parent != null ? Scenes.Make(_name, _parent) : EngineLoop.NewPrefab(_name);
             go.transform.position = _position;
             go.transform.rotation = Quaternion.Euler(0f, _facing, 0f);
             go.AddComponent<GridObject>(); // on the unit itself, as the game reads it (a hidden unit leaving its spot is put on the tile through it)
