@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Fighting beyond a plain attack: a cooldown over the user's turns, and the two lifeforms' group attack.</summary>
+    /// <summary>Fighting beyond a plain attack: a cooldown over the user's turns, the two lifeforms' group attack, an ability an effect takes away.</summary>
     public class CombatTests : EngineHost
     {
         static Entity StartLevel()
@@ -38,6 +38,21 @@ namespace Game.Tests
             Assert.False(guard.IsAlive); // 2 + 2 through its armour; one strike alone leaves it 1
             Assert.Equal((0, 0), (lifeform.AttackActions.Current.Value, second.AttackActions.Current.Value));
             Assert.Null(lifeform.MainAttack.GroupAttackTarget);
+        }
+
+        [Fact]
+        public void AnAbilityRemovedByAnEffectLeavesItsUserFreeToBeDeselected()
+        {
+            StartLevel();
+            Run("select", "Lifeform2");
+            Entity second = GameObject.Find("Lifeform2").GetComponent<Entity>();
+            Run("ability", "4"); // Shed: takes Hardened Shell away
+            EngineLoop.Run(10, 1f / 30f);
+            Assert.DoesNotContain(second.Abilities.Instances, a => a.DisplayName == "Hardened Shell");
+
+            Run("select", "Lifeform"); // deselecting Lifeform2 ends its abilities' previews
+
+            Assert.Equal("Lifeform", Solnelix.FindInteractableObjects.Instance.Selectable.name);
         }
 
         [Fact]
