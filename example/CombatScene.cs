@@ -27,8 +27,15 @@ namespace Example
             cancel.onClick.AddListener(cancel.gameObject.AddComponent<GroupAttackCancelButton>().Set("groupAttack", group).OnClick);
             group.Set("cancelGAAbility", GroupAttackAbility()).Set("executionButton", strike.gameObject)
                 .Set("cancelButton", cancel.gameObject).Set("backgroundImage", Wire.Add<UnityEngine.UI.Image>("Background", group.transform).gameObject);
+            // The marked tile's arrow, set diagonal when the marked unit faces a diagonal.
+            DefaultPrefabs prefabs = _managers.GetComponentInChildren<DefaultPrefabs>(true);
+            prefabs.groupAttackTile.AddComponent<GroupAttackArrowUIPlacement>().arrowSprite = Scenes.Make("Arrow", prefabs.groupAttackTile.transform);
+            // The ability bar's own scripts (empty in the game's code).
+            AbilityBar bar = canvas.GetComponentInChildren<AbilityBar>(true);
+            bar.gameObject.AddComponent<DraggableAbilityBar>();
+            bar.transform.parent.gameObject.AddComponent<AbilityBarParent>();
             // The marker over a marked enemy: the damage its markers will deal together.
-            Transform ui = _managers.GetComponentInChildren<DefaultPrefabs>(true).unitWorldspaceCanvas.GetComponentInChildren<LifeformUIParentWorldCanvas>(true).transform;
+            Transform ui = prefabs.unitWorldspaceCanvas.GetComponentInChildren<LifeformUIParentWorldCanvas>(true).transform;
             var marker = Wire.Add<GroupAttackUIMarker>("GroupAttackMarker", ui);
             marker.markerParent = Scenes.Make("Marker", marker.transform);
             marker.damageTotalTMP = Wire.Text("GroupDamage", marker.markerParent.transform);
