@@ -57,6 +57,7 @@ namespace Example
             CameraRig();
             Hud();
             UnitKit.Managers(t);
+            CombatScene.Master(t); // the group attack's panel and marker, CancelMovement
             GrowthScene.Master(t);
             MissionScene.Master(t);
             CheckpointScene.Master(); // the lose screen's Last Checkpoint button
@@ -84,6 +85,9 @@ namespace Example
             ui.statsBar.healthCounterText = Wire.Add<UnityEngine.UI.Text>("Health", ui.statsBar.transform);
             ui.statsBar.armourCounterText = Wire.Add<UnityEngine.UI.Text>("Armour", ui.statsBar.transform);
             ui.statsBar.attackCounterText = Wire.Add<UnityEngine.UI.Text>("Attack", ui.statsBar.transform);
+            var armour = Wire.Add<ArmourCounter>("ArmourCounter", ui.transform);
+            armour.armourUIImage = armour.gameObject.AddComponent<UnityEngine.UI.Image>();
+            armour.armourText = Wire.Text("Armour", armour.transform);
             _prefabs.unitWorldspaceCanvas = canvas;
 
             _prefabs.groupAttackTile = EngineLoop.NewPrefab("GroupAttackTile");
@@ -193,8 +197,8 @@ namespace Example
         static GameObject AbilityButtonPrefab()
         {
             GameObject prefab = EngineLoop.NewPrefab("AbilityButton");
+            prefab.AddComponent<Canvas>(); // first: the Canvas makes the Transform a RectTransform
             Transform p = prefab.transform;
-            prefab.AddComponent<Canvas>();
             var button = prefab.AddComponent<EntityAbilityButton>();
             var cooldown = Scenes.Make("Cooldown", p);
             var mainButton = Wire.Add<UnityEngine.UI.Button>("Button", p);

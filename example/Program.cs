@@ -33,6 +33,7 @@ namespace Example
             EngineLoop.FrameEnded += GfxScene.Report;
             EngineLoop.FrameEnded += SenseReport.Frame;
             EngineLoop.FrameEnded += ScriptScene.Report;
+            EngineLoop.FrameEnded += CombatCommands.Report;
             // The game starts at its first scene; "--level [NAME]" starts a level directly instead.
             int level = Array.IndexOf(_args, "--level");
             if (level >= 0) Scenes.StartLevel(level + 1 < _args.Length && !_args[level + 1].StartsWith("--") ? _args[level + 1] : Scenes.TestLevel);

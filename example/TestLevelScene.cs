@@ -6,7 +6,7 @@ namespace Example
 {
     /// <summary>
     /// The smallest level that lets the jobs run: a 4 x 3 room of tiles under the grid, the tile
-    /// prefab the grid spawns, one player lifeform and one human guard.
+    /// prefab the grid spawns, two player lifeforms and one human guard.
     /// </summary>
     public static class TestLevelScene
     {
@@ -30,7 +30,10 @@ namespace Example
             }
             // The two face each other along the room, each outside the other's 90 degree view.
             UnitKit.Alien(Lifeform("Lifeform", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 0f), 90f, grid.transform));
+            UnitKit.Alien(Lifeform("Lifeform2", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 1f), 90f, grid.transform)); // a second, for the group attack
             UnitKit.Guard(Lifeform("Guard", Faction.Human, TurnManager.TurnType.Human, new Vector3(Width - 1, 0f, Depth - 1), 180f, grid.transform), grid.transform);
+            CombatScene.Level(); // the group-attack ability on both lifeforms
+            AbilityKinds.Level(); // the units' passive and triggered abilities
             MissionScene.Level(grid.transform);
             GrowthScene.Level();
             AchievementScene.Level(grid.transform); // the first kill's achievement
@@ -109,10 +112,10 @@ namespace Example
             _stat.Current.BaseValue = _value;
         }
 
-        /// <summary>A unit with the components the game reads on every entity.</summary>
+        /// <summary>A unit with the components the game reads on every entity (a unit prefab when _parent is null).</summary>
         public static Entity Lifeform(string _name, Faction _faction, TurnManager.TurnType _turn, Vector3 _position, float _facing, Transform _parent)
         {
-            GameObject go = Scenes.Make(_name, _parent);
+            GameObject go = _parent != null ? Scenes.Make(_name, _parent) : EngineLoop.NewPrefab(_name);
             go.transform.position = _position;
             go.transform.rotation = Quaternion.Euler(0f, _facing, 0f);
             go.AddComponent<GridObject>(); // on the unit itself, as the game reads it (a hidden unit leaving its spot is put on the tile through it)

@@ -45,10 +45,13 @@ namespace Example
                     int number = (button.Ability.BarIndex + 1) % 10;
                     var main = (UnityEngine.UI.Button)typeof(EntityAbilityButton).GetField("mainButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(button);
                     Console.WriteLine("  " + number + "  " + button.Ability.DisplayName + " (" + button.Ability.APCost + " AP)"
+                        + (button.Ability.IsCoolingDown ? " [cooling down: " + button.Ability.CurrentCooldown + " turns]" : "")
                         + (main != null && main.interactable ? "" : " [not usable now]"));
                     shown++;
                 }
             }
+            foreach (PassiveAbilityNode node in UnityEngine.Object.FindObjectsOfType<PassiveAbilityNode>())
+                if (node.Ability != null) Console.WriteLine("  passive: " + node.Ability.DisplayName);
             if (shown == 0) Console.WriteLine("(no ability bar: select a unit of yours that has abilities)");
         }
 

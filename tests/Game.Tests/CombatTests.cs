@@ -1,0 +1,81 @@
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Fighting beyond a plain attack: a cooldown over the user's turns, the two lifeforms' group attack, an ability an effect takes away.</summary>
+    public class CombatTests : EngineHost
+    {
+        static Entity StartLevel()
+        {
+            Scenes.RegisterAll();
+            Scenes.StartLevel(Scenes.TestLevel);
+            EngineLoop.Run(60, 1f / 30f);
+            Assert.True(Commands.Run(new[] { "select", "Lifeform" }));
+            return GameObject.Find("Lifeform").GetComponent<Entity>();
+        }
+
+        static void Run(params string[] _words)
+        {
+            Assert.True(Commands.Run(_words));
+        }
+
+        [Fact]
+        public void BothLifeformsMarkTheGuardAndTheGroupAttackStrikesItWithBoth()
+        {
+            Entity lifeform = StartLevel();
+            Entity second = GameObject.Find("Lifeform2").GetComponent<Entity>();
+            Entity guard = GameObject.Find("Guard").GetComponent<Entity>();
+            Run("mark", "Guard"); // each walks into reach and marks it
+            Run("select", "Lifeform2");
+            Run("mark", "Guard");
+            Assert.Equal(3, guard.Health.Current.Value);
+
+            Run("click", "GroupAttack");
+            EngineLoop.Run(150, 1f / 30f);
+
+            Assert.False(guard.IsAlive); // 2 + 2 through its armour; one strike alone leaves it 1
+            Assert.Equal((0, 0), (lifeform.AttackActions.Current.Value, second.AttackActions.Current.Value));
+            Assert.Null(lifeform.MainAttack.GroupAttackTarget);
+        }
+
+        [Fact]
+        public void AnAbilityRemovedByAnEffectLeavesItsUserFreeToBeDeselected()
+        {
+            StartLevel();
+            Run("select", "Lifeform2");
+            Entity second = GameObject.Find("Lifeform2").GetComponent<Entity>();
+            Run("ability", "4"); // Shed: takes Hardened Shell away
+            EngineLoop.Run(10, 1f / 30f);
+            Assert.DoesNotContain(second.Abilities.Instances, a => a.DisplayName == "Hardened Shell");
+
+            Run("select", "Lifeform"); // deselecting Lifeform2 ends its abilities' previews
+
+            Assert.Equal("Lifeform", Solnelix.FindInteractableObjects.Instance.Selectable.name);
+        }
+
+        [Fact]
+        public void SpitOnCooldownIsRefusedUntilItHasCountedDownOverTheLifeformsTurns()
+        {
+            Entity lifeform = StartLevel();
+            Entity guard = GameObject.Find("Guard").GetComponent<Entity>();
+            Run("move", "1", "0");
+            EngineLoop.Run(60, 1f / 30f);
+            Run("ability", "1", "Guard");
+            Assert.Equal(2, guard.Health.Current.Value);
+            Run("end");
+            Run("select", "Lifeform");
+            int ap = lifeform.AP.Current.Value;
+
+            Run("ability", "1", "Guard"); // one turn of its two left: refused
+
+            Assert.Equal(2, guard.Health.Current.Value);
+            Assert.Equal(ap, lifeform.AP.Current.Value);
+            Run("end");
+            Run("select", "Lifeform");
+            Run("ability", "1", "Guard");
+            Assert.Equal(1, guard.Health.Current.Value);
+        }
+    }
+}
