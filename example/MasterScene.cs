@@ -57,6 +57,7 @@ namespace Example
             MissionScene.Master(t);
             CheckpointScene.Master(); // the lose screen's Last Checkpoint button
             StoryScene.Master(t); // cutscene camera and overlay, PA panel, dialogue file
+            SoundScene.Master(t); // the music manager, the objectives' sounds
             SaveLoadScene.InstanceCache("MI_"); // last: bakes the hashes of the objects above
         }
 

@@ -15,6 +15,12 @@ namespace UnityEngine
 
         AudioClip() { }
 
+        /// <summary>A blank clip of lengthSamples samples at frequency samples a second (its samples are silence and not kept).</summary>
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip { name = name, sampleCount = lengthSamples, sampleRate = frequency };
+        }
+
         public float length { get { return sampleRate > 0 ? (float)sampleCount / sampleRate : 0f; } }
     }
 
