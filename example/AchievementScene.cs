@@ -22,10 +22,12 @@ namespace Example
             var achievements = Kept<Achievements>("Achievements", a =>
             {
                 a.achievementSetup = new[] { new Achievements.Achieve { identifier = FirstKill } };
-                a.intStatSetup = new[] { new Achievements.IntStat { identifier = TotalKills }, new Achievements.IntStat { identifier = TotalBiomass } };
+                a.intStatSetup = new[] { new Achievements.IntStat { identifier = TotalKills }, new Achievements.IntStat { identifier = TotalBiomass },
+                    new Achievements.IntStat { identifier = StatsScene.LastPlayed }, new Achievements.IntStat { identifier = StatsScene.PlayedWithinDay } };
             });
             Kept<KillsAccumulator>("KillsAccumulator", k => k.Set("apiKey", TotalKills));
             Kept<BiomassAccumulator>("BiomassAccumulator", b => b.Set("apiKey", TotalBiomass));
+            StatsScene.Persistent(); // the quit event and the last-played stat
         }
 
         /// <summary>A component on its own object, registered by a Singleton component; it wakes now.</summary>

@@ -39,6 +39,7 @@ namespace Example
             OptionsScene.Build(start.transform, c, start);
             CampaignMenu(campaign.transform, start);
             CheckpointScene.MainMenu(c); // the campaign's autosave after a mission is won
+            StatsScene.Quit(c); // the Quit button's analytics event
         }
 
         /// <summary>The objects the game keeps across scenes with its Singleton component: the campaign and the transitions.</summary>

@@ -252,6 +252,7 @@ namespace Example
             Wire.Button("Restart", pause.ui.transform).onClick.AddListener(restartAndQuit.OnRestartButtonClicked);
             Wire.Button("Quit", pause.ui.transform).onClick.AddListener(restartAndQuit.OnQuitButtonClicked);
             OptionsScene.Build(pause.ui.transform, pause.ui.transform, null);
+            StatsScene.Quit(pause.ui.transform); // the Quit button's analytics event
             TurnOverlays(c);
         }
 

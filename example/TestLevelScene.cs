@@ -37,6 +37,7 @@ namespace Example
             StealthScene.Build(grid.transform); // a locker and two vents in the walls, a door between 1,1 and 1,2
             CheckpointScene.Level(grid.transform); // the checkpoint trigger on tile 0,2 (an autosave)
             SoundScene.Level(grid.transform); // music, ambience, the units', door's and level's sounds
+            StatsScene.Level(grid.transform); // the analytics quit connection, a stat trigger and action
             SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }
 

@@ -64,6 +64,7 @@ public class Achievements : MonoBehaviour {
 			LoadFromLocal();
 			// Rewrites the stored strings, dropping entries that are unknown or malformed.
 			SaveToLocal();
+			onDataLoad.Invoke();
 		}
 	}
 
