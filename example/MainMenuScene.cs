@@ -40,6 +40,7 @@ namespace Example
             CampaignMenu(campaign.transform, start);
             CheckpointScene.MainMenu(c); // the campaign's autosave after a mission is won
             StatsScene.Quit(c); // the Quit button's analytics event
+            IntroScene.MainMenu(start.transform, c); // New Game plays the intro; the Gallery and Credits screens
         }
 
         /// <summary>The objects the game keeps across scenes with its Singleton component: the campaign and the transitions.</summary>

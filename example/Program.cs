@@ -27,6 +27,7 @@ namespace Example
             EngineLoop.FrameEnded += CameraCommands.Report;
             EngineLoop.FrameEnded += AchievementCommands.Report;
             EngineLoop.FrameEnded += SoundScene.Report;
+            EngineLoop.FrameEnded += IntroScene.Report;
             // The game starts at its first scene; "--level [NAME]" starts a level directly instead.
             int level = Array.IndexOf(_args, "--level");
             if (level >= 0) Scenes.StartLevel(level + 1 < _args.Length && !_args[level + 1].StartsWith("--") ? _args[level + 1] : Scenes.TestLevel);

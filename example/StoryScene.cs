@@ -99,6 +99,7 @@ namespace Example
             GameObject root = Scenes.Make("Story");
             Transform r = root.transform;
             Cutscene cutscene = MakeCutscene(r, guard);
+            IntroScene.Story(cutscene); // the scene camera is off while it plays
 
             // At game start: the cutscene is queued, the PA's opening message raised, and the
             // tutorial prompt added (it waits for the cutscene to end).

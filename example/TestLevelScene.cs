@@ -38,6 +38,7 @@ namespace Example
             CheckpointScene.Level(grid.transform); // the checkpoint trigger on tile 0,2 (an autosave)
             SoundScene.Level(grid.transform); // music, ambience, the units', door's and level's sounds
             StatsScene.Level(grid.transform); // the analytics quit connection, a stat trigger and action
+            IntroScene.Level(grid.transform); // the intro after New Game (once)
             SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }
 

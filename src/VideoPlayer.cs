@@ -176,7 +176,7 @@ public class VideoPlayer : MonoBehaviour
 
 		if (cutsceneAudio != null)
 		{
-			cutsceneAudio.FadeAndStop();
+			StartCoroutine(cutsceneAudio.FadeAndStop());
 		}
 	}
 

@@ -80,6 +80,12 @@ namespace UnityEngine
             fixedAccumulator = 0f;
         }
 
+        /// <summary>Imports a movie asset (Unity makes movies only from imported files): a blank movie of _seconds.</summary>
+        public static MovieTexture NewMovie(string _name, float _seconds)
+        {
+            return new MovieTexture { name = _name, duration = _seconds };
+        }
+
         /// <summary>Creates a prefab: an object that stays out of every scene and never runs its scripts; Instantiate makes live copies.</summary>
         public static GameObject NewPrefab(string _name)
         {

@@ -1,0 +1,45 @@
+using Example;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The intro: New Game plays it in the first level once; the level's next start goes without it.</summary>
+    public class IntroTests : EngineHost
+    {
+        static Transform Intro()
+        {
+            return GameObject.Find("Grid").transform.Find("Intro");
+        }
+
+        [Fact]
+        public void NewGamePlaysTheIntroInTheFirstLevelAndTheLevelsNextStartDoesNot()
+        {
+            PlayIntroCheck.playIntro = false; // as the program starts
+            Scenes.RegisterAll();
+            SceneManager.LoadScene(Scenes.MainMenu);
+            EngineLoop.Step(1f / 30f);
+            foreach (string button in new[] { "NewGame", "TestMission", "Deploy" })
+            {
+                MenuCommands.Click(button);
+                EngineLoop.Step(1f / 30f);
+            }
+            EngineLoop.Run(30, 1f / 30f);
+
+            Assert.True(Intro().gameObject.activeSelf);
+            var movie = (MovieTexture)Intro().GetComponentInChildren<VideoPlayer>().GetComponent<Image>().material.mainTexture;
+            Assert.True(movie.isPlaying);
+            EngineLoop.Run(150, 1f / 30f);
+            Assert.False(movie.isPlaying);
+            Assert.Equal(IntroScene.HunterCaption, Intro().Find("HunterCaption").GetComponent<Text>().text);
+
+            Scenes.StartLevel(Scenes.TestLevel);
+            EngineLoop.Run(60, 1f / 30f);
+
+            Assert.False(Intro().gameObject.activeSelf);
+            Assert.Null(Object.FindObjectOfType<VideoPlayer>());
+        }
+    }
+}
