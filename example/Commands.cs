@@ -38,6 +38,7 @@ namespace Example
                     Console.WriteLine("hide NAME      right-click the hiding spot NAME (walk there and hide; from a vent, crawl to vent NAME); move X Z leaves it");
                     Console.WriteLine("spots          list the hiding spots (where they are entered, who is inside, where a vent leads) and doors");
                     Console.WriteLine("open NAME      right-click the door NAME (the selected unit, beside it, opens it)");
+                    Console.WriteLine("vr turn X [N]  (--vr) hold the touch controller's right stick at X for N frames; vr hand L|R X Y Z moves a hand");
                     Console.WriteLine("quit           quit (through the game's Quit button)");
                     return true;
                 case "wait":
@@ -113,6 +114,8 @@ namespace Example
                     return true;
                 case "open":
                     return _words.Length > 1 && StealthCommands.Open(_words[1]);
+                case "vr":
+                    return VRScene.Command(_words);
                 case "quit":
                     MenuCommands.Quit();
                     return true;

@@ -58,6 +58,7 @@ namespace Example
             CheckpointScene.Master(); // the lose screen's Last Checkpoint button
             StoryScene.Master(t); // cutscene camera and overlay, PA panel, dialogue file
             SoundScene.Master(t); // the music manager, the objectives' sounds
+            VRScene.Master(); // the VR cameras, seat and hands, the VR pause menu
             SaveLoadScene.InstanceCache("MI_"); // last: bakes the hashes of the objects above
         }
 

@@ -28,6 +28,8 @@ namespace Example
             EngineLoop.FrameEnded += AchievementCommands.Report;
             EngineLoop.FrameEnded += SoundScene.Report;
             EngineLoop.FrameEnded += IntroScene.Report;
+            EngineLoop.FrameEnded += VRScene.Report;
+            UnityEngine.VR.VRSettings.enabled = Array.IndexOf(_args, "--vr") >= 0; // the engine's setting with a headset present
             // The game starts at its first scene; "--level [NAME]" starts a level directly instead.
             int level = Array.IndexOf(_args, "--level");
             if (level >= 0) Scenes.StartLevel(level + 1 < _args.Length && !_args[level + 1].StartsWith("--") ? _args[level + 1] : Scenes.TestLevel);

@@ -39,6 +39,7 @@ namespace Example
             SoundScene.Level(grid.transform); // music, ambience, the units', door's and level's sounds
             StatsScene.Level(grid.transform); // the analytics quit connection, a stat trigger and action
             IntroScene.Level(grid.transform); // the intro after New Game (once)
+            VRScene.Level(grid.transform); // the lifeform's VR ability button
             SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }
 
