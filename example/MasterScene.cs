@@ -59,6 +59,7 @@ namespace Example
             StoryScene.Master(t); // cutscene camera and overlay, PA panel, dialogue file
             SoundScene.Master(t); // the music manager, the objectives' sounds
             VRScene.Master(); // the VR cameras, seat and hands, the VR pause menu
+            CameraExtrasScene.Master(); // the level bounds' limiter, the camera shake
             SaveLoadScene.InstanceCache("MI_"); // last: bakes the hashes of the objects above
         }
 

@@ -40,6 +40,7 @@ namespace Example
             StatsScene.Level(grid.transform); // the analytics quit connection, a stat trigger and action
             IntroScene.Level(grid.transform); // the intro after New Game (once)
             VRScene.Level(grid.transform); // the lifeform's VR ability button
+            CameraExtrasScene.Level(grid.transform); // the spit shakes the camera
             SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }
 
