@@ -39,6 +39,7 @@ namespace Example
                     Console.WriteLine("spots          list the hiding spots (where they are entered, who is inside, where a vent leads) and doors");
                     Console.WriteLine("open NAME      right-click the door NAME (the selected unit, beside it, opens it)");
                     Console.WriteLine("vr turn X [N]  (--vr) hold the touch controller's right stick at X for N frames; vr hand L|R X Y Z moves a hand");
+                    Console.WriteLine("props          list the level's effects and props and what each has changed (lights, fan, hologram, monitor, roof, dissolve)");
                     Console.WriteLine("quit           quit (through the game's Quit button)");
                     return true;
                 case "wait":
@@ -116,6 +117,9 @@ namespace Example
                     return _words.Length > 1 && StealthCommands.Open(_words[1]);
                 case "vr":
                     return VRScene.Command(_words);
+                case "props":
+                    PropsScene.List();
+                    return true;
                 case "quit":
                     MenuCommands.Quit();
                     return true;

@@ -158,6 +158,7 @@ namespace Example
         {
             var toggle = Scenes.Make("IntroMovieCamera", _cutscene.transform.parent).AddComponent<ToggleCameraDuringIntroMovie>();
             toggle.cutscene = _cutscene;
+            PropsScene.Story(_cutscene); // the roof the cutscene takes off
             toggle.sceneCamera = Wire.Add<Camera>("SceneCamera", _cutscene.transform.parent); // the level's own camera (the main one stays on for the game's clicks)
         }
         #endregion

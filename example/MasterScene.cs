@@ -60,6 +60,7 @@ namespace Example
             SoundScene.Master(t); // the music manager, the objectives' sounds
             VRScene.Master(); // the VR cameras, seat and hands, the VR pause menu
             CameraExtrasScene.Master(); // the level bounds' limiter, the camera shake
+            PropsScene.Master(GameObject.Find("HUD").transform); // the mission title that fades out
             SaveLoadScene.InstanceCache("MI_"); // last: bakes the hashes of the objects above
         }
 

@@ -41,6 +41,7 @@ namespace Example
             IntroScene.Level(grid.transform); // the intro after New Game (once)
             VRScene.Level(grid.transform); // the lifeform's VR ability button
             CameraExtrasScene.Level(grid.transform); // the spit shakes the camera
+            PropsScene.Level(grid.transform); // lights and props over the room, the units' dissolve on death
             SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }
 

@@ -78,6 +78,9 @@ namespace UnityEngine
         internal readonly List<Layer> layers = new List<Layer> { new Layer { name = "Base Layer", defaultWeight = 1f } };
         internal readonly List<AnimatorControllerParameter> parameterList = new List<AnimatorControllerParameter>();
 
+        /// <summary>The clips its states play.</summary>
+        public AnimationClip[] animationClips { get { return layers.SelectMany(l => l.states).Where(s => s.motion != null).Select(s => s.motion).ToArray(); } }
+
         public AnimatorControllerParameter AddParameter(string name, AnimatorControllerParameterType type)
         {
             var parameter = new AnimatorControllerParameter { name = name, type = type };

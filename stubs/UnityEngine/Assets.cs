@@ -168,6 +168,7 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { properties = properties.SetItem(name, value); }
         public void SetInt(string name, int value) { SetFloat(name, value); }
+        public float GetFloat(string name) { return properties.TryGetValue(name, out object v) && v is float f ? f : 0f; }
 
         public void SetColor(string name, Color value) { properties = properties.SetItem(name, value); }
         public Color GetColor(string name)

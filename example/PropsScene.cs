@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using TMPro;
+using UnityEngine;
+
+namespace Example
+{
+    /// <summary>
+    /// The test level's effects and props, as a level designer places them (blank placeholders for
+    /// their art): over the room a flickering strip light (FlickeringLight, sine wave, with its
+    /// bulb's emission) and a lamp whose intensity drifts (PerlinLightFlicker); a ceiling fan
+    /// (SpinMeRightRoundBaby), a bobbing hologram (SinTranslate), a scrolling monitor (ScrollTex)
+    /// and an arcing generator (LightningBolt); the mission's title, which fades out
+    /// (FadeOverTime); and on each unit its death's dissolve (ApplyDissolveEffect, switched on by
+    /// the unit's death event). In the story level, the room's roof, which the opening cutscene
+    /// takes off and puts back (Roof, through CutsceneEvents). "props" prints what each changes.
+    /// </summary>
+    public static class PropsScene
+    {
+        /// <summary>The test level's part.</summary>
+        public static void Level(Transform _grid)
+        {
+            GameObject props = Scenes.Make("Props");
+            var strip = Prop("StripLight", props.transform, new Vector3(1f, 3f, 1f));
+            var stripLight = strip.AddComponent<Light>();
+            stripLight.intensity = 3f;
+            strip.GetComponent<MeshRenderer>().material.SetColor("_EmissionColor", Color.white);
+            var flicker = strip.AddComponent<FlickeringLight>();
+            flicker.lightToFlicker = stripLight;
+            flicker.timeToFlickerOut = 3600f;
+            flicker.amplitude = 0.3f;
+            flicker.offset = 1f;
+            flicker.frequency = 0.5f;
+
+            var lamp = Prop("Lamp", props.transform, new Vector3(3f, 3f, 0f)).AddComponent<Light>();
+            lamp.gameObject.AddComponent<PerlinLightFlicker>().light = lamp;
+
+            Prop("CeilingFan", props.transform, new Vector3(2f, 3f, 1f)).AddComponent<SpinMeRightRoundBaby>().Set("rotateYAxis", true).Set("rotationSpeed", new Vector3(0f, 90f, 0f));
+            var hologram = Prop("Hologram", props.transform, new Vector3(0f, 1f, 2f)).AddComponent<SinTranslate>();
+            hologram.direction = new Vector3(0f, 0.5f, 0f);
+            hologram.speed = 0.25f;
+            Prop("Monitor", props.transform, new Vector3(3f, 1f, 2f)).AddComponent<ScrollTex>().Set("scroll", true);
+            Prop("GeneratorArc", props.transform, new Vector3(TestLevelScene.Width - 1, 1f, 0f)).AddComponent<LightningBolt>();
+
+            foreach (Entity unit in _grid.GetComponentsInChildren<Entity>())
+            {
+                Prop("Body", unit.transform, unit.transform.position + Vector3.up * 0.5f);
+                var dissolve = unit.gameObject.AddComponent<ApplyDissolveEffect>();
+                dissolve.enabled = false;
+                unit.Events.onDeath.AddListener(() => dissolve.enabled = true);
+            }
+        }
+
+        /// <summary>The mission title on the HUD: shown at the start, faded out after three seconds.</summary>
+        public static void Master(Transform _hud)
+        {
+            var title = Wire.Text("MissionTitle", _hud, "Deck three");
+            var fade = title.gameObject.AddComponent<FadeOverTime>();
+            fade.timer = 3f;
+            fade.duration = 1f;
+            fade.texts.Add(title);
+        }
+
+        /// <summary>The story level's part: the roof over the room, taken off as the cutscene starts and put back as it ends.</summary>
+        public static void Story(Cutscene _cutscene)
+        {
+            GameObject roof = Scenes.Make("Roof", _cutscene.transform.parent);
+            roof.AddComponent<Roof>().Set("roofRoot", Scenes.Make("RoofModels", roof.transform));
+            AnimationClip clip = _cutscene.GetComponentInChildren<Animator>().runtimeAnimatorController.animationClips[0];
+            clip.AddEvent(new AnimationEvent { time = 0.05f, functionName = "DisableRoof" });
+            clip.AddEvent(new AnimationEvent { time = clip.length - 0.05f, functionName = "EnableRoof" });
+        }
+
+        /// <summary>A blank placeholder: a mesh renderer with its own material.</summary>
+        static GameObject Prop(string _name, Transform _parent, Vector3 _position)
+        {
+            GameObject go = Scenes.Make(_name, _parent);
+            go.transform.position = _position;
+            go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+            return go;
+        }
+
+        static string F(float _value) { return _value.ToString("0.00", CultureInfo.InvariantCulture); }
+
+        /// <summary>Prints what each effect and prop has changed so far.</summary>
+        public static void List()
+        {
+            foreach (FlickeringLight light in UnityEngine.Object.FindObjectsOfType<FlickeringLight>())
+                Console.WriteLine("  " + light.name + ": intensity " + F(light.lightToFlicker.intensity) + ", bulb " + (light.lightBulb != null ? light.lightBulb.GetColor("_EmissionColor").ToString() : "none"));
+            foreach (PerlinLightFlicker light in UnityEngine.Object.FindObjectsOfType<PerlinLightFlicker>())
+                Console.WriteLine("  " + light.name + ": intensity " + F(light.light.intensity));
+            foreach (SpinMeRightRoundBaby fan in UnityEngine.Object.FindObjectsOfType<SpinMeRightRoundBaby>())
+                Console.WriteLine("  " + fan.name + ": turned to " + F(fan.transform.rotation.eulerAngles.y) + " degrees");
+            foreach (SinTranslate hologram in UnityEngine.Object.FindObjectsOfType<SinTranslate>())
+                Console.WriteLine("  " + hologram.name + ": height " + F(hologram.transform.position.y));
+            foreach (ScrollTex monitor in UnityEngine.Object.FindObjectsOfType<ScrollTex>())
+                Console.WriteLine("  " + monitor.name + ": texture offset " + monitor.GetComponent<Renderer>().material.mainTextureOffset);
+            foreach (LightningBolt bolt in UnityEngine.Object.FindObjectsOfType<LightningBolt>())
+                Console.WriteLine("  " + bolt.name + ": seed " + F(bolt.GetComponent<Renderer>().material.GetFloat("_StartSeed")));
+            foreach (FadeOverTime fade in UnityEngine.Object.FindObjectsOfType<FadeOverTime>())
+                Console.WriteLine("  " + fade.name + ": alpha " + F(fade.texts[0].color.a));
+            foreach (Roof roof in UnityEngine.Object.FindObjectsOfType<Roof>())
+                Console.WriteLine("  " + roof.name + ": " + (roof.transform.GetChild(0).gameObject.activeSelf ? "on" : "off"));
+            foreach (ApplyDissolveEffect dissolve in UnityEngine.Object.FindObjectsOfType<ApplyDissolveEffect>())
+                Console.WriteLine("  " + dissolve.name + "'s dissolve: " + (dissolve.enabled ? "slice " + F(dissolve.materials.Count > 0 ? dissolve.materials[0].GetFloat("_SliceAmount") : 0f) : "off"));
+        }
+
+        static readonly Dictionary<object, string> last = new Dictionary<object, string>();
+
+        /// <summary>Prints the changes that events cause: the roof coming off and back, a dead unit dissolving (in steps of half), the title fading.</summary>
+        public static void Report()
+        {
+            foreach (Roof roof in UnityEngine.Object.FindObjectsOfType<Roof>())
+                Changed(roof, "[props] roof " + (roof.transform.GetChild(0).gameObject.activeSelf ? "on" : "off"));
+            foreach (ApplyDissolveEffect dissolve in UnityEngine.Object.FindObjectsOfType<ApplyDissolveEffect>())
+                if (dissolve.enabled && dissolve.materials.Count > 0)
+                    Changed(dissolve, "[props] " + dissolve.name + " dissolving: slice " + (Mathf.Floor(dissolve.materials[0].GetFloat("_SliceAmount") * 2f) / 2f).ToString("0.0", CultureInfo.InvariantCulture));
+            foreach (FadeOverTime fade in UnityEngine.Object.FindObjectsOfType<FadeOverTime>())
+                Changed(fade, "[props] " + fade.name + (fade.texts[0].color.a > 0.5f ? " shown" : " faded out"));
+        }
+
+        static void Changed(object _key, string _line)
+        {
+            if (last.TryGetValue(_key, out string was) && was == _line) return;
+            last[_key] = _line;
+            Console.WriteLine(_line);
+        }
+    }
+}
