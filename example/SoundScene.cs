@@ -15,7 +15,9 @@ namespace Example
     /// the test level the level's music and ambience (LevelAudio, which also fades the mixer to its
     /// game mix), the units' voices (EntityAudio), the door's sounds (DoorAudio), the objectives'
     /// sounds (UIObjectiveSounds), a vent's hum (AudioPlayer), a generator (EnvironmentAudio), the
-    /// spit ability's sound (AudioEffect), and a sting the checkpoint tile plays (PlayAudioAction).
+    /// spit ability's sound (AudioEffect) and the noise it makes for hearing (AudioWavesEffect), the
+    /// units' footsteps and moving sound (FootstepManager, Mec_MovementAudio on the walk state), and
+    /// a sting the checkpoint tile plays (PlayAudioAction).
     /// Report prints each sound that starts and each change of the mixer's state.
     /// </summary>
     public static class SoundScene
@@ -81,14 +83,42 @@ namespace Example
             string n = _unit.name.ToLowerInvariant();
             _unit.GetComponent<EntityAudio>().Set("unitSelectedLibrary", Library(n + "_selected")).Set("unitMoveConfirmLibrary", Library(n + "_move"))
                 .Set("unitAttackConfirmLibrary", Library(n + "_attack")).Set("unitHurtLibrary", Library(n + "_hurt"))
-                .Set("unitImpactLibrary", Library(n + "_impact", 0.5f)).Set("unitDeathLibrary", Library(n + "_death", 2f));
+                .Set("unitImpactLibrary", Library(n + "_impact", 0.5f)).Set("unitDeathLibrary", Library(n + "_death", 2f))
+                .Set("footstepManager", Footsteps());
             foreach (Ability ability in _unit.GetComponent<EntityAbilities>().StartingAbilities)
             {
                 if (ability.GetComponent<DamageEffect>() == null || ability.GetComponent<AudioEffect>() != null) continue;
-                ability.gameObject.AddComponent<AudioEffect>().Set("library", Library(ability.name + "_sound"))
-                    .Set("aoeConfig", new AoEConfig(TargetType.PickTarget, TargetConfig.EffectTargetTypes.Enemy,
-                        AoEConfig.AoEArea.Circle, 0f, new IntVector2(1, 1), 0f, false, false));
+                var atTarget = new AoEConfig(TargetType.PickTarget, TargetConfig.EffectTargetTypes.Enemy, AoEConfig.AoEArea.Circle, 0f, new IntVector2(1, 1), 0f, false, false);
+                ability.gameObject.AddComponent<AudioEffect>().Set("library", Library(ability.name + "_sound")).Set("aoeConfig", atTarget);
+                // The splash is a noise the other side can hear (AudioWavesEffect: a sound of range kind Range2 where it lands).
+                ability.gameObject.AddComponent<AudioWavesEffect>().Set("aoeConfig", atTarget).Set("showPreview", false);
             }
+        }
+
+        /// <summary>A unit's walk: a looping clip of two steps, each calling the animator's Mec_DoFootstep (EntityAudio's footstep manager plays it).</summary>
+        public static AnimationClip WalkClip()
+        {
+            var clip = new AnimationClip { name = "Walk", length = 0.6f, wrapMode = WrapMode.Loop };
+            clip.AddEvent(new AnimationEvent { time = 0.15f, functionName = "Mec_DoFootstep", stringParameter = "" });
+            clip.AddEvent(new AnimationEvent { time = 0.45f, functionName = "Mec_DoFootstep", stringParameter = "" });
+            return clip;
+        }
+
+        /// <summary>The walk state's moving sound: a loop that fades in while the unit walks (Mec_MovementAudio).</summary>
+        public static StateMachineBehaviour MovementAudio()
+        {
+            var audio = ScriptableObject.CreateInstance<Mec_MovementAudio>();
+            audio.movementAudLib = Library("movement_loop", 10f, true);
+            audio.volIncreasePerSec = 1f;
+            return audio;
+        }
+
+        /// <summary>A footstep manager: one step sound on the rooms' floor.</summary>
+        static FootstepManager Footsteps()
+        {
+            var manager = EngineLoop.NewPrefab("FootstepManager").AddComponent<FootstepManager>();
+            manager.Footsteps = new List<FootstepConfig> { new FootstepConfig { material = default(TileMaterials.Materials), restriction = new List<string>(), audioLibrary = Library("footstep", 0.3f) } };
+            return manager;
         }
 
         /// <summary>The objective rows' sounds: revealed, updated, completed and failed.</summary>

@@ -95,6 +95,12 @@ namespace Example
             var attack = new AnimationClip { name = "Attack", length = 1f };
             attack.AddEvent(new AnimationEvent { time = 0.4f, functionName = "Mec_LifeformEvent", stringParameter = "Attack" });
             controller.AddState("Attack", attack).exitTo = "Movement";
+            // Walking (MoveSpeed above 0.1): a looping clip with a footstep event, and the moving sound (SoundScene).
+            movement.AddTransition("Walk", "MoveSpeed");
+            RuntimeAnimatorController.State walk = controller.AddState("Walk", SoundScene.WalkClip());
+            foreach (string to in new[] { "Turn", "Attack" }) walk.AddTransition(to, to == "Turn" ? "ShouldRotate" : to);
+            walk.AddTransition("Movement", "MoveSpeed", false);
+            walk.behaviours.Add(SoundScene.MovementAudio());
             foreach (string name in new[] { "MoveSpeed", "Turning", "PreSpawnType", "InteractAnimation", "HideType", "WeaponType" })
                 controller.AddParameter(name, AnimatorControllerParameterType.Float);
             foreach (string name in new[] { "ShouldRotate", "SpecialSpawn", "LookAround", "InOverwatch", "Dead" })

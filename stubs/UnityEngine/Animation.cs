@@ -57,11 +57,16 @@ namespace UnityEngine
             public string exitTo;
             public readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
             internal readonly List<KeyValuePair<string, string>> transitions = new List<KeyValuePair<string, string>>();
+            internal readonly List<bool> whenSet = new List<bool>();
 
-            /// <summary>A transition to the state _to taken as soon as the bool or trigger _parameter is set (a trigger is consumed).</summary>
-            public void AddTransition(string _to, string _parameter)
+            /// <summary>
+            /// A transition to the state _to taken as soon as the bool or trigger _parameter is set (a trigger is consumed),
+            /// or a float one is above 0.1; with _whenSet false, as soon as the bool is clear or the float at most 0.1.
+            /// </summary>
+            public void AddTransition(string _to, string _parameter, bool _whenSet = true)
             {
                 transitions.Add(new KeyValuePair<string, string>(_to, _parameter));
+                whenSet.Add(_whenSet);
             }
 
             internal float length { get { return motion != null && motion.length > 0f ? motion.length : 1f; } }
@@ -432,15 +437,15 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The first transition of the state whose bool or trigger is set: the layer goes to its state, a trigger is reset.</summary>
+        /// <summary>The first transition of the state whose condition holds: the layer goes to its state, a trigger is reset.</summary>
         bool TakeTransition(int layer, RuntimeAnimatorController.State state)
         {
             if (state == null) return false;
-            foreach (KeyValuePair<string, string> t in state.transitions)
+            for (int n = 0; n < state.transitions.Count; n++)
             {
-                int i = Array.FindIndex(boundParameters, p => p.name == t.Value
-                    && (p.type == AnimatorControllerParameterType.Bool || p.type == AnimatorControllerParameterType.Trigger));
-                if (i < 0 || intValues[i] == 0) continue;
+                KeyValuePair<string, string> t = state.transitions[n];
+                int i = Array.FindIndex(boundParameters, p => p.name == t.Value && p.type != AnimatorControllerParameterType.Int);
+                if (i < 0 || (boundParameters[i].type == AnimatorControllerParameterType.Float ? floatValues[i] > 0.1f : intValues[i] != 0) != state.whenSet[n]) continue;
                 if (boundParameters[i].type == AnimatorControllerParameterType.Trigger) intValues[i] = 0;
                 Enter(layer, controller.FindState(layer, StringToHash(t.Key)), StringToHash(t.Key), 0f);
                 return true;
