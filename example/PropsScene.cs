@@ -13,7 +13,8 @@ namespace Example
     /// (SpinMeRightRoundBaby), a bobbing hologram (SinTranslate), a scrolling monitor (ScrollTex)
     /// and an arcing generator (LightningBolt); the mission's title, which fades out
     /// (FadeOverTime); and on each unit its death's dissolve (ApplyDissolveEffect, switched on by
-    /// the unit's death event). In the story level, the room's roof, which the opening cutscene
+    /// the unit's death event); the spit's glob, thrown in an arc (SpawnEffect with a ThrowGrenade
+    /// tracer). In the story level, the room's roof, which the opening cutscene
     /// takes off and puts back (Roof, through CutsceneEvents). "props" prints what each changes.
     /// </summary>
     public static class PropsScene
@@ -45,11 +46,30 @@ namespace Example
 
             foreach (Entity unit in _grid.GetComponentsInChildren<Entity>())
             {
+                foreach (Game.Abilities.Ability ability in unit.GetComponent<EntityAbilities>().StartingAbilities)
+                    if (ability.DisplayName == "Spit" && ability.GetComponent<Game.Abilities.Effects.SpawnEffect>() == null) Glob(ability);
                 Prop("Body", unit.transform, unit.transform.position + Vector3.up * 0.5f);
                 var dissolve = unit.gameObject.AddComponent<ApplyDissolveEffect>();
                 dissolve.enabled = false;
                 unit.Events.onDeath.AddListener(() => dissolve.enabled = true);
             }
+        }
+
+        /// <summary>
+        /// The spit's glob, thrown in an arc at the target: a SpawnEffect whose prefab is a
+        /// ThrowGrenade tracer, which launches its projectile (a body that goes after its flight time).
+        /// </summary>
+        static void Glob(Game.Abilities.Ability _ability)
+        {
+            GameObject glob = EngineLoop.NewPrefab("Glob");
+            glob.AddComponent<Rigidbody>();
+            glob.AddComponent<DestroyEffectAfterTime>();
+            GameObject thrower = EngineLoop.NewPrefab("SpitThrow");
+            var grenade = thrower.AddComponent<ThrowGrenade>();
+            grenade.grenadeObject = glob;
+            grenade.speed = 4f;
+            _ability.gameObject.AddComponent<Game.Abilities.Effects.SpawnEffect>().Set("prefab", thrower)
+                .Set("aoeConfig", new AoEConfig(Game.Abilities.TargetType.PickTarget, TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsAlive | TargetConfig.EffectTargetTypes.IsDead, AoEConfig.AoEArea.Circle, 0f, new Solnelix.IntVector2(1, 1), 0f, false, false));
         }
 
         /// <summary>The mission title on the HUD: shown at the start, faded out after three seconds.</summary>
@@ -116,6 +136,10 @@ namespace Example
             foreach (ApplyDissolveEffect dissolve in UnityEngine.Object.FindObjectsOfType<ApplyDissolveEffect>())
                 if (dissolve.enabled && dissolve.materials.Count > 0)
                     Changed(dissolve, "[props] " + dissolve.name + " dissolving: slice " + (Mathf.Floor(dissolve.materials[0].GetFloat("_SliceAmount") * 2f) / 2f).ToString("0.0", CultureInfo.InvariantCulture));
+            foreach (ThrowGrenade thrown in UnityEngine.Object.FindObjectsOfType<ThrowGrenade>())
+                Changed(thrown, "[props] " + thrown.name + ": thrown " + F(thrown.distance) + " units, landing in " + F(thrown.timeToReachGoal) + " s");
+            foreach (Rigidbody glob in UnityEngine.Object.FindObjectsOfType<Rigidbody>())
+                Changed(glob, "[props] " + glob.name + " launched at " + glob.velocity);
             foreach (FadeOverTime fade in UnityEngine.Object.FindObjectsOfType<FadeOverTime>())
                 Changed(fade, "[props] " + fade.name + (fade.texts[0].color.a > 0.5f ? " shown" : " faded out"));
         }

@@ -88,7 +88,7 @@ namespace Example
             foreach (Ability ability in _unit.GetComponent<EntityAbilities>().StartingAbilities)
             {
                 if (ability.GetComponent<DamageEffect>() == null || ability.GetComponent<AudioEffect>() != null) continue;
-                var atTarget = new AoEConfig(TargetType.PickTarget, TargetConfig.EffectTargetTypes.Enemy, AoEConfig.AoEArea.Circle, 0f, new IntVector2(1, 1), 0f, false, false);
+                var atTarget = new AoEConfig(TargetType.PickTarget, TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsAlive | TargetConfig.EffectTargetTypes.IsDead, AoEConfig.AoEArea.Circle, 0f, new IntVector2(1, 1), 0f, false, false);
                 ability.gameObject.AddComponent<AudioEffect>().Set("library", Library(ability.name + "_sound")).Set("aoeConfig", atTarget);
                 // The splash is a noise the other side can hear (AudioWavesEffect: a sound of range kind Range2 where it lands).
                 ability.gameObject.AddComponent<AudioWavesEffect>().Set("aoeConfig", atTarget).Set("showPreview", false);
