@@ -11,7 +11,9 @@ namespace Example
     /// their art): over the room a flickering strip light (FlickeringLight, sine wave, with its
     /// bulb's emission) and a lamp whose intensity drifts (PerlinLightFlicker); a ceiling fan
     /// (SpinMeRightRoundBaby), a bobbing hologram (SinTranslate), a scrolling monitor (ScrollTex)
-    /// and an arcing generator (LightningBolt); the mission's title, which fades out
+    /// and an arcing generator (LightningBolt) whose housing shakes once the checkpoint is reached
+    /// (VibrateObjects); a scanner whose rays cut holes in its laser (ScannerIntersectionRays);
+    /// crates that burst when the guard dies (ExplodeObjects); the mission's title, which fades out
     /// (FadeOverTime); and on each unit its death's dissolve (ApplyDissolveEffect, switched on by
     /// the unit's death event); the spit's glob, thrown in an arc (SpawnEffect with a ThrowGrenade
     /// tracer). In the story level, the room's roof, which the opening cutscene
@@ -43,7 +45,30 @@ namespace Example
             hologram.speed = 0.25f;
             Prop("Monitor", props.transform, new Vector3(3f, 1f, 2f)).AddComponent<ScrollTex>().Set("scroll", true);
             Prop("GeneratorArc", props.transform, new Vector3(TestLevelScene.Width - 1, 1f, 0f)).AddComponent<LightningBolt>();
+            // The generator's housing shakes once the lifeform reaches the checkpoint corner.
+            var housing = Prop("GeneratorHousing", props.transform, new Vector3(TestLevelScene.Width - 1, 0.5f, 0f)).AddComponent<VibrateObjects>();
+            housing.x = housing.z = 0.05f;
+            housing.y = 0f;
+            _grid.Find("CheckpointTrigger").GetComponent<TileReachedTrigger>().onTriggered.AddListener(housing.StartVibrate);
+            // A scanner over the room: three rays down onto the floor cut holes in its laser sheet.
+            var scanner = Prop("Scanner", props.transform, new Vector3(1f, 2.5f, 2f)).AddComponent<ScannerIntersectionRays>();
+            scanner.laserRenderer = scanner.GetComponent<Renderer>();
+            scanner.RayPoint1 = RayPoint("RayPoint1", scanner.transform, new Vector3(0f, 2.5f, 0f));
+            scanner.RayPoint2 = RayPoint("RayPoint2", scanner.transform, new Vector3(1f, 2.5f, 1f));
+            scanner.RayPoint3 = RayPoint("RayPoint3", scanner.transform, new Vector3(2f, 2.5f, 2f));
+            // Crates by the guard's post that burst apart when the guard dies.
+            var crates = Scenes.Make("Crates", props.transform).AddComponent<ExplodeObjects>();
+            crates.transform.position = new Vector3(TestLevelScene.Width - 1, 0.5f, TestLevelScene.Depth - 1);
+            crates.gameObjects = new List<GameObject>();
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject crate = Prop("Crate" + i, crates.transform, crates.transform.position + new Vector3(0.3f * i, 0f, 0.4f));
+                crate.AddComponent<Rigidbody>().isKinematic = false;
+                crates.gameObjects.Add(crate);
+            }
+            crates.fade = false;
 
+            _grid.Find("Guard").GetComponent<Entity>().Events.onDeath.AddListener(crates.ExplodeRadius);
             foreach (Entity unit in _grid.GetComponentsInChildren<Entity>())
             {
                 foreach (Game.Abilities.Ability ability in unit.GetComponent<EntityAbilities>().StartingAbilities)
@@ -92,6 +117,15 @@ namespace Example
             clip.AddEvent(new AnimationEvent { time = clip.length - 0.05f, functionName = "EnableRoof" });
         }
 
+        /// <summary>A point a scanner ray starts from (its position is read as a world one), looking down.</summary>
+        static GameObject RayPoint(string _name, Transform _parent, Vector3 _at)
+        {
+            GameObject go = Scenes.Make(_name, _parent);
+            go.transform.localPosition = _at;
+            go.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            return go;
+        }
+
         /// <summary>A blank placeholder: a mesh renderer with its own material.</summary>
         static GameObject Prop(string _name, Transform _parent, Vector3 _position)
         {
@@ -114,6 +148,13 @@ namespace Example
                 Console.WriteLine("  " + fan.name + ": turned to " + F(fan.transform.rotation.eulerAngles.y) + " degrees");
             foreach (SinTranslate hologram in UnityEngine.Object.FindObjectsOfType<SinTranslate>())
                 Console.WriteLine("  " + hologram.name + ": height " + F(hologram.transform.position.y));
+            foreach (VibrateObjects housing in UnityEngine.Object.FindObjectsOfType<VibrateObjects>())
+                Console.WriteLine("  " + housing.name + ": at " + housing.transform.localPosition.ToString("F2"));
+            foreach (ScannerIntersectionRays scanner in UnityEngine.Object.FindObjectsOfType<ScannerIntersectionRays>())
+                Console.WriteLine("  " + scanner.name + ": holes at " + scanner.laserRenderer.material.GetVector("_Hole1Pos") + ", " + scanner.laserRenderer.material.GetVector("_Hole2Pos") + ", " + scanner.laserRenderer.material.GetVector("_Hole3Pos"));
+            foreach (ExplodeObjects crates in UnityEngine.Object.FindObjectsOfType<ExplodeObjects>())
+                foreach (GameObject crate in crates.gameObjects)
+                    Console.WriteLine("  " + crate.name + ": velocity " + crate.GetComponent<Rigidbody>().velocity);
             foreach (ScrollTex monitor in UnityEngine.Object.FindObjectsOfType<ScrollTex>())
                 Console.WriteLine("  " + monitor.name + ": texture offset " + monitor.GetComponent<Renderer>().material.mainTextureOffset);
             foreach (LightningBolt bolt in UnityEngine.Object.FindObjectsOfType<LightningBolt>())
@@ -138,8 +179,10 @@ namespace Example
                     Changed(dissolve, "[props] " + dissolve.name + " dissolving: slice " + (Mathf.Floor(dissolve.materials[0].GetFloat("_SliceAmount") * 2f) / 2f).ToString("0.0", CultureInfo.InvariantCulture));
             foreach (ThrowGrenade thrown in UnityEngine.Object.FindObjectsOfType<ThrowGrenade>())
                 Changed(thrown, "[props] " + thrown.name + ": thrown " + F(thrown.distance) + " units, landing in " + F(thrown.timeToReachGoal) + " s");
-            foreach (Rigidbody glob in UnityEngine.Object.FindObjectsOfType<Rigidbody>())
-                Changed(glob, "[props] " + glob.name + " launched at " + glob.velocity);
+            foreach (Rigidbody body in UnityEngine.Object.FindObjectsOfType<Rigidbody>())
+                if (body.velocity != Vector3.zero) Changed(body, "[props] " + body.name + " launched at " + body.velocity);
+            foreach (VibrateObjects housing in UnityEngine.Object.FindObjectsOfType<VibrateObjects>())
+                Changed(housing, "[props] " + housing.name + (housing.transform.localPosition != housing.transform.parent.InverseTransformPoint(new Vector3(TestLevelScene.Width - 1, 0.5f, 0f)) ? " shaking" : " still"));
             foreach (FadeOverTime fade in UnityEngine.Object.FindObjectsOfType<FadeOverTime>())
                 Changed(fade, "[props] " + fade.name + (fade.texts[0].color.a > 0.5f ? " shown" : " faded out"));
         }
