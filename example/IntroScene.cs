@@ -21,7 +21,7 @@ namespace Example
     /// </summary>
     public static class IntroScene
     {
-        public const float MovieLength = 2f, CreditsTime = 4f;
+        public const float MovieLength = 1f, CreditsTime = 4f;
         public const string HunterCaption = "Hunter unit deployed.";
 
         #region Main menu
@@ -176,7 +176,7 @@ namespace Example
                 parts.Add("[intro] movie " + (movie.isPlaying ? "playing" : "stopped") + ", game cameras " + (CameraManager.Instance != null && CameraManager.Instance.GetComponentInChildren<Camera>().enabled ? "on" : "off"));
             }
             foreach (LiftDoorControl lift in UnityEngine.Object.FindObjectsOfType<LiftDoorControl>())
-                parts.Add("[intro] lift door at height " + lift.lowerDoors[0].position.y.ToString("0.0"));
+                parts.Add("[intro] lift door at height " + (Mathf.Round(lift.lowerDoors[0].position.y * 2f) / 2f).ToString("0.0"));
             foreach (AutoScroller credits in UnityEngine.Object.FindObjectsOfType<AutoScroller>())
                 parts.Add("[credits] scroll " + credits.verticalScrollBar.value.ToString("0.0") + ", text at height " + (int)credits.GetComponentInChildren<TextScroller>().transform.position.y / 200 * 200);
             foreach (ToggleCameraDuringIntroMovie toggle in UnityEngine.Object.FindObjectsOfType<ToggleCameraDuringIntroMovie>())

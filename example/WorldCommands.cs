@@ -32,6 +32,7 @@ namespace Example
         internal static void ClickAt(Vector3 _world, int _button)
         {
             EventSystem.current?.SetPointerOver(null);
+            if (Camera.main == null) { Console.WriteLine("(the game's cameras are off, as while a movie plays: nothing to click)"); return; }
             Input.SetMousePosition(Camera.main.WorldToScreenPoint(_world));
             EngineLoop.Step(1f / 30f);
             Input.Tap(KeyCode.Mouse0 + _button);
