@@ -13,7 +13,8 @@ namespace Example
     /// (SpinMeRightRoundBaby), a bobbing hologram (SinTranslate), a scrolling monitor (ScrollTex)
     /// and an arcing generator (LightningBolt) whose housing shakes once the checkpoint is reached
     /// (VibrateObjects); a scanner whose rays cut holes in its laser (ScannerIntersectionRays);
-    /// crates that burst when the guard dies (ExplodeObjects); the mission's title, which fades out
+    /// crates that burst when the guard dies (ExplodeObjects); the room's lighting schemes, which
+    /// turn to emergency once the checkpoint is reached (LightManager, PrefabbedLight); the mission's title, which fades out
     /// (FadeOverTime); and on each unit its death's dissolve (ApplyDissolveEffect, switched on by
     /// the unit's death event); the spit's glob, thrown in an arc (SpawnEffect with a ThrowGrenade
     /// tracer). In the story level, the room's roof, which the opening cutscene
@@ -50,6 +51,19 @@ namespace Example
             housing.x = housing.z = 0.05f;
             housing.y = 0f;
             _grid.Find("CheckpointTrigger").GetComponent<TileReachedTrigger>().onTriggered.AddListener(housing.StartVibrate);
+            // The room's lighting schemes: the normal lights, and the emergency ones that the checkpoint
+            // corner switches to (LightManager; the lamp, a prefabbed light, has its own two).
+            var lights = Scenes.Make("LightManager", props.transform).AddComponent<LightManager>();
+            GameObject normal = Scenes.Make("Scheme1", lights.transform), emergency = Scenes.Make("Scheme2", lights.transform);
+            Wire.Add<Light>("RoomLight", normal.transform);
+            Wire.Add<Light>("EmergencyLight", emergency.transform).color = Color.red;
+            emergency.SetActive(false);
+            lights.Set("scheme1Parent", normal).Set("scheme2Parent", emergency);
+            var prefabbed = lamp.gameObject.AddComponent<PrefabbedLight>();
+            prefabbed.scheme1Parent = Scenes.Make("LampWhite", lamp.transform);
+            prefabbed.scheme2Parent = Scenes.Make("LampRed", lamp.transform);
+            prefabbed.scheme2Parent.SetActive(false);
+            _grid.Find("CheckpointTrigger").GetComponent<TileReachedTrigger>().onTriggered.AddListener(() => lights.InvokeScheme2Change(0.5f));
             // A scanner over the room: three rays down onto the floor cut holes in its laser sheet.
             var scanner = Prop("Scanner", props.transform, new Vector3(1f, 2.5f, 2f)).AddComponent<ScannerIntersectionRays>();
             scanner.laserRenderer = scanner.GetComponent<Renderer>();
@@ -183,6 +197,9 @@ namespace Example
                 if (body.velocity != Vector3.zero) Changed(body, "[props] " + body.name + " launched at " + body.velocity);
             foreach (VibrateObjects housing in UnityEngine.Object.FindObjectsOfType<VibrateObjects>())
                 Changed(housing, "[props] " + housing.name + (housing.transform.localPosition != housing.transform.parent.InverseTransformPoint(new Vector3(TestLevelScene.Width - 1, 0.5f, 0f)) ? " shaking" : " still"));
+            foreach (LightManager lights in UnityEngine.Object.FindObjectsOfType<LightManager>())
+                Changed(lights, "[props] room lights: " + (lights.transform.Find("Scheme2").gameObject.activeSelf ? "emergency (scheme 2), lamp " : "normal (scheme 1), lamp ")
+                    + (lights.prefabbedLights.Count > 0 && lights.prefabbedLights[0].scheme2Parent.activeSelf ? "red" : "white"));
             foreach (FadeOverTime fade in UnityEngine.Object.FindObjectsOfType<FadeOverTime>())
                 Changed(fade, "[props] " + fade.name + (fade.texts[0].color.a > 0.5f ? " shown" : " faded out"));
         }
