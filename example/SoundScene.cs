@@ -35,11 +35,18 @@ namespace Example
             return library;
         }
 
-        /// <summary>Master's part: the background music manager.</summary>
+        /// <summary>Master's part: the background music manager, the objectives' and the upgrade buttons' sounds.</summary>
         public static void Master(Transform _managers)
         {
             Scenes.Make("BackgroundMusicManager", _managers, typeof(BackgroundMusicManager));
             ObjectiveSounds();
+            // The upgrade buttons' purchase sound gets its clip.
+            AudioLibrary purchase = UnityEngine.Object.FindObjectOfType<HUD>().unitCard.upgradeButtonPrefab.GetComponent<BiomassUpgradeButton>().audLib;
+            if (purchase != null && purchase.clips.Count == 0)
+            {
+                purchase.name = "upgrade_bought";
+                purchase.clips.Add(AudioClip.Create(purchase.name, 44100, 1, 44100, false));
+            }
         }
 
         /// <summary>The level's music and ambience, the units' and the door's sounds, the objectives' sounds, and the level's sound objects.</summary>
