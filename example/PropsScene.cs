@@ -14,7 +14,8 @@ namespace Example
     /// and an arcing generator (LightningBolt) whose housing shakes once the checkpoint is reached
     /// (VibrateObjects); a scanner whose rays cut holes in its laser (ScannerIntersectionRays);
     /// crates that burst when the guard dies (ExplodeObjects); the room's lighting schemes, which
-    /// turn to emergency once the checkpoint is reached (LightManager, PrefabbedLight); the mission's title, which fades out
+    /// turn to emergency once the checkpoint is reached, the room light dimming first (LightManager,
+    /// PrefabbedLight, LightEffects); the mission's title, which fades out
     /// (FadeOverTime); and on each unit its death's dissolve (ApplyDissolveEffect, switched on by
     /// the unit's death event); the spit's glob, thrown in an arc (SpawnEffect with a ThrowGrenade
     /// tracer). In the story level, the room's roof, which the opening cutscene
@@ -55,7 +56,12 @@ namespace Example
             // corner switches to (LightManager; the lamp, a prefabbed light, has its own two).
             var lights = Scenes.Make("LightManager", props.transform).AddComponent<LightManager>();
             GameObject normal = Scenes.Make("Scheme1", lights.transform), emergency = Scenes.Make("Scheme2", lights.transform);
-            Wire.Add<Light>("RoomLight", normal.transform);
+            var roomLight = Wire.Add<Light>("RoomLight", normal.transform);
+            roomLight.intensity = 1f;
+            // The room light dims before the switch (LightEffects: down by 0.8 over half a second).
+            var dim = roomLight.gameObject.AddComponent<LightEffects>().Set("allowIntensityChange", true).Set("intensityChangeValue", 0.8f).Set("lerpTime", 0.5f);
+            SetEnum(dim, "intensityChangeType", 2); // DecreaseByIntensity
+            SetEnum(dim, "intensityChangeSpeed", 1); // LerpOverTime
             Wire.Add<Light>("EmergencyLight", emergency.transform).color = Color.red;
             emergency.SetActive(false);
             lights.Set("scheme1Parent", normal).Set("scheme2Parent", emergency);
@@ -63,7 +69,7 @@ namespace Example
             prefabbed.scheme1Parent = Scenes.Make("LampWhite", lamp.transform);
             prefabbed.scheme2Parent = Scenes.Make("LampRed", lamp.transform);
             prefabbed.scheme2Parent.SetActive(false);
-            _grid.Find("CheckpointTrigger").GetComponent<TileReachedTrigger>().onTriggered.AddListener(() => lights.InvokeScheme2Change(0.5f));
+            _grid.Find("CheckpointTrigger").GetComponent<TileReachedTrigger>().onTriggered.AddListener(() => { dim.AlterIntensity(); lights.InvokeScheme2Change(0.5f); });
             // A scanner over the room: three rays down onto the floor cut holes in its laser sheet.
             var scanner = Prop("Scanner", props.transform, new Vector3(1f, 2.5f, 2f)).AddComponent<ScannerIntersectionRays>();
             scanner.laserRenderer = scanner.GetComponent<Renderer>();
@@ -140,6 +146,13 @@ namespace Example
             return go;
         }
 
+        /// <summary>Sets an enum field whose type is private to its class, by its value.</summary>
+        static void SetEnum(object _target, string _field, int _value)
+        {
+            var f = _target.GetType().GetField(_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            f.SetValue(_target, Enum.ToObject(f.FieldType, _value));
+        }
+
         /// <summary>A blank placeholder: a mesh renderer with its own material.</summary>
         static GameObject Prop(string _name, Transform _parent, Vector3 _position)
         {
@@ -169,6 +182,8 @@ namespace Example
             foreach (ExplodeObjects crates in UnityEngine.Object.FindObjectsOfType<ExplodeObjects>())
                 foreach (GameObject crate in crates.gameObjects)
                     Console.WriteLine("  " + crate.name + ": velocity " + crate.GetComponent<Rigidbody>().velocity);
+            foreach (LightEffects light in UnityEngine.Object.FindObjectsOfType<LightEffects>())
+                Console.WriteLine("  " + light.name + ": intensity " + F(light.GetComponent<Light>().intensity));
             foreach (ScrollTex monitor in UnityEngine.Object.FindObjectsOfType<ScrollTex>())
                 Console.WriteLine("  " + monitor.name + ": texture offset " + monitor.GetComponent<Renderer>().material.mainTextureOffset);
             foreach (LightningBolt bolt in UnityEngine.Object.FindObjectsOfType<LightningBolt>())
