@@ -166,7 +166,7 @@ namespace Example
         #region Report
         static string last = "";
 
-        /// <summary>Prints the movie's and the lift's state, the credits' scroll and the scene camera, as they change.</summary>
+        /// <summary>Prints the movie's and the lift's state, the slideshow's slide, the credits' scroll and the scene camera, as they change.</summary>
         public static void Report()
         {
             var parts = new List<string>();
@@ -179,6 +179,8 @@ namespace Example
                 parts.Add("[intro] lift door at height " + (Mathf.Round(lift.lowerDoors[0].position.y * 2f) / 2f).ToString("0.0"));
             foreach (AutoScroller credits in UnityEngine.Object.FindObjectsOfType<AutoScroller>())
                 parts.Add("[credits] scroll " + credits.verticalScrollBar.value.ToString("0.0") + ", text at height " + (int)credits.GetComponentInChildren<TextScroller>().transform.position.y / 200 * 200);
+            foreach (Slideshow slideshow in UnityEngine.Object.FindObjectsOfType<Slideshow>())
+                parts.Add("[gallery] slide " + (slideshow.CurrentSlide + 1) + " of " + slideshow.SlideTotal + (slideshow.Paused ? ", paused" : ""));
             foreach (ToggleCameraDuringIntroMovie toggle in UnityEngine.Object.FindObjectsOfType<ToggleCameraDuringIntroMovie>())
                 parts.Add("[camera] scene camera " + (toggle.sceneCamera.enabled ? "on" : "off"));
             string now = string.Join("\n", parts);
