@@ -98,7 +98,8 @@ namespace Example
             // Walking (MoveSpeed above 0.1): a looping clip with a footstep event, and the moving sound (SoundScene).
             movement.AddTransition("Walk", "MoveSpeed");
             RuntimeAnimatorController.State walk = controller.AddState("Walk", SoundScene.WalkClip());
-            foreach (string to in new[] { "Turn", "Attack" }) walk.AddTransition(to, to == "Turn" ? "ShouldRotate" : to);
+            walk.AddTransition("Turn", "ShouldRotate");
+            walk.AddTransition("Attack", "Attack");
             walk.AddTransition("Movement", "MoveSpeed", false);
             walk.behaviours.Add(SoundScene.MovementAudio());
             foreach (string name in new[] { "MoveSpeed", "Turning", "PreSpawnType", "InteractAnimation", "HideType", "WeaponType" })

@@ -13,6 +13,7 @@ namespace Game.Tests
         protected EngineHost()
         {
             EngineLoop.Reset();
+            PlayIntroCheck.playIntro = false; // the game's static, kept for a program's run
             Debug.printToConsole = false;
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             // The game reads its save folder from the data folder once (as a program starts); each test has its own.

@@ -17,7 +17,6 @@ namespace Game.Tests
         [Fact]
         public void NewGamePlaysTheIntroInTheFirstLevelAndTheLevelsNextStartDoesNot()
         {
-            PlayIntroCheck.playIntro = false; // as the program starts
             Scenes.RegisterAll();
             SceneManager.LoadScene(Scenes.MainMenu);
             EngineLoop.Step(1f / 30f);
