@@ -11,7 +11,8 @@ namespace Example
     /// <summary>
     /// The intro, the slideshow and the credits, as the editor wires them. The main menu's New Game
     /// asks for the intro (NewGameButton's playIntro); the first level's PlayIntroCheck plays it
-    /// once: a movie (VideoPlayer on a blank movie of MovieLength seconds, with its CutsceneAudio),
+    /// once: a movie (VideoPlayer on a blank movie of MovieLength seconds, with its CutsceneAudio;
+    /// its screen's buttons pause, resume and skip it, and it pauses with the game's TimeManager),
     /// then the hunter's arrival (HunterIntro, driven by its clip's events: the typed caption, the
     /// lift's sound, doors and lights); a later start of the level skips it (onNotPlayed). The
     /// main menu's Gallery shows a slideshow (Slideshow with SlideshowButtons) that autoplays, and
@@ -117,6 +118,8 @@ namespace Example
             audio.playOnAwake = audio.disableOnCompletion = false;
             var player = go.AddComponent<VideoPlayer>().Set("movieMaterialsList", new List<Material> { material }).Set("audioList", new List<AudioLibrary>());
             Wire.Button("SkipMovie", go.transform).onClick.AddListener(player.SkipMovie);
+            Wire.Button("PauseMovie", go.transform).onClick.AddListener(player.PauseMovie);
+            Wire.Button("ResumeMovie", go.transform).onClick.AddListener(player.ResumeMovie);
             return go;
         }
 
@@ -173,10 +176,14 @@ namespace Example
             foreach (VideoPlayer player in UnityEngine.Object.FindObjectsOfType<VideoPlayer>())
             {
                 var movie = (MovieTexture)player.GetComponent<Image>().material.mainTexture;
-                parts.Add("[intro] movie " + (movie.isPlaying ? "playing" : "stopped") + ", game cameras " + (CameraManager.Instance != null && CameraManager.Instance.GetComponentInChildren<Camera>().enabled ? "on" : "off"));
+                bool paused = (bool)typeof(VideoPlayer).GetField("moviePaused", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(player);
+                parts.Add("[intro] movie " + (movie.isPlaying ? "playing" : paused ? "paused" : "stopped") + ", game cameras " + (CameraManager.Instance != null && CameraManager.Instance.GetComponentInChildren<Camera>().enabled ? "on" : "off"));
             }
             foreach (LiftDoorControl lift in UnityEngine.Object.FindObjectsOfType<LiftDoorControl>())
-                parts.Add("[intro] lift door at height " + (Mathf.Round(lift.lowerDoors[0].position.y * 2f) / 2f).ToString("0.0"));
+            {
+                float height = Mathf.Round(lift.lowerDoors[0].position.y * 2f) / 2f;
+                parts.Add("[intro] lift door at height " + (height == 0f ? 0f : height).ToString("0.0"));
+            }
             foreach (AutoScroller credits in UnityEngine.Object.FindObjectsOfType<AutoScroller>())
                 parts.Add("[credits] scroll " + credits.verticalScrollBar.value.ToString("0.0") + ", text at height " + (int)credits.GetComponentInChildren<TextScroller>().transform.position.y / 200 * 200);
             foreach (Slideshow slideshow in UnityEngine.Object.FindObjectsOfType<Slideshow>())
