@@ -17,8 +17,8 @@ namespace Example
     /// turn to emergency once the checkpoint is reached, the room light dimming first (LightManager,
     /// PrefabbedLight, LightEffects); the mission's title, which fades out
     /// (FadeOverTime); and on each unit its death's dissolve (ApplyDissolveEffect, switched on by
-    /// the unit's death event); the spit's glob, thrown in an arc (SpawnEffect with a ThrowGrenade
-    /// tracer). In the story level, the room's roof, which the opening cutscene
+    /// the unit's death event); the spit's glob, thrown in an arc, and its stream, a beam to the
+    /// target (SpawnEffects with a ThrowGrenade and a LaserBeamTrail tracer). In the story level, the room's roof, which the opening cutscene
     /// takes off and puts back (Roof, through CutsceneEvents). "props" prints what each changes.
     /// </summary>
     public static class PropsScene
@@ -92,7 +92,7 @@ namespace Example
             foreach (Entity unit in _grid.GetComponentsInChildren<Entity>())
             {
                 foreach (Game.Abilities.Ability ability in unit.GetComponent<EntityAbilities>().StartingAbilities)
-                    if (ability.DisplayName == "Spit" && ability.GetComponent<Game.Abilities.Effects.SpawnEffect>() == null) Glob(ability);
+                    if (ability.DisplayName == "Spit" && ability.GetComponent<Game.Abilities.Effects.SpawnEffect>() == null) { Glob(ability); Stream(ability); }
                 Prop("Body", unit.transform, unit.transform.position + Vector3.up * 0.5f);
                 var dissolve = unit.gameObject.AddComponent<ApplyDissolveEffect>();
                 dissolve.enabled = false;
@@ -114,6 +114,25 @@ namespace Example
             grenade.grenadeObject = glob;
             grenade.speed = 4f;
             _ability.gameObject.AddComponent<Game.Abilities.Effects.SpawnEffect>().Set("prefab", thrower)
+                .Set("aoeConfig", new AoEConfig(Game.Abilities.TargetType.PickTarget, TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsAlive | TargetConfig.EffectTargetTypes.IsDead, AoEConfig.AoEArea.Circle, 0f, new Solnelix.IntVector2(1, 1), 0f, false, false));
+        }
+
+        /// <summary>
+        /// The spit's stream: a second SpawnEffect whose prefab is a LaserBeamTrail tracer, a beam
+        /// from the lifeform to the target that grows, holds for half a second and withdraws.
+        /// </summary>
+        static void Stream(Game.Abilities.Ability _ability)
+        {
+            GameObject stream = EngineLoop.NewPrefab("SpitStream");
+            var beam = stream.AddComponent<LaserBeamTrail>();
+            beam.LineRenderers = new[] { Wire.Add<LineRenderer>("Line", stream.transform) };
+            beam.EffectOnHitObject = EngineLoop.NewPrefab("Splash");
+            beam.startPointEffect = Scenes.Make("Mouth", stream.transform);
+            beam.trail = Scenes.Make("Trail", stream.transform);
+            beam.lightningStartPoint = Scenes.Make("BeamStart", stream.transform).transform;
+            beam.lightningEndPoint = Scenes.Make("BeamEnd", stream.transform).transform;
+            beam.duration = 0.5f;
+            _ability.gameObject.AddComponent<Game.Abilities.Effects.SpawnEffect>().Set("prefab", stream)
                 .Set("aoeConfig", new AoEConfig(Game.Abilities.TargetType.PickTarget, TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsAlive | TargetConfig.EffectTargetTypes.IsDead, AoEConfig.AoEArea.Circle, 0f, new Solnelix.IntVector2(1, 1), 0f, false, false));
         }
 
@@ -208,6 +227,8 @@ namespace Example
                     Changed(dissolve, "[props] " + dissolve.name + " dissolving: slice " + (Mathf.Floor(dissolve.materials[0].GetFloat("_SliceAmount") * 2f) / 2f).ToString("0.0", CultureInfo.InvariantCulture));
             foreach (ThrowGrenade thrown in UnityEngine.Object.FindObjectsOfType<ThrowGrenade>())
                 Changed(thrown, "[props] " + thrown.name + ": thrown " + F(thrown.distance) + " units, landing in " + F(thrown.timeToReachGoal) + " s");
+            foreach (LaserBeamTrail beam in UnityEngine.Object.FindObjectsOfType<LaserBeamTrail>())
+                Changed(beam, "[props] " + beam.name + " beam reaches " + (Mathf.Round(beam.LineRenderers[0].GetPosition(0).z * 2f) / 2f).ToString("0.0", CultureInfo.InvariantCulture) + " units" + (beam.effectRayFiring ? "" : ", withdrawing"));
             foreach (Rigidbody body in UnityEngine.Object.FindObjectsOfType<Rigidbody>())
                 if (body.velocity != Vector3.zero) Changed(body, "[props] " + body.name + " launched at " + body.velocity);
             foreach (VibrateObjects housing in UnityEngine.Object.FindObjectsOfType<VibrateObjects>())
