@@ -7,13 +7,14 @@ namespace Example
     /// <summary>
     /// The main menu's campaign states, as the editor wires them: ChangeCampaignSceneState for each
     /// mission that the campaign reaches by a win (it opens the terminal once the campaign's
-    /// progress is read, also after a save is loaded into the menu), and the check that New Game's
-    /// reload of the menu makes (PlayIntroCheck: a new campaign opens on the terminal); and the
-    /// start menu's debug list of missions.
+    /// progress is read, also after a save is loaded into the menu), New Game's reload of the menu
+    /// opening on the terminal of the new campaign; and the start menu's debug list of missions.
     /// </summary>
     public static class CampaignMenuScene
     {
         static DebugMissionButton debugButton;
+        /// <summary>Set by New Game: the menu it reloads opens on the terminal.</summary>
+        public static bool newGame;
 
         public static void MainMenu(GameObject _start, GameObject _campaign)
         {
@@ -25,11 +26,9 @@ namespace Example
                 var state = go.AddComponent<ChangeCampaignSceneState>().Set("missionIndex", mission.missionIndex);
                 ((UnityEvent)Field(state, "onCampaignMenuOpen")).AddListener(() => Show(_campaign, _start));
             }
-            var intro = go.AddComponent<PlayIntroCheck>();
-            intro.onPlayed = new UnityEvent();
-            intro.onPlayed.AddListener(() => Show(_campaign, _start));
-            intro.onNotPlayed = new UnityEvent();
             go.SetActive(true);
+            if (newGame) Show(_campaign, _start);
+            newGame = false;
             DebugMissions(_start.transform);
         }
 

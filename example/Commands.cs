@@ -40,6 +40,8 @@ namespace Example
                     Console.WriteLine("spots          list the hiding spots (where they are entered, who is inside, where a vent leads) and doors");
                     Console.WriteLine("open NAME      right-click the door NAME (the selected unit, beside it, opens it)");
                     Console.WriteLine("debug [NAME [V]|close]  open the debug panel and list its options; set option NAME to V, or press NAME; close it");
+                    Console.WriteLine("vr turn X [N]  (--vr) hold the touch controller's right stick at X for N frames; vr hand L|R X Y Z moves a hand");
+                    Console.WriteLine("props          list the level's effects and props and what each has changed (lights, fan, hologram, monitor, roof, dissolve)");
                     Console.WriteLine("quit           quit (through the game's Quit button)");
                     return true;
                 case "wait":
@@ -120,6 +122,11 @@ namespace Example
                     return _words.Length > 1 && StealthCommands.Open(_words[1]);
                 case "debug":
                     return DebugCommands.Run(_words);
+                case "vr":
+                    return VRScene.Command(_words);
+                case "props":
+                    PropsScene.List();
+                    return true;
                 case "quit":
                     MenuCommands.Quit();
                     return true;

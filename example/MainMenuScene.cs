@@ -40,6 +40,8 @@ namespace Example
             CampaignMenu(campaign.transform, start);
             CheckpointScene.MainMenu(c); // the campaign's autosave after a mission is won
             CampaignMenuScene.MainMenu(start, campaign); // after a save is loaded into the menu, or New Game, the terminal opens
+            StatsScene.Quit(c); // the Quit button's analytics event
+            IntroScene.MainMenu(start.transform, c); // New Game plays the intro; the Gallery and Credits screens
         }
 
         /// <summary>The objects the game keeps across scenes with its Singleton component: the campaign and the transitions.</summary>
@@ -107,8 +109,9 @@ namespace Example
             // New game: clears the campaign's progress, then the terminal opens on the first mission.
             Button newGame = Wire.MenuButton("NewGame", _parent, "New Game");
             var newGameButton = newGame.gameObject.AddComponent<NewGameButton>();
-            newGameButton.Set("clearData", true).Set("playIntro", true).sceneName = Scenes.MainMenu; // the menu reloads on the fresh campaign
+            newGameButton.Set("clearData", true).sceneName = Scenes.MainMenu; // the menu reloads on the fresh campaign
             newGame.onClick.AddListener(newGameButton.StartNewGame);
+            newGame.onClick.AddListener(() => CampaignMenuScene.newGame = true);
             newGame.onClick.AddListener(() => Show(_campaign, _parent.gameObject));
 
             // Continue: shown only when a save exists; loads the newest one through "Loading".

@@ -62,6 +62,10 @@ namespace Example
             MissionScene.Master(t);
             CheckpointScene.Master(); // the lose screen's Last Checkpoint button
             StoryScene.Master(t); // cutscene camera and overlay, PA panel, dialogue file
+            SoundScene.Master(t); // the music manager, the objectives' sounds
+            VRScene.Master(); // the VR cameras, seat and hands, the VR pause menu
+            CameraExtrasScene.Master(); // the level bounds' limiter, the camera shake
+            PropsScene.Master(GameObject.Find("HUD").transform); // the mission title that fades out
             SaveLoadScene.InstanceCache("MI_"); // last: bakes the hashes of the objects above
         }
 
@@ -266,6 +270,7 @@ namespace Example
             Wire.Button("Restart", pause.ui.transform).onClick.AddListener(restartAndQuit.OnRestartButtonClicked);
             Wire.Button("Quit", pause.ui.transform).onClick.AddListener(restartAndQuit.OnQuitButtonClicked);
             OptionsScene.Build(pause.ui.transform, pause.ui.transform, null);
+            StatsScene.Quit(pause.ui.transform); // the Quit button's analytics event
             TurnOverlays(c);
             SpeedScene.Hud(c); // the game speed control
         }

@@ -34,6 +34,12 @@ namespace Example
             EngineLoop.FrameEnded += SenseReport.Frame;
             EngineLoop.FrameEnded += ScriptScene.Report;
             EngineLoop.FrameEnded += CombatCommands.Report;
+            EngineLoop.FrameEnded += SoundScene.Report;
+            EngineLoop.FrameEnded += IntroScene.Report;
+            EngineLoop.FrameEnded += VRScene.Report;
+            EngineLoop.FrameEnded += CameraExtrasScene.Report;
+            EngineLoop.FrameEnded += PropsScene.Report;
+            UnityEngine.VR.VRSettings.enabled = Array.IndexOf(_args, "--vr") >= 0; // the engine's setting with a headset present
             // The game starts at its first scene; "--level [NAME]" starts a level directly instead.
             int level = Array.IndexOf(_args, "--level");
             if (level >= 0) Scenes.StartLevel(level + 1 < _args.Length && !_args[level + 1].StartsWith("--") ? _args[level + 1] : Scenes.TestLevel);

@@ -106,6 +106,7 @@ namespace Example
             Cutscene cutscene = MakeCutscene(r, guard, out AnimationClip clip);
             Game.Abilities.Ability shout = DialogueScene.Level(cutscene, guard); // the cutscene's talk, the guard's barks and shout
             HudScene.Level(GameObject.Find("Lifeform").GetComponent<Entity>(), guard, shout); // unit tooltips, Spit's cooldown, armour, the shout's buff
+            IntroScene.Story(cutscene); // the scene camera is off while it plays
 
             // At game start: the cutscene is queued, the PA's opening message raised, and the
             // tutorial prompt added (it waits for the cutscene to end).

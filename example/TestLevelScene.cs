@@ -41,6 +41,12 @@ namespace Example
             CheckpointScene.Level(grid.transform); // the checkpoint trigger on tile 0,2 (an autosave)
             MissionProgressScene.ParTurns(grid.transform); // won within par turns: an achievement
             SenseScene.Level(grid.transform); // a loud door, a trigger when the guard hears
+            SoundScene.Level(grid.transform); // music, ambience, the units', door's and level's sounds
+            StatsScene.Level(grid.transform); // the analytics quit connection, a stat trigger and action
+            IntroScene.Level(grid.transform); // the intro after New Game (once)
+            VRScene.Level(grid.transform); // the lifeform's VR ability button
+            CameraExtrasScene.Level(grid.transform); // the spit shakes the camera
+            PropsScene.Level(grid.transform); // lights and props over the room, the units' dissolve on death
             SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }
 
@@ -95,6 +101,13 @@ namespace Example
             var attack = new AnimationClip { name = "Attack", length = 1f };
             attack.AddEvent(new AnimationEvent { time = 0.4f, functionName = "Mec_LifeformEvent", stringParameter = "Attack" });
             controller.AddState("Attack", attack).exitTo = "Movement";
+            // Walking (MoveSpeed above 0.1): a looping clip with a footstep event, and the moving sound (SoundScene).
+            movement.AddTransition("Walk", "MoveSpeed");
+            RuntimeAnimatorController.State walk = controller.AddState("Walk", SoundScene.WalkClip());
+            walk.AddTransition("Turn", "ShouldRotate");
+            walk.AddTransition("Attack", "Attack");
+            walk.AddTransition("Movement", "MoveSpeed", false);
+            walk.behaviours.Add(SoundScene.MovementAudio());
             foreach (string name in new[] { "MoveSpeed", "Turning", "PreSpawnType", "InteractAnimation", "HideType", "WeaponType" })
                 controller.AddParameter(name, AnimatorControllerParameterType.Float);
             foreach (string name in new[] { "ShouldRotate", "SpecialSpawn", "LookAround", "InOverwatch", "Dead" })
