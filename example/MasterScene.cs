@@ -85,9 +85,6 @@ namespace Example
             ui.statsBar.healthCounterText = Wire.Add<UnityEngine.UI.Text>("Health", ui.statsBar.transform);
             ui.statsBar.armourCounterText = Wire.Add<UnityEngine.UI.Text>("Armour", ui.statsBar.transform);
             ui.statsBar.attackCounterText = Wire.Add<UnityEngine.UI.Text>("Attack", ui.statsBar.transform);
-            var armour = Wire.Add<ArmourCounter>("ArmourCounter", ui.transform);
-            armour.armourUIImage = armour.gameObject.AddComponent<UnityEngine.UI.Image>();
-            armour.armourText = Wire.Text("Armour", armour.transform);
             _prefabs.unitWorldspaceCanvas = canvas;
 
             _prefabs.groupAttackTile = EngineLoop.NewPrefab("GroupAttackTile");

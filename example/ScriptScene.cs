@@ -43,6 +43,7 @@ namespace Example
             // A Human unit with no AI: it stands where it is put, an attack's target.
             Entity scientist = TestLevelScene.Lifeform("Scientist", Faction.Human, TurnManager.TurnType.Human, new Vector3(3f, 0f, 1f), 180f, grid.transform);
             scientist.Labels.Add("scientist");
+            scientist.Armour.Current.BaseValue = 1; // a vest as the guard's: the lifeform's attack wounds it, Spit (piercing) finishes it
             // A Human unit in a hazmat suit: the purge spares it.
             TestLevelScene.Lifeform("Hazmat", Faction.Human, TurnManager.TurnType.Human, new Vector3(2f, 0f, 1f), 180f, grid.transform).gameObject.AddComponent<PurgeImmunity>();
             // A locker in the Hall's south wall, entered from the lifeform's tile.

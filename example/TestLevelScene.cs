@@ -29,8 +29,9 @@ namespace Example
                 }
             }
             // The two face each other along the room, each outside the other's 90 degree view.
-            UnitKit.Alien(Lifeform("Lifeform", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 0f), 90f, grid.transform));
-            UnitKit.Alien(Lifeform("Lifeform2", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 1f), 90f, grid.transform)); // a second, for the group attack
+            Entity lifeform = UnitKit.Alien(Lifeform("Lifeform", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 0f), 90f, grid.transform));
+            UnitKit.Alien(Lifeform("Lifeform2", Faction.Alien, TurnManager.TurnType.Alien, new Vector3(0f, 0f, 1f), 90f, grid.transform), // a second, for the group attack
+                lifeform.GetComponent<EntityAbilities>().StartingAbilities[0]); // with the same Spit prefab (a save links each instance to its prefab by the prefab's name)
             UnitKit.Guard(Lifeform("Guard", Faction.Human, TurnManager.TurnType.Human, new Vector3(Width - 1, 0f, Depth - 1), 180f, grid.transform), grid.transform);
             CombatScene.Level(); // the group-attack ability on both lifeforms
             AbilityKinds.Level(); // the units' passive and triggered abilities

@@ -75,11 +75,11 @@ namespace Example
             return _guard;
         }
 
-        /// <summary>The lifeform: its attack (3, 2 through the guard's armour), and an activated ability on its ability bar (key 1).</summary>
-        public static Entity Alien(Entity _lifeform)
+        /// <summary>The lifeform: its attack (3, 2 through the guard's armour), and an activated ability on its ability bar (key 1; _spit when given, else a new Spit prefab).</summary>
+        public static Entity Alien(Entity _lifeform, Ability _spit = null)
         {
             Attack(_lifeform, 3);
-            StartingAbilities(_lifeform, Spit());
+            StartingAbilities(_lifeform, _spit ?? Spit());
             return _lifeform;
         }
 

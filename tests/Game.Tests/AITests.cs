@@ -14,7 +14,7 @@ namespace Game.Tests
             Scenes.StartLevel(Scenes.TestLevel);
             EngineLoop.Run(60, 1f / 30f);
             Entity guard = GameObject.Find("Guard").GetComponent<Entity>();
-            Entity lifeform = GameObject.Find("Lifeform2").GetComponent<Entity>(); // the lifeform nearer its patrol
+            Entity lifeform = GameObject.Find("Lifeform").GetComponent<Entity>(); // the lifeform by the south wall, where its patrol's second leg ends
             Assert.Equal(Unit.AlertState.Calm, guard.Unit.alertState);
 
             // Its first patrol leg runs down the east wall, the lifeform out of its sight: it stops there, calm.

@@ -54,6 +54,7 @@ namespace Game.Tests
             StartTestLevel();
             MoveLifeform(1, 0);
             Assert.Equal(5, Lifeform().AP.Current.Value);
+            string[] abilities = Lifeform().Abilities.Instances.Select(a => a.DisplayName).ToArray();
 
             // Save: the pause menu's Save, a new slot, a name typed into the name dialogue, Accept.
             OpenPauseMenu();
@@ -85,7 +86,7 @@ namespace Game.Tests
             Assert.Equal(5, Lifeform().AP.Current.Value);
             Assert.Equal(TurnManager.TurnType.Alien, TurnManager.Instance.CurrentTurn);
             // The units come back with their abilities (instantiated again from the prefabs the save links), the guard's AI among them.
-            Assert.Equal(new[] { "Spit", "Consume" }, Lifeform().Abilities.Instances.Select(a => a.DisplayName));
+            Assert.Equal(abilities, Lifeform().Abilities.Instances.Select(a => a.DisplayName));
             Entity guard = LifeformManager.Instance.allEntities.Single(e => e != null && e.name == "Guard");
             Assert.Single(guard.Abilities.Instances, a => a.GetComponent<Game.Abilities.Effects.GuardEntityAI>() != null);
         }
