@@ -68,13 +68,18 @@ namespace Example
                 EngineLoop.Step(FrameTime);
         }
 
-        /// <summary>Steps frames until no unit acts or reacts any more (at most thirty seconds).</summary>
-        /// <summary>Steps while a unit acts (walks, turns, attacks, hides), at most thirty seconds, then three frames more.</summary>
+        /// <summary>
+        /// Steps while a unit acts or reacts (walks, turns, attacks, hides, hears), at most thirty
+        /// seconds, until three frames in a row pass with no one doing anything (an ability is idle
+        /// for a frame between its pick and its effects, and a reaction to it may follow).
+        /// </summary>
         internal static void Settle()
         {
-            for (int i = 0; i < 900 && TurnManager.Instance != null && TurnManager.IsSomeoneDoingSomething; i++)
+            for (int i = 0, idle = 0; i < 900 && idle < 3; i++)
+            {
                 EngineLoop.Step(FrameTime);
-            EngineLoop.Run(3, FrameTime);
+                idle = TurnManager.Instance != null && TurnManager.IsSomeoneDoingSomething ? 0 : idle + 1;
+            }
         }
     }
 }
