@@ -25,6 +25,7 @@ namespace Example
                     Console.WriteLine("choose NAME I  pick option I of the dropdown named NAME");
                     Console.WriteLine("options        list the option widgets on screen (name, label, value)");
                     Console.WriteLine("slide NAME V   drag the slider of option NAME to V");
+                    Console.WriteLine("scroll NAME V  drag the scrollbar NAME to V (0 top, 1 the end), e.g. the pause menu's InstructionsScrollbar");
                     Console.WriteLine("toggle NAME    click the toggle of option NAME");
                     Console.WriteLine("type TEXT      type TEXT into the input field that has the typing (e.g. a save's name)");
                     Console.WriteLine("slot N|NAME    click row N (1 = newest) or the save named NAME in the open save/load list");
@@ -88,6 +89,8 @@ namespace Example
                 case "options":
                     OptionsCommands.List();
                     return true;
+                case "scroll":
+                    return _words.Length > 2 && ScriptScene.Scroll(_words[1], _words[2]);
                 case "slide":
                     return _words.Length > 2 && OptionsCommands.Slide(_words[1], _words[2]);
                 case "toggle":

@@ -33,6 +33,7 @@ namespace Example
             EngineLoop.FrameEnded += GfxScene.Report;
             EngineLoop.FrameEnded += SenseReport.Frame;
             EngineLoop.FrameEnded += ScriptScene.Report;
+            EngineLoop.FrameEnded += ScriptScene.MoreReport;
             EngineLoop.FrameEnded += CombatCommands.Report;
             EngineLoop.FrameEnded += SoundScene.Report;
             EngineLoop.FrameEnded += IntroScene.Report;

@@ -58,6 +58,7 @@ namespace Example
             // Beside the pause menu's PA object, not in it: the pause menu hides that, which would stop the PA's typing loop for good.
             PAPanel(hud);
             TutorialScene.Master(hud.GetComponentInChildren<PauseMenu>(true)); // the pause menu's instructions
+            ScriptScene.InstructionsScroll(hud.GetComponentInChildren<PauseMenu>(true)); // their scrollbar and its trigger
 
             _managers.GetComponentInChildren<DialogueSystem>().textAssets.Add(new TextAsset(DialogueXml) { name = "Dialogue_Story" });
             DialogueScene.Master(_managers);
