@@ -79,6 +79,7 @@ namespace Example
             mech.GetComponent<Game.Unit>().showInvestigateTile = true;
             UnitKit.StartingAbilities(mech, AI<MechEntityAI>("mechAI"), UnitKit.SpotEnemy(),
                 TurnTo(SenseScene.HearNoise(), "abl_triggered_mechHearNoise"), TurnTo(SenseScene.LoseSight(), "abl_triggered_mechLoseSight"));
+            SolnelixPartsScene.Enemies(t); // an overview camera rig, a debug trigger, a crate, the exit's sign, the workstation's screen, a lightning demo
         }
 
         static readonly Dictionary<Entity, string> lastShown = new Dictionary<Entity, string>();

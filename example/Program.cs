@@ -32,6 +32,7 @@ namespace Example
             EngineLoop.FrameEnded += DebugCommands.Report;
             EngineLoop.FrameEnded += GfxScene.Report;
             EngineLoop.FrameEnded += SenseReport.Frame;
+            EngineLoop.FrameEnded += SolnelixPartsScene.Report;
             EngineLoop.FrameEnded += ScriptScene.Report;
             EngineLoop.FrameEnded += ScriptScene.MoreReport;
             EngineLoop.FrameEnded += CombatCommands.Report;
