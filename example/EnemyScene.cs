@@ -79,6 +79,7 @@ namespace Example
             mech.GetComponent<Game.Unit>().showInvestigateTile = true;
             UnitKit.StartingAbilities(mech, AI<MechEntityAI>("mechAI"), UnitKit.SpotEnemy(),
                 TurnTo(SenseScene.HearNoise(), "abl_triggered_mechHearNoise"), TurnTo(SenseScene.LoseSight(), "abl_triggered_mechLoseSight"));
+            LevelHelpersScene.Enemies(t); // the group of civilian and Motivatio, the Blitzit's damage
         }
 
         static readonly Dictionary<Entity, string> lastShown = new Dictionary<Entity, string>();

@@ -40,6 +40,7 @@ namespace Example
             CampaignMenu(campaign.transform, start);
             CheckpointScene.MainMenu(c); // the campaign's autosave after a mission is won
             CampaignMenuScene.MainMenu(start, campaign); // after a save is loaded into the menu, or New Game, the terminal opens
+            LevelHelpersScene.MainMenu(start, campaign); // the premade campaign
             StatsScene.Quit(c); // the Quit button's analytics event
             IntroScene.MainMenu(start.transform, c); // New Game plays the intro; the Gallery and Credits screens
         }

@@ -66,6 +66,7 @@ namespace Example
             VRScene.Master(); // the VR cameras, seat and hands, the VR pause menu
             CameraExtrasScene.Master(); // the level bounds' limiter, the camera shake
             PropsScene.Master(GameObject.Find("HUD").transform); // the mission title that fades out
+            LevelHelpersScene.Master(GameObject.Find("HUD").transform); // the lifeform stats texts
             SaveLoadScene.InstanceCache("MI_"); // last: bakes the hashes of the objects above
         }
 

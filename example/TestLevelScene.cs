@@ -49,6 +49,7 @@ namespace Example
             CameraExtrasScene.Level(grid.transform); // the spit shakes the camera
             PropsScene.Level(grid.transform); // lights and props over the room, the units' dissolve on death
             ScriptScene.MoreEvents(); // consume, group-attack, transform and mission triggers; Dart, the egg, the gloop, Skitter
+            LevelHelpersScene.Level(grid.transform); // lift, beacon, sign, collar, posters, creatures and the other level helpers
             SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }
 
