@@ -80,6 +80,7 @@ namespace Example
             UnitKit.StartingAbilities(mech, AI<MechEntityAI>("mechAI"), UnitKit.SpotEnemy(),
                 TurnTo(SenseScene.HearNoise(), "abl_triggered_mechHearNoise"), TurnTo(SenseScene.LoseSight(), "abl_triggered_mechLoseSight"));
             SolnelixPartsScene.Enemies(t); // an overview camera rig, a debug trigger, a crate, the exit's sign, the workstation's screen, a lightning demo
+            LevelHelpersScene.Enemies(t); // the group of civilian and Motivatio, the Blitzit's damage
         }
 
         static readonly Dictionary<Entity, string> lastShown = new Dictionary<Entity, string>();

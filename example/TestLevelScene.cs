@@ -50,6 +50,7 @@ namespace Example
             PropsScene.Level(grid.transform); // lights and props over the room, the units' dissolve on death
             ScriptScene.MoreEvents(); // consume, group-attack, transform and mission triggers; Dart, the egg, the gloop, Skitter
             SolnelixPartsScene.Level(grid.transform); // the light schemes kept in a save, the checkpoint's hatch
+            LevelHelpersScene.Level(grid.transform); // lift, beacon, sign, collar, posters, creatures and the other level helpers
             SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }
 
