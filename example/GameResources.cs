@@ -16,7 +16,7 @@ namespace Example
             for (int i = 0; i < layers.Length; i++) LayerMask.SetLayerName(8 + i, layers[i]);
             Resources.Register("LifeformStatsBar", () => EngineLoop.NewPrefab("LifeformStatsBar"));
             Resources.Register("AttackHoverIcon", () => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f)));
-            Resources.Register("UIBoxOutlineEffect", () => EngineLoop.NewPrefab("UIBoxOutlineEffect"));
+            Resources.Register("UIBoxOutlineEffect", () => { GameObject p = EngineLoop.NewPrefab("UIBoxOutlineEffect"); p.AddComponent<RectTransform>(); p.AddComponent<TrailRenderer>(); return p; });
             Resources.Register("ResourcesNoise", () => new Texture2D(1, 1));
             Resources.Register("ResourcesRamp", () => new Texture2D(1, 1));
         }

@@ -98,6 +98,7 @@ namespace Example
                 dissolve.enabled = false;
                 unit.Events.onDeath.AddListener(() => dissolve.enabled = true);
             }
+            EffectProps.Level(_grid);
         }
 
         /// <summary>
@@ -144,6 +145,7 @@ namespace Example
             fade.timer = 3f;
             fade.duration = 1f;
             fade.texts.Add(title);
+            EffectProps.Master(_hud);
         }
 
         /// <summary>The story level's part: the roof over the room, taken off as the cutscene starts and put back as it ends.</summary>
@@ -213,6 +215,7 @@ namespace Example
                 Console.WriteLine("  " + roof.name + ": " + (roof.transform.GetChild(0).gameObject.activeSelf ? "on" : "off"));
             foreach (ApplyDissolveEffect dissolve in UnityEngine.Object.FindObjectsOfType<ApplyDissolveEffect>())
                 Console.WriteLine("  " + dissolve.name + "'s dissolve: " + (dissolve.enabled ? "slice " + F(dissolve.materials.Count > 0 ? dissolve.materials[0].GetFloat("_SliceAmount") : 0f) : "off"));
+            EffectProps.List();
         }
 
         static readonly Dictionary<object, string> last = new Dictionary<object, string>();
@@ -238,6 +241,7 @@ namespace Example
                     + (lights.prefabbedLights.Count > 0 && lights.prefabbedLights[0].scheme2Parent.activeSelf ? "red" : "white"));
             foreach (FadeOverTime fade in UnityEngine.Object.FindObjectsOfType<FadeOverTime>())
                 Changed(fade, "[props] " + fade.name + (fade.texts[0].color.a > 0.5f ? " shown" : " faded out"));
+            EffectProps.Report();
         }
 
         static void Changed(object _key, string _line)

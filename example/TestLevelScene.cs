@@ -108,6 +108,7 @@ namespace Example
             walk.AddTransition("Attack", "Attack");
             walk.AddTransition("Movement", "MoveSpeed", false);
             walk.behaviours.Add(SoundScene.MovementAudio());
+            EffectProps.States(controller, movement, walk); // hurt and death states with their behaviours
             foreach (string name in new[] { "MoveSpeed", "Turning", "PreSpawnType", "InteractAnimation", "HideType", "WeaponType" })
                 controller.AddParameter(name, AnimatorControllerParameterType.Float);
             foreach (string name in new[] { "ShouldRotate", "SpecialSpawn", "LookAround", "InOverwatch", "Dead" })

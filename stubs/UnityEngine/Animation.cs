@@ -93,6 +93,13 @@ namespace UnityEngine
             return parameter;
         }
 
+        /// <summary>Adds a layer (weight 0 until set) and gives its index.</summary>
+        public int AddLayer(string name)
+        {
+            layers.Add(new Layer { name = name });
+            return layers.Count - 1;
+        }
+
         /// <summary>Adds a state to a layer; the first state of a layer is the one it starts in.</summary>
         public State AddState(string name, AnimationClip motion = null, int layer = 0)
         {

@@ -53,6 +53,7 @@ namespace UnityEngine
             RunInvokes();
             StepCoroutines(false);
             foreach (MonoBehaviour mb in Snapshot()) if (mb.started && mb.isActiveAndEnabled) mb.Call("LateUpdate");
+            Renderer.UpdateVisibility();
             StepCoroutines(true);
             FlushDestroyed();
             Input.EndFrame();

@@ -1,6 +1,8 @@
-// Stand-in for UnityEngine's rendering components and settings (Renderer and its kinds, MeshFilter, Light, lightmaps, QualitySettings, Graphics, Gizmos, SystemInfo): keep what the code sets and reads, compute bounds; nothing is drawn.
+// Stand-in for UnityEngine's rendering components and settings (Renderer and its kinds, MeshFilter, Light, lightmaps, QualitySettings, Graphics, Gizmos, SystemInfo): keep what the code sets and reads, compute bounds, tell scripts when a renderer comes into or leaves the cameras' view; nothing is drawn.
 using System;
+using System.Collections.Generic;
 using System.Collections.Immutable;
+using System.Linq;
 using System.Runtime.InteropServices;
 using UnityEngine.Rendering;
 
@@ -100,6 +102,41 @@ namespace UnityEngine
         {
             Bounds? local = LocalBounds();
             return local.HasValue ? BoundsMath.ToWorld(transform, local.Value) : new Bounds(transform.position, Vector3.zero);
+        }
+
+        static readonly HashSet<Renderer> seen = new HashSet<Renderer>();
+
+        /// <summary>
+        /// The frame loop's visibility pass: a renderer whose objects' scripts take OnBecameVisible / OnBecameInvisible
+        /// gets them when its box's centre or a corner comes into, or all of it leaves, every enabled camera's view.
+        /// </summary>
+        internal static void UpdateVisibility()
+        {
+            Camera[] cameras = GameObject.all.Where(g => IsAlive(g) && g.activeInHierarchy).SelectMany(g => g.components.OfType<Camera>()).Where(c => IsAlive(c) && c.enabled).ToArray();
+            foreach (GameObject go in GameObject.all.ToArray())
+            {
+                if (!IsAlive(go) || !go.components.Any(c => c is MonoBehaviour m && (MonoBehaviour.FindMethod(m.GetType(), "OnBecameVisible") != null || MonoBehaviour.FindMethod(m.GetType(), "OnBecameInvisible") != null))) continue;
+                foreach (Renderer r in go.components.OfType<Renderer>().ToArray())
+                {
+                    bool visible = IsAlive(r) && r.enabled && go.activeInHierarchy && cameras.Any(c => r.InView(c));
+                    if (visible == seen.Contains(r)) continue;
+                    if (visible) seen.Add(r); else seen.Remove(r);
+                    go.SendMessage(visible ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
+                }
+            }
+            seen.RemoveWhere(r => !IsAlive(r));
+        }
+
+        bool InView(Camera _camera)
+        {
+            Bounds b = WorldBounds();
+            for (int i = 0; i < 9; i++)
+            {
+                Vector3 p = i == 8 ? b.center : b.center + Vector3.Scale(b.extents, new Vector3((i & 1) == 0 ? -1f : 1f, (i & 2) == 0 ? -1f : 1f, (i & 4) == 0 ? -1f : 1f));
+                Vector3 s = _camera.WorldToScreenPoint(p);
+                if (s.z > Camera.NearPlane && s.z < _camera.farClipPlane && s.x >= 0f && s.x <= Screen.width && s.y >= 0f && s.y <= Screen.height) return true;
+            }
+            return false;
         }
     }
 
