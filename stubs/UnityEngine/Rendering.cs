@@ -108,7 +108,7 @@ namespace UnityEngine
 
         /// <summary>
         /// The frame loop's visibility pass: a renderer whose objects' scripts take OnBecameVisible / OnBecameInvisible
-        /// gets them when its box's centre or a corner comes into, or all of it leaves, every enabled camera's view.
+        /// gets them when its box's centre or a corner comes into, or all of it leaves, the view of every enabled camera whose culling mask takes its layer.
         /// </summary>
         internal static void UpdateVisibility()
         {
@@ -118,7 +118,7 @@ namespace UnityEngine
                 if (!IsAlive(go) || !go.components.Any(c => c is MonoBehaviour m && (MonoBehaviour.FindMethod(m.GetType(), "OnBecameVisible") != null || MonoBehaviour.FindMethod(m.GetType(), "OnBecameInvisible") != null))) continue;
                 foreach (Renderer r in go.components.OfType<Renderer>().ToArray())
                 {
-                    bool visible = IsAlive(r) && r.enabled && go.activeInHierarchy && cameras.Any(c => r.InView(c));
+                    bool visible = IsAlive(r) && r.enabled && go.activeInHierarchy && cameras.Any(c => (c.cullingMask & (1 << go.layer)) != 0 && r.InView(c));
                     if (visible == seen.Contains(r)) continue;
                     if (visible) seen.Add(r); else seen.Remove(r);
                     go.SendMessage(visible ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
