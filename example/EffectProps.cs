@@ -219,7 +219,7 @@ namespace Example
             Tile[] tiles = UnityEngine.Object.FindObjectsOfType<Tile>();
             if (tiles.Length > 0) Changed(typeof(Tile), "[props] tiles in view: " + tiles.Count(t => t.isVisible) + " of " + tiles.Length);
             foreach (LineRenderedCollision wire in UnityEngine.Object.FindObjectsOfType<LineRenderedCollision>())
-                Changed(wire, "[props] " + wire.name + " reaches " + Mathf.Max(0f, Mathf.Round(wire.lineRenderer.GetPosition(1).z * 2f) / 2f).ToString("0.0", CultureInfo.InvariantCulture) + " units");
+                Changed(wire, "[props] " + wire.name + " reaches " + (Mathf.Max(0f, Mathf.Round(wire.lineRenderer.GetPosition(1).z * 2f) / 2f) + 0f).ToString("0.0", CultureInfo.InvariantCulture) + " units");
             foreach (effectPlayVolume volume in UnityEngine.Object.FindObjectsOfType<effectPlayVolume>())
                 Changed(volume, "[props] " + volume.name + (volume.armed ? " armed" : " empty") + (volume.effectToPlay.isPlaying ? ", spark playing" : "") + ", fan speed " + F(volume.GetComponent<startPlaying_stopPlaying>().anim.speed));
         }
