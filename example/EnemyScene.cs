@@ -68,6 +68,7 @@ namespace Example
             Exit("NorthExit", 5, 3, t);
             motivatio.GetComponent<Game.Unit>().patrolRoute = UnitKit.PatrolRoute(t, new Vector3(2f, 0f, 3f), new Vector3(5f, 0f, 3f));
             UnitKit.StartingAbilities(motivatio, AI<MotivatioEntityAI>("motivatioAI"), EscapeOnExit());
+            UiEffectsScene.Enemies(motivatio); // its model fades out as it leaves
 
             Entity blitzit = Enemy("Blitzit", Faction.Human, 5, 0, 90f, t);
             UnitKit.Attack(blitzit, 1);

@@ -42,6 +42,7 @@ namespace Example
             CampaignMenuScene.MainMenu(start, campaign); // after a save is loaded into the menu, or New Game, the terminal opens
             StatsScene.Quit(c); // the Quit button's analytics event
             IntroScene.MainMenu(start.transform, c); // New Game plays the intro; the Gallery and Credits screens
+            UiEffectsScene.MainMenu(start.transform, c); // the Credits button's glow; the credits' box and Space
         }
 
         /// <summary>The objects the game keeps across scenes with its Singleton component: the campaign and the transitions.</summary>
@@ -99,7 +100,7 @@ namespace Example
             GameObject go = Scenes.Make("Transitions");
             go.SetActive(false);
             var transitions = go.AddComponent<Transitions>();
-            transitions.Set("transitionTypes", new List<SceneTransition> { defaultTransition });
+            transitions.Set("transitionTypes", UiEffectsScene.Transitions(new List<SceneTransition> { defaultTransition })); // and the fade and vortex
             go.AddComponent<Singleton>().Set("singletonType", transitions);
             go.SetActive(true);
         }

@@ -66,6 +66,7 @@ namespace Example
             VRScene.Master(); // the VR cameras, seat and hands, the VR pause menu
             CameraExtrasScene.Master(); // the level bounds' limiter, the camera shake
             PropsScene.Master(GameObject.Find("HUD").transform); // the mission title that fades out
+            UiEffectsScene.Master(t); // the UI effects, the canvas camera, the win screen's mission title
             SaveLoadScene.InstanceCache("MI_"); // last: bakes the hashes of the objects above
         }
 

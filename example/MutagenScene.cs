@@ -149,6 +149,7 @@ namespace Example
             Button back = Wire.MenuButton("Back", c, "Back");
             var toMenu = back.gameObject.AddComponent<LoadSceneByName>();
             toMenu.sceneName = Scenes.MainMenu;
+            toMenu.transitionType = UiEffectsScene.VortexType;
             back.onClick.AddListener(confirm.RevertConfiguration);
             back.onClick.AddListener(toMenu.LoadScene);
         }
@@ -168,6 +169,7 @@ namespace Example
             ui.nonActiveColor = Color.grey;
             ui.scaleUpVale = 1.1f;
             button.onClick.AddListener(ui.OnButtonClick);
+            UiEffectsScene.MutagenSlot(ui); // its power-up animation and frame colour
         }
 
         /// <summary>The line between a slot and the one it needs, lit when both are active.</summary>

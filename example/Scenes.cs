@@ -49,6 +49,7 @@ namespace Example
             var loader = Make("LoadLevel").AddComponent<LoadLevel>();
             loader.defaultLevel = "MainMenu";
             LoadingScene.Bar(loader);
+            UiEffectsScene.Loading(); // the load screen, tips and hint
         }
 
         /// <summary>A new object with the given components, under _parent if one is given.</summary>

@@ -48,6 +48,7 @@ namespace Example
             VRScene.Level(grid.transform); // the lifeform's VR ability button
             CameraExtrasScene.Level(grid.transform); // the spit shakes the camera
             PropsScene.Level(grid.transform); // lights and props over the room, the units' dissolve on death
+            UiEffectsScene.Level(grid.transform); // the objective's fade, flash and status colour; the hologram fades in
             ScriptScene.MoreEvents(); // consume, group-attack, transform and mission triggers; Dart, the egg, the gloop, Skitter
             SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }

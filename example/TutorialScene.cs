@@ -75,6 +75,7 @@ namespace Example
             _first.onAllPromptsCloseOnce.AddListener(endTurn.DoAction);
             endTurn.onAllPromptsCloseOnce.AddListener(enableUI.DoAction);
             endTurn.onAllPromptsCloseOnce.AddListener(enableSpit.DoAction);
+            UiEffectsScene.Tutorial(endTurn, spit, lifeform); // Spit shimmers once unlocked
 
             GameObject.Find("ReachTheExit").GetComponent<Objective>().Set("hint", HintTerm);
             return endTurn;

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Events (plain engine stand-in): UnityEvent with 0 to 3 arguments,
-// listeners added in code (the editor's persistent listeners don't exist here).
+// listeners added in code, which stand for the editor's persistent listeners (the host's wiring).
 using System;
 using System.Collections.Generic;
 
@@ -25,9 +25,9 @@ namespace UnityEngine.Events
             foreach (Delegate d in listeners.ToArray()) call(d);
         }
 
-        public int GetPersistentEventCount() { return 0; }
-        public Object GetPersistentTarget(int index) { throw new ArgumentOutOfRangeException(nameof(index)); }
-        public string GetPersistentMethodName(int index) { throw new ArgumentOutOfRangeException(nameof(index)); }
+        public int GetPersistentEventCount() { return listeners.Count; }
+        public Object GetPersistentTarget(int index) { return listeners[index].Target as Object; }
+        public string GetPersistentMethodName(int index) { return listeners[index].Method.Name; }
     }
 
     [Serializable]
