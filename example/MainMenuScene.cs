@@ -43,6 +43,7 @@ namespace Example
             LevelHelpersScene.MainMenu(start, campaign); // the premade campaign
             StatsScene.Quit(c); // the Quit button's analytics event
             IntroScene.MainMenu(start.transform, c); // New Game plays the intro; the Gallery and Credits screens
+            UiEffectsScene.MainMenu(start.transform, c); // the Credits button's glow; the credits' box and Space
         }
 
         /// <summary>The objects the game keeps across scenes with its Singleton component: the campaign and the transitions.</summary>
@@ -100,7 +101,7 @@ namespace Example
             GameObject go = Scenes.Make("Transitions");
             go.SetActive(false);
             var transitions = go.AddComponent<Transitions>();
-            transitions.Set("transitionTypes", new List<SceneTransition> { defaultTransition });
+            transitions.Set("transitionTypes", UiEffectsScene.Transitions(new List<SceneTransition> { defaultTransition })); // and the fade and vortex
             go.AddComponent<Singleton>().Set("singletonType", transitions);
             go.SetActive(true);
         }

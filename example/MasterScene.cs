@@ -67,6 +67,7 @@ namespace Example
             CameraExtrasScene.Master(); // the level bounds' limiter, the camera shake
             PropsScene.Master(GameObject.Find("HUD").transform); // the mission title that fades out
             LevelHelpersScene.Master(GameObject.Find("HUD").transform); // the lifeform stats texts
+            UiEffectsScene.Master(t); // the UI effects, the canvas camera, the win screen's mission title
             SaveLoadScene.InstanceCache("MI_"); // last: bakes the hashes of the objects above
         }
 

@@ -48,6 +48,7 @@ namespace Example
             VRScene.Level(grid.transform); // the lifeform's VR ability button
             CameraExtrasScene.Level(grid.transform); // the spit shakes the camera
             PropsScene.Level(grid.transform); // lights and props over the room, the units' dissolve on death
+            UiEffectsScene.Level(grid.transform); // the objective's fade, flash and status colour; the hologram fades in
             ScriptScene.MoreEvents(); // consume, group-attack, transform and mission triggers; Dart, the egg, the gloop, Skitter
             SolnelixPartsScene.Level(grid.transform); // the light schemes kept in a save, the checkpoint's hatch
             LevelHelpersScene.Level(grid.transform); // lift, beacon, sign, collar, posters, creatures and the other level helpers
