@@ -66,6 +66,7 @@ namespace Example
             VRScene.Master(); // the VR cameras, seat and hands, the VR pause menu
             CameraExtrasScene.Master(); // the level bounds' limiter, the camera shake
             PropsScene.Master(GameObject.Find("HUD").transform); // the mission title that fades out
+            VisualsScene.Master(t); // unit canvases facing the camera, faction icon, attack underline, the LOS camera's copy, Shift's highlight
             SaveLoadScene.InstanceCache("MI_"); // last: bakes the hashes of the objects above
         }
 

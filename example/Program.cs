@@ -40,6 +40,7 @@ namespace Example
             EngineLoop.FrameEnded += VRScene.Report;
             EngineLoop.FrameEnded += CameraExtrasScene.Report;
             EngineLoop.FrameEnded += PropsScene.Report;
+            EngineLoop.FrameEnded += VisualsScene.Report;
             UnityEngine.VR.VRSettings.enabled = Array.IndexOf(_args, "--vr") >= 0; // the engine's setting with a headset present
             // The game starts at its first scene; "--level [NAME]" starts a level directly instead.
             int level = Array.IndexOf(_args, "--level");

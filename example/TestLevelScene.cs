@@ -48,6 +48,7 @@ namespace Example
             VRScene.Level(grid.transform); // the lifeform's VR ability button
             CameraExtrasScene.Level(grid.transform); // the spit shakes the camera
             PropsScene.Level(grid.transform); // lights and props over the room, the units' dissolve on death
+            VisualsScene.Level(grid.transform); // tile floor and placeholder, blackout quads, wall screen, terminal, rifle, falling body, head, acid drip
             ScriptScene.MoreEvents(); // consume, group-attack, transform and mission triggers; Dart, the egg, the gloop, Skitter
             SaveLoadScene.InstanceCache("I_"); // last: bakes the hashes of the objects above
         }
@@ -76,6 +77,7 @@ namespace Example
             prefab.AddComponent<PathNode>();
             prefab.AddComponent<TileHearing>(); // passes a sound on to the units on the tile
             prefab.AddComponent<BoxCollider>();
+            VisualsScene.Tile(prefab); // the tile's marker sprite
             return prefab;
         }
 
