@@ -84,6 +84,7 @@ namespace Example
 
             // The south wall runs along the room's four tiles; its screen shares the wall's tiles in the fog.
             GameObject wall = Block("SouthWall", _grid, new Vector3(1.5f, 1f, -0.5f), new Vector3(4f, 2f, 0.1f));
+            wall.tag = "Fog"; // its renderers take part in the fog
             GameObject screen = Block("WallScreen", wall.transform, new Vector3(1.5f, 1f, -0.45f), new Vector3(0.2f, 0.2f, 0.01f));
             screen.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Standard")) { name = "ScreenIdle" };
             wall.AddComponent<LargeRenderer>().associatedRends = new List<Renderer> { screen.GetComponent<MeshRenderer>() };
@@ -138,8 +139,7 @@ namespace Example
                     trail.parent = thrower.grenadeObject.transform;
                     trail.deParentAtStart = true;
                     trail.destroyAfter = 1f;
-                    trail.onParentDestroyed = new UnityEngine.Events.UnityEvent();
-                    trail.onParentDestroyed.AddListener(() => Console.WriteLine("[props] GlobTrail: its glob is gone, the trail fades"));
+                    trail.onParentDestroyed = new UnityEngine.Events.UnityEvent(); // the editor's (persistent) calls; none here
                 }
         }
 
@@ -191,8 +191,9 @@ namespace Example
             if (quads != null)
                 Changed(quads, "[fog] blackout quads round the grid: " + string.Join(", ", quads.Cast<Transform>().Select(q => q.name + " at " + F(q.position.x) + "," + F(q.position.z))));
             foreach (MaterialSwapper swapper in UnityEngine.Object.FindObjectsOfType<MaterialSwapper>())
-                Changed(swapper, "[props] " + swapper.name + " shows " + swapper.GetComponent<Renderer>().sharedMaterial.name.Replace(" (Instance)", "")
-                    + (FogOfWarManager.Instance != null && FogOfWarManager.Instance.LargeRenderers != null && FogOfWarManager.Instance.LargeRenderers.TryGetValue(swapper.gameObject, out List<Tile> tiles) ? " (fogged with the wall's " + tiles.Count + " tiles)" : ""));
+                if (FogOfWarManager.Instance != null && FogOfWarManager.Instance.LargeRenderers != null) // once the fog has taken the renderers
+                    Changed(swapper, "[props] " + swapper.name + " shows " + swapper.GetComponent<Renderer>().sharedMaterial.name.Replace(" (Instance)", "")
+                        + (FogOfWarManager.Instance.LargeRenderers.TryGetValue(swapper.gameObject, out List<Tile> tiles) ? " (fogged with the wall's " + tiles.Count + " tiles)" : ""));
             foreach (DisableHiddenCollider hidden in UnityEngine.Object.FindObjectsOfType<DisableHiddenCollider>())
                 Changed(hidden, "[fog] " + hidden.name + " can " + (hidden.GetComponent<Collider>().enabled ? "" : "not ") + "be clicked");
             foreach (Weapon weapon in UnityEngine.Object.FindObjectsOfType<Weapon>())
@@ -209,6 +210,9 @@ namespace Example
             foreach (CopyTransform copy in UnityEngine.Object.FindObjectsOfType<CopyTransform>())
                 Settled(copy, copy.transform.localPosition.ToString("F3") + copy.transform.localRotation.eulerAngles.ToString("F3"),
                     "[camera] " + copy.name + " copies the main camera: at " + copy.transform.localPosition.ToString("F1") + ", turned " + Deg(copy.transform.localRotation.eulerAngles.x) + "/" + Deg(copy.transform.localRotation.eulerAngles.y));
+            foreach (OnParentDestroy trail in UnityEngine.Object.FindObjectsOfType<OnParentDestroy>())
+                if (trail.parent == null || trail.transform.parent == null)
+                    Changed(trail, "[props] " + trail.name + (trail.parent == null ? ": its glob is gone, the trail goes in " + F(trail.destroyAfter) + " s" : " follows its glob from the level's root"));
             HighlighterController[] glows = UnityEngine.Object.FindObjectsOfType<HighlighterController>();
             if (HighlightInteractables.Instance != null && glows.Length > 0)
             {
