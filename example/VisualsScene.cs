@@ -105,6 +105,15 @@ namespace Example
             // Its collider follows its tile's fog, from when the tiles are there (a scene's tiles are baked in; the example's spawn as it starts).
             InitialisationManager.Instance.onEnviroInitialise += () => { if (terminal != null && terminal.GetComponent<DisableHiddenCollider>() == null) terminal.AddComponent<DisableHiddenCollider>(); };
 
+            // A canister by the east wall (beside tile 3,0) that a click pushes.
+            GameObject canister = Scenes.Make("Canister", _grid);
+            canister.transform.position = new Vector3(TestLevelScene.Width, 0f, 0.5f);
+            var pickBox = canister.AddComponent<BoxCollider>();
+            pickBox.center = new Vector3(0f, 0.5f, 0f);
+            pickBox.size = new Vector3(0.3f, 1f, 0.3f);
+            canister.AddComponent<Rigidbody>().isKinematic = false;
+            canister.AddComponent<OnMouseDownScript>();
+
             Entity guard = _grid.Find("Guard").GetComponent<Entity>();
             var rifle = Scenes.Make("Rifle", guard.transform).AddComponent<Weapon>();
             Scenes.Make("RifleModel", rifle.transform).SetActive(false); // shown when equipped
@@ -191,7 +200,7 @@ namespace Example
             if (quads != null)
                 Changed(quads, "[fog] blackout quads round the grid: " + string.Join(", ", quads.Cast<Transform>().Select(q => q.name + " at " + F(q.position.x) + "," + F(q.position.z))));
             foreach (MaterialSwapper swapper in UnityEngine.Object.FindObjectsOfType<MaterialSwapper>())
-                if (FogOfWarManager.Instance != null && FogOfWarManager.Instance.LargeRenderers != null) // once the fog has taken the renderers
+                if (FogOfWarManager.Instance != null && FogOfWarManager.Instance.LargeRenderers != null && FogOfWarManager.Instance.LargeRenderers.Count > 0) // once the fog has taken the renderers
                     Changed(swapper, "[props] " + swapper.name + " shows " + swapper.GetComponent<Renderer>().sharedMaterial.name.Replace(" (Instance)", "")
                         + (FogOfWarManager.Instance.LargeRenderers.TryGetValue(swapper.gameObject, out List<Tile> tiles) ? " (fogged with the wall's " + tiles.Count + " tiles)" : ""));
             foreach (DisableHiddenCollider hidden in UnityEngine.Object.FindObjectsOfType<DisableHiddenCollider>())
@@ -203,7 +212,8 @@ namespace Example
                 Changed(weapon, "[weapon] " + (unit != null ? unit.name : "?") + "'s " + weapon.WeaponName + (equipped ? " equipped (" + weapon.TypeOfWeapon + ")" : " not equipped") + ", model " + (weapon.IsVisible ? "shown" : "hidden"));
             }
             foreach (FallOver fall in UnityEngine.Object.FindObjectsOfType<FallOver>())
-                Settled(fall, fall.transform.localRotation.eulerAngles.ToString("F3"), "[props] " + fall.GetComponentInParent<Entity>()?.name + "'s " + fall.name + " tilted " + Deg(fall.transform.localRotation.eulerAngles.x) + " degrees");
+                if (Deg(fall.transform.localRotation.eulerAngles.x) != 0 || last.ContainsKey(fall)) // from its fall on
+                    Settled(fall, fall.transform.localRotation.eulerAngles.ToString("F3"), "[props] " + fall.GetComponentInParent<Entity>()?.name + "'s " + fall.name + " tilted " + Deg(fall.transform.localRotation.eulerAngles.x) + " degrees");
             foreach (FollowTargetCustom follow in UnityEngine.Object.FindObjectsOfType<FollowTargetCustom>())
                 if (follow.target != null)
                     Settled(follow, follow.transform.position.ToString("F3"), "[props] " + follow.name + " at " + F(follow.transform.position.x) + "," + F(follow.transform.position.z));

@@ -1,6 +1,6 @@
 // The stand-in engine's frame loop (plain engine stand-in, no Unity counterpart): the host (the
 // example or a test) calls EngineLoop.Step once a frame. A frame runs pending scene loads, Start,
-// FixedUpdate, Update, coroutines, Invoke, LateUpdate, end-of-frame coroutines and destruction.
+// FixedUpdate, the mouse's OnMouseDown, Update, coroutines, Invoke, LateUpdate, end-of-frame coroutines and destruction.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,6 +46,10 @@ namespace UnityEngine
                 foreach (MonoBehaviour mb in Snapshot()) if (mb.started && mb.isActiveAndEnabled) mb.Call("FixedUpdate");
                 Physics.UpdateTriggers();
             }
+
+            // As the engine does: a left press on a collider under the mouse (through the main camera) sends it OnMouseDown.
+            if (Input.GetMouseButtonDown(0) && Camera.main != null && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out RaycastHit pressed))
+                pressed.collider.gameObject.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
 
             // A behaviour switched on during this pass gets its first Update on the next frame.
             foreach (MonoBehaviour mb in Snapshot().Where(m => m.started && m.isActiveAndEnabled).ToArray()) if (mb.isActiveAndEnabled) mb.Call("Update");
