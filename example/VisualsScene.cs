@@ -25,7 +25,8 @@ namespace Example
     /// points an attack aims at on it (AttackTargetTransforms), its body falling over at its
     /// death (FallOver), the lifeform's head that its spit leaves from (AttachPoint), a drip of
     /// acid that follows Lifeform2 (FollowTargetCustom), and the glob's trail that outlives the
-    /// glob (OnParentDestroy).
+    /// glob (OnParentDestroy), the acid burst where the spit lands (DebuffOnEnemyFromCollision),
+    /// and a canister a click pushes (OnMouseDownScript).
     /// </summary>
     public static class VisualsScene
     {
@@ -137,6 +138,9 @@ namespace Example
             drip.AddComponent<ParticleSystem>();
             drip.AddComponent<FollowTargetCustom>().target = _grid.Find("Lifeform2");
             foreach (Game.Abilities.Ability ability in lifeform.GetComponent<EntityAbilities>().StartingAbilities)
+            {
+                if (ability.DisplayName == "Spit" && ability.GetComponentsInChildren<Game.Abilities.Effects.SpawnEffect>().All(e => e.GetType() != typeof(Game.Abilities.Effects.SpawnEffect) || !((GameObject)e.GetType().GetField("prefab", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(e)).name.StartsWith("AcidBurst")))
+                    AcidBurst(ability);
                 foreach (Game.Abilities.Effects.SpawnEffect spawn in ability.GetComponents<Game.Abilities.Effects.SpawnEffect>())
                 {
                     GameObject prefab = (GameObject)typeof(Game.Abilities.Effects.SpawnEffect).GetField("prefab", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(spawn);
@@ -150,6 +154,30 @@ namespace Example
                     trail.destroyAfter = 1f;
                     trail.onParentDestroyed = new UnityEngine.Events.UnityEvent(); // the editor's (persistent) calls; none here
                 }
+            }
+        }
+
+        /// <summary>
+        /// The spit's acid burst where it lands: an effect spawned on the picked target whose hit
+        /// (EffectSettings, aimed at the spot it is spawned on) coats what stands there with acid
+        /// for two seconds (DebuffOnEnemyFromCollision, an AddMaterialOnHit effect).
+        /// </summary>
+        static void AcidBurst(Game.Abilities.Ability _spit)
+        {
+            GameObject coat = EngineLoop.NewPrefab("AcidCoat");
+            coat.AddComponent<AddMaterialOnHit>().Material = new Material(Shader.Find("Standard")) { name = "Acid" };
+            coat.AddComponent<DestroyEffectAfterTime>().timer = 2f;
+            GameObject burst = EngineLoop.NewPrefab("AcidBurst");
+            var settings = burst.AddComponent<EffectSettings>();
+            settings.Target = Scenes.Make("Spot", burst.transform);
+            settings.EffectRadius = 0.4f;
+            settings.LayerMask = 1 << LayerMask.NameToLayer("Default"); // the units' bodies (and the floor), not their pick boxes
+            var debuff = burst.AddComponent<DebuffOnEnemyFromCollision>();
+            debuff.EffectSettings = settings;
+            debuff.Effect = coat;
+            burst.AddComponent<DestroyEffectAfterTime>().timer = 3f;
+            _spit.gameObject.AddComponent<Game.Abilities.Effects.SpawnEffect>().Set("prefab", burst)
+                .Set("aoeConfig", new AoEConfig(Game.Abilities.TargetType.PickTarget, TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsAlive | TargetConfig.EffectTargetTypes.IsDead, AoEConfig.AoEArea.Circle, 0f, new IntVector2(1, 1), 0f, false, false));
         }
 
         /// <summary>A blank box: a mesh renderer over a unit cube mesh, at _position with _size.</summary>
@@ -223,6 +251,13 @@ namespace Example
             foreach (OnParentDestroy trail in UnityEngine.Object.FindObjectsOfType<OnParentDestroy>())
                 if (trail.parent == null || trail.transform.parent == null)
                     Changed(trail, "[props] " + trail.name + (trail.parent == null ? ": its glob is gone, the trail goes in " + F(trail.destroyAfter) + " s" : " follows its glob from the level's root"));
+            foreach (AddMaterialOnHit coat in UnityEngine.Object.FindObjectsOfType<AddMaterialOnHit>())
+                if (coat.transform.parent != null)
+                {
+                    Entity unit = coat.GetComponentInParent<Entity>();
+                    Tile tile = coat.GetComponentInParent<Tile>();
+                    Changed(coat, "[props] acid coats " + (unit != null ? unit.name + "'s " : tile != null ? "tile " + tile.gridObject.x + "," + tile.gridObject.z + "'s " : "") + coat.transform.parent.name);
+                }
             HighlighterController[] glows = UnityEngine.Object.FindObjectsOfType<HighlighterController>();
             if (HighlightInteractables.Instance != null && glows.Length > 0)
             {
