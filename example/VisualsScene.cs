@@ -14,7 +14,8 @@ namespace Example
     /// the rig's main camera is the transform every unit canvas faces (BillBoardTransform; each
     /// unit canvas turns with it, Billboard), a faction icon (SwapSpritesBasedOnEntityFaction)
     /// and the attack underline (DisplayAttackUnderline) on the unit canvas, the line-of-sight
-    /// camera copying the main camera's pose (CopyTransform), and Shift showing every
+    /// camera copying the main camera's pose (CopyTransform), the end-turn button that a click
+    /// leaves unselected (Unselectable), and Shift showing every
     /// interactable's glow (HighlightInteractables). On the tile prefab: the tile's marker sprite
     /// (TileMarking). In the test level: glass floor on tile 2,1 (ChangeTileMaterial), the
     /// placeholder mesh of tile 3,0 hidden at game start (DisableTileRenderers), the blackout
@@ -38,6 +39,9 @@ namespace Example
             GameObject los = main.transform.parent.Find("LOSCam").gameObject;
             los.AddComponent<CopyTransform>().transformToCopy = main.transform;
             Scenes.Make("HighlightInteractables", _managers, typeof(HighlightInteractables));
+            GameObject endTurn = GameObject.Find("EndTurn");
+            endTurn.AddComponent<SRF.UI.Unselectable>(); // a click does not leave it selected (for Submit to press again)
+            endTurn.GetComponent<Button>().onClick.AddListener(() => pressed = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
 
             GameObject canvas = _managers.GetComponentInChildren<DefaultPrefabs>().unitWorldspaceCanvas;
             canvas.AddComponent<Billboard>();
@@ -194,6 +198,7 @@ namespace Example
 
         #region Report
         static readonly Dictionary<object, string> last = new Dictionary<object, string>();
+        static GameObject pressed; // an unselectable button a click has selected
         static readonly System.Reflection.FieldInfo previewed = typeof(HighlighterController).GetField("isPreviewed", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 
         static readonly Dictionary<object, string> settling = new Dictionary<object, string>();
@@ -258,6 +263,11 @@ namespace Example
                     Tile tile = coat.GetComponentInParent<Tile>();
                     Changed(coat, "[props] acid coats " + (unit != null ? unit.name + "'s " : tile != null ? "tile " + tile.gridObject.x + "," + tile.gridObject.z + "'s " : "") + coat.transform.parent.name);
                 }
+            if (pressed != null && UnityEngine.EventSystems.EventSystem.current != null && UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject != pressed)
+            {
+                Console.WriteLine("[ui] " + pressed.name + " was selected by the click; it has let the selection go");
+                pressed = null;
+            }
             HighlighterController[] glows = UnityEngine.Object.FindObjectsOfType<HighlighterController>();
             if (HighlightInteractables.Instance != null && glows.Length > 0)
             {
