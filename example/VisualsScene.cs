@@ -217,7 +217,7 @@ namespace Example
                 DisplayAttackUnderline underline = board.GetComponentInChildren<DisplayAttackUnderline>(true);
                 if (unit == null || icon.image.sprite == null) continue; // not started yet
                 Vector3 e = board.transform.rotation.eulerAngles;
-                Changed(board, "[hud] " + unit.name + "'s canvas faces " + Deg(e.x) + "/" + Deg(e.y) + " (pitch/yaw), icon " + (icon.image.sprite != null ? icon.image.sprite.name : "none")
+                Settled(board, e.ToString("F3") + icon.image.sprite.name, "[hud] " + unit.name + "'s canvas faces " + Deg(e.x) + "/" + Deg(e.y) + " (pitch/yaw), icon " + (icon.image.sprite != null ? icon.image.sprite.name : "none")
                     + ", underline " + (underline.attackUnderlineImage.enabled ? underline.attackUnderlineImage.sprite?.name : underline.noAttackUnderlineImage.sprite?.name ?? "none"));
             }
             foreach (Tile tile in UnityEngine.Object.FindObjectsOfType<Tile>())
