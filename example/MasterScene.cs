@@ -68,6 +68,7 @@ namespace Example
             PropsScene.Master(GameObject.Find("HUD").transform); // the mission title that fades out
             LevelHelpersScene.Master(GameObject.Find("HUD").transform); // the lifeform stats texts
             UiEffectsScene.Master(t); // the UI effects, the canvas camera, the win screen's mission title
+            VisualsScene.Master(t); // unit canvases facing the camera, faction icon, attack underline, the LOS camera's copy, Shift's highlight
             SaveLoadScene.InstanceCache("MI_"); // last: bakes the hashes of the objects above
         }
 

@@ -49,6 +49,7 @@ namespace Example
             CameraExtrasScene.Level(grid.transform); // the spit shakes the camera
             PropsScene.Level(grid.transform); // lights and props over the room, the units' dissolve on death
             UiEffectsScene.Level(grid.transform); // the objective's fade, flash and status colour; the hologram fades in
+            VisualsScene.Level(grid.transform); // tile floor and placeholder, blackout quads, wall screen, terminal, rifle, falling body, head, acid drip
             ScriptScene.MoreEvents(); // consume, group-attack, transform and mission triggers; Dart, the egg, the gloop, Skitter
             SolnelixPartsScene.Level(grid.transform); // the light schemes kept in a save, the checkpoint's hatch
             LevelHelpersScene.Level(grid.transform); // lift, beacon, sign, collar, posters, creatures and the other level helpers
@@ -79,6 +80,7 @@ namespace Example
             prefab.AddComponent<PathNode>();
             prefab.AddComponent<TileHearing>(); // passes a sound on to the units on the tile
             prefab.AddComponent<BoxCollider>();
+            VisualsScene.Tile(prefab); // the tile's marker sprite
             return prefab;
         }
 
