@@ -79,12 +79,7 @@ namespace Example
             Wire.Add<FocusPoint>("CrateFocus", go.transform).Set("focusTargetTransform", _crate).Set("panTime", 0.3f);
             var clip = new AnimationClip { name = CrateCutscene, length = 1f };
             clip.AddEvent(new AnimationEvent { time = 0.1f, functionName = "SetFocusPoint", stringParameter = "CrateFocus" });
-            var controller = new RuntimeAnimatorController();
-            controller.AddState("Idle");
-            controller.AddState("Cutscene", clip);
-            GameObject timeline = Scenes.Make("Timeline", go.transform);
-            timeline.AddComponent<Animator>().runtimeAnimatorController = controller;
-            timeline.AddComponent<CutsceneEvents>();
+            StoryScene.Timeline(go.transform, clip);
             return cutscene;
         }
         #endregion

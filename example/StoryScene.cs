@@ -152,13 +152,19 @@ namespace Example
             var clip = _clip = new AnimationClip { name = "Intro", length = TimelineLength };
             clip.AddEvent(new AnimationEvent { time = FocusEventTime, functionName = "SetFocusPoint", stringParameter = "GuardFocus" });
             clip.AddEvent(new AnimationEvent { time = AlarmEventTime, functionName = "EnableGameObject", stringParameter = "AlarmLight" });
+            Timeline(go.transform, clip);
+            return cutscene;
+        }
+
+        /// <summary>The cutscene's timeline: an animator that plays _clip in its "Cutscene" state, whose events CutsceneEvents forwards.</summary>
+        internal static void Timeline(Transform _cutscene, AnimationClip _clip)
+        {
             var controller = new RuntimeAnimatorController();
             controller.AddState("Idle");
-            controller.AddState("Cutscene", clip);
-            GameObject timeline = Scenes.Make("Timeline", go.transform);
+            controller.AddState("Cutscene", _clip);
+            GameObject timeline = Scenes.Make("Timeline", _cutscene);
             timeline.AddComponent<Animator>().runtimeAnimatorController = controller;
             timeline.AddComponent<CutsceneEvents>();
-            return cutscene;
         }
         #endregion
 
