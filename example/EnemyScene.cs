@@ -63,6 +63,7 @@ namespace Example
             worker.GetComponent<Game.Unit>().pointsOfInterest.Add(station);
             worker.GetComponent<Game.Unit>().randomiseInterestNavigation = false; // its one station, again after an interruption
             UnitKit.StartingAbilities(worker, AI<CivEntityAI>("workerAI"));
+            WorkerInteract.State(worker); // its interact state, which binds it to the interest point at its tile
 
             Entity motivatio = Enemy("Motivatio", Faction.Human, 2, 3, 90f, t);
             Exit("NorthExit", 5, 3, t);

@@ -61,7 +61,7 @@ namespace UnityEngine
 
             /// <summary>
             /// A transition to the state _to taken as soon as the bool or trigger _parameter is set (a trigger is consumed),
-            /// or a float one is above 0.1; with _whenSet false, as soon as the bool is clear or the float at most 0.1.
+            /// a float one is above 0.1 or an int one above 0; with _whenSet false, as soon as the bool is clear, the float at most 0.1 or the int at most 0.
             /// </summary>
             public void AddTransition(string _to, string _parameter, bool _whenSet = true)
             {
@@ -451,8 +451,8 @@ namespace UnityEngine
             for (int n = 0; n < state.transitions.Count; n++)
             {
                 KeyValuePair<string, string> t = state.transitions[n];
-                int i = Array.FindIndex(boundParameters, p => p.name == t.Value && p.type != AnimatorControllerParameterType.Int);
-                if (i < 0 || (boundParameters[i].type == AnimatorControllerParameterType.Float ? floatValues[i] > 0.1f : intValues[i] != 0) != state.whenSet[n]) continue;
+                int i = Array.FindIndex(boundParameters, p => p.name == t.Value);
+                if (i < 0 || (boundParameters[i].type == AnimatorControllerParameterType.Float ? floatValues[i] > 0.1f : intValues[i] > 0) != state.whenSet[n]) continue;
                 if (boundParameters[i].type == AnimatorControllerParameterType.Trigger) intValues[i] = 0;
                 Enter(layer, controller.FindState(layer, StringToHash(t.Key)), StringToHash(t.Key), 0f);
                 return true;
