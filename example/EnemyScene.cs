@@ -121,6 +121,7 @@ namespace Example
             controller.AddParameter("MechRotation", AnimatorControllerParameterType.Float); // the mech's upper half, in degrees
             controller.AddParameter("InteractVariation", AnimatorControllerParameterType.Float);
             controller.AddParameter("TurnsToFix", AnimatorControllerParameterType.Int); // a worker's turns left at its station
+            if (_faction != Faction.Alien) entity.GetComponent<EntityVision>().Set("revealFog", false); // only the player's side lifts the fog
             return entity;
         }
 

@@ -184,7 +184,7 @@ public class CameraControl : MonoBehaviour
     {
         if (IsInputAllowed)
         {
-            if (PlayerBindings.Instance.PlayerActions.zoomNegative.LastValue < 0f)
+            if (PlayerBindings.Instance.PlayerActions.zoomNegative.LastValue > 0f)
             {
                 targetZoom += 0.2f;
             }

@@ -74,13 +74,10 @@ public class EscapedTrigger : Trigger
         }
     }
 
-    /// <summary>
-    /// This invokes onTriggered directly rather than through SetOffTrigger.
-    /// </summary>
     private void TriggerCheck()
     {
         if (currentEscapes >= requiredEscapes)
-            onTriggered.Invoke();
+            SetOffTrigger();
     }
 
     /// <summary>

@@ -244,6 +244,14 @@ public class GraphicsHandler : MonoBehaviour
 	[OptionEvent("GFX/ChromaticAberration")]
 	public void OnAberrationToggle(bool _state)
 	{
+		if(LoadOptions.optionsCamera == null)
+			return;
+
+		BreakPreset();
+		NeedsSaved();
+		VignetteAndChromaticAberration vaca = LoadOptions.optionsCamera.GetComponent<VignetteAndChromaticAberration>();
+		if(vaca)
+			vaca.enabled = _state;
 	}
 
 	[OptionEvent("GFX/Preset")]

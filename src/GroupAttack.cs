@@ -154,6 +154,8 @@ public class GroupAttack : MonoBehaviour
                 ent.MainAttack.GroupAttackTarget = null;
             }
         }
+
+        UpdateGroupAttackUI();
     }
 
     public static GroupAttack Instance { get { return ga; } }

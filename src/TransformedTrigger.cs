@@ -41,9 +41,7 @@ public class TransformedTrigger : Trigger
 		if(CheckLabels(_oldEnt, previousEntityLabels, requiresAllPreviousLabels)
 			&& CheckLabels(_newEnt, newEntityLabels, requiresAllNewLabels))
 		{
-			// This invokes onTriggered directly, so the delay, repeat, Triggered flag and
-			// CanTrigger checks in Trigger are not applied here.
-			onTriggered.Invoke();
+			SetOffTrigger();
 		}
 	}
 

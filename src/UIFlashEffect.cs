@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class UIFlashEffect : MonoBehaviour
 {
-	private void OnEnabled()
+	private void OnEnable()
 	{
 		// Destroys any effects still alive and empties the list.
 		while (this.effects.Count > 0)

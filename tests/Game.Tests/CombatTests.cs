@@ -28,6 +28,12 @@ namespace Game.Tests
             Entity second = GameObject.Find("Lifeform2").GetComponent<Entity>();
             Entity guard = GameObject.Find("Guard").GetComponent<Entity>();
             Run("mark", "Guard"); // each walks into reach and marks it
+            Run("click", "GroupAttackCancel"); // unmarked: the group attack is no longer offered, and a click on it does nothing
+            Run("click", "GroupAttack");
+            EngineLoop.Run(10, 1f / 30f);
+            Assert.Null(GameObject.Find("GroupAttack"));
+            Assert.True(Reactions.Instance.AllowReactionHandling);
+            Run("mark", "Guard");
             Run("select", "Lifeform2");
             Run("mark", "Guard");
             Assert.Equal(3, guard.Health.Current.Value);

@@ -52,11 +52,15 @@ namespace Game.Tests
             EngineLoop.Run(60, 1f / 30f);
             Assert.Equal(Unit.AlertState.Alert, civilian.Unit.alertState);
 
-            // On its turn it runs to the exit tile and leaves the level.
+            // On its turn it runs to the exit tile and leaves the level; the trigger fires once, not again when the Motivatio escapes too.
+            Entity motivatio = GameObject.Find("Motivatio").GetComponent<Entity>();
+            int fired = 0;
+            escaped.onTriggered.AddListener(() => fired++);
             Assert.True(Commands.Run(new[] { "end" }));
             Assert.Equal(new IntVector2(5, 1), civilian.CurrentTile.gridObject.position);
             Assert.True(civilian.IsExiled);
-            Assert.Equal(1, escaped.CurrentEscapes);
+            Assert.True(motivatio.IsExiled);
+            Assert.Equal((1, 1), (escaped.CurrentEscapes, fired));
         }
     }
 }
