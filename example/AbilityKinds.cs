@@ -288,8 +288,8 @@ namespace Example
         {
             var ability = EngineLoop.NewPrefab(_prefab).AddComponent<Ability>();
             ability.Set("abilityType", _type).Set("displayName", _name).Set("cameraPan", false)
-                .Set("displayOnAbilityBar", _type == AbilityType.Activated).Set("description", _name);
-            return ability;
+                .Set("displayOnAbilityBar", _type == AbilityType.Activated);
+            return UnitKit.Texts(ability, _name);
         }
 
         /// <summary>An ability of the bar for _ap AP that picks its target in _pick (none picked when _pick is null).</summary>

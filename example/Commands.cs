@@ -74,7 +74,7 @@ namespace Example
                     return _words.Length > 1 && UnitCommands.Ability(_words[1], _words.Length > 2 ? _words[2] : null);
                 case "move":
                     return _words.Length > 2 && WorldCommands.Tile(_words[1], _words[2], 1);
-                case "hover": return _words.Length > 1 && HudScene.Hover(_words[1]); // points at a unit or UI object (an ability button by its ability's name) until its tooltip shows
+                case "hover": return _words.Length > 1 && HudScene.Hover(string.Join(" ", _words, 1, _words.Length - 1)); // points at a unit or UI object (an ability button by its ability's name) until its tooltip shows
                 case "buttons":
                     MenuCommands.List();
                     return true;

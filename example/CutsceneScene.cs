@@ -53,10 +53,10 @@ namespace Example
             _clip.AddEvent(new AnimationEvent { time = HighlightStart, functionName = "Broadcast", stringParameter = "StartHighlight" });
             _clip.AddEvent(new AnimationEvent { time = HighlightEnd, functionName = "Broadcast", stringParameter = "StopHighlight" });
 
-            // A child the alarm's event switches on with the light (its library holds no clip, so nothing is heard).
+            // A child the alarm's event switches on with the light: its sound plays as it wakes.
             GameObject sound = Scenes.Make("AlarmSound", _intro.transform);
             sound.SetActive(false);
-            sound.AddComponent<CutsceneAudio>().audLib = sound.AddComponent<AudioLibrary>();
+            sound.AddComponent<CutsceneAudio>().audLib = SoundScene.Library("alarm", 2f);
             _clip.AddEvent(new AnimationEvent { time = StoryScene.AlarmEventTime, functionName = "EnableGameObject", stringParameter = "AlarmSound" });
 
             GameObject crate = Scenes.Make("SupplyCrate", GameObject.Find("Grid").transform, typeof(GridObject));

@@ -96,7 +96,7 @@ namespace Example
             consume.Set("abilityType", AbilityType.Activated).Set("displayName", "Consume").Set("apCost", 1)
                 .Set("activatedAbilityConfig", pick).Set("cameraPan", false);
             prefab.AddComponent<ConsumeEffect>().Set("aoeConfig", Area(TargetType.PickTarget, TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsDead, 0f));
-            return consume;
+            return UnitKit.Texts(consume, "Consume");
         }
 
         /// <summary>The lifeform's upgrade tree: one row of two upgrades (Lash, then Carapace), each unlocking an ability.</summary>
@@ -132,7 +132,7 @@ namespace Example
                 .Set("activatedAbilityConfig", pick).Set("cameraPan", false);
             prefab.AddComponent<DamageEffect>().Set("damage", _damage)
                 .Set("aoeConfig", Area(TargetType.PickTarget, TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsAlive, 0f));
-            return ability;
+            return UnitKit.Texts(ability, _name);
         }
 
         /// <summary>A circle of _radius around _origin holding the given kinds of target.</summary>

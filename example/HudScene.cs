@@ -97,8 +97,8 @@ namespace Example
             _lifeform.Armour.Current.BaseValue = LifeformArmour;
 
             GameObject prefab = EngineLoop.NewPrefab("abl_passive_adrenaline");
-            prefab.AddComponent<Ability>().Set("abilityType", AbilityType.Passive).Set("displayName", "Adrenaline").Set("isBuff", true)
-                .Set("displayOnAbilityBar", false).Set("cameraPan", false);
+            UnitKit.Texts(prefab.AddComponent<Ability>().Set("abilityType", AbilityType.Passive).Set("displayName", "Adrenaline").Set("isBuff", true)
+                .Set("displayOnAbilityBar", false).Set("cameraPan", false), "Adrenaline");
             _shout.gameObject.AddComponent<AddAbilitiesEffect>().Set("abilitiesToAdd", new List<Ability> { prefab.GetComponent<Ability>() })
                 .Set("aoeConfig", new AoEConfig(TargetType.User, TargetConfig.EffectTargetTypes.User, AoEConfig.AoEArea.Circle, 0f, new Solnelix.IntVector2(1, 1), 0f, true, true));
         }

@@ -63,7 +63,7 @@ namespace Example
             controls.buttonsParent = Wire.Add<RectTransform>("Controls", screen.transform);
         }
 
-        /// <summary>The credits: the text scrolls up its scrollbar's view over CreditsTime seconds, then the menu returns.</summary>
+        /// <summary>The credits: the text scrolls up its scrollbar's view over CreditsTime seconds, then the menu loads again (the screen's LoadSceneByName), so each visit rolls.</summary>
         static void Credits(Transform _start, Transform _canvas)
         {
             GameObject screen = MenuScreen("Credits", _start, _canvas);
@@ -80,7 +80,8 @@ namespace Example
             scroller.scrollTime = CreditsTime;
             scroller.doScrolling = true;
             scroller.onScrollComplete = new UnityEvent();
-            scroller.onScrollComplete.AddListener(() => { Console.WriteLine("[credits] ended"); screen.SetActive(false); _start.gameObject.SetActive(true); });
+            scroller.onScrollComplete.AddListener(() => { Console.WriteLine("[credits] ended"); screen.GetComponent<LoadSceneByName>().LoadScene(); });
+            screen.transform.Find("CreditsBack").GetComponent<Button>().onClick.AddListener(() => screen.GetComponent<LoadSceneByName>().LoadScene()); // Back, too
         }
         #endregion
 

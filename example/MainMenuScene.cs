@@ -138,7 +138,8 @@ namespace Example
             var list = Wire.Add<MissionButtons>("Missions", _parent);
             Materials();
             list.Set("computerScreenCanvas", screen).Set("unlockedComputerScreen", unlocked).Set("lockedComputerScreen", locked)
-                .Set("lockedMaterial", lockedMaterial).Set("currentMissionMaterial", currentMaterial).Set("completedMissionMaterial", completedMaterial);
+                .Set("lockedMaterial", lockedMaterial).Set("currentMissionMaterial", currentMaterial).Set("completedMissionMaterial", completedMaterial)
+                .Set("onMissionPanelAppear", SoundScene.Library("mission_panel_appear")).Set("onMissionPanelDisappear", SoundScene.Library("mission_panel_disappear"));
 
             var buttons = new List<MissionButton>();
             foreach (Mission mission in Missions()) buttons.Add(MissionButton(mission, list.transform));

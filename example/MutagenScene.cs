@@ -94,7 +94,7 @@ namespace Example
                 .Set("activatedAbilityConfig", pick).Set("cameraPan", false);
             prefab.AddComponent<HealEffect>().Set("amount", _amount)
                 .Set("aoeConfig", GrowthScene.Area(TargetType.User, TargetConfig.EffectTargetTypes.User, 0f));
-            return ability;
+            return UnitKit.Texts(ability, _name);
         }
 
         /// <summary>An activated ability that hits an enemy up to 2 tiles away for _damage, costing 2 AP.</summary>
@@ -108,7 +108,7 @@ namespace Example
                 .Set("activatedAbilityConfig", pick).Set("cameraPan", false);
             prefab.AddComponent<DamageEffect>().Set("damage", _damage)
                 .Set("aoeConfig", GrowthScene.Area(TargetType.PickTarget, TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsAlive, 0f));
-            return ability;
+            return UnitKit.Texts(ability, _name);
         }
         #endregion
 

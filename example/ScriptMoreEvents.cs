@@ -94,7 +94,7 @@ namespace Example
             var enemy = TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsAlive;
             var dart = EngineLoop.NewPrefab("abl_active_dart").AddComponent<Ability>();
             var pick = new ActivatedAbilityConfig().Set("pickConfig", Area(TargetType.User, enemy, 4f));
-            dart.Set("abilityType", AbilityType.Activated).Set("displayName", "Dart").Set("description", "Dart").Set("cameraPan", false)
+            dart.Set("abilityType", AbilityType.Activated).Set("displayName", "Dart").Set("cameraPan", false)
                 .Set("apCost", 1).Set("activatedAbilityConfig", pick).Set("sortOrder", 2);
             GameObject flight = EngineLoop.NewPrefab("DartFlight");
             var settings = flight.AddComponent<EffectSettings>();
@@ -109,7 +109,7 @@ namespace Example
             AbilityEffectOn<WaitForAbilityTriggerEffect>(dart, Area(TargetType.PickTarget, enemy, 0f)).abilityTrigger = "Dart";
             AbilityEffectOn<DistractedEffect>(dart, Area(TargetType.PickTarget, enemy, 0f));
             var abilities = _lifeform.GetComponent<EntityAbilities>();
-            abilities.StartingAbilities.Add(dart);
+            abilities.StartingAbilities.Add(UnitKit.Texts(dart, "Dart"));
 
             FieldOf<GameObject>(abilities.StartingAbilities.Find(a => a.DisplayName == "Lay Egg").GetComponent<SpawnEffect>(), "prefab").AddComponent<RuntimeEntityEffect>();
 
@@ -123,10 +123,10 @@ namespace Example
 
             // Skitter: moving makes the lifeform watchful, 1 more vision range until its next turn.
             var skitter = EngineLoop.NewPrefab("abl_triggered_skitter").AddComponent<Ability>();
-            skitter.Set("abilityType", AbilityType.Triggered).Set("displayName", "Skitter").Set("description", "Skitter").Set("cameraPan", false).Set("displayOnAbilityBar", false);
+            skitter.Set("abilityType", AbilityType.Triggered).Set("displayName", "Skitter").Set("cameraPan", false).Set("displayOnAbilityBar", false);
             skitter.gameObject.AddComponent<OnMoveTrigger>();
             AbilityEffectOn<StatModEffect>(skitter, Area(TargetType.User, TargetConfig.EffectTargetTypes.User, 0f)).Set("stat", StatModEffect.Stat.VisionRange).Set("value", 1f).Set("duration", 1);
-            GameObject.Find("Lifeform2").GetComponent<EntityAbilities>().StartingAbilities.Add(skitter);
+            GameObject.Find("Lifeform2").GetComponent<EntityAbilities>().StartingAbilities.Add(UnitKit.Texts(skitter, "Skitter"));
         }
 
         static T AbilityEffectOn<T>(Ability _ability, AoEConfig _area) where T : AbilityEffect

@@ -153,12 +153,12 @@ namespace Example
         {
             Transform r = Scenes.Make("Script").transform;
 
-            // Objectives: the main one with a child revealed later, and an optional one (a second
-            // optional one further down).
+            // Objectives: the main one with a child revealed later and an optional child (open when
+            // the main one completes, it fails), and a second optional one further down.
             Transform objectives = Scenes.Make("Objectives", r).transform;
             Objective escape = Objective("Escape", objectives, "escape", "objectives/script/escape");
             Objective takeLift = Objective("TakeLift", escape.transform, "take_lift", "objectives/script/take_lift"); // a child: under its parent
-            Objective wound = Objective("Wound", objectives, "wound", "objectives/script/wound", ObjectiveType.Optional);
+            Objective wound = Objective("Wound", escape.transform, "wound", "objectives/script/wound", ObjectiveType.Optional);
 
             var start = Trigger<GameStartTrigger>("OnGameStart", r);
             ObjectiveAction("RevealEscape", r, start.onTriggered, escape, ObjectiveStatus.Revealed);

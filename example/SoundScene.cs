@@ -145,8 +145,9 @@ namespace Example
 
         static HashSet<AudioSource> playing = new HashSet<AudioSource>();
         static AudioMixerSnapshot lastState;
+        static bool listenerPaused;
 
-        /// <summary>Prints each sound that starts (the clip and where it plays) and each change of the game's mixer state.</summary>
+        /// <summary>Prints each sound that starts (the clip and where it plays), the listener's pause and each change of the game's mixer state.</summary>
         public static void Report()
         {
             var now = new HashSet<AudioSource>();
@@ -161,6 +162,7 @@ namespace Example
                 }
             }
             playing = now;
+            if (AudioListener.pause != listenerPaused) Console.WriteLine("[sound] listener " + ((listenerPaused = AudioListener.pause) ? "paused: every sound holds" : "unpaused: sounds go on"));
             AudioMixer mixer = SFXAudioManager.Instance != null ? SFXAudioManager.Instance.audioMixer : null;
             if (mixer == null) return;
             var state = (AudioMixerSnapshot)typeof(AudioMixer).GetField("current", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(mixer);

@@ -176,11 +176,11 @@ namespace Example
             toMenu.sceneName = Scenes.MainMenu;
             toMenu.transitionType = FadeTransition;
             credits.gameObject.AddComponent<KeyPressExit>().loadSceneByName = toMenu;
-            Box(credits, _start);
+            Box(credits);
         }
 
         /// <summary>A box with a blurb and one button that leaves the credits.</summary>
-        static void Box(Transform _credits, Transform _start)
+        static void Box(Transform _credits)
         {
             GameObject layout = EngineLoop.NewPrefab("MultiOptionBoxLayout");
             layout.AddComponent<MultiOptionBoxLayout>().Set("buttonParent", Scenes.Make("Buttons", layout.transform))
@@ -190,10 +190,11 @@ namespace Example
             var state = new MultiOptionBoxButtonData.PerStateData().Set("scale", Vector3.one).Set("textAlpha", 0.8f);
             button.AddComponent<MultiOptionBoxButton>().Set("button", button.AddComponent<Button>()).Set("buttonText", Wire.Text("Text", button.transform))
                 .Set("fillImage", Wire.Add<Image>("Fill", button.transform)).Set("defaultButtonData", state)
+                .Set("hoverLibrary", SoundScene.Library("menu_hover", 0.2f)).Set("clickLibrary", SoundScene.Library("menu_click", 0.2f))
                 .Set("hoverButtonData", new MultiOptionBoxButtonData.PerStateData().Set("scale", Vector3.one * 1.1f).Set("textAlpha", 1f))
                 .Set("clickButtonData", new MultiOptionBoxButtonData.PerStateData().Set("scale", Vector3.one * 0.9f).Set("textAlpha", 1f));
             var data = new MultiOptionBoxButtonData().Set("buttonText", "menus/credits/box_button").Set("onClick", new UnityEngine.Events.UnityEvent());
-            data.OnClick.AddListener(() => { _credits.gameObject.SetActive(false); _start.gameObject.SetActive(true); });
+            data.OnClick.AddListener(_credits.GetComponent<LoadSceneByName>().LoadScene); // the menu loads again, so the next visit rolls
             GameObject box = Scenes.Make("CreditsBox", _credits);
             box.SetActive(false);
             box.AddComponent<MultiOptionBox>().Set("layoutPrefab", layout.GetComponent<MultiOptionBoxLayout>()).Set("buttonPrefab", button.GetComponent<MultiOptionBoxButton>())

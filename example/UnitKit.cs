@@ -150,7 +150,14 @@ namespace Example
             prefab.AddComponent<DamageEffect>().Set("damage", 1).Set("ignoreArmour", true)
                 .Set("aoeConfig", new AoEConfig(TargetType.PickTarget, TargetConfig.EffectTargetTypes.Enemy | TargetConfig.EffectTargetTypes.IsAlive,
                     AoEConfig.AoEArea.Circle, 0f, new IntVector2(1, 1), 0f, false, false));
-            return ability;
+            return Texts(ability, "Spit");
+        }
+
+        /// <summary>Gives an ability its tooltip's texts: the terms abilities/KEY/description and abilities/KEY/flavour (stubs/I2/terms.tsv), KEY its name in lower case with underscores for spaces.</summary>
+        internal static Ability Texts(Ability _ability, string _name)
+        {
+            string key = "abilities/" + _name.ToLowerInvariant().Replace(' ', '_');
+            return _ability.Set("description", key + "/description").Set("flavour", key + "/flavour");
         }
 
         /// <summary>An effect area that holds just the user.</summary>

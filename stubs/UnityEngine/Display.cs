@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Screen, Resolution and Cursor (plain engine stand-in): a screen size that the host sets with Screen.SetResolution (1920x1080 windowed by default), and a cursor that keeps the texture and hotspot last set so the host can read them; nothing is shown.
+// Stand-in for UnityEngine's Screen, Resolution and Cursor (plain engine stand-in): a screen size and mode set with Screen.SetResolution and Screen.fullScreen (1920x1080 windowed by default), kept between runs in the player's PlayerPrefs as the engine keeps them, and a cursor that keeps the texture and hotspot last set so the host can read them; nothing is shown.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -19,11 +19,13 @@ namespace UnityEngine
     {
         static readonly int[,] standardSizes = { { 1280, 720 }, { 1366, 768 }, { 1600, 900 }, { 1920, 1080 }, { 2560, 1440 } };
 
+        const string WidthKey = "Screenmanager Resolution Width", HeightKey = "Screenmanager Resolution Height", FullScreenKey = "Screenmanager Is Fullscreen mode";
+
         /// <summary>In pixels.</summary>
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
+        public static int width { get { return PlayerPrefs.GetInt(WidthKey, 1920); } }
+        public static int height { get { return PlayerPrefs.GetInt(HeightKey, 1080); } }
         /// <summary>False by default: the host is a console, not a full-screen window.</summary>
-        public static bool fullScreen { get; set; }
+        public static bool fullScreen { get { return PlayerPrefs.GetInt(FullScreenKey, 0) != 0; } set { PlayerPrefs.SetInt(FullScreenKey, value ? 1 : 0); } }
         public static float dpi { get { return 96f; } }
 
         /// <summary>The usual monitor sizes plus the current one, smallest first.</summary>
@@ -43,8 +45,8 @@ namespace UnityEngine
         /// <summary>Sets the screen size (the host calls this too, to choose the size the game sees).</summary>
         public static void SetResolution(int width, int height, bool fullscreen)
         {
-            Screen.width = width;
-            Screen.height = height;
+            PlayerPrefs.SetInt(WidthKey, width);
+            PlayerPrefs.SetInt(HeightKey, height);
             fullScreen = fullscreen;
         }
     }

@@ -55,7 +55,7 @@ namespace Game.Tests
         static void LoseBesideTheGuard()
         {
             WorldCommands.Select("Lifeform");
-            // From the far corner it is beside the guard already (the way round through the door's Blackout is refused).
+            // Unless it is beside the guard already, it steps to tile 2,1, next to the guard's corner.
             if (Vector3.Distance(GameObject.Find("Guard").transform.position, Lifeform().transform.position) > 1.5f) MoveLifeform(2, 1);
             for (int round = 0; round < 6 && GameStateManager.Instance.CurrentGameState == GameState.InProgress; round++) EndTurn();
             EngineLoop.Run(5, Frame);
