@@ -63,7 +63,7 @@ namespace Example
             controls.buttonsParent = Wire.Add<RectTransform>("Controls", screen.transform);
         }
 
-        /// <summary>The credits: the text scrolls up its scrollbar's view over CreditsTime seconds, then the menu loads again (the screen's LoadSceneByName), so each visit rolls.</summary>
+        /// <summary>The credits: the text scrolls up its scrollbar's view over CreditsTime seconds, then the menu loads again (UiEffectsScene wires the way out).</summary>
         static void Credits(Transform _start, Transform _canvas)
         {
             GameObject screen = MenuScreen("Credits", _start, _canvas);
@@ -80,8 +80,7 @@ namespace Example
             scroller.scrollTime = CreditsTime;
             scroller.doScrolling = true;
             scroller.onScrollComplete = new UnityEvent();
-            scroller.onScrollComplete.AddListener(() => { Console.WriteLine("[credits] ended"); screen.GetComponent<LoadSceneByName>().LoadScene(); });
-            screen.transform.Find("CreditsBack").GetComponent<Button>().onClick.AddListener(() => screen.GetComponent<LoadSceneByName>().LoadScene()); // Back, too
+            scroller.onScrollComplete.AddListener(() => Console.WriteLine("[credits] ended"));
         }
         #endregion
 

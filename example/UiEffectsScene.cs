@@ -161,7 +161,7 @@ namespace Example
             return _types;
         }
 
-        /// <summary>The main menu: the Credits button's label glows; on the credits, a box with a button back to the menu, and Space fades back to it.</summary>
+        /// <summary>The main menu: the Credits button's label glows; the credits fade back to the menu (the menu loads again) at the scroll's end, on Back, on Space and from a box's button.</summary>
         public static void MainMenu(Transform _start, Transform _canvas)
         {
             Transform button = _start.Find("Credits");
@@ -176,11 +176,14 @@ namespace Example
             toMenu.sceneName = Scenes.MainMenu;
             toMenu.transitionType = FadeTransition;
             credits.gameObject.AddComponent<KeyPressExit>().loadSceneByName = toMenu;
-            Box(credits);
+            // The scroll's end and the Back button leave the same way, so the next visit rolls again.
+            credits.GetComponent<AutoScroller>().onScrollComplete.AddListener(toMenu.LoadScene);
+            credits.Find("CreditsBack").GetComponent<Button>().onClick.AddListener(toMenu.LoadScene);
+            Box(credits, toMenu);
         }
 
         /// <summary>A box with a blurb and one button that leaves the credits.</summary>
-        static void Box(Transform _credits)
+        static void Box(Transform _credits, LoadSceneByName _toMenu)
         {
             GameObject layout = EngineLoop.NewPrefab("MultiOptionBoxLayout");
             layout.AddComponent<MultiOptionBoxLayout>().Set("buttonParent", Scenes.Make("Buttons", layout.transform))
@@ -194,7 +197,7 @@ namespace Example
                 .Set("hoverButtonData", new MultiOptionBoxButtonData.PerStateData().Set("scale", Vector3.one * 1.1f).Set("textAlpha", 1f))
                 .Set("clickButtonData", new MultiOptionBoxButtonData.PerStateData().Set("scale", Vector3.one * 0.9f).Set("textAlpha", 1f));
             var data = new MultiOptionBoxButtonData().Set("buttonText", "menus/credits/box_button").Set("onClick", new UnityEngine.Events.UnityEvent());
-            data.OnClick.AddListener(_credits.GetComponent<LoadSceneByName>().LoadScene); // the menu loads again, so the next visit rolls
+            data.OnClick.AddListener(_toMenu.LoadScene);
             GameObject box = Scenes.Make("CreditsBox", _credits);
             box.SetActive(false);
             box.AddComponent<MultiOptionBox>().Set("layoutPrefab", layout.GetComponent<MultiOptionBoxLayout>()).Set("buttonPrefab", button.GetComponent<MultiOptionBoxButton>())
