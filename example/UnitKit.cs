@@ -153,11 +153,11 @@ namespace Example
             return Texts(ability, "Spit");
         }
 
-        /// <summary>Gives an ability its tooltip's texts: the terms abilities/KEY/description and abilities/KEY/flavour (stubs/I2/terms.tsv), KEY its name in lower case with underscores for spaces.</summary>
+        /// <summary>Gives an ability its tooltips' texts: the terms abilities/KEY/description (also the passives grid's) and abilities/KEY/flavour (stubs/I2/terms.tsv), KEY its name in lower case with underscores for spaces.</summary>
         internal static Ability Texts(Ability _ability, string _name)
         {
             string key = "abilities/" + _name.ToLowerInvariant().Replace(' ', '_');
-            return _ability.Set("description", key + "/description").Set("flavour", key + "/flavour");
+            return _ability.Set("description", key + "/description").Set("passiveDescription", key + "/description").Set("flavour", key + "/flavour");
         }
 
         /// <summary>An effect area that holds just the user.</summary>
