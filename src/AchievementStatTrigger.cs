@@ -59,7 +59,10 @@ public class AchievementStatTrigger : Trigger
 
         // Kill totals are only fed from entity-death events when a Kills trigger asks for them.
         if (valueType == AchievementValueType.Kills && ka)
+        {
+            GlobalEventsManager.Instance.onEntityDeath -= ka.UpdateTotalKills;
             GlobalEventsManager.Instance.onEntityDeath += ka.UpdateTotalKills;
+        }
 
         PrepareTriggerEvent();
     }
