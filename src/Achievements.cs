@@ -86,13 +86,14 @@ public class Achievements : MonoBehaviour {
 	//Set the achievements and stats dictionaries to the steam data and 
 	//save that data to local
 	public void OnUserStatsReceived(UserStatsReceived_t _received) {
-		// Steam values replace local ones for every achievement. A stat whose GetStat fails keeps
-		// its local value.
+		// Steam values replace local ones when the request succeeded. An achievement or stat whose
+		// read fails keeps its local value.
 		achievements.Clear();
 		for (int i = 0; i < achievementSetup.Length; i++) {
 			bool completed = false;
-			SteamUserStats.GetAchievement(achievementSetup[i].identifier, out completed);
-			achievementSetup[i].completed = completed;
+			if (_received.m_eResult == EResult.k_EResultOK && SteamUserStats.GetAchievement(achievementSetup[i].identifier, out completed)) {
+				achievementSetup[i].completed = completed;
+			}
 			achievements.Add(achievementSetup[i].identifier, achievementSetup[i]);
 		}
 
