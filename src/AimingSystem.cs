@@ -116,8 +116,8 @@ public class AimingSystem : MonoBehaviour
             if(target != null)
                 iteratableTemplate.Add(target);
 
-            // Throws on a null target because target.gameObject is read before any null check.
-            if(IsWithinLOS(target.gameObject, _attacker.gameObject) == false)
+            // A null target is dropped before target.gameObject is read.
+            if(target == null || IsWithinLOS(target.gameObject, _attacker.gameObject) == false)
                     newList.Remove(target);
         }
 
