@@ -100,9 +100,8 @@ public class AnimationCommand : DialogueCommand
             {
                 this.aniCommand = AnimationCommandType.SetBool;
                 
-                // bool.TryParse ignores case, but only the exact text "False" sets false; "false"
-                // or "FALSE" set true.
-                if(value == bool.FalseString)
+                // bool.TryParse ignores case, so "False", "false" and "FALSE" all set false.
+                if(!boolVal)
                 {
                     this.boolValue = false;
                 }
