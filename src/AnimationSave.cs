@@ -61,7 +61,7 @@ public class AnimationSave : GameBehaviour
 		foreach (AnimationState state in ani)
 		{
 			// Only the first recorded time for each state is kept.
-			if (!this.stateTimes.ContainsKey (state.name)) 
+			if (state.enabled && !this.stateTimes.ContainsKey (state.name)) 
 				this.stateTimes.Add (state.name, state.time);
 		}
 	}
