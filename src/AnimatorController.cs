@@ -265,7 +265,7 @@ public class AnimatorController : MonoBehaviour {
 		if (_all.Count > 0)
 		{
 			// Only renderers with at least one bone are considered, since bones[0] is read below.
-			if (_all.Exists (x => x.bones.Length > 0)) {
+			if (_all.Exists (x => x.bones.Length > 0 && x.bones [0] != null)) {
 
 				SkinnedMeshRenderer _k = _all.Where (x => x.bones.Length > 0 && x.bones [0] != null).First ();
 
@@ -275,7 +275,7 @@ public class AnimatorController : MonoBehaviour {
 					{
 						continue;
 					}
-					if (_skin.bones [0] == null)
+					if (_skin.bones.Length > 0 && _skin.bones [0] == null)
 					{
 						_skin.bones = _k.bones;
 					}
