@@ -75,8 +75,8 @@ public class AoEConfig
     {
         // Negative radius and angle are sentinels, read in bands of one: (-1,0) means zero,
         // [-2,-1) the user's vision range, [-3,-2) the user's main attack range, matching the -3
-        // floor on both fields. This overwrites the stored fields, so the sentinel is lost after
-        // the first call.
+        // floor on both fields. This overwrites the stored fields; AreaTiles puts the originals
+        // back before it returns.
         if (Radius < 0 && Radius >= -1)
             radius = 0;
         if (Radius < -1 && Radius >= -2)
@@ -210,6 +210,8 @@ public class AoEConfig
     {
         // Must run before the switch below, which reads radius and angle after sentinels are
         // resolved.
+        float storedRadius = radius;
+        float storedAngle = angle;
         HandleNegatives(_user);
         switch (Area)
         {
@@ -253,6 +255,8 @@ public class AoEConfig
                             allIndividualAttackTiles.Add(pn);
                 }
 
+                radius = storedRadius;
+                angle = storedAngle;
                 return new List<PathNode>(allIndividualAttackTiles)
                     .ConvertAll(x => x.Tile); // return list of unique tiles
         }
@@ -266,8 +270,9 @@ public class AoEConfig
         IntVector2 boxSize = dimensions + new IntVector2(1, 1);
 
         float tolerantRadius = radius; // To prevent floating point errors
-        // Radii near zero are raised to 0.8 so the four orthogonal neighbours are always reached;
-        // diagonals at about 1.41 stay out. Only a resolved radius of -0.5 or below skips this.
+        // Radii near zero are raised to 0.8; with the tolerance a neighbour at distance 1 still
+        // stays out, so a radius of 0 keeps the origin tile alone. A resolved radius of -0.5 or
+        // below skips this.
         if (radius > -0.5)
             tolerantRadius = Mathf.Max(tolerantRadius, 0.8f); // (forces at least one orthogonal, even on 0.6+)
 
@@ -298,7 +303,11 @@ public class AoEConfig
                 List<Tile> tiles = Grid.Instance.GetGridObjectsWithComponent<Tile>(
                     Grid.Instance.WorldToGridSpace(_origin.position + _origin.forward));
                 if (tiles.Count == 0)
+                {
+                    radius = storedRadius;
+                    angle = storedAngle;
                     return tiles; // The front box will be off the edge of the screen, return early
+                }
 
                 Transform frontBoxOrigin = tiles.First().transform;
                 origin = Grid.Instance.WorldToGridSpace(frontBoxOrigin.position);
@@ -346,6 +355,8 @@ public class AoEConfig
         }
 
         boxList = boxList.FindAll(inRange);
+        radius = storedRadius;
+        angle = storedAngle;
 
         return boxList;
     }
