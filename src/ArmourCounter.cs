@@ -13,6 +13,7 @@ public class ArmourCounter : MonoBehaviour
     public TextMeshProUGUI armourText;
 
     Entity entity;
+    InitialisationManager initialisationManager;
 
     int oldArmour; int currentArmour; 
 
@@ -37,9 +38,22 @@ public class ArmourCounter : MonoBehaviour
             entity.Armour.Current.onValueChanged += OnStatChange;
             entity.Armour.Max.onValueChanged += OnStatChange;
 
-            InitialisationManager.Instance.onGameStartEvery += SetValues;
+            initialisationManager = InitialisationManager.Instance;
+            initialisationManager.onGameStartEvery += SetValues;
 
             SetValues();
+        }
+    }
+
+    private void OnDestroy()
+    {
+        if (initialisationManager != null)
+            initialisationManager.onGameStartEvery -= SetValues;
+
+        if (entity != null)
+        {
+            entity.Armour.Current.onValueChanged -= OnStatChange;
+            entity.Armour.Max.onValueChanged -= OnStatChange;
         }
     }
 
