@@ -168,7 +168,7 @@ public class AttackPreview : MonoBehaviour, IInteractable
                     _lastPosition = pathToAttack.Last().transform.position;
                     ShowUIPreview(_attackerEntity, _tempAttack, _lastPosition);
                 }                
-                else if (_attackerEntity.HidingSpot == null) //if they're hiding , don't need a path; just show the preview
+                else if (_attackerEntity.HidingSpot != null) //if they're hiding , don't need a path; just show the preview
                 {
                     ShowUIPreview(_attackerEntity, _tempAttack, _lastPosition);
                 }
