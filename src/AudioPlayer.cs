@@ -114,9 +114,14 @@ public class AudioPlayer : GameBehaviour
 	
 	public void PlaySource()
 	{
-		// PlayClip returns null when the library has no playable clip, and the next lines would
-		// then fail.
+		// A source still held from an earlier call is removed so it does not keep playing on its own.
+		if (audSource != null)
+			Destroy(audSource.gameObject);
+
+		// PlayClip returns null when the library has no playable clip, and nothing is played then.
 		audSource						= library.PlayClip(transform.position);
+		if (audSource == null)
+			return;
 		audSource.volume				= library.volume;
 		audSource.loop					= loop;
 		
