@@ -90,7 +90,7 @@ public class BackgroundMusicManager : GameBehaviour
 	{
 		// The current position is read before the new clip starts, then written onto the new
 		// source so both tracks stay in step.
-		float currentClipPosition	= currentAudioSource.time;
+		float currentClipPosition	= currentAudioSource != null ? currentAudioSource.time : 0f;
 		StartCoroutine(FadeBGMOut(_time));
 
 		FadeBGMIn(_audLib, _time, 0);
