@@ -58,7 +58,7 @@ public class BiomassManager : MonoBehaviour
         if(ba)
         {
             // Subscriptions come before the save load so the restored value also reaches the
-            // accumulator, the event and the HUD text.
+            // event and the HUD text.
             globalBiomass.onValueChanged += ba.UpdateTotalBiomass;
         }
         globalBiomass.onValueChanged += OnBiomassChange;
@@ -71,7 +71,11 @@ public class BiomassManager : MonoBehaviour
             JSONObject biomassManager = slotData.GetStaticComponent("BiomassManager");
             
             JSONObject biomass = biomassManager.GetField("globalBiomass");
+            if (ba)
+                globalBiomass.onValueChanged -= ba.UpdateTotalBiomass;
             globalBiomass.Value = StringParse.ToInt(biomass.GetFieldAsString("SaveValue"));
+            if (ba)
+                globalBiomass.onValueChanged += ba.UpdateTotalBiomass;
 
             JSONObject accumulatedBiomass = biomassManager.GetField("totalAccumulatedBiomass");
             // The total is static, so it carries over between scenes unless a save load overwrites
