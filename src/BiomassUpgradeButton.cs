@@ -386,7 +386,7 @@ public class BiomassUpgradeButton : MonoBehaviour
                         // abilityData starts as an empty string, so this block always runs.
                         if (abilityData != null)
                         {
-                            List<Game.Abilities.Ability> potentialAbilities = new List<Game.Abilities.Ability>(GetPotentialAbilities(fromEntity));
+                            List<Game.Abilities.Ability> potentialAbilities = new List<Game.Abilities.Ability>(GetPotentialAbilities(fromEntity) ?? new List<Game.Abilities.Ability>());
                             // Activated abilities (0) list before triggered and passive ones (1),
                             // then by name.
                             potentialAbilities = (potentialAbilities.OrderBy(x => AbilityTypeSort(x.AbilityType)).ThenBy(x => x.DisplayName)).ToList();
@@ -547,7 +547,7 @@ public class BiomassUpgradeButton : MonoBehaviour
     public List<Game.Abilities.Effects.StatModEffect> GetPotentialStatMods(Entity _entity, System.Predicate<Game.Abilities.Effects.StatModEffect> _allowStatMode)
     {
         // Only passive abilities of the target entity count toward stat previews.
-        List<Game.Abilities.Ability> potentialAbilities = GetPotentialAbilities(_entity).FindAll(x => x.AbilityType == Game.Abilities.AbilityType.Passive);
+        List<Game.Abilities.Ability> potentialAbilities = GetPotentialAbilities(_entity)?.FindAll(x => x.AbilityType == Game.Abilities.AbilityType.Passive);
 
         if (potentialAbilities == null)
             return null;
@@ -576,8 +576,8 @@ public class BiomassUpgradeButton : MonoBehaviour
     {
         List<Game.Abilities.Effects.StatModEffect> potentialStatMods = GetPotentialStatMods(_entity, _allowStatMode);
 
-        // Sum throws if the list is null, which happens when the entity lacks EntityAbilities.
-        float total = potentialStatMods.Sum(x => x.Value);
+        // A null list, which happens when the entity lacks EntityAbilities, sums to zero.
+        float total = potentialStatMods == null ? 0f : potentialStatMods.Sum(x => x.Value);
 
         return total;
     }
