@@ -86,8 +86,7 @@ public class CameraBoundsLimiter : CameraControlBase, ILookAtPointController {
     }
     
     /// <summary>
-    /// Clamps around the box's pivot, ignoring collider center, unlike PointInOABB, which subtracts
-    /// it.
+    /// Clamps around the box's collider center, in the box's local space, as PointInOABB tests it.
     /// </summary>
     private Vector3 ClosestPoint(BoxCollider _box, Vector3 _lookAtPoint) {
         _lookAtPoint = _box.transform.InverseTransformPoint(_lookAtPoint);
@@ -95,8 +94,8 @@ public class CameraBoundsLimiter : CameraControlBase, ILookAtPointController {
         float x = _box.size.x * 0.5f;
         float z = _box.size.z * 0.5f;
 
-        _lookAtPoint.x = Mathf.Clamp(_lookAtPoint.x, -x, x);
-        _lookAtPoint.z = Mathf.Clamp(_lookAtPoint.z, -z, z);
+        _lookAtPoint.x = Mathf.Clamp(_lookAtPoint.x, _box.center.x - x, _box.center.x + x);
+        _lookAtPoint.z = Mathf.Clamp(_lookAtPoint.z, _box.center.z - z, _box.center.z + z);
 
         _lookAtPoint = _box.transform.TransformPoint(_lookAtPoint);
         _lookAtPoint.y = 0;
