@@ -236,14 +236,13 @@ public class CameraControl : MonoBehaviour
     {
         float t = 0f;
         isCameraPanning = true;
-        // Speed is in units per second, so t reaches 1 after about _time seconds. A _time under
-        // 0.0001 uses a huge speed and arrives in one frame.
-        float speed = (_time >= 0.0001f) ? Vector3.Distance(_point, transform.position) / _time : 100000f;
+        // Speed is the fraction of the path per second, so t reaches 1 after about _time seconds.
+        // A _time under 0.0001 uses a huge speed and arrives in one frame.
+        float speed = (_time >= 0.0001f) ? 1f / _time : 100000f;
 
         var startPosition = transform.position;
 
-        // When the point already equals the start position the speed is 0 and the loop is skipped,
-        // but the final assignment still snaps to the point.
+        // The final assignment snaps to the point once the loop ends.
         while (t < 1f && speed > 0f)
         {
             t += Time.deltaTime * speed;
