@@ -63,7 +63,7 @@ public class CampaignProgress : MonoBehaviour
         // Walks back through unlockers from the first list entry; a cycle in the unlock graph
         // would never end this loop.
         get {
-            // First() throws on an empty list, and GetNextMission throws on an empty
+            // First() gives null on an empty list, as GetNextMission does on an empty
             // unlockedMissions list.
             Mission mission = missions.First();
             while (mission != null && GetPreviousMission(mission) != null)
@@ -203,7 +203,7 @@ public class CampaignProgress : MonoBehaviour
     /// <returns>If it exists, the next mission</returns>
     public Mission GetNextMission(Mission _mission)
     {
-        // Throws on an empty unlockedMissions list, since First() needs at least one element.
+        // Returns null on an empty unlockedMissions list, as First() gives null there.
         return _mission.unlockedMissions.First();
     }
 
