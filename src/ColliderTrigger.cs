@@ -37,11 +37,16 @@ public class ColliderTrigger : Trigger
 
         foreach (Collider col in cols)
         {
-            col.gameObject.AddComponent(typeof(TriggerEventChild));
+            if (col.GetComponent<TriggerEventChild>() == null)
+                col.gameObject.AddComponent(typeof(TriggerEventChild));
             col.isTrigger = true;
             
-            Rigidbody rigidbody = col.gameObject.AddComponent(typeof(Rigidbody)) as Rigidbody;
-            rigidbody.isKinematic = true;
+            Rigidbody rigidbody = col.GetComponent<Rigidbody>();
+            if (rigidbody == null)
+            {
+                rigidbody = col.gameObject.AddComponent(typeof(Rigidbody)) as Rigidbody;
+                rigidbody.isKinematic = true;
+            }
         }
     }
 
