@@ -3,7 +3,7 @@ using Solnelix;
 using System.Collections;
 
 /// <summary>
-/// Plays an audio library clip or background music, parents the playing source under this object,
+/// Plays an audio library clip or background music, parents a clip's source under this object,
 /// and can switch the object off once a one-shot clip ends.
 /// </summary>
 public class CutsceneAudio : MonoBehaviour {
@@ -41,9 +41,12 @@ public class CutsceneAudio : MonoBehaviour {
 
 			if(audiosource != null)
 			{
-				// Parenting the source here means disabling this object also takes the sound with
-				// it.
-				audiosource.transform.parent = transform;
+				// Parenting a clip's source here means disabling this object also takes the sound
+				// with it. The manager's shared music source is left where it is.
+				if (audLib.musicSFX != AudioLibrary.MusicSFX.Music)
+				{
+					audiosource.transform.parent = transform;
+				}
 				if (disableOnCompletion)
 				{
 					StartCoroutine (DisableOnComplete());
