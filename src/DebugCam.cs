@@ -102,24 +102,25 @@ public class DebugCam : CameraControlBase
             rgt.y = 0f;
             rgt.Normalize();
 
+            float panStep = Mathf.Max(currentSpeed, normalSpeed) * Time.deltaTime;
+
             if (forward)
             {
-                // currentSpeed is only raised while right mouse is held, so this pan moves at
-                // whatever speed was left over.
-                _current += fwd * currentSpeed * (forward ? 1 : 0);
+                // Pan moves at no less than normalSpeed, scaled by the frame time.
+                _current += fwd * panStep * (forward ? 1 : 0);
 
             }
             if (back)
             {
-                _current += fwd * currentSpeed * -1 * (back ? 1 : 0);
+                _current += fwd * panStep * -1 * (back ? 1 : 0);
             }
             if (left)
             {
-                _current += rgt * currentSpeed * -1 * (left ? 1 : 0);
+                _current += rgt * panStep * -1 * (left ? 1 : 0);
             }
             if (right)
             {
-                _current += rgt * currentSpeed * (right ? 1 : 0);
+                _current += rgt * panStep * (right ? 1 : 0);
             }
         }
 
