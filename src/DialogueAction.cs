@@ -59,6 +59,9 @@ public class DialogueAction : GameAction {
     /// </summary>
     public override void OnPostLoad() {
         base.OnPostLoad();
+        if (DialogueFinished) {
+            return;
+        }
         DialogueSystem.Instance.activeLevelDialogues.Add(this);
         if (!DialogueFinished) {
             //dodgy missing entity check
@@ -76,7 +79,7 @@ public class DialogueAction : GameAction {
                 DoAction();
             }
         }
-        // The death handler is attached even when the dialogue had already finished. RemoveEvents
+        // The death handler is attached only when the dialogue had not already finished. RemoveEvents
         // only runs through onDialogueFinish or Interrupt.
         GlobalEventsManager.Instance.onEntityDeath += OnActorDeath;
         //removes events
@@ -100,12 +103,13 @@ public class DialogueAction : GameAction {
     /// Runs once per instance. Later calls do nothing because beenInterrupted stays true.
     /// </summary>
     public void Interrupt() {
-        // This flag is never reset between actors. Once one actor is busy elsewhere, every later
-        // actor in the list also gets IsInterrupted set to false.
+        // This flag is reset for each actor, so only actors busy elsewhere get IsInterrupted set
+        // to false.
         bool safeToChangeState = true;
         if (!beenInterrupted) {
             for (int a = 0; a < entities.Count; a++) {
                 if (entities[a].Unit != null) {
+                    safeToChangeState = true;
                     //checks if actor is currently participating in other conversations
                     //if so, they should not be interrupted
                     foreach (Cutscene scene in CutsceneManager.Instance.AllLevelCutscenes) {
