@@ -64,8 +64,8 @@ public class DialoguePool
 		for (int i = 0; i < childNodes.Count; i++)
 		{
 			XmlNode itemOf = childNodes.Item(i);
-			XmlAttribute item1 = itemOf.Attributes["actor"];
-			XmlAttribute item2 = itemOf.Attributes["animation"];
+			XmlAttribute item1 = itemOf.Attributes != null ? itemOf.Attributes["actor"] : null;
+			XmlAttribute item2 = itemOf.Attributes != null ? itemOf.Attributes["animation"] : null;
 			// A child without an "actor" attribute is spoken by "Actor0".
 			string value = "Actor0";
 			if (item1 != null)
