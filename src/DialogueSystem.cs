@@ -359,14 +359,24 @@ public class DialogueSystem : MonoBehaviour
 	{
         if (this.allCommandLists.Count > 0)
         {
-            // Each head is flagged, then the loop waits a frame at a time until CommandListLoop
-            // drains the queue. A queued pool that never gets its turn keeps this waiting.
+            // Each head is flagged. A head that is not playing is removed here; otherwise the
+            // loop waits a frame at a time until CommandListLoop removes it.
             while (this.allCommandLists.Count > 0)
             {
                 DialoguePool topOfQueueDP = this.allCommandLists.First<DialoguePool>();
                 if (topOfQueueDP != null)
                 {
                     topOfQueueDP.Interrupt();
+                }
+                if (topOfQueueDP != this.current)
+                {
+                    this.allCommandLists.RemoveAt(0);
+                    // Its action's tests still run, so the removed dialogue counts as finished.
+                    if (topOfQueueDP != null && topOfQueueDP.DA)
+                    {
+                        topOfQueueDP.DA.StartDialogueTests(topOfQueueDP);
+                    }
+                    continue;
                 }
                 yield return null;
             }
