@@ -38,6 +38,8 @@ public class DisableHiddenCollider : MonoBehaviour
         }
         tfow = _newTile.TileFOW;
         tfow.onTileFOWUpdate += new TileFogOfWar.OnTileFOWUpdate(UpdateColliderState);
+        if (colliders != null)
+            UpdateColliderState();
     }
 
     public void UpdateColliderState()
