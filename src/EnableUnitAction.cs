@@ -27,11 +27,12 @@ public class EnableUnitAction : GameAction {
                         }
                     }
                     break;
-                // AllActions disables every passive effect in the manager, not only the
-                // unit-action ones.
+                // AllActions disables every unit-action passive effect in the manager.
                 case PassiveEffect.ActionScopeEnum.AllActions:
                     for (int i = 0; i < passiveEffects.Count; i++) {
-                        passiveEffects[i].Disable();
+                        if (passiveEffects[i] is DisableUnitActionPassiveEffect) {
+                            passiveEffects[i].Disable();
+                        }
                     }
                     break;
             }
