@@ -67,13 +67,27 @@ public class EntityAbilityButton : MonoBehaviour, IPointerEnterHandler, IPointer
 		GlobalEventsManager.Instance.onAbilityEnd.AddListener(UpdateButton);
 		GlobalEventsManager.Instance.onReactionStart.AddListener(UpdateButton);
 		GlobalEventsManager.Instance.onAllReactionsEnded.AddListener(UpdateButton);
-		// These subscriptions are never removed in OnDestroy; only the turn events are
-		// unsubscribed.
-		GlobalEventsManager.Instance.onAPChanged.AddListener((x, y, z) => { UpdateButton(); });
-		GlobalEventsManager.Instance.onSelect += (x) => { UpdateButton(); };
+		// All of these subscriptions are removed in OnDestroy.
+		GlobalEventsManager.Instance.onAPChanged.AddListener(OnAPChangedEvent);
+		GlobalEventsManager.Instance.onSelect += OnSelectEvent;
 		GlobalEventsManager.Instance.onStartTurn += OnTurnStart;
 		GlobalEventsManager.Instance.onEndTurn += OnTurnStart;
-        BiomassManager.Instance.onBiomassChange.AddListener((x, y) => { UpdateButton(); });
+        BiomassManager.Instance.onBiomassChange.AddListener(OnBiomassChangeEvent);
+	}
+
+	private void OnAPChangedEvent(int _old, int _new, Entity _entity)
+	{
+		UpdateButton();
+	}
+
+	private void OnSelectEvent(GameObject _selected)
+	{
+		UpdateButton();
+	}
+
+	private void OnBiomassChangeEvent(int _old, int _new)
+	{
+		UpdateButton();
 	}
 
 	private void Start()
@@ -574,5 +588,14 @@ public class EntityAbilityButton : MonoBehaviour, IPointerEnterHandler, IPointer
 	{
 		GlobalEventsManager.Instance.onStartTurn -= OnTurnStart;
 		GlobalEventsManager.Instance.onEndTurn -= OnTurnStart;
+		GlobalEventsManager.Instance.onActionBegin.RemoveListener(UpdateButton);
+		GlobalEventsManager.Instance.onActionFinish.RemoveListener(UpdateButton);
+		GlobalEventsManager.Instance.onAbilityStart.RemoveListener(UpdateButton);
+		GlobalEventsManager.Instance.onAbilityEnd.RemoveListener(UpdateButton);
+		GlobalEventsManager.Instance.onReactionStart.RemoveListener(UpdateButton);
+		GlobalEventsManager.Instance.onAllReactionsEnded.RemoveListener(UpdateButton);
+		GlobalEventsManager.Instance.onAPChanged.RemoveListener(OnAPChangedEvent);
+		GlobalEventsManager.Instance.onSelect -= OnSelectEvent;
+		BiomassManager.Instance.onBiomassChange.RemoveListener(OnBiomassChangeEvent);
 	}
 }
