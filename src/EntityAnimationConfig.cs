@@ -174,9 +174,8 @@ public class EntityAnimationConfig : GameBehaviour
             }
         }
 
-        // The handler is never removed, so it keeps running for as long as the events manager
-        // holds it.
-        GlobalEventsManager.Instance.onTileVisibilityChange += () => UpdateVisiblity();
+        // The handler removes itself on the first raise after this component is destroyed.
+        GlobalEventsManager.Instance.onTileVisibilityChange += OnTileVisibilityChange;
 
         // Sets each option by skin and accessory rules only; fog and cutscene visibility are
         // applied later by UpdateVisiblity.
@@ -186,6 +185,16 @@ public class EntityAnimationConfig : GameBehaviour
         }
 
         InitialisationManager.Instance.onGameStartEvery += OnGameStart;
+    }
+
+    private void OnTileVisibilityChange()
+    {
+        if (this == null)
+        {
+            GlobalEventsManager.Instance.onTileVisibilityChange -= OnTileVisibilityChange;
+            return;
+        }
+        UpdateVisiblity();
     }
 
     public void UpdateVisiblity(bool _forceOn = false)
@@ -596,7 +605,7 @@ public class EntityAnimationConfig : GameBehaviour
             }
             else
             {
-                // First throws when no prefab skin is in ActiveSkins, even though the earlier
+                // First gives null when no prefab skin is in ActiveSkins, even though the earlier
                 // check found some skin.
                 var chosenSkin = PrefabModelOptions.Where(x =>
                 {
