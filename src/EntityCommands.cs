@@ -417,9 +417,9 @@ public class EntityCommands : MonoBehaviour, ISelectable
             return false;
         }
 
-        // Compares the clicked object itself, so a click on a child collider of the user passes
-        // this check. The friendly test below still catches it unless friendly fire is allowed.
-        if (_target == this.gameObject)
+        // Compares the entity owning the clicked object, so a click on a child collider of the
+        // user is refused as well.
+        if (target == this.user)
         {
             return false;
         }
