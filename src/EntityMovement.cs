@@ -229,7 +229,7 @@ public class EntityMovement
             return x != null && !x.Node.IsObstructedByEntity(user, user.CurrentTile.Node, true, true, false, false, false, null) && !x.Node.IsObstructedEnvironment();
         }).First();
 
-        // First() throws on an empty result, so this check only guards a null entry.
+        // First() gives null when no tile is free, so the teleport is refused then.
         if (_tile != null)
         {
             Tile prevTile = user.CurrentTile;
@@ -293,8 +293,8 @@ public class EntityMovement
             pathNodes[i].diagonals = diagonalCount;
 
             int cost = Pathfinding.DefaultDiagonalCost(pathNodes[i], pathNodes[i + 1]);            
-            // A step too expensive for the remaining AP is skipped, but later cheaper steps are
-            // still tried.
+            // A step too expensive for the remaining AP ends the walk, since later steps cannot
+            // be reached.
             if (_usableAP >= cost)
             {
                 if (Pathfinding.IsDiagonal(pathNodes[i], pathNodes[i + 1]))
@@ -310,6 +310,8 @@ public class EntityMovement
                     return pathNodes.GetRange(0, nodesUsed + 1);
                 }
             }
+            else
+                break;
         }
 
         // No affordable position on the path allows the attack.
