@@ -118,7 +118,7 @@ public class EntityRotation
                 yield return null;
 
                 // wait
-                while (!Mathf.Approximately(ani.GetFloat("Turning"), 0))
+                while (ani != null && !Mathf.Approximately(ani.GetFloat("Turning"), 0))
                 {
                     UpdateFromUnitAni();
                     user.Vision.UpdateVision();
@@ -329,7 +329,7 @@ public class EntityRotation
             case -45:
                 config.aniTurn = -1;
                 config.closestRot = -90;
-                config.extraRotation = 45;
+                config.extraRotation += 45;
                 break;
             case 0:
                 config.aniTurn = 0;
@@ -337,7 +337,7 @@ public class EntityRotation
             case 45:
                 config.aniTurn = 1;
                 config.closestRot = 90;
-                config.extraRotation = -45;
+                config.extraRotation -= 45;
                 break;
             case 90:
                 config.aniTurn = 1;
