@@ -52,7 +52,7 @@ public class EntitySpawnedTrigger : Trigger
                     // [A, A, B] need two A spawns and one B spawn.
                     for (int i=0; i<labels.Count; i++)
                     {
-                        if (_entity.HasLabel(labels[i]) && labelsSpawned.Total(labels[i]) < labels.Total(labels[i]))
+                        if (labels.IndexOf(labels[i]) == i && _entity.HasLabel(labels[i]) && labelsSpawned.Total(labels[i]) < labels.Total(labels[i]))
                             labelsSpawned.Add(labels[i]);
                     }
 
