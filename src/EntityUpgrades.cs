@@ -65,14 +65,16 @@ public class EntityUpgrades : GameBehaviour
             // With no trees, the previous combined grid is left unchanged.
             finalUpgradeGrid.SetAll(null);
             int totalHeight = 0;
+            int totalWidth = 0;
 
             for (int i = 0; i < upgradeTrees.Count; i++)
             {
                 int h = upgradeTrees[i].grid.SizeY;
                 totalHeight += h;
+                totalWidth = Mathf.Max(totalWidth, upgradeTrees[i].grid.SizeX);
             }
 
-            finalUpgradeGrid.SetSize(upgradeTrees[0].grid.SizeX, totalHeight);
+            finalUpgradeGrid.SetSize(totalWidth, totalHeight);
 
             int lastY = 0;
             for (int t = 0; t < upgradeTrees.Count; t++)
