@@ -226,8 +226,8 @@ public class EntityVision : GameBehaviour
 
 		// Puts the cone back to its default whenever it differs, and always while initialising, so
 		// temporary hiding does not outlast an update.
-		if (ShowVisionCone != defaultConeShowState || InitialisationManager.Initialising)
-			ShowVisionCone = defaultConeShowState;
+		if (ShowVisionCone != (defaultConeShowState && CanSee) || InitialisationManager.Initialising)
+			ShowVisionCone = defaultConeShowState && CanSee;
 	}
 
 	public void UpdateVisionForFactionChange(Entity entity){
