@@ -26,7 +26,7 @@ public class FallOver : MonoBehaviour
 	private IEnumerator FallCoroutine()
 	{
 		Quaternion gameObjectsXRotation = gameObject.transform.localRotation;
-		float startingAngle = gameObjectsXRotation.x;
+		float startingAngle = gameObjectsXRotation.eulerAngles.x;
 		
 		float endAngle = 0;
 		
