@@ -209,10 +209,12 @@ public class FogOfWarManager : MonoBehaviour
 
             for (int i = 0; i < particleSystems.Count; i++) {
                 Vector3 pos = particleSystems[i].transform.position;
-                // A particle system goes to the first tile at its rounded position; First throws
+                // A particle system goes to the first tile at its rounded position and is skipped
                 // if no tile is there.
                 Tile tile = grid.GetGridObjectsWithComponent<Tile>(new IntVector2(Mathf.RoundToInt(pos.x), Mathf.RoundToInt(pos.z))).First();
-                tile.TileFOW.assignedParticles.Add(particleSystems[i]);
+                if (tile != null) {
+                    tile.TileFOW.assignedParticles.Add(particleSystems[i]);
+                }
             }
             // Every tile starts blacked out until the first recalculation reveals or shrouds it.
             BlackoutTiles();
