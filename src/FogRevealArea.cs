@@ -48,9 +48,9 @@ public class FogRevealArea : GameBehaviour {
     protected override void Awake() {
         base.Awake();
         ftc = GetComponent<FollowTargetCustom>();
-        // Each Awake clears the shared list, dropping areas registered by instances that woke
-        // earlier.
-        Areas.Clear();
+        // Each Awake drops destroyed areas from the shared list, keeping areas registered by
+        // instances that woke earlier.
+        Areas.RemoveAll(a => a == null);
         if (followEntity) {
             if (entityToFollow == null) {
                 entityToFollow              = GetComponentInParent<Entity>();
@@ -111,6 +111,7 @@ public class FogRevealArea : GameBehaviour {
             FogOfWarManager.Instance.Recalculate(false);
         }
         // A time of zero or less reveals until SwitchOff is called.
+        CancelInvoke("SwitchOff");
         if (_time > 0) {
             Invoke("SwitchOff", _time);
         }
@@ -136,8 +137,8 @@ public class FogRevealArea : GameBehaviour {
     #region Public Functions
 
     /// <summary>
-    /// Collects every in-room tile whose whole-unit coordinates lie inside any child box; First
-    /// throws if a point has no tile.
+    /// Collects every in-room tile whose whole-unit coordinates lie inside any child box; points
+    /// without a tile are skipped.
     /// </summary>
     public void CalculateTiles() {
         if (Grid.Instance != null) {
