@@ -109,7 +109,7 @@ namespace Game.Abilities.Effects
 				{
 					foreach (var ablity in abilitiesGained)
 					{
-						if (ablity != null && !entity.Abilities.Instances.Contains(ablity))
+						if (ablity != null && !entity.Abilities.Instances.Exists((x) => entity.Abilities.Instance2Prefab(x) == ablity))
 						{
 							ability = entity.Abilities.CreateAbility(ablity);
 							if (ability != null) abilityEntities.AddIfNew(ability, entity);
@@ -118,7 +118,7 @@ namespace Game.Abilities.Effects
 				}
 				
 				// When abilities were created, this refreshes the last one made, not every one.
-				HandleRefresh(ability);
+				if (ability != null) HandleRefresh(ability);
 			}
 		}
 
