@@ -29,7 +29,7 @@ namespace Game.Abilities.Effects
 				{
 					// AllowMultiple skips the duplicate check, so those abilities can be added
 					// again every activation.
-					if (ability.AllowMultiple || (ent.Abilities && !ent.Abilities.HasAbility(ability)))
+					if (ability != null && ent.Abilities && (ability.AllowMultiple || !ent.Abilities.HasAbility(ability)))
 					{
 						ent.Abilities.AddAbility(ability);
 					}
