@@ -20,6 +20,8 @@ namespace Game.Abilities.Effects
         {
             yield return StartCoroutine(base.OnActivate(_target));
 
+            if (_target.targetGO == null) yield break;
+
             List<GameObject> effectTargets = AoE.Targets(User, _target.targetGO.transform);
 
             foreach (GameObject effectTargetGO in effectTargets)
