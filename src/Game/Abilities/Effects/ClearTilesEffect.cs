@@ -19,7 +19,7 @@ namespace Game.Abilities.Effects
                     }
                 }
             }
-            // Returns immediately; no delay or base activation is run.
+            // The effect's delay is waited by the ability before this runs.
             yield break;
         }
 
