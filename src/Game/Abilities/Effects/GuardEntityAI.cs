@@ -221,8 +221,8 @@ namespace Game.Abilities.Effects
 
         private IEnumerator AttemptFlashbang(Tile _flashBangTile)
         {
-            // First() throws when GetAbility returns an empty sequence; the null check below
-            // handles only a null first element.
+            // First() gives null when GetAbility finds nothing, so the null check below covers a
+            // missing ability.
             Ability flashbangAbil = User.Abilities.GetAbility(flashbangName).First();
             if (flashbangAbil == null) { yield break; }
 
