@@ -144,8 +144,8 @@ namespace Game.Abilities.Effects
 
         private void StopLookAround()
         {
-            // Assumes an animation controller exists, unlike the null check used when setting it.
-            User.AniController.SetBool("LookAround", false);
+            // Uses the same null check as when setting it.
+            if (User.AniController != null) User.AniController.SetBool("LookAround", false);
         }
 
         public override string PlainEnglish
