@@ -314,8 +314,11 @@ namespace Game.Abilities.Effects
                         else
                         {
                             // When the marked tile is the unit's own tile, TileToInvestigate is
-                            // appended instead, and that value may be null.
-                            investigatingEntity.Unit.investigateTileList.Add(investigateTile);
+                            // appended instead, unless it is null or already listed.
+                            if (investigateTile != null && !investigatingEntity.Unit.investigateTileList.Contains(investigateTile))
+                            {
+                                investigatingEntity.Unit.investigateTileList.Add(investigateTile);
+                            }
                         }
                     }
                     // Called for every valid investigator even when nothing changed; newUnitsSeen
