@@ -68,9 +68,10 @@ namespace Game.Abilities.Effects
                     if (!go)
                         continue;
 
-                    // Passes null rather than go, so HandleBiomass never reads the target; each
-                    // live AoE target just triggers one more full apply.
+                    // Passes null rather than go, so HandleBiomass never reads the target; the
+                    // first live AoE target triggers one full apply for the whole area.
                     ApplyEffect(null);
+                    break;
                 }
             }
             
