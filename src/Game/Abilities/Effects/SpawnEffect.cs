@@ -41,7 +41,9 @@ namespace Game.Abilities.Effects
     
             yield return StartCoroutine(base.OnActivate(_target));  //wait for animation stuff to do it's thing.
 
-            // Reads _target.targetGO without a null check, so a missing target throws here.
+            // A target that is missing or destroyed after the delay ends the activation here.
+            if (_target.targetGO == null)
+                yield break;
             List<GameObject> effectTargets = AoE.Targets(User, _target.targetGO.transform);
             int our_count = 0;
 
@@ -56,6 +58,15 @@ namespace Game.Abilities.Effects
                 // total kept alive.
                 if (our_count >= effectTargetsLimit)
                     break;
+
+                if (EffectInstances.Count >= spawnLimit)
+                {
+                    if (!replaceOldSpawns)
+                        break;
+                    int last_one = EffectInstances.Count - 1;
+                    (EffectInstances[last_one] as SpawnEffectInstance).ClearObjects();
+                    (EffectInstances[last_one]).Cancel();
+                }
 
                 // Each target gets its own instance, so it owns that target's spawns and cleans
                 // them up.
