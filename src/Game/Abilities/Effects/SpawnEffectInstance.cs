@@ -168,14 +168,18 @@ namespace Game.Abilities.Effects
                 }
             }
             
-            // Unlike Init there is no fallback to TargetGO here, so targetAttach can stay null,
-            // and SpawnPosition then uses TargetGO.
+            // As in Init, falls back to TargetGO when no attach point is found.
             if (!targetAttach)
             {
                 Entity ent = TargetGO.GetComponent<Entity>();
                 if (ent != null && ent.AniConfig != null)
                 {
                     targetAttach = ent.AniConfig.GetAttachPoint(targetAPP);
+                }
+
+                if (targetAttach == null)
+                {
+                    targetAttach = TargetGO;
                 }
             }
 
@@ -220,7 +224,7 @@ namespace Game.Abilities.Effects
                 if (ae != null)
                 {
                     // Tracers get the start and end points. These throw if an attach point is
-                    // null, which can happen after a load.
+                    // null.
                     ae.SetEffectPositions(userAttach.transform, targetAttach.transform);
                 }
             }
