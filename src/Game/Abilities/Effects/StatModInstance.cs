@@ -126,13 +126,13 @@ namespace Game.Abilities.Effects
                         case StatModEffect.Stat.HealthMax:
                             return target.Health.Max.Value;
                         case StatModEffect.Stat.DamageBase:
-                            return (float) target.MainAttack.Damage;
+                            return target.MainAttack ? (float) target.MainAttack.Damage : 0f;
                         case StatModEffect.Stat.DamageBonus:
-                            return (float)target.MainAttack.DamageBonus;
+                            return target.MainAttack ? (float)target.MainAttack.DamageBonus : 0f;
                         case StatModEffect.Stat.DamageMultiplier:
-                            return target.MainAttack.DamageMultiplier;
+                            return target.MainAttack ? target.MainAttack.DamageMultiplier : 0f;
                         case StatModEffect.Stat.VisionRange:
-                            return target.Vision.Range.Value;
+                            return target.Vision ? target.Vision.Range.Value : 0f;
                         default:
                             return 0f;
                     }
