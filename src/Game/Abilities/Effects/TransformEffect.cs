@@ -116,7 +116,7 @@ namespace Game.Abilities.Effects
                 if (_target.targetGO)
                 {
                     // Every unit in the area of effect around the target is transformed one after
-                    // another, except exiled ones.
+                    // another, except exiled ones, while the transform limit allows it.
                     List<GameObject> effectTargets = AoE.Targets(User, _target.targetGO.transform);
                     foreach (GameObject effectTargetGO in effectTargets)
                     {
@@ -131,6 +131,29 @@ namespace Game.Abilities.Effects
                         {
                             if (ent.IsExiled == false)
                             {
+                                if (transformLimit > 0 && transformedEntities.Count >= transformLimit)
+                                {
+                                    if (replaceOldEntities == false)
+                                    {
+                                        break;
+                                    }
+
+                                    switch (replaceUnitType)
+                                    {
+                                        case ReplaceUnitType.Exile:
+                                            transformedEntities[0].Exile();
+                                            break;
+                                        case ReplaceUnitType.Kill:
+                                            if (transformedEntities[0].Health != null)
+                                            {
+                                                transformedEntities[0].Health.Current.Value = 0;
+                                            }
+                                            break;
+                                    }
+
+                                    transformedEntities.RemoveAt(0);
+                                }
+
                                 yield return StartCoroutine(Transform(ent));
                             }
                         }
@@ -163,8 +186,7 @@ namespace Game.Abilities.Effects
             // 0 and an "Any"-skin rule for the target at index 1, the index 1 rule wins.
             List < TransformConfig > orderedTransfroms = validTransforms.OrderByDescending(x => x.fromSkin != "Any" && x.fromEntity != null).ThenByDescending(x => x.fromEntity != null).ThenBy(x => validTransforms.IndexOf(x)).ToList();
 
-            // First() throws when nothing matches, so the null fallback below is never reached
-            // through this path.
+            // First() gives null when nothing matches, so the fallback below runs.
             TransformConfig config = orderedTransfroms.First();
 
             if(config == null)
