@@ -45,6 +45,7 @@ namespace Game.Abilities.Triggers
                     attacker = _entity.gameObject;
 
                 targets.Add(new Target(attacker, TargetType.Attacker));
+                targets.Add(new Target(_entity.gameObject, TargetType.Defender));
 
                 OnTrigger(targets);
             }
