@@ -5,7 +5,7 @@ using Solnelix;
 namespace Game.Abilities.Triggers
 {
     /// <summary>
-    /// Fires before the attack resolves and passes only the defender. Each option in turn can veto
+    /// Fires before the attack resolves and passes the attacker and defender. Each option in turn can veto
     /// it.
     /// </summary>
     public class OnPreHitTrigger : AbilityTrigger
@@ -61,6 +61,7 @@ namespace Game.Abilities.Triggers
                 if (okay)
                 {
                     List<Target> targets = new List<Target>();
+                    targets.Add(new Target(_attacker.gameObject, TargetType.Attacker));
                     targets.Add(new Target(_defender.gameObject, TargetType.Defender));
 
 
