@@ -145,8 +145,11 @@ namespace Game.Actions
 
 				yield return StartCoroutine(PostAttack(attacker, defender));
 
-				// Unlike the trigger above, this is not guarded against a missing animator.
-				yield return StartCoroutine(attacker.AniController.WaitForAniEnd("Attack", 5f));
+				// Like the trigger above, this is skipped when there is no animator.
+				if(attacker.AniController != null)
+				{
+					yield return StartCoroutine(attacker.AniController.WaitForAniEnd("Attack", 5f));
+				}
 
 				if(Reactions.Instance.Queue.Count > 0)
 				{
@@ -161,7 +164,7 @@ namespace Game.Actions
 			else
 			{
 				//Abort the attack
-				if(User.AniController.HasBool("InOverwatch"))
+				if(User.AniController != null && User.AniController.HasBool("InOverwatch"))
 					User.AniController.SetBool("InOverwatch", false);
 				User.EntityCompletedTurn = true;
 				result.actionResultStatus = ActionResultStatus.Fail;
@@ -464,7 +467,7 @@ namespace Game.Actions
 
 			if(User.AttackActions.Current.Value == 0)
 			{
-				if(User.AniController.HasBool("InOverwatch"))
+				if(User.AniController != null && User.AniController.HasBool("InOverwatch"))
 					User.AniController.SetBool("InOverwatch", false);
 				User.EntityCompletedTurn = true;
 			}
