@@ -43,9 +43,12 @@ namespace Game.Actions
 			}
 
 			HidingSpot spot = (_targetObj as GameObject).GetComponent<HidingSpot>();
-			// An occupied spot ends the coroutine without calling OnActionFinish, so onComplete is
-			// never raised.
-			if (spot != null && spot.Occupier != null) yield break;
+			// An occupied spot ends the coroutine with a failed result.
+			if (spot != null && spot.Occupier != null)
+			{
+				OnActionFinish(result);
+				yield break;
+			}
 
 			int apAfterUse = User.AP.Current.Value - apCost;
 
