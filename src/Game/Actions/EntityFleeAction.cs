@@ -63,11 +63,13 @@ namespace Game.Actions
 
 		/// <summary>
 		/// Sorts exits by straight-line distance, then returns the first one with a path. The
-		/// dictionary is never cleared, so a second call throws on duplicate keys.
+		/// dictionary and list are cleared on each call.
 		/// </summary>
 		Tile FindExit()
 		{
 			float dist = 0f;
+			exitTileDict.Clear();
+			exitList.Clear();
 			var exits = FindObjectsOfType<ExitTile>();
 			foreach (var exit in exits)
 			{
