@@ -86,7 +86,7 @@ namespace Game.Actions
 
             User.UpdateGridObjects();
 
-            
+            path = null;
 
             if (startTile != null)
             {
@@ -256,6 +256,7 @@ namespace Game.Actions
             //for tracking when we skip frames to not create multiple simultaneous pans
             int frameLastEndedTracking = -1;
 
+            endAction = false;
             User.Movement.cancelMovement += OnCancel;
 
             //face your destination before starting to move
