@@ -181,10 +181,10 @@ namespace Game
       var position = _origin.transform.position;
 
       var nodes = new List<Solnelix.PathNode>();
-      // Offsets run from -1 to range on both axes, so the scanned square is not centred on the
+      // Offsets run from -range to range on both axes, so the scanned square is centred on the
       // origin; each tile is kept only if an attack from the origin position can reach it.
-      for(var x = -1; x <= range; x++){
-        for(var y = -1; y <= range; y++){
+      for(var x = -range; x <= range; x++){
+        for(var y = -range; y <= range; y++){
           var node = _origin.gridObject.GetRelativeGridObjectWithComponent<Solnelix.PathNode>(new IntVector2(x, y));
           if(node != null && Attack.CanAttackFromPosition(_entity, position, this, null, node.transform.position)){
             nodes.Add(node);
