@@ -201,8 +201,8 @@ namespace Game
                 return false;
 
             StartCoroutine(SayCo(_dialogueName, _restrictTags, _delay));
-            // Always returns false, even after speech has started, so callers never unsubscribe.
-            return false;
+            // Returns true once speech has started, so callers can unsubscribe.
+            return true;
         }
 
         IEnumerator SayCo(string _dialogue, string _restrictTags, float _delay)
