@@ -76,7 +76,7 @@ namespace Game
 
 			// Runs before the tile caches are refreshed below; restores the status display for a
 			// saved occupier.
-			if (Occupier != null && Occupier.UI != null) { ui.UpdateUI(occupier); }
+			if (ui != null && Occupier != null && Occupier.UI != null) { ui.UpdateUI(occupier); }
 
 			// Recomputes the cached tiles after load, since positions may differ from the ones
 			// cached before loading. First throws if no Tile sits at the point.
