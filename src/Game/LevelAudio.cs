@@ -171,10 +171,11 @@ namespace Game
         {
             if (_lib != null && ambiences.Contains(_lib))
             {
-                // Stops the sound by library name and removes it from the list, but the entry in
-                // ambientSources stays, so PlayAmbience won't start this library again later.
+                // Stops the sound by library name and removes it from the list and from
+                // ambientSources, so PlayAmbience can start this library again later.
                 SFXAudioManager.Instance.StopSFX(_lib.name);
                 RemoveAmbience(_lib);
+                ambientSources.Remove(_lib);
             }
         }
     }
