@@ -24,7 +24,9 @@ public class GameAction : GameBehaviour {
 
     public virtual void DoAction() {
         if (delay > 0) {
-            DelayedAction();
+            if (!delayStarted) {
+                DelayedAction();
+            }
         }
         else {
             OnAction();
