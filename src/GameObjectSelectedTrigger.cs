@@ -8,11 +8,24 @@ public class GameObjectSelectedTrigger : Trigger
     [SerializeField]
     private GameObject selectable;
 
+    private bool loaded;
+
     public override void OnPostLoad()
     {
         base.OnPostLoad();
 
         // Selections are compared by object identity with selectable.
+        GlobalEventsManager.Instance.onSelect += OnSelected;
+        loaded = true;
+    }
+
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        if (!loaded)
+            return;
+
+        GlobalEventsManager.Instance.onSelect -= OnSelected;
         GlobalEventsManager.Instance.onSelect += OnSelected;
     }
 
