@@ -67,7 +67,7 @@ public class GroupAttack : MonoBehaviour
 
             Entity target = ent.MainAttack.GroupAttackTarget;
 
-            if (target)
+            if (target && ValidConnection(ent, target))
             {
                 // Targets are deafened while the strike resolves, so the first hits don't set them
                 // reacting before the rest land.
@@ -88,6 +88,13 @@ public class GroupAttack : MonoBehaviour
             }
         }
 
+        // Every mark may have lost its connection since the buttons were last refreshed.
+        if (attackingEntities.Count == 0)
+        {
+            Reactions.Instance.AllowReactionHandling = true;
+            UpdateGroupAttackUI();
+            yield break;
+        }
 
         //sort by distance from camera
         attackingEntities = attackingEntities.OrderByDescending(x => Vector3.Distance(x.transform.position, LookAtPointCam.Instance.LookAtPoint)).ToList();
