@@ -126,16 +126,19 @@ public class HearingSystem : MonoBehaviour
     /// </summary>
     IEnumerator ExecuteAfterTime(float _time, GameObject _gameObject)
     {
+        Material mat = tempMat;
         yield return new WaitForSeconds(_time);
 
         // remove shader & destroy
-        Color tempColor = tempMat.color;
+        Color tempColor = mat.color;
         tempColor.a = 0;
 
-        StartCoroutine(LerpColor(tempMat.color, tempColor, _gameObject));
+        tempMat = mat;
+        StartCoroutine(LerpColor(mat.color, tempColor, _gameObject));
     }
     IEnumerator LerpColor(Color _startColor, Color _endColor, GameObject _gameObject)
     {
+        Material mat = tempMat;
         float progress = 0;
 
         // The fade runs for half of lifeTime; with the default 3 that is 1.5 seconds of Lerp from
@@ -144,12 +147,12 @@ public class HearingSystem : MonoBehaviour
         {
             tempColor = Color.Lerp(_startColor, _endColor, (progress / (lifeTime / 2)));
 
-            Color tempTintColor = tempMat.GetColor("_Color2");
+            Color tempTintColor = mat.GetColor("_Color2");
             // Copies the main colour's alpha from before this frame's update, so the tint trails
             // the main fade by one frame.
-            tempTintColor.a = tempMat.color.a;
-            tempMat.SetColor("_Color2", tempTintColor);
-            tempMat.SetColor("_Color", tempColor);
+            tempTintColor.a = mat.color.a;
+            mat.SetColor("_Color2", tempTintColor);
+            mat.SetColor("_Color", tempColor);
 
             progress += Time.deltaTime;
 
