@@ -104,8 +104,12 @@ public class InvestigateTileController : GameBehaviour
                 StartCoroutine(AttemptToSpawnInvestigate());
             }
         }
-        else if (uiTransform.gameObject.activeSelf)
-            uiTransform.gameObject.SetActive(false);
+        else
+        {
+            lastPosition = Vector3.zero;
+            if (uiTransform.gameObject.activeSelf)
+                uiTransform.gameObject.SetActive(false);
+        }
     }
 
     private IEnumerator AttemptToSpawnInvestigate()
