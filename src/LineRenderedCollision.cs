@@ -29,9 +29,17 @@ public class LineRenderedCollision : MonoBehaviour
             tempHitZ = Mathf.Abs(lineRenderer.gameObject.transform.position.z - hit.point.z) - 0.05f;
             if (tempHitZ < originalZ)
             {
-                // The line is never lengthened again after a hit clears.
+                // The line is shortened to the hit and restored to full length once the hit clears.
                 lineRenderer.SetPosition(1, new Vector3(0, 0, tempHitZ));
             }
+            else
+            {
+                lineRenderer.SetPosition(1, new Vector3(0, 0, originalZ));
+            }
+        }
+        else
+        {
+            lineRenderer.SetPosition(1, new Vector3(0, 0, originalZ));
         }
     }
 }
