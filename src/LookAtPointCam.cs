@@ -98,9 +98,9 @@ public class LookAtPointCam : CameraControlBase
 	{
 		float totalZoomDistance = TotalZoomDistance;
 		targetZoom = Mathf.Clamp(targetZoom, 0f, totalZoomDistance);
-		// Step scales with the remaining gap, so zoom eases out; ExtraZoom is added only to the
-		// destination.
-		float zoomMultiplier = Time.unscaledDeltaTime * zoomSpeed * Mathf.Abs(currentZoom - TargetZoom);
+		// Step scales with the remaining gap to the destination, which includes ExtraZoom, so zoom
+		// eases out.
+		float zoomMultiplier = Time.unscaledDeltaTime * zoomSpeed * Mathf.Abs(currentZoom - (TargetZoom + ExtraZoom));
 		if (zoomMultiplier > 0)
 		{
 			currentZoom = Mathf.MoveTowards(currentZoom, TargetZoom + ExtraZoom, zoomMultiplier);
@@ -252,7 +252,7 @@ public class LookAtPointCam : CameraControlBase
 	public float ZoomToY(float _zoom)
 	{
 		float totalZoomDistance = TotalZoomDistance;
-		float val = _zoom * totalZoomDistance;
+		float val = _zoom / totalZoomDistance;
 		float ret = Vector3.Lerp(TotalOffset(0), TotalOffset(1000), val).y;
 		return ret;
 	}
