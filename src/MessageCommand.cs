@@ -148,9 +148,8 @@ public class MessageCommand : DialogueCommand
 			if (bool.TryParse(str1, out flag))
 			{
 				this.aniCommand = MessageCommand.AnimationCommandType.SetBool;
-				// bool.TryParse accepts any casing, but only the exact text "False" clears the
-				// flag. Other spellings such as "false" set it to true.
-				if (str1 == bool.FalseString)
+				// bool.TryParse accepts any casing, and its parsed value decides the flag.
+				if (!flag)
 				{
 					this.boolValue = false;
 					return;
