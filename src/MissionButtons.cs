@@ -62,7 +62,7 @@ public class MissionButtons : MonoBehaviour
     {
         foreach (MissionButton missionButton in missionButtons)
         {
-            // Empty entries in the list are skipped here, but DeselectButtons does not skip them.
+            // Empty entries in the list are skipped here, as they are in DeselectButtons.
             if (!missionButton)
                 continue;
 
@@ -162,8 +162,9 @@ public class MissionButtons : MonoBehaviour
     {
         foreach (MissionButton missionButton in missionButtons)
         {
-            // Every entry and its ButtonVisuals has to be set here; there is no null check.
-            missionButton.ButtonVisuals.Deselect();
+            // Empty entries and buttons without visuals are skipped.
+            if (missionButton && missionButton.ButtonVisuals)
+                missionButton.ButtonVisuals.Deselect();
         }
 
         displayMissionDetails.gameObject.SetActive(false);
