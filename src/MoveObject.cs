@@ -43,7 +43,6 @@ public class MoveObject : MonoBehaviour
     {
         if(movePositions != null && movePositions.Count > 0 && movePositions[0] != null) // ensure the list is not empty
         {
-            // Set before teleporting because TeleportToIndex does not update currentTransform.
             currentTransform = movePositions[0]; // teleport to the first in the list by default
             TeleportToIndex(0);
         }
@@ -55,14 +54,16 @@ public class MoveObject : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves without updating currentTransform, so repeated calls keep returning the same next
-    /// point.
+    /// Moves and updates currentTransform, so repeated calls advance through the list.
     /// </summary>
     public void TeleportToNextPosition() // teleport to the next point in the list (ordered)
     {
         Transform t = GetNextTransform();
         if(t != null)
+        {
             gameObject.transform.position = t.position;
+            currentTransform = t;
+        }
     }
 
     public void TeleportToIndex(int _index)
@@ -74,6 +75,7 @@ public class MoveObject : MonoBehaviour
         {
             t = movePositions[_index];
             gameObject.transform.position = t.position;
+            currentTransform = t;
         }
         else
         {
