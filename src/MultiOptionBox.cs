@@ -23,8 +23,8 @@ public class MultiOptionBox : MonoBehaviour {
 
         MultiOptionBoxLayout mobl = Instantiate(layoutPrefab, transform);
         mobl.transform.localScale = Vector3.one;
-        // Uses this object's local position as the child's local offset.
-        mobl.transform.localPosition = transform.localPosition;
+        // Places the layout at this object's origin.
+        mobl.transform.localPosition = Vector3.zero;
         mobl.transform.localRotation = Quaternion.identity;
         mobl.PrepareLayout(layoutData);
 
