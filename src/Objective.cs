@@ -153,7 +153,7 @@ public class Objective : GameBehaviour
         get
         {
             string term = LocaliseUtil.GetTerm(hint);
-            return term.ParseFields(gameObject);
+            return term != null ? term.ParseFields(gameObject) : string.Empty;
         }
     }
 
