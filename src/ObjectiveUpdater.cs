@@ -38,7 +38,7 @@ public class ObjectiveUpdater : MonoBehaviour
     void Update()
     {
         if (enabled && objectiveToUpdate != null &&
-            gameObject.GetComponent<Objective>().CurrentStatus == ObjectiveStatus.Revealed)
+            objectiveToUpdate.CurrentStatus == ObjectiveStatus.Revealed)
         {
             currentTimeValue += Time.deltaTime;
             // Each alteration waits for the one before it; at most one alteration fires per frame.
