@@ -58,8 +58,7 @@ public class OnAIEventTrigger : AbilityTrigger
     }
 
     /// <summary>
-    /// Only the turn start and end listeners are removed here. The other events subscribed in Init
-    /// are not.
+    /// Removes the listener subscribed in Init for the configured event.
     /// </summary>
     void OnDestroy()
     {
@@ -70,6 +69,18 @@ public class OnAIEventTrigger : AbilityTrigger
                 break;
             case TriggerEvent.OnAIEnd:
                 User.Events.onAIEnd.RemoveListener(TriggerTheAbility);
+                break;
+            case TriggerEvent.OnReachedPatrolPoint:
+                User.Events.onReachedPatrolPoint.RemoveListener(TriggerTheAbility);
+                break;
+            case TriggerEvent.OnBeforeMove:
+                User.Events.onPreMove.RemoveListener(TriggerTheAbility);
+                break;
+            case TriggerEvent.OnFinishedMove:
+                User.Events.onMoveEnd.RemoveListener(TriggerTheAbility);
+                break;
+            case TriggerEvent.OnPreAttack:
+                User.Events.onPreAttack.RemoveListener(TriggerTheAbility);
                 break;
         }
     }
