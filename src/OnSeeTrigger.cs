@@ -70,6 +70,10 @@ public class OnSeeTrigger : AbilityTrigger {
 
     void OnDestroy() {
         User.Events.onEnterVision.RemoveListener(OnSee);
+        User.Events.onMoveInsideVision.RemoveListener(OnSee);
+        User.Events.onExitVision.RemoveListener(OnLeftVision);
+        User.Events.onFirstEnterVision.RemoveListener(OnSee);
+        User.Events.onTurnStart.RemoveListener(ResetTurn);
         if (GlobalEventsManager.Instance != null)
         {
             GlobalEventsManager.Instance.onEntityDeath -= OnSee;
