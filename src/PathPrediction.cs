@@ -110,7 +110,7 @@ public class PathPrediction : MonoBehaviour
     {
         get
         {
-            // Last() throws on an empty list, which happens when no path was found.
+            // Last() gives null on an empty list, which happens when no path was found.
             if (predictionPathTiles != null)
                 return predictionPathTiles.Last();
 
