@@ -43,7 +43,7 @@ public class PathPredictionEffect : MonoBehaviour, IInteractable
         // Markers show while the move area is up or while an ability with a path prediction effect
         // is in use. Otherwise the AP label is hidden. With a selection but no path, nothing is
         // changed.
-        if (TileHighlightPlayer.Instance.IsMoveAreaActive || _selected.Abilities.HasAbilityInUse && _selected.Abilities.AbilityInUse.AbilityEffects.Any((AbilityEffect x) => x is PathPredictionAbilityEffect))
+        if (TileHighlightPlayer.Instance.IsMoveAreaActive || _selected != null && _selected.Abilities.HasAbilityInUse && _selected.Abilities.AbilityInUse.AbilityEffects.Any((AbilityEffect x) => x is PathPredictionAbilityEffect))
         {
             if (_selected != null && !CutsceneManager.Instance.CutscenePlaying)
             {
