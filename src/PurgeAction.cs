@@ -63,8 +63,8 @@ public class PurgeAction : GameAction
         base.OnPostLoad();
 
         // The tile set is not saved, so this call returns early on load; the saved blackout state
-        // is restored by Update rebuilding the set and re-running any step whose flag is still
-        // false.
+        // is restored by Update rebuilding the set, re-applying the blackout if it already ran,
+        // and running any step whose flag is still false.
         if(triggered)
         {
             PurgeTiles();
@@ -110,6 +110,12 @@ public class PurgeAction : GameAction
                             tiles.Add(vent.HidingSpot.InternalTile);
                         }
                     }
+                }
+
+                // After a load the blackout may already have run; re-apply it to the rebuilt set.
+                if (triggeredBlackout)
+                {
+                    PurgeTiles();
                 }
             }
 
