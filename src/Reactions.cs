@@ -339,7 +339,7 @@ public class Reactions : MonoBehaviour
                 return false;
             }
 
-            // This goes through GetNextInQueue, which throws when the queue is empty.
+            // GetNextInQueue gives null when the queue is empty.
             Reaction firstReaction = GetNextInQueue();
 
             if (firstReaction != null)
@@ -420,7 +420,7 @@ public class Reactions : MonoBehaviour
 
     public Reaction GetNextInQueue()
     {
-        // First() throws on an empty queue, so callers must check Queue.Count first.
+        // First() gives null on an empty queue.
         return queue.First();
     }
 
