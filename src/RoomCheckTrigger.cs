@@ -26,6 +26,16 @@ public class RoomCheckTrigger : MonoBehaviour
         CheckIfInRoomInitial();
         if (entityToCheck != null)
         {
+            entityToCheck.Events.onMoveEnd.RemoveListener(CheckIfInRoom);
+            entityToCheck.Events.onMoveEnd.AddListener(CheckIfInRoom);
+        }
+    }
+
+    void OnEnable()
+    {
+        if (entityToCheck != null)
+        {
+            entityToCheck.Events.onMoveEnd.RemoveListener(CheckIfInRoom);
             entityToCheck.Events.onMoveEnd.AddListener(CheckIfInRoom);
         }
     }
