@@ -11,20 +11,20 @@ public class ScannerIntersectionRays : MonoBehaviour
 
 	private void Update()
 	{
-		// Origin is the local position used as a world point; a missed ray keeps the last depth.
-		if (this.RayPoint1 != null && Physics.Raycast(this.RayPoint1.transform.localPosition, this.RayPoint1.transform.forward, out this.hit1))
+		// Origin is the ray point's world position; a missed ray keeps the last depth.
+		if (this.RayPoint1 != null && Physics.Raycast(this.RayPoint1.transform.position, this.RayPoint1.transform.forward, out this.hit1))
 		{
 			this.z1 = this.hit1.point.z;
 			// Depth is taken as an absolute value plus a padding, 0.1 here and 0.5 for the second
 			// ray.
 			this.z1 = Mathf.Abs(this.z1) + 0.1f;
 		}
-		if (this.RayPoint2 != null && Physics.Raycast(this.RayPoint2.transform.localPosition, this.RayPoint2.transform.forward, out this.hit2))
+		if (this.RayPoint2 != null && Physics.Raycast(this.RayPoint2.transform.position, this.RayPoint2.transform.forward, out this.hit2))
 		{
 			this.z2 = this.hit2.point.z;
 			this.z2 = Mathf.Abs(this.z2) + 0.5f;
 		}
-		if (this.RayPoint3 != null && Physics.Raycast(this.RayPoint3.transform.localPosition, this.RayPoint3.transform.forward, out this.hit3))
+		if (this.RayPoint3 != null && Physics.Raycast(this.RayPoint3.transform.position, this.RayPoint3.transform.forward, out this.hit3))
 		{
 			this.z3 = this.hit3.point.z;
 			this.z3 = Mathf.Abs(this.z3) + 0.1f;
