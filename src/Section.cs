@@ -11,9 +11,9 @@ public class Section : MonoBehaviour
 
     private void Awake()
     {
-        // Each Section clears the shared list in Awake. Every Awake in a scene runs before any
-        // Start, so the list ends up holding only this scene's sections.
-        sections.Clear();
+        // Each Section drops destroyed sections from the shared list in Awake, so the list
+        // ends up holding only sections that are still alive.
+        sections.RemoveAll(s => s == null);
     }
 
     private void Start()
