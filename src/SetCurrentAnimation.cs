@@ -20,8 +20,10 @@ public class SetCurrentAnimation : StateMachineBehaviour
         Entity entity = _animator.GetComponentInParent<Entity>();
         if (entity != null)
         {
-            // Clearing the name on exit means CurrentAnimation is empty between states.
-            entity.AniConfig.CurrentAnimation = string.Empty;
+            // Clearing the name on exit means CurrentAnimation is empty between states, unless
+            // the next state has already set its own.
+            if (entity.AniConfig.CurrentAnimation == animation)
+                entity.AniConfig.CurrentAnimation = string.Empty;
         }
     }
 }
