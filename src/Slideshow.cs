@@ -77,9 +77,13 @@ public class Slideshow : MonoBehaviour {
         pausedSlideshow = false;
         pausedTransition = false;
 
-        // Resets any half-finished transition left by a disable, so only the bottom slide shows.
+        // Resets any half-finished transition left by a disable, so only the current slide shows.
+        if (slides.Count > 0) {
+            bottomSlideshowImage.sprite = slides[CurrentSlideIndex].SlideSprite;
+            topSlideshowImage.sprite = bottomSlideshowImage.sprite;
+        }
         bottomSlideshowImage.color = Color.white;
-        topSlideshowImage.color = Color.clear;
+        topSlideshowImage.color = (transitionMethod == TransitionTypeEnum.Fade && slides.Count > 0) ? Color.white : Color.clear;
 
         if (autoplay) {
             AutoplaySlideshow();
