@@ -23,8 +23,7 @@ namespace Solnelix
             var flags = new List<string>();
             long data = Convert.ToInt64(_enum);
 
-            // A zero-valued member always passes the mask test, so it is listed for every value,
-            // including when no other flag is set.
+            // A zero-valued member is listed only when no other flag is set.
             for (int i = 0; i < flagArray.Length; i++)
             {
                 var flag = flagArray.GetValue(i);
@@ -32,7 +31,7 @@ namespace Solnelix
                 var flagName = flag.ToString();
 
                 // Get a string version of the flag representation.
-                if ((data & flagValue) == flagValue)
+                if ((flagValue != 0 || data == 0) && (data & flagValue) == flagValue)
                 {
                     flags.Add(flagName);
 
@@ -101,9 +100,9 @@ namespace Solnelix
             _flag = EnumExtensions.ForcePositive(_flag);
 
             long flagValue = Convert.ToInt64(_flag);
-            // Zero skips the IsDefined check, and since (mask & 0) == 0, a zero flag is reported
+            // Zero skips the type check, and since (mask & 0) == 0, a zero flag is reported
             // as present on any mask.
-            if (flagValue != 0 && !Enum.IsDefined(_enum.GetType(), _flag))
+            if (flagValue != 0 && _flag.GetType() != _enum.GetType())
             {
                 throw new ArgumentException(string.Format(
                     "Enumeration type mismatch.  The flag is of type '{0}', was expecting '{1}'.",
@@ -115,8 +114,7 @@ namespace Solnelix
         }
 
         /// <summary>
-        /// Any enum with a zero-valued member always returns true here, because that member matches
-        /// every value.
+        /// A zero-valued member is not counted as a set flag.
         /// </summary>
         public static bool HasAnyFlag(this Enum _enum)
         {
@@ -128,7 +126,7 @@ namespace Solnelix
                 var flag = flags.GetValue(i);
                 long flagValue = Convert.ToInt64(flag);
 
-                if ((data & flagValue) == flagValue)
+                if (flagValue != 0 && (data & flagValue) == flagValue)
                 {
                     return true;
                 }
