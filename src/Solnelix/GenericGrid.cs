@@ -53,8 +53,8 @@ namespace Solnelix {
 		public List<T2> grid = new List<T2>();
 
 		public T1 Get(int _x, int _y){
-			// Negative indices pass this check and reach Get, which returns null for a negative y.
-			if(grid.Count > 0 && grid.Count > _x){
+			// A negative y passes this check and reaches Get, which returns null for it.
+			if(_x >= 0 && grid.Count > 0 && grid.Count > _x){
 				if(grid[_x].Count > 0 && grid[_x].Count > _y){
 					return grid[_x].Get(_y);
 				}
