@@ -171,8 +171,8 @@ namespace Solnelix
             for (iter.x = min.x; iter.x <= max.x; ++iter.x)
                 for (iter.y = min.y; iter.y <= max.y; ++iter.y)
                 {
-                    // First() on an empty list throws; this relies on the returned list being
-                    // non-empty whenever the cell holds objects.
+                    // First() (IListExtentions) gives null for an empty list, so a cell with no
+                    // tile counts as a blank cell.
                     if (GetGridObjectsWithComponent<Tile>(iter).First() == null)
                     {
                         // Placed at y=0 in world space, with no rotation, regardless of this
