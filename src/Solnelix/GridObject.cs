@@ -222,7 +222,7 @@ namespace Solnelix
             IntVector2 fowardComp;
             Vector3 dir = transform.forward;
             fowardComp = IntVector2.Scale(new IntVector2(Mathf.RoundToInt(dir.x), Mathf.RoundToInt(transform.forward.z)), grid.IV2Scale);
-            return Grid.Instance.GetGridObjectsWithComponent<T>(position + fowardComp * _range).First();
+            return grid.GetGridObjectWithComponent<T>(position + fowardComp * _range);
         }
         public List<T> GetGridObjectsWithComponentInFront<T>(int _range) where T : Component
         {
@@ -233,7 +233,7 @@ namespace Solnelix
             IntVector2 fowardComp;
             Vector3 dir = transform.forward;
             fowardComp = IntVector2.Scale(new IntVector2(Mathf.RoundToInt(dir.x), Mathf.RoundToInt(transform.forward.z)), grid.IV2Scale);
-            return Grid.Instance.GetGridObjectsWithComponent<T>(position + fowardComp * _range);
+            return grid.GetGridObjectsWithComponent<T>(position + fowardComp * _range);
         }
         public List<T> GetGridObjectsWithComponentInParentInFront<T>(int _range) where T : Component
         {
@@ -244,7 +244,7 @@ namespace Solnelix
             IntVector2 fowardComp;
             Vector3 dir = transform.forward;
             fowardComp = IntVector2.Scale(new IntVector2(Mathf.RoundToInt(dir.x), Mathf.RoundToInt(transform.forward.z)), grid.IV2Scale);
-            return Grid.Instance.GetGridObjectsWithComponentInParent<T>(position + fowardComp * _range);
+            return grid.GetGridObjectsWithComponentInParent<T>(position + fowardComp * _range);
         }
 
         public void UpdateTransform()
@@ -294,7 +294,7 @@ namespace Solnelix
                 grid.AddGridObjectToDict(this, position);
                 // Refreshes the tile cache eagerly. Otherwise the lazy getter below keeps
                 // returning the tile from the old cell.
-                currentTile = GetRelativeGridObjectsWithComponent<Tile>(IntVector2.zero).First();
+                currentTile = grid.GetGridObjectWithComponent<Tile>(position);
             }
         }
         private Tile currentTile;
