@@ -31,9 +31,9 @@ namespace Solnelix
         {
             for (int i = 0; i < _list.Count; i++)
             {
-                // Each index swaps with a random index over the whole list. Unity's int
-                // Random.Range excludes its upper bound, so the index stays in range.
-                _list.Swap(i, Random.Range(0, _list.Count));
+                // Each index swaps with a random index from itself to the end of the list. Unity's
+                // int Random.Range excludes its upper bound, so the index stays in range.
+                _list.Swap(i, Random.Range(i, _list.Count));
             }
         }
 
@@ -185,11 +185,9 @@ namespace Solnelix
                     T remove = _list[_from];
                     _list.RemoveAt(_from);
 
-                    // If the position we are moving to is not higher than the element we are moving then we ignore the adjustment,
-                    // since the positions before the removed element don't change.
-                    var to_adjust = (_to <= _from) ? 0 : -1;
-                    var to = (_to + to_adjust);
-                    _list.Insert(to, remove);
+                    // Inserting at _to after the removal leaves the element at index _to in the final
+                    // list, in either direction.
+                    _list.Insert(_to, remove);
                 }
             }
         }
