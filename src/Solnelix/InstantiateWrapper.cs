@@ -16,7 +16,12 @@ namespace Solnelix
         /// <param name="_hash">The hash.</param>
         public static GameObject Instantiate(GameObject _object, Vector3 _position = default(Vector3), Quaternion _rotation = default(Quaternion), string _hash = "")
         {
-            // Default rotation here is the all-zero quaternion, not identity.
+            // The default rotation is the all-zero quaternion, so it is replaced with identity.
+            if (_rotation.Equals(default(Quaternion)))
+            {
+                _rotation = Quaternion.identity;
+            }
+
             GameObject instance = GameObject.Instantiate(_object, _position, _rotation) as GameObject;
 
             PrefabInstance instanceComponent = instance.AddComponent<PrefabInstance>();
