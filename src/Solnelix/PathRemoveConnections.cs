@@ -25,7 +25,7 @@ namespace Solnelix
         private bool prevBlockDiagonals = false;
         private bool regen = false;
         /// <summary>
-        /// When disabled, activeInHierarchy is false, so every link is added back and the block is
+        /// When disabled, enabled or activeInHierarchy is false, so every link is added back and the block is
         /// undone.
         /// </summary>
         void OnEnable()
@@ -92,7 +92,7 @@ namespace Solnelix
                     {
                         if (room1 == room2 || recalulateThroughWalls)
                         {
-                            if (blockMovement && gameObject.activeInHierarchy)
+                            if (blockMovement && enabled && gameObject.activeInHierarchy)
                             {
                                 _node2.RemoveMoveConnection(_node1);
                                 _node1.RemoveMoveConnection(_node2);
@@ -103,7 +103,7 @@ namespace Solnelix
                                 _node1.AddMoveConnection(_node2);
                             }
 
-                            if (blockVision && gameObject.activeInHierarchy)
+                            if (blockVision && enabled && gameObject.activeInHierarchy)
                             {
                                 _node2.RemoveVisionConnection(_node1);
                                 _node1.RemoveVisionConnection(_node2);
@@ -164,6 +164,13 @@ namespace Solnelix
         }
         public void SetBlockDiagonalsFalse()
         {
+            bool keepMove = blockMovement;
+            bool keepVision = blockVision;
+            blockMovement = false;
+            blockVision = false;
+            OnPathGenBlockPhase();
+            blockMovement = keepMove;
+            blockVision = keepVision;
             blockDiagonals = false;
             OnPathGenBlockPhase();
         }
