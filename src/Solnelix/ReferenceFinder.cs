@@ -115,9 +115,9 @@ namespace Solnelix
                     queue.TryAdd(child);
                 }
 
-                if (o is UnityEngine.Events.UnityEvent)
+                if (o is UnityEngine.Events.UnityEventBase)
                 {
-                    UnityEngine.Events.UnityEvent e = o as UnityEngine.Events.UnityEvent;
+                    UnityEngine.Events.UnityEventBase e = o as UnityEngine.Events.UnityEventBase;
                     for (int i = 0; i < e.GetPersistentEventCount(); i++)
                     {
                         string methodName = e.GetPersistentMethodName(i);
