@@ -24,8 +24,7 @@ namespace Solnelix.Reflection
     public static class ReflectionExtensions
     {
         /// <summary>
-        /// Keyed by the target instance itself, so every distinct object seen adds an entry that is
-        /// never removed.
+        /// Keyed by the target instance itself; lookups read it but no entries are added to it.
         /// </summary>
         private static Dictionary<object, Type> cachedTypes;
         private static Dictionary<Type, Dictionary<string, MemberInfo>> cachedMembers;
@@ -61,7 +60,6 @@ namespace Solnelix.Reflection
             else
             {                
                 type = _target.GetType();
-                cachedTypes.Add( _target, type );
             }
 
             MemberInfo memberInfo = null;
@@ -184,7 +182,8 @@ namespace Solnelix.Reflection
 
                     if( _memberTypes.HasFlag( MemberTypes.Method ) )
                     {
-                        MemberInfo memberInfo = type.GetMethod( _memberName, All );
+                        MemberInfo[] methods = type.GetMember( _memberName, MemberTypes.Method, All );
+                        MemberInfo memberInfo = methods.Length > 0 ? methods[ 0 ] : null;
                         if( memberInfo != null )
                         {
                             return memberInfo;
@@ -340,7 +339,12 @@ namespace Solnelix.Reflection
 					{
 						continue;
 					}
-					FieldInfo[] fileds = component.GetType().GetFields( ReflectionExtensions.All );
+					List<FieldInfo> fieldList = new List<FieldInfo>();
+					for( Type fieldOwner = component.GetType(); fieldOwner != null; fieldOwner = fieldOwner.BaseType )
+					{
+						fieldList.AddRange( fieldOwner.GetFields( ReflectionExtensions.All | BindingFlags.DeclaredOnly ) );
+					}
+					FieldInfo[] fileds = fieldList.ToArray();
 					foreach( FieldInfo field in fileds )
 					{
 						if( field.IsPublic || field.GetCustomAttribute<SerializeField>( true ) != null )
