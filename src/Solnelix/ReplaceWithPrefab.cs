@@ -96,6 +96,10 @@ namespace Solnelix
                 foreach (Transform child in transform)
                 {
                     children.Add(child);
+                }
+
+                foreach (Transform child in children)
+                {
                     child.parent = empty.transform;
                 }
 
