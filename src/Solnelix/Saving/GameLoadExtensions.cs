@@ -48,16 +48,20 @@ namespace Solnelix.Saving
 				{
 					// The looked-up type is not used for bools; the raw JSON bool is assigned
 					// directly.
-					type = _obj.GetMemberInfo (originalObject.keys [i], MemberTypes.All).GetReturnType ();
-					_obj.SetMemberValue (originalObject.keys [i], originalObject.list [i].b);
+					MemberInfo boolMemberInfo = _obj.GetMemberInfo (originalObject.keys [i], MemberTypes.All);
+					type = boolMemberInfo == null ? null : boolMemberInfo.GetReturnType ();
+					if (boolMemberInfo != null)
+						_obj.SetMemberValue (originalObject.keys [i], originalObject.list [i].b);
 				}
 				// everything else is converted from its string
 				else
 				{
 					// The member's declared type decides how the string is parsed, so a key with
-					// no matching member on the target fails here.
-					type = _obj.GetMemberInfo (originalObject.keys [i], MemberTypes.All).GetReturnType ();
-					_obj.SetMemberValue (originalObject.keys [i], String2Object (type, originalObject.list [i].str));
+					// no matching member on the target is skipped here.
+					MemberInfo valueMemberInfo = _obj.GetMemberInfo (originalObject.keys [i], MemberTypes.All);
+					type = valueMemberInfo == null ? null : valueMemberInfo.GetReturnType ();
+					if (type != null)
+						_obj.SetMemberValue (originalObject.keys [i], String2Object (type, originalObject.list [i].str));
 				}
 			}
 		}
