@@ -131,7 +131,7 @@ namespace Solnelix.Saving
 			JSONObject root = new JSONObject (JSONObject.Type.OBJECT);
 			foreach(PrefabInstance pi in PrefabInstance.Instances)
 			{
-				if (pi == null)
+				if (pi == null || PrefabCache.Instance == null)
 					continue;
 				JSONObject json = new JSONObject (JSONObject.Type.OBJECT); 
 				json.AddField (pi.hash, PrefabCache.Instance.Object2Hash(pi.prefab));
@@ -181,7 +181,7 @@ namespace Solnelix.Saving
 		{
 			Timer.StartTimer ("PREFABSJSON", false);
 			JSONObject ret = new JSONObject (JSONObject.Type.OBJECT);
-			for (int i = 0; i < PrefabCache.Instance.references.Count; ++i) 
+			for (int i = 0; PrefabCache.Instance != null && i < PrefabCache.Instance.references.Count; ++i) 
 			{
 				HashKey key = PrefabCache.Instance.references [i];
 				if (key != null 
