@@ -78,11 +78,12 @@ public class ReferenceCache : MonoBehaviour
 					key.hash = _hashOverride;
 				}
 				
-				// With a fixed override that already exists, this loop never exits, because the
-				// same hash is retried every pass.
+				// With a fixed override that already exists, the next pass falls back to a
+				// generated hash instead of retrying the same one.
 				if (references.Exists(x => x != key && x.hash == key.hash))
 				{
 					hashExists = true;
+					_hashOverride = string.Empty;
 				}
 			}
 
