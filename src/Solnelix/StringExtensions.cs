@@ -64,9 +64,9 @@ namespace Solnelix
 					Color color = HexConverter.HexToColor( colorString );
 					color.a = _alpha;
 					string colorHex = HexConverter.ColorToHex( color );
-					// ReplaceFirst searches from the string start, so identical hex values in
-					// earlier tags are hit before this one.
-					text = text.ReplaceFirst( "#" + colorString, "#" + colorHex );
+					// ReplaceFirst runs only on the text after this tag's '=', so identical hex
+					// values in earlier tags are left alone.
+					text = text.Substring( 0, end ) + text.Substring( end ).ReplaceFirst( "#" + colorString, "#" + colorHex );
 				}
 			}
 
