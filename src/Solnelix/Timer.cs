@@ -83,6 +83,7 @@ namespace Solnelix
         {
             lastTime = Time.realtimeSinceStartup;
             resumeCount = 0;
+            isPaused = false;
 
             if (_startPaused)
             {
@@ -115,6 +116,10 @@ namespace Solnelix
 
         public void Pause()
         {
+            if (isPaused)
+            {
+                return;
+            }
             isPaused = true;
             pausedTime = Time.realtimeSinceStartup;
         }
