@@ -49,9 +49,9 @@ public class SpeechBubbles : MonoBehaviour
             // old timer hiding it early.
             HideCurrentBubble();
 
-            // The bubble is only shown when the speaker's tile is currently visible, so hidden
-            // units never reveal themselves through speech.
-            if (entity.CurrentTile.TileFOW.FOWState == TileVisibilityState.Visible)
+            // The bubble is only shown when the speaker has no entity or its tile is currently
+            // visible, so hidden units never reveal themselves through speech.
+            if (entity == null || entity.CurrentTile.TileFOW.FOWState == TileVisibilityState.Visible)
             {
                 currentText = _text;
                 UpdateBubbleText();
