@@ -75,9 +75,12 @@ public class StatTrigger : Trigger
             {
                 var entity = entities[i];
 
-                // The current AP value is checked here whatever stat type is selected, with old
+                // The current value of the selected stat is checked here, with old
                 // and new both set to it.
-                var data = entity.AP.Current.Value;
+                var data = valueType == ValueType.Health ? entity.Health.Current.Value
+                    : valueType == ValueType.Armour ? entity.Armour.Current.Value
+                    : valueType == ValueType.AttackAction ? entity.AttackActions.Current.Value
+                    : entity.AP.Current.Value;
                 TriggerCheck(data, data);
             }
         }
@@ -89,9 +92,9 @@ public class StatTrigger : Trigger
 
     void PrepareTriggerEvent()
     {
-        // Biomass is subscribed only when the unit type is Specific and the entity list is not
-        // null.
-        if (entities != null && unitType == UnitTypeEnum.Specific)
+        // Biomass is subscribed whatever the unit type; unit stats only when the unit type is
+        // Specific and the entity list is not null.
+        if (valueType == ValueType.Biomass || (entities != null && unitType == UnitTypeEnum.Specific))
         {
             switch (valueType)
             {
@@ -141,7 +144,7 @@ public class StatTrigger : Trigger
     {
         base.OnDisable();
 
-        if (entities != null && unitType == UnitTypeEnum.Specific)
+        if (valueType == ValueType.Biomass || (entities != null && unitType == UnitTypeEnum.Specific))
         {
             switch (valueType)
             {
