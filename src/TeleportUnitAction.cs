@@ -215,12 +215,12 @@ public class TeleportUnitAction : GameAction
                     // cell.
                     if(Grid.Instance.GetGridObjectsWithComponentInParent<Entity>(teleportGridPos.position, x => !x.IsExiled && x.IsAlive).Count == 0)
                     {
-                        // If the loop ends because the pool ran out, teleportPos still holds the
-                        // last rejected spot rather than null.
+                        // If the loop ends because the pool ran out, teleportPos is left null.
                         break;
                     }
 
                     tempPool.Remove(teleportPos);
+                    teleportPos = null;
                 }
             }
             else if(randomMethod == TeleportRandomMethodEnum.Shuffle)
