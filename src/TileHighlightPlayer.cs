@@ -130,9 +130,9 @@ public class TileHighlightPlayer : MonoBehaviour
             if (ent && ent.UI)
             {
                 ent.UI.Highlight.RemoveOverrideColour(AoEZoneOverrideColour(_aoeColour));
-                // Glow is only faded when no targets are passed; entities that are targeted again
-                // keep glowing instead of flickering off and on.
-                if (_targets == null)
+                // Glow is only faded for entities not among the passed targets; entities that are
+                // targeted again keep glowing instead of flickering off and on.
+                if (_targets == null || !_targets.Contains(ent.gameObject))
                 {
                     ent.UI.Highlight.FadeGlowOff();
                 }
