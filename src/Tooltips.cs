@@ -608,13 +608,15 @@ public class Tooltips : MonoBehaviour
         }
         else
         {
-            // With a zero fade out time, the division below gives infinity or NaN; the clamp that
-            // follows decides the final alpha.
+            // With a zero fade out time the box hides at once and the division below is skipped.
             if (Mathf.Approximately(fadeOutTime, 0f))
             {
                 Alpha = 0f;
             }
-            Alpha = Alpha - Time.deltaTime / fadeOutTime;
+            else
+            {
+                Alpha = Alpha - Time.deltaTime / fadeOutTime;
+            }
         }
 
         Alpha = Mathf.Clamp01(Alpha);
