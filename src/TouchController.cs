@@ -8,6 +8,6 @@ public class TouchController : MonoBehaviour {
     {
         // Polled every frame; position lands in local space, relative to this object's parent.
         transform.localPosition = OVRInput.GetLocalControllerPosition(controller);
-        transform.rotation = OVRInput.GetLocalControllerRotation(controller);
+        transform.localRotation = OVRInput.GetLocalControllerRotation(controller);
     }
 }
