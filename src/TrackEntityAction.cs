@@ -35,6 +35,8 @@ public class TrackEntityAction : GameAction
 
     bool arrived = true;
 
+    Coroutine followRoutine;
+
     /// <summary>
     /// Any earlier tracking is ended before a new one starts, so only one target is tracked at a
     /// time.
@@ -44,6 +46,11 @@ public class TrackEntityAction : GameAction
         base.OnAction();
 
         StopTracking();
+        if (followRoutine != null)
+        {
+            StopCoroutine(followRoutine);
+            followRoutine = null;
+        }
         arrived = false;
 
         switch (cameraMethod)
@@ -52,7 +59,7 @@ public class TrackEntityAction : GameAction
                 StartTracking();
                 break;
             case CameraFollowMethod.FocusPoint:
-                StartCoroutine(FollowWithCamera());
+                followRoutine = StartCoroutine(FollowWithCamera());
                 break;
             default:
                 break;
