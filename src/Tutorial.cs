@@ -100,6 +100,15 @@ public class Tutorial : GameBehaviour
                 BeginPrompts();
                 ShowPrompt(current);
             }
+            else
+            {
+                // A prompt without a prefab already reads as current, so it is cleared first to
+                // avoid being closed by ShowPrompt before the placeholder is shown again.
+                var _saved = current;
+                current = null;
+                BeginPrompts();
+                ShowPrompt(_saved);
+            }
         }
     }
 
