@@ -17,12 +17,11 @@ public class TutorialPanel : MonoBehaviour
     {
         if (!pauseMenuTutorial)
         {
-            // Shift toggles the panel only while the game is unpaused; disabling this component
-            // still leaves the branch reachable because enabled is read before Update stops.
+            // Shift toggles the panel only while the game is unpaused; the component stays
+            // enabled so this branch remains reachable to reopen the panel.
             if (!TimeManager.Instance.paused && Input.GetKeyDown(KeyCode.LeftShift))
             {
-                this.enabled = !this.enabled;
-                tutorialPanel.SetActive(this.enabled);
+                tutorialPanel.SetActive(!tutorialPanel.activeSelf);
             }
         }
         else if (TimeManager.Instance.paused)
@@ -31,7 +30,7 @@ public class TutorialPanel : MonoBehaviour
             // otherwise opens the instructions menu.
             if (exitToPauseMenu != null)
             {
-                if (this.enabled)
+                if (tutorialPanel.activeSelf)
                 {
                     if (Input.GetKeyDown(KeyCode.LeftShift))
                     {
@@ -46,11 +45,10 @@ public class TutorialPanel : MonoBehaviour
         }
     }
     /// <summary>
-    /// Keeps the panel's visibility and this component's enabled flag in step.
+    /// Shows or hides the panel; this component stays enabled so Shift keeps working.
     /// </summary>
     public void TurnOnPanel(bool _enabled)
     {
         tutorialPanel.SetActive(_enabled);
-        this.enabled = _enabled;
     }
 }
