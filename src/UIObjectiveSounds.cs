@@ -90,7 +90,7 @@ public class UIObjectiveSounds : MonoBehaviour{
             }
 
             // Remove any null instances.
-            playingSounds.RemoveAll(x => x.source == null);
+            playingSounds.RemoveAll(x => x.source == null && x.timePlayed != Time.time);
 
             if(objectiveUI.connectedObjective.IsSubObjective){
                 // Check if already played on parent.
