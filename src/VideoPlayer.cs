@@ -80,6 +80,7 @@ public class VideoPlayer : MonoBehaviour
 			yield return null;
 		}
 			
+		moviePlaying = false;
 		EndMovie();
 	}
 
@@ -124,9 +125,12 @@ public class VideoPlayer : MonoBehaviour
 		
 		// Set to true for Coroutine
 		movieStarted = true;
-		// Each PlayMovie starts a new coroutine, including calls from NextMovie inside a running
-		// loop.
-		StartCoroutine(MoviePlaying());
+		// A new coroutine starts only when none is running; calls from NextMovie inside a running
+		// loop reuse it.
+		if (!moviePlaying)
+		{
+			StartCoroutine(MoviePlaying());
+		}
 	}
 
 	/// <summary>
