@@ -110,6 +110,26 @@ public class KillTrigger : Trigger
         // Captures the designer requirement after load, so later decrements clamp down from it and
         // never go above it.
         startingKills = requiredKills;
+        loaded = true;
+    }
+
+    private bool loaded;
+
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        if (!loaded || Triggered)
+            return;
+
+        GlobalEventsManager.Instance.onEntityDeath -= OnDeath;
+        GlobalEventsManager.Instance.onEntityDeath += OnDeath;
+        if (exileCountsAsDeath)
+        {
+            GlobalEventsManager.Instance.onEntityExiled -= OnDeath;
+            GlobalEventsManager.Instance.onEntityExiled += OnDeath;
+        }
+        GlobalEventsManager.Instance.onEntityEscaped -= AlterRequirement;
+        GlobalEventsManager.Instance.onEntityEscaped += AlterRequirement;
     }
 
     protected override void OnDisable()
