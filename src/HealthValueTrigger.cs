@@ -32,6 +32,19 @@ public class HealthValueTrigger : Trigger
         {
             entity.Health.Current.onValueChanged += TriggerCheck;
         }
+        loaded = true;
+    }
+
+    private bool loaded;
+
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        if (loaded && entity)
+        {
+            entity.Health.Current.onValueChanged -= TriggerCheck;
+            entity.Health.Current.onValueChanged += TriggerCheck;
+        }
     }
 
     protected override void OnDisable()
