@@ -32,6 +32,19 @@ public class EntitySpawnedTrigger : Trigger
         GlobalEventsManager.Instance.onEntitySpawned += EntitySpawnCheck;
 
         labels.Sort();
+        loaded = true;
+    }
+
+    private bool loaded;
+
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        if (!loaded)
+            return;
+
+        GlobalEventsManager.Instance.onEntitySpawned -= EntitySpawnCheck;
+        GlobalEventsManager.Instance.onEntitySpawned += EntitySpawnCheck;
     }
 
     protected override void OnDisable()
