@@ -23,7 +23,7 @@ public class CampaignMenuManager : MonoBehaviour {
         }
 
         if(cp.DoMissionEvaluation){ // Victory
-            if(CampaignProgress.Instance.CurrentMission.missionIndex != 1)
+            if(CampaignProgress.Instance.CurrentMission == null || CampaignProgress.Instance.CurrentMission.missionIndex != 1)
                 onVictory.Invoke();
         }else if(CampaignProgress.Instance.LastPlayedMission != null){ // Game in progress
             // When the last played mission has index 13, the in-progress event is skipped and cp
