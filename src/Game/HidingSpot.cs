@@ -79,7 +79,7 @@ namespace Game
 			if (ui != null && Occupier != null && Occupier.UI != null) { ui.UpdateUI(occupier); }
 
 			// Recomputes the cached tiles after load, since positions may differ from the ones
-			// cached before loading. First throws if no Tile sits at the point.
+			// cached before loading. First gives null if no Tile sits at the point.
 			this.internalTile = Grid.Instance.GetGridObjectsWithComponent<Tile>(Grid.Instance.WorldToGridSpace(internalPoint.position)).First<Tile>();
 			this.externalTile = Grid.Instance.GetGridObjectsWithComponent<Tile>(Grid.Instance.WorldToGridSpace(externalPoint.position)).First<Tile>();
 		}

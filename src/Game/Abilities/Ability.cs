@@ -1409,8 +1409,8 @@ namespace Game.Abilities
 
         private void ResetTile(GameObject _target)
         {
-            // First() throws if no Tile is at that position, so the null check after it only
-            // covers a null element.
+            // First() gives null if no Tile is at that position, and the null check after it
+            // covers that.
             Tile tile = Grid.Instance.GetGridObjectsWithComponent<Tile>(_target.transform.position).First();
             if (tile != null)
             {

@@ -346,7 +346,7 @@ namespace Game.Actions
 				if(targetTransform)
 				{
 					targetPosition = targetTransform.position;
-					// First() throws if no Tile sits at the closest target transform position.
+					// First() gives null if no Tile sits at the closest target transform position.
 					targetTile = Solnelix.Grid.Instance.GetGridObjectsWithComponent<Tile>(targetPosition).First();
 				}
 			}

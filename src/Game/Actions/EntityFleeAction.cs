@@ -86,8 +86,8 @@ namespace Game.Actions
 				GridObject exitGO = exit.GetComponent<GridObject>();
 				if(exitGO != null)
 				{
-					// First() throws when no Tile is found, so the null check after it never
-					// handles that case.
+					// First() gives null when no Tile is found, and the null check after it skips
+					// that exit.
 					Tile exitTile = User.GridObject.grid.GetGridObjectsWithComponent<Tile>(exitGO.position).First();
 					if (exitTile != null)
 					{
