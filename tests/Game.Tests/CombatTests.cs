@@ -47,6 +47,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALifeformThatWalksOutOfReachOfItsMarkIsLeftOutOfTheGroupAttack()
+        {
+            Entity lifeform = StartLevel();
+            Entity guard = GameObject.Find("Guard").GetComponent<Entity>();
+            Run("move", "1", "0");
+            EngineLoop.Run(60, 1f / 30f);
+            Run("ability", "1", "Guard"); // Spit: the guard is left 2, one strike's worth
+            Run("mark", "Guard");
+            Run("select", "Lifeform2");
+            Run("mark", "Guard");
+            Run("move", "0", "0"); // Lifeform2 walks off, its mark still set but out of reach
+            EngineLoop.Run(90, 1f / 30f);
+
+            Run("click", "GroupAttack");
+            EngineLoop.Run(150, 1f / 30f);
+
+            Assert.False(guard.IsAlive);
+            Assert.Equal(0, lifeform.AP.Current.Value); // a kill by one attacker: the PackKill trigger (2 attackers) gives no AP
+        }
+
+        [Fact]
         public void AnAbilityRemovedByAnEffectLeavesItsUserFreeToBeDeselected()
         {
             StartLevel();
