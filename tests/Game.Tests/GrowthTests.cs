@@ -1,5 +1,6 @@
 using Example;
 using Game.Mutagen;
+using Solnelix.Saving;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -65,6 +66,15 @@ namespace Game.Tests
             Assert.Equal(GrowthScene.GuardBiomass - GrowthScene.LashCost, Biomass);
             Assert.True(Has(lifeform, "Lash"));
             Assert.Equal(GrowthScene.LashCost, lifeform.Upgrades.BiomassSpentOnTree);
+
+            // Saved and loaded back from the pause menu: the restored biomass is not counted as gained again.
+            int total = Singleton.GetSingletonOfType<BiomassAccumulator>().AccumulatedBiomass;
+            Run("key", "Escape"); Run("wait", "3");
+            Run("click", "Save"); Run("click", "NewSave"); Run("click", "SaveGame"); Run("type", "fed"); Run("click", "AcceptSaveName");
+            Run("click", "SaveBack"); Run("click", "Load"); Run("slot", "fed"); Run("click", "LoadGame"); Run("click", "ConfirmLoad");
+            RunWhile(() => SaveManager.lastSlotLoaded != SaveManager.lastSlotSaved || InitialisationManager.Initialising, 300);
+            Assert.Equal(GrowthScene.GuardBiomass - GrowthScene.LashCost, Biomass);
+            Assert.Equal(total, Singleton.GetSingletonOfType<BiomassAccumulator>().AccumulatedBiomass);
         }
 
         [Fact]
