@@ -89,6 +89,13 @@ namespace Game.Tests
             Assert.Equal(abilities, Lifeform().Abilities.Instances.Select(a => a.DisplayName));
             Entity guard = LifeformManager.Instance.allEntities.Single(e => e != null && e.name == "Guard");
             Assert.Single(guard.Abilities.Instances, a => a.GetComponent<Game.Abilities.Effects.GuardEntityAI>() != null);
+
+            // The vent's hum plays once after the load and fades to half its volume when both lifeforms hide and its tile falls into Shroud.
+            foreach (string[] command in new[] { new[] { "select", "Lifeform2" }, new[] { "hide", "Locker" }, new[] { "select", "Lifeform" }, new[] { "hide", "VentA" } })
+                Assert.True(Commands.Run(command));
+            EngineLoop.Run(60, Frame);
+            AudioSource[] hum = Object.FindObjectsOfType<AudioSource>().Where(s => s.clip.name == "vent_hum").ToArray();
+            Assert.Equal(new[] { 0.5f }, hum.Select(s => (float)System.Math.Round(s.volume, 2)));
         }
 
         [Fact]
