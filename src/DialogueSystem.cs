@@ -62,16 +62,16 @@ public class DialogueSystem : MonoBehaviour
 
     private void LoadAudio()
     {
-        int num = -1;
+        int missionIndex = -1;
         if (CampaignProgress.Instance.LoadedMission != null)
         {
-            num = CampaignProgress.Instance.LoadedMission.missionIndex;
+            missionIndex = CampaignProgress.Instance.LoadedMission.missionIndex;
         }
-        if (num >= 0)
+        if (missionIndex >= 0)
         {
             // Audio libraries load only for a mission with an index of 0 or more. A duplicate
             // library name throws from Dictionary.Add.
-            AudioLibrary[] array = Resources.LoadAll<AudioLibrary>("Audio/Mission Index " + num + "/Dialogue");
+            AudioLibrary[] array = Resources.LoadAll<AudioLibrary>("Audio/Mission Index " + missionIndex + "/Dialogue");
             if (array.Length > 0)
             {
                 AudioLibrary[] array2 = array;
@@ -109,12 +109,12 @@ public class DialogueSystem : MonoBehaviour
                 {
                     while (enumerator1.MoveNext())
                     {
-                        XmlNode id = enumerator1.Current;
-                        string empty = string.Empty;
-                        XmlAttribute xmlAttribute = id.Attributes["category"];
+                        XmlNode poolNode = enumerator1.Current;
+                        string category = string.Empty;
+                        XmlAttribute xmlAttribute = poolNode.Attributes["category"];
                         if (xmlAttribute != null)
                         {
-                            empty = xmlAttribute.Value;
+                            category = xmlAttribute.Value;
                         }
                         else
                         {
@@ -124,53 +124,53 @@ public class DialogueSystem : MonoBehaviour
                         }
                         if (this.debugMessages)
                         {
-                            Debug.Log("Dialogue Category: " + empty);
+                            Debug.Log("Dialogue Category: " + category);
                         }
-                        XmlAttribute item = id.Attributes["turnAllowed"];
-                        string str = string.Empty;
-                        TurnManager.TurnType none = TurnManager.TurnType.None;
-                        if (item != null)
+                        XmlAttribute turnAllowedAttribute = poolNode.Attributes["turnAllowed"];
+                        string turnAllowed = string.Empty;
+                        TurnManager.TurnType turnType = TurnManager.TurnType.None;
+                        if (turnAllowedAttribute != null)
                         {
-                            str = item.Value;
+                            turnAllowed = turnAllowedAttribute.Value;
                             // turnAllowed is read by substring, and Alien is checked before Human.
                             // Missing or unmatched values give None.
-                            if (str.Contains("Alien") || str.Contains("alien"))
+                            if (turnAllowed.Contains("Alien") || turnAllowed.Contains("alien"))
                             {
-                                none = TurnManager.TurnType.Alien;
+                                turnType = TurnManager.TurnType.Alien;
                             }
-                            else if (str.Contains("Human") || str.Contains("human"))
+                            else if (turnAllowed.Contains("Human") || turnAllowed.Contains("human"))
                             {
-                                none = TurnManager.TurnType.Human;
+                                turnType = TurnManager.TurnType.Human;
                             }
                             else
                             {
-                                none = TurnManager.TurnType.None;
+                                turnType = TurnManager.TurnType.None;
                             }
                         }
-                        DialogueCategory dialogueCategory = this.CreateCategory(empty, none);
-                        IEnumerator<XmlNode> enumerator2 = id.ChildNodesWithName("variation").GetEnumerator();
+                        DialogueCategory dialogueCategory = this.CreateCategory(category, turnType);
+                        IEnumerator<XmlNode> enumerator2 = poolNode.ChildNodesWithName("variation").GetEnumerator();
                         try
                         {
                             while (enumerator2.MoveNext())
                             {
-                                XmlNode xmlNodes = enumerator2.Current;
-                                string empty1 = string.Empty;
-                                XmlAttribute xmlAttribute1 = xmlNodes.Attributes["title"];
-                                if (xmlAttribute1 != null)
+                                XmlNode variationNode = enumerator2.Current;
+                                string title = string.Empty;
+                                XmlAttribute titleAttribute = variationNode.Attributes["title"];
+                                if (titleAttribute != null)
                                 {
-                                    empty1 = xmlAttribute1.Value;
+                                    title = titleAttribute.Value;
                                 }
                                 if (this.debugMessages)
                                 {
-                                    Debug.Log("Added Dialogue: " + empty1);
+                                    Debug.Log("Added Dialogue: " + title);
                                 }
-                                string empty2 = string.Empty;
-                                XmlAttribute xmlAttribute2 = xmlNodes.Attributes["audio"];
-                                if (xmlAttribute2 != null)
+                                string audio = string.Empty;
+                                XmlAttribute audioAttribute = variationNode.Attributes["audio"];
+                                if (audioAttribute != null)
                                 {
-                                    empty2 = xmlAttribute2.Value;
+                                    audio = audioAttribute.Value;
                                 }
-                                dialogueCategory.AddVariation(empty1, xmlNodes, dialogueCategory.turnType, empty2);
+                                dialogueCategory.AddVariation(title, variationNode, dialogueCategory.turnType, audio);
                             }
                         }
                         finally
