@@ -63,16 +63,16 @@ public class DialoguePool
 		XmlNodeList childNodes = _variationNode.ChildNodes;
 		for (int i = 0; i < childNodes.Count; i++)
 		{
-			XmlNode itemOf = childNodes.Item(i);
-			XmlAttribute item1 = itemOf.Attributes != null ? itemOf.Attributes["actor"] : null;
-			XmlAttribute item2 = itemOf.Attributes != null ? itemOf.Attributes["animation"] : null;
+			XmlNode child = childNodes.Item(i);
+			XmlAttribute actorAttribute = child.Attributes != null ? child.Attributes["actor"] : null;
+			XmlAttribute animationAttribute = child.Attributes != null ? child.Attributes["animation"] : null;
 			// A child without an "actor" attribute is spoken by "Actor0".
-			string value = "Actor0";
-			if (item1 != null)
+			string actorName = "Actor0";
+			if (actorAttribute != null)
 			{
-				value = item1.Value;
+				actorName = actorAttribute.Value;
 			}
-			string name = itemOf.Name;
+			string name = child.Name;
 			string str = name;
 			if (name != null)
 			{
@@ -82,7 +82,7 @@ public class DialoguePool
                     {
                         this.commands.Add(new DelayCommand()
                         {
-                            data = itemOf.InnerText
+                            data = child.InnerText
                         });
                         continue;
                     }
@@ -92,7 +92,7 @@ public class DialoguePool
                         {
                             this.commands.Add(new HideBubbleCommand()
                             {
-                                actorNames = value
+                                actorNames = actorName
                             });
                             continue;
                         }
@@ -102,12 +102,12 @@ public class DialoguePool
                             {
                                 AnimationCommand animationCommand = new AnimationCommand()
                                 {
-                                    data = itemOf.InnerText,
-                                    actorName = value
+                                    data = child.InnerText,
+                                    actorName = actorName
                                 };
-                                if (item2 != null)
+                                if (animationAttribute != null)
                                 {
-                                    animationCommand.ParseMessageAnimation(item2.Value);
+                                    animationCommand.ParseMessageAnimation(animationAttribute.Value);
                                 }
                                 this.commands.Add(animationCommand);
                                 continue;
@@ -119,10 +119,10 @@ public class DialoguePool
                 {
                     MessageCommand messageCommand = new MessageCommand()
                     {
-                        data = itemOf.InnerText,
-                        actorName = value
+                        data = child.InnerText,
+                        actorName = actorName
                     };
-                    XmlAttribute xmlAttribute2 = itemOf.Attributes["timeOnScreen"];
+                    XmlAttribute xmlAttribute2 = child.Attributes["timeOnScreen"];
                     if (xmlAttribute2 != null)
                     {
                         messageCommand.timeOnScreen = xmlAttribute2.Value;
@@ -130,7 +130,7 @@ public class DialoguePool
                     this.commands.Add(messageCommand);
                     // The delay attribute adds a DelayCommand right after the line, so the pause
                     // follows that line.
-                    XmlAttribute xmlAttribute3 = itemOf.Attributes["delay"];
+                    XmlAttribute xmlAttribute3 = child.Attributes["delay"];
                     if (xmlAttribute3 != null)
                     {
                         DelayCommand delayCommand = new DelayCommand()
@@ -139,21 +139,21 @@ public class DialoguePool
                         };
                         this.commands.Add(delayCommand);
                     }
-                    XmlAttribute xmlAttribute4 = itemOf.Attributes["emotion"];
+                    XmlAttribute xmlAttribute4 = child.Attributes["emotion"];
                     if (xmlAttribute4 != null)
                     {
                         messageCommand.emotion = xmlAttribute4.Value;
                     }
-                    if (item2 != null)
+                    if (animationAttribute != null)
                     {
-                        messageCommand.ParseMessageAnimation(item2.Value);
+                        messageCommand.ParseMessageAnimation(animationAttribute.Value);
                     }
                     continue;
                 }
 			}
 			// Any element other than line, wait, hide or animation is logged and skipped. This
 			// includes text and comment nodes.
-			Debug.LogError("Unknown Command: " + itemOf.Name);
+			Debug.LogError("Unknown Command: " + child.Name);
 		}
 	}
 
@@ -285,22 +285,22 @@ public class DialoguePool
 		// The filter and the tags are both lowercased, so matching ignores case. Substring
 		// matching means "cat" also matches "category".
 		_restrictTagFilter = _restrictTagFilter.ToLower();
-        string[] strArray = new string[] { " and " };
-        string[] strArray1 = new string[] { " or " };
-        List<string> strs = new List<string>(this.restrictTags.Split(strArray, StringSplitOptions.RemoveEmptyEntries));
-        foreach (string str in strs)
+        string[] andSeparator = new string[] { " and " };
+        string[] orSeparator = new string[] { " or " };
+        List<string> andGroups = new List<string>(this.restrictTags.Split(andSeparator, StringSplitOptions.RemoveEmptyEntries));
+        foreach (string str in andGroups)
         {
-            bool flag = false;
-            string[] strArrays = str.ToLower().Split(strArray1, StringSplitOptions.RemoveEmptyEntries);
-            for (int i = 0; i < (int)strArrays.Length; i++)
+            bool groupMatched = false;
+            string[] alternatives = str.ToLower().Split(orSeparator, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i < (int)alternatives.Length; i++)
             {
-                if (_restrictTagFilter.Contains(strArrays[i]))
+                if (_restrictTagFilter.Contains(alternatives[i]))
                 {
-                    flag = true;
+                    groupMatched = true;
                     break;
                 }
             }
-            if (!flag)
+            if (!groupMatched)
             {
                 return false;
             }
