@@ -164,14 +164,14 @@ public class LaserBeamTrail : MonoBehaviour, ITracerEffect
 		if (!rayFinished)
 		{
 			startPointEffect.SetActive(value: false);
-			Vector3 position = LineRenderers[0].GetPosition(1);
-			Vector3 position2 = LineRenderers[0].GetPosition(0);
+			Vector3 tailPos = LineRenderers[0].GetPosition(1);
+			Vector3 tipPos = LineRenderers[0].GetPosition(0);
 			// The tail chases the tip at 20 units/s.
-			if (position2.z > 0f && position.z <= tempPos.z)
+			if (tipPos.z > 0f && tailPos.z <= tempPos.z)
 			{
-				position.z += Time.deltaTime * 20f;
-				LineRenderers[0].SetPosition(1, position);
-				lightningStartPoint.localPosition = position;
+				tailPos.z += Time.deltaTime * 20f;
+				LineRenderers[0].SetPosition(1, tailPos);
+				lightningStartPoint.localPosition = tailPos;
 			}
 			// Within 0.5 units of the tip the retraction is complete, and the trail is hidden.
 			if (lightningEndPoint.localPosition.z - 0.5 < (double)lightningStartPoint.localPosition.z)
@@ -216,17 +216,17 @@ public class LaserBeamTrail : MonoBehaviour, ITracerEffect
 	}
 	private void SpawnObjectsAtPoint()
 	{
-		GameObject gameObject = Object.Instantiate(EffectOnHitObject);
-		if (gameObject != null)
+		GameObject hitEffect = Object.Instantiate(EffectOnHitObject);
+		if (hitEffect != null)
 		{
-			gameObject.transform.position = endPoint;
+			hitEffect.transform.position = endPoint;
 			// Parent before reading localPosition so that z is measured along the beam.
-			gameObject.transform.parent = base.transform;
-			endPointObjectPosition.z = gameObject.transform.localPosition.z;
-			gameObject.transform.position = tempPos;
-			gameObject.SetActive(value: true);
+			hitEffect.transform.parent = base.transform;
+			endPointObjectPosition.z = hitEffect.transform.localPosition.z;
+			hitEffect.transform.position = tempPos;
+			hitEffect.SetActive(value: true);
 		}
-		effectObjects.Add(gameObject);
+		effectObjects.Add(hitEffect);
 	}
 	private void UpdateSpawnedObjectsPoints()
 	{

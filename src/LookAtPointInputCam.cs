@@ -50,9 +50,9 @@ public class LookAtPointInputCam : CameraControlBase, ILookAtPointController
 		float speedMultiplier = !Mathf.Approximately(Time.timeScale, 1f) ? Time.unscaledDeltaTime : Time.smoothDeltaTime;
 		float movementSpeed = lookAtPointCam.movementSpeed * speedMultiplier;
 
-		float slowDown = 1f;
+		float inputSpeedFactor = 1f;
 		// Edge panning moves at half the input speed.
-		float max = 0.5f;
+		float edgePanSpeedFactor = 0.5f;
 
 		bool forward = PlayerBindings.Instance.PlayerActions.pan.Y > panTolerance;
 		bool left = PlayerBindings.Instance.PlayerActions.pan.X < -panTolerance;
@@ -88,19 +88,19 @@ public class LookAtPointInputCam : CameraControlBase, ILookAtPointController
 
 		if (forward || upscreen)
 		{
-			_current += fwd * movementSpeed * (forward ? slowDown : max);
+			_current += fwd * movementSpeed * (forward ? inputSpeedFactor : edgePanSpeedFactor);
 		}
 		if (back || belowscreen)
 		{
-			_current += fwd * movementSpeed * -1 * (back ? slowDown : max);
+			_current += fwd * movementSpeed * -1 * (back ? inputSpeedFactor : edgePanSpeedFactor);
 		}
 		if (left || leftscreen)
 		{
-			_current += rgt * movementSpeed * -1 * (left ? slowDown : max);
+			_current += rgt * movementSpeed * -1 * (left ? inputSpeedFactor : edgePanSpeedFactor);
 		}
 		if (right || rightscreen)
 		{
-			_current += rgt * movementSpeed * (right ? slowDown : max);
+			_current += rgt * movementSpeed * (right ? inputSpeedFactor : edgePanSpeedFactor);
 		}
 
 		return _current;

@@ -19,20 +19,20 @@ public class Mec_SpawnBehaviour : StateMachineBehaviour
                     Solnelix.GridObject grOb = obj.GetComponent<Solnelix.GridObject>();
                     if(grOb != null)
                     {
-                        List<Solnelix.GridObject> drilledTreasureware = ent.CurrentTile.gridObject.GetRelativeGridObjectsWithComponent<Solnelix.GridObject>(Solnelix.IntVector2.zero);
+                        List<Solnelix.GridObject> tileObjects = ent.CurrentTile.gridObject.GetRelativeGridObjectsWithComponent<Solnelix.GridObject>(Solnelix.IntVector2.zero);
 
                         // Stays true, allowing the spawn, only while no active related grid
                         // object's name contains the prefab's name. Unity names instances after
                         // their prefab with a "(Clone)" suffix, so earlier spawns match.
-                        bool occupied = true;
-                        foreach(Solnelix.GridObject relObj in drilledTreasureware)
+                        bool canSpawn = true;
+                        foreach(Solnelix.GridObject relObj in tileObjects)
                         {
                             if(relObj.gameObject.activeInHierarchy && relObj.name.Contains(grOb.name))
                             {
-                                occupied = false;
+                                canSpawn = false;
                             }
                         }    
-                        if(occupied)
+                        if(canSpawn)
                         {
                             GameObject spawnObj = Instantiate(obj, ent.transform.position, ent.transform.rotation, ent.transform.parent);
                             if (spawnObj != null)

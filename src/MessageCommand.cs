@@ -140,16 +140,16 @@ public class MessageCommand : DialogueCommand
 		this.aniCommand = MessageCommand.AnimationCommandType.Trigger;
 		if (strArray.Count >= 2)
 		{
-			string str = strArray[0];
-			string str1 = strArray[1];
-			this.animation = str;
-			float single = -999f;
-			bool flag = false;
-			if (bool.TryParse(str1, out flag))
+			string animationName = strArray[0];
+			string valueText = strArray[1];
+			this.animation = animationName;
+			float numberValue = -999f;
+			bool parsedBool = false;
+			if (bool.TryParse(valueText, out parsedBool))
 			{
 				this.aniCommand = MessageCommand.AnimationCommandType.SetBool;
 				// bool.TryParse accepts any casing, and its parsed value decides the flag.
-				if (!flag)
+				if (!parsedBool)
 				{
 					this.boolValue = false;
 					return;
@@ -162,10 +162,10 @@ public class MessageCommand : DialogueCommand
 			}
 			else
             {
-                if (float.TryParse(str1, out single))
+                if (float.TryParse(valueText, out numberValue))
                 {
                     this.aniCommand = MessageCommand.AnimationCommandType.SetNumberValue;
-                    this.numericalValue = single;
+                    this.numericalValue = numberValue;
                     return;
                 }
                 else

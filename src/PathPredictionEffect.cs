@@ -61,18 +61,18 @@ public class PathPredictionEffect : MonoBehaviour, IInteractable
 
     private void SetAPValues(Entity _selected)
     {
-        var flag = PathPrediction.Instance.PredictionPathTiles.Contains(tile);
+        var onPath = PathPrediction.Instance.PredictionPathTiles.Contains(tile);
         // Only the end tile of the path shows a count, and never the unit's own tile.
-        if (flag && tile != _selected.CurrentTile && tile == PathPrediction.Instance.EndTile)
+        if (onPath && tile != _selected.CurrentTile && tile == PathPrediction.Instance.EndTile)
         {
             // Leftover AP is current AP minus the path distance. For example, 6 AP and a distance
             // of 4 show 2. A negative result hides the label instead.
-            var num = tile.Node.distance;
-            var num2 = _selected.AP.Current.Value - num;
-            if (num2 >= 0)
+            var pathDistance = tile.Node.distance;
+            var leftoverAP = _selected.AP.Current.Value - pathDistance;
+            if (leftoverAP >= 0)
             {
                 apCanvas.SetActive(true);
-                apCounter.apValueTest.SetAPStringText(num2.ToString());
+                apCounter.apValueTest.SetAPStringText(leftoverAP.ToString());
                 return;
             }
             apCanvas.SetActive(false);
@@ -89,14 +89,14 @@ public class PathPredictionEffect : MonoBehaviour, IInteractable
         // Alert wins over suspicious. Any watched tile makes the whole path alert; otherwise one
         // suspicious tile makes it suspicious; otherwise it is calm. The same state goes to every
         // path tile.
-        var flag = WillCauseAlert(PathPrediction.Instance.PredictionPathTiles, _selected);
-        var flag2 = PathPrediction.Instance.PredictionPathTiles.Exists((Tile x) => x.isSuspicious);
+        var causesAlert = WillCauseAlert(PathPrediction.Instance.PredictionPathTiles, _selected);
+        var anySuspicious = PathPrediction.Instance.PredictionPathTiles.Exists((Tile x) => x.isSuspicious);
         var state = AlertState.Calm;
-        if (flag)
+        if (causesAlert)
         {
             state = AlertState.Alert;
         }
-        else if (flag2)
+        else if (anySuspicious)
         {
             state = AlertState.Suspicious;
         }
@@ -159,10 +159,10 @@ public class PathPredictionEffect : MonoBehaviour, IInteractable
         {
             // The line sits midway between the two tiles, raised to the point's height. Its length
             // is the spacing less gap: tiles 1 apart with a gap of 0.2 give a line 0.8 long.
-            var f = Vector3.Distance(_connected.transform.position, transform.position);
-            f -= gap;
+            var lineLength = Vector3.Distance(_connected.transform.position, transform.position);
+            lineLength -= gap;
             line.transform.position = Vector3.Lerp(_connected.transform.position, transform.position, 0.5f) + point.transform.localPosition.y * Vector3.up;
-            line.transform.localScale = Vector3.right + Vector3.up + Vector3.forward * f;
+            line.transform.localScale = Vector3.right + Vector3.up + Vector3.forward * lineLength;
             line.transform.rotation = Quaternion.LookRotation((_connected.transform.position - transform.position).normalized, Vector3.up);
         }
         else

@@ -15,8 +15,8 @@ public class PerlinLightFlicker : MonoBehaviour
 	private void Update()
 	{
 		// PerlinNoise returns roughly 0 to 1, so the intensity stays near the min to max range.
-		float num = Mathf.PerlinNoise(this.random, Time.time * this.speed);
-		this.light.intensity = Mathf.Lerp(this.minIntensity, this.maxIntensity, num);
+		float noise = Mathf.PerlinNoise(this.random, Time.time * this.speed);
+		this.light.intensity = Mathf.Lerp(this.minIntensity, this.maxIntensity, noise);
 	}
 
 	public Light light;

@@ -170,10 +170,10 @@ public class SFXAudioManager : GameBehaviour
     /// </summary>
     public void GameStartTransition(float _transitionTime = 0.5f)
     {
-        AudioMixerSnapshot fadeOut = audioMixer.FindSnapshot("Snapshot");
-        AudioMixerSnapshot fadeIn = audioMixer.FindSnapshot("GameOver");
+        AudioMixerSnapshot fadeIn = audioMixer.FindSnapshot("Snapshot");
+        AudioMixerSnapshot fadeOut = audioMixer.FindSnapshot("GameOver");
 
-        SnapShotTransition(fadeOut, fadeIn, _transitionTime);
+        SnapShotTransition(fadeIn, fadeOut, _transitionTime);
     }
 
     /// <summary>

@@ -44,7 +44,7 @@ public class SROptions
 	private bool infiniteBiomass;
 	private bool infiniteAttackActions;
 	private bool allowDelete;
-	private bool alertSounds;
+	private bool noAlertSounds;
 	private bool fastEnabled;
 	public GameObject select;
 	private bool followHumanTurns;
@@ -202,10 +202,9 @@ public class SROptions
     [CategoryAttribute("Cheats")]
 	[Sort(8)]
 	public bool NoAlertSounds {
-		// The flag is true when alert sounds should be silenced, despite the field's name.
-		get { return this.alertSounds; } 
+		get { return this.noAlertSounds; } 
 		set {
-			this.alertSounds = value;
+			this.noAlertSounds = value;
 		}
 	}
 

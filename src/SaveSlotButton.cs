@@ -20,7 +20,7 @@ public class SaveSlotButton : MonoBehaviour, ISelectHandler, IPointerEnterHandle
 
     private SlotInfo saveInfo = null;
     private static PrepareSaveSlotButtons prepSaveSlot = null;
-    private string playedPrefab = "menus/saving/played";
+    private string playedPrefix = "menus/saving/played";
     private bool isSelected = false;
 
     private string fileName = string.Empty;
@@ -85,6 +85,6 @@ public class SaveSlotButton : MonoBehaviour, ISelectHandler, IPointerEnterHandle
         }
     }
     private string Played {
-        get { return LocaliseUtil.GetTerm(playedPrefab); }
+        get { return LocaliseUtil.GetTerm(playedPrefix); }
     }
 }
