@@ -78,14 +78,14 @@ public class HandleScreenOverlays : GameBehaviour
 	}
 
 	/// <summary>
-	/// Despite its name, true shows the controls and false hides them. The change only applies in
-	/// the InProgress state.
+	/// True shows the controls and false hides them. The change only applies in the InProgress
+	/// state.
 	/// </summary>
-	public void DisplayButtons(bool _hide)
+	public void DisplayButtons(bool _show)
 	{
 		if (GameStateManager.Instance.CurrentGameState == GameState.InProgress)
 		{
-			bool active = _hide;
+			bool active = _show;
 
 			foreach (PassiveEffect effect in PassiveEffectManager.Instance.passiveEffects)
 			{

@@ -558,17 +558,17 @@ namespace Game
 
             if (IP != null && IP.HasAvailableInteracts())
             {
-                foreach (var ipBlah in IP.AvailableInteractPoints)
+                foreach (var interactPoint in IP.AvailableInteractPoints)
                 {
                     // Only the interact point at the unit's current move tile counts. The unit
                     // must already be in position, because no movement is started here.
-                    if (ipBlah.InteractTile == User.Movement.CurrentMoveTile)
+                    if (interactPoint.InteractTile == User.Movement.CurrentMoveTile)
                     {
                         User.AniController.AnimatorComponent.SetFloat("InteractAnimation", IP.InteractAnimation(User));
 
                         CivInterestPoint = IP;
-                        CivInteractPoint = ipBlah;
-                        CivInteractTile = ipBlah.InteractTile;
+                        CivInteractPoint = interactPoint;
+                        CivInteractTile = interactPoint.InteractTile;
 
                         // Marks the point occupied so other units skip it when they check
                         // HasAvailableInteracts.

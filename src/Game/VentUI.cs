@@ -307,25 +307,25 @@ namespace Game {
 
         private void ClearUIAPCost() {
             foreach (var connection in vent.Connections) {
-                var vent = connection.otherHidingSpot.GetComponent<VentUI>();
-                if (vent == null) {
+                var otherUI = connection.otherHidingSpot.GetComponent<VentUI>();
+                if (otherUI == null) {
                     continue;
                 }
 
-                vent.HideAPCost();
+                otherUI.HideAPCost();
             }
         }
 
         private void DisplayAPCosts() {
             ClearUIAPCost();
             foreach (var connection in vent.Connections) {
-                var vent = connection.otherHidingSpot.GetComponent<VentUI>();
-                if (vent == null) {
+                var otherUI = connection.otherHidingSpot.GetComponent<VentUI>();
+                if (otherUI == null) {
                     continue;
                 }
 
                 // The selected vent's own spot shows the "empty" text rather than a cost.
-                vent.DisplayUnoccupiedText(vent != this && this.vent.IsSelected);
+                otherUI.DisplayUnoccupiedText(otherUI != this && vent.IsSelected);
             }
         }
 

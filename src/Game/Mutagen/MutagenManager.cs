@@ -47,7 +47,7 @@ namespace Game.Mutagen
                     return overwriteMutagen;
                 }
 
-                int TotalMutagen = 0;
+                int total = 0;
                 if (CampaignProgress.Instance != null)
                 {
                     foreach (Mission mission in CampaignProgress.Instance.missions)
@@ -67,15 +67,15 @@ namespace Game.Mutagen
                         // completed missions add on top of it, so mission order matters.
                         if (mission.applyMutagenOverride)
                         {
-                            TotalMutagen = mission.MutagenTotalOverride;
+                            total = mission.MutagenTotalOverride;
                         }
                         else
                         {
-                            TotalMutagen += mission.RecentStats.TotalMutagen;
+                            total += mission.RecentStats.TotalMutagen;
                         }
                     }
                 }
-                return TotalMutagen;
+                return total;
             }
         }
 

@@ -170,7 +170,7 @@ namespace Game.Abilities.Effects
             }
             return Interest;
         }
-        InterestPoint GetRandomInterest(Entity LF)
+        InterestPoint GetRandomInterest(Entity _entity)
         {
             List<InterestPoint> validInterests = ValidInterestPoints();
             InterestPoint randomInterest = null;

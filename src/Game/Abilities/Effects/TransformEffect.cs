@@ -418,8 +418,8 @@ namespace Game.Abilities.Effects
                 {
                     finalString += DefaultDelayText + ", " + AoE.PlainEnglish("and", true) + " will be transformed.";
 
-                    List<TransformConfig> validEfnfigs = new List<TransformConfig>(transformConfig);
-                    validEfnfigs.RemoveAll(x => x == null || x.toEntity == null);
+                    List<TransformConfig> validConfigs = new List<TransformConfig>(transformConfig);
+                    validConfigs.RemoveAll(x => x == null || x.toEntity == null);
 
                     TransformConfig config;
 
@@ -427,9 +427,9 @@ namespace Game.Abilities.Effects
 
                     // Lists the rules in order of specificity. A catch-all rule ends the list,
                     // because later rules could never apply.
-                    while (validEfnfigs.Count > 0)
+                    while (validConfigs.Count > 0)
                     {
-                        config = validEfnfigs.Find(x => x.fromEntity != null && x.fromSkin != "Any");
+                        config = validConfigs.Find(x => x.fromEntity != null && x.fromSkin != "Any");
                         
                         if (config != null)
                         {
@@ -448,7 +448,7 @@ namespace Game.Abilities.Effects
                         }
                         else
                         {
-                            config = validEfnfigs.Find(x => x.fromEntity != null && x.fromSkin == "Any");
+                            config = validConfigs.Find(x => x.fromEntity != null && x.fromSkin == "Any");
 
                             if (config != null)
                             {
@@ -467,7 +467,7 @@ namespace Game.Abilities.Effects
                             }
                             else
                             {
-                                config = validEfnfigs.Find(x => x.fromEntity == null);
+                                config = validConfigs.Find(x => x.fromEntity == null);
 
                                 if (config != null)
                                 {
@@ -482,7 +482,7 @@ namespace Game.Abilities.Effects
 
                                     finalString += " is transformed in to a " + config.toEntity.Name + SkinText(config)+ ".";
                                     previousConfig = true;
-                                    validEfnfigs.Clear();
+                                    validConfigs.Clear();
                                 }
 
                             }
@@ -490,7 +490,7 @@ namespace Game.Abilities.Effects
 
                         // Removes the rule that was just described. If nothing matched, config is
                         // null and nothing is removed.
-                        validEfnfigs.Remove(config);
+                        validConfigs.Remove(config);
                     }
 
                     string notString = string.Empty;
