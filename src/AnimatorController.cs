@@ -267,17 +267,17 @@ public class AnimatorController : MonoBehaviour {
 			// Only renderers with at least one bone are considered, since bones[0] is read below.
 			if (_all.Exists (x => x.bones.Length > 0 && x.bones [0] != null)) {
 
-				SkinnedMeshRenderer _k = _all.Where (x => x.bones.Length > 0 && x.bones [0] != null).First ();
+				SkinnedMeshRenderer _boneSource = _all.Where (x => x.bones.Length > 0 && x.bones [0] != null).First ();
 
 				foreach (SkinnedMeshRenderer _skin in _all)
 				{
-					if (_skin == _k)
+					if (_skin == _boneSource)
 					{
 						continue;
 					}
 					if (_skin.bones.Length > 0 && _skin.bones [0] == null)
 					{
-						_skin.bones = _k.bones;
+						_skin.bones = _boneSource.bones;
 					}
 				}
 			}

@@ -38,7 +38,7 @@ public class FogOfWarManager : MonoBehaviour
     /// Maps a GameObject whose renderer covers more than one tile to the list of tiles it covers;
     /// entries added by LargeRenderer share the same list instance as their owner.
     /// </summary>
-    private Dictionary<GameObject, List<Tile>>      largerRenderers;
+    private Dictionary<GameObject, List<Tile>>      largeRendererTiles;
 
     #endregion
 
@@ -57,7 +57,7 @@ public class FogOfWarManager : MonoBehaviour
     {
         get
         {
-            return largerRenderers;
+            return largeRendererTiles;
         }
     }
 
@@ -84,7 +84,7 @@ public class FogOfWarManager : MonoBehaviour
 
         pvm = this;
         foggedLayer = LayerMask.NameToLayer(foggedLayerName);
-        largerRenderers = new Dictionary<GameObject, List<Tile>>();
+        largeRendererTiles = new Dictionary<GameObject, List<Tile>>();
         // Tile list creation and renderer assignment are driven by InitialisationManager, so
         // gameTiles is null until onManagerInitialise fires.
         InitialisationManager.Instance.onManagerInitialise += OnManagerInitialise;
@@ -179,8 +179,8 @@ public class FogOfWarManager : MonoBehaviour
                     }
                     // A renderer seen twice keeps its first tile list.
                     if (tiles.Count > 1) {
-                        if (!largerRenderers.ContainsKey(r.gameObject)) {
-                            largerRenderers.Add(r.gameObject, tiles);
+                        if (!largeRendererTiles.ContainsKey(r.gameObject)) {
+                            largeRendererTiles.Add(r.gameObject, tiles);
                         } 
                     }
                 }
@@ -193,14 +193,14 @@ public class FogOfWarManager : MonoBehaviour
             // Every associated renderer of a large object is given its owner's full tile list, so
             // it follows the whole footprint rather than only the tiles it covers itself.
             foreach (LargeRenderer lr in largeRenderers) {
-                if (largerRenderers.ContainsKey(lr.gameObject)) {
+                if (largeRendererTiles.ContainsKey(lr.gameObject)) {
                     foreach (Renderer r in lr.associatedRends) {
-                        if (largerRenderers.ContainsKey(r.gameObject)) {
-                            largerRenderers[r.gameObject] = largerRenderers[lr.gameObject];
+                        if (largeRendererTiles.ContainsKey(r.gameObject)) {
+                            largeRendererTiles[r.gameObject] = largeRendererTiles[lr.gameObject];
                         } else {
-                            largerRenderers.Add(r.gameObject, largerRenderers[lr.gameObject]);
+                            largeRendererTiles.Add(r.gameObject, largeRendererTiles[lr.gameObject]);
                         }
-                        foreach (Tile s in largerRenderers[lr.gameObject]) {
+                        foreach (Tile s in largeRendererTiles[lr.gameObject]) {
                             s.TileFOW.AddFOWRenderer(r);
                         }
                     }
