@@ -21,7 +21,7 @@ public class ThrowGrenade : MonoBehaviour, ITracerEffect {
         // reach.
         timeToReachGoal = distance / speed;
 
-        GameObject nade = Instantiate(grenadeObject, _startTransform.position, Quaternion.identity) as GameObject;
+        GameObject nade = Instantiate(grenadeObject, _startTransform.position, Quaternion.identity);
         if (nade.GetComponent<DestroyEffectAfterTime>() != null)
         {//used for bullet effects
             // Setting the effect's lifetime to the flight time removes it as it arrives at the

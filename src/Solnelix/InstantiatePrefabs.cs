@@ -13,7 +13,7 @@ namespace Solnelix
             // unit scale. A null entry throws.
             for (int i = 0; i < prefabs.Count; i++)
             {
-                GameObject prefab = Instantiate(prefabs[i]) as GameObject;
+                GameObject prefab = Instantiate(prefabs[i]);
 
                 prefab.transform.Reset(transform);
             }

@@ -22,7 +22,7 @@ namespace Solnelix
                 _rotation = Quaternion.identity;
             }
 
-            GameObject instance = GameObject.Instantiate(_object, _position, _rotation) as GameObject;
+            GameObject instance = GameObject.Instantiate(_object, _position, _rotation);
 
             PrefabInstance instanceComponent = instance.AddComponent<PrefabInstance>();
             instanceComponent.prefab = _object;

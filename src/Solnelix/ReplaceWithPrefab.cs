@@ -103,7 +103,7 @@ namespace Solnelix
                     child.parent = empty.transform;
                 }
 
-                GameObject instance = Instantiate(prefab) as GameObject;
+                GameObject instance = Instantiate(prefab);
                 Transform instTrans = instance.transform;
                 // Passing false keeps the local values, which are then copied from this object.
                 instTrans.SetParent(transform.parent, false);

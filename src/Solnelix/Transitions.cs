@@ -27,7 +27,7 @@ namespace Solnelix
             if (transition == null) { return null; }
 
             // The singleton only stores prefabs, so every transition is a fresh instance.
-            transition = Instantiate(transition, Vector3.zero, Quaternion.identity, null) as T1;
+            transition = Instantiate(transition, Vector3.zero, Quaternion.identity, null);
             DontDestroyOnLoad(transition);
 
             // Finished or destroyed transitions are pruned before the new one is recorded.

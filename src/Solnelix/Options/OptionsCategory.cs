@@ -72,7 +72,7 @@ namespace Solnelix.Options
             PropertyInfo property = member as PropertyInfo;
 
             // Convert to same value as put in
-            object value = (object)Convert.ChangeType(_value, GetOptionType(_optionName));
+            object value = Convert.ChangeType(_value, GetOptionType(_optionName));
             
             // Set back either field or property
             if (field != null) { field.SetValue(this, value); }

@@ -97,7 +97,7 @@ namespace Solnelix.Saving
                                 // If this is a solnelixbehaviour, make sure we get the right version.
                                 if (component is SolnelixBehaviour && jsonComponent.keys.Contains("BEHAVIOUR_INDEX"))
                                 {
-                                int index = (int)jsonComponent.keys.IndexOf("BEHAVIOUR_INDEX");
+                                int index = jsonComponent.keys.IndexOf("BEHAVIOUR_INDEX");
                                     JSONObject behaviourIndexJSON = jsonComponent.list[index];
                                     Type type = Type.GetType(typeString);
                                     // Matched by exact type and by the BehaviourIndex compared as

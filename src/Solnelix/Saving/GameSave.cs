@@ -186,7 +186,7 @@ namespace Solnelix.Saving
 				HashKey key = PrefabCache.Instance.references [i];
 				if (key != null 
 					&& key.reference != null 
-					&& ((UnityEngine.Object)key.reference) as GameObject != null) 
+					&& key.reference as GameObject != null) 
 				{
 					GameObject go = key.reference as GameObject;
 					JSONObject goJson = GameObject2JSON (go);
