@@ -201,7 +201,7 @@ public class Tooltips : MonoBehaviour
             }
         }
 
-        return rect.GetComponent<RectTransform>();
+        return rect;
     }
 
     private RectTransform CreateAutoTooltip(string _text)
