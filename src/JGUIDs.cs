@@ -40,7 +40,7 @@ public class JGUIDs
             string g = _prefix + Guid.NewGuid().ToString();
             // A null predicate accepts the first generated ID.
             if (_exists == null || !_exists(g))
-                return g.ToString();
+                return g;
         }
 
         UnityEngine.Debug.LogError("Failed to generate GUID");

@@ -174,7 +174,7 @@ public class LaserBeamTrail : MonoBehaviour, ITracerEffect
 				lightningStartPoint.localPosition = tailPos;
 			}
 			// Within 0.5 units of the tip the retraction is complete, and the trail is hidden.
-			if (lightningEndPoint.localPosition.z - 0.5 < (double)lightningStartPoint.localPosition.z)
+			if (lightningEndPoint.localPosition.z - 0.5 < lightningStartPoint.localPosition.z)
 			{
 				lightningStartPoint.localPosition = lightningEndPoint.localPosition;
 				trail.SetActive(value: false);

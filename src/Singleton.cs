@@ -69,7 +69,7 @@ public class Singleton : MonoBehaviour
         // been destroyed.
         if (singletons.ContainsKey(type))
         {
-            return (T)singletons[type] as T;
+            return (T)singletons[type];
         }
 
         return null;

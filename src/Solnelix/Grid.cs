@@ -117,7 +117,7 @@ namespace Solnelix
 
                     // The new piece takes the marker's place in the hierarchy, then the marker
                     // becomes its child.
-                    GameObject instance = GameObject.Instantiate(tilePrefab, trans.position, trans.rotation) as GameObject;
+                    GameObject instance = GameObject.Instantiate(tilePrefab, trans.position, trans.rotation);
                     instance.transform.parent = trans.parent;
                     instance.name = obj.name + " (New)";
                     Vector3 pos = instance.transform.position;
@@ -177,7 +177,7 @@ namespace Solnelix
                     {
                         // Placed at y=0 in world space, with no rotation, regardless of this
                         // object's transform.
-                        GameObject instance = GameObject.Instantiate(tilePrefab, GetPositionFromGridSpace(iter), Quaternion.identity) as GameObject;
+                        GameObject instance = GameObject.Instantiate(tilePrefab, GetPositionFromGridSpace(iter), Quaternion.identity);
                         instance.transform.parent = parent.transform;
                         instance.name = "Blank: " + iter.x + ", " + iter.y;
                     }
