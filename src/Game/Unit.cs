@@ -1150,7 +1150,7 @@ namespace Game
         public void RefreshParticles()
         {
 
-            List<ParticleSystem> psList = ((Component)User).GetComponentsInChildren<ParticleSystem>(true).ToList();
+            List<ParticleSystem> psList = User.GetComponentsInChildren<ParticleSystem>(true).ToList();
     
             if (psList.Count > 0)
             {

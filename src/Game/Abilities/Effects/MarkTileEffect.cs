@@ -48,7 +48,7 @@ namespace Game.Abilities.Effects
 						investigatingEntity = User;
 						break;
 					case TargetType.Attacker:
-						investigatingEntity = User as Entity;
+						investigatingEntity = User;
 						break;
 					case TargetType.Defender:
 						investigatingEntity = _target.targetGO.GetComponent<Entity>();
