@@ -110,11 +110,11 @@ public class Tooltip : MonoBehaviour, IInteractable, IPointerEnterHandler, IPoin
     /// Builds a faint rule of em dashes. For example, 13 dashes at 140% size with alpha #55.
     /// </summary>
     public string LineBreak(int _length, int _size, string _alpha) {
-        System.Text.StringBuilder _tHolder = new System.Text.StringBuilder();
-        _tHolder.Append("<alpha=" + _alpha + "><size=" + _size + "%>");
-        for (int i = 0; i < _length; i++) { _tHolder.Append("—"); }
-        _tHolder.Append("</size></color>");
-        return _tHolder.ToString();
+        System.Text.StringBuilder builder = new System.Text.StringBuilder();
+        builder.Append("<alpha=" + _alpha + "><size=" + _size + "%>");
+        for (int i = 0; i < _length; i++) { builder.Append("—"); }
+        builder.Append("</size></color>");
+        return builder.ToString();
     }
 
     private bool IsFogged {

@@ -87,15 +87,15 @@ public class TrackUnitGroup : GameBehaviour
             // When all labels are required, an empty label list matches every entity.
             if (this.mustHaveAllLabels)
             {
-                var flag = true;
+                var hasAllLabels = true;
                 foreach (var label in this.labels)
                 {
                     if (!_entity.HasLabel(label))
                     {
-                        flag = false;
+                        hasAllLabels = false;
                     }
                 }
-                return flag;
+                return hasAllLabels;
             }
             // Otherwise any one of the labels is enough.
             if (_entity.HasAnyLabel(this.labels))

@@ -56,10 +56,10 @@ public class TrackingCam : CameraControlBase, ILookAtPointController
 
 			// Speed grows with distance plus 3, so far targets are caught quickly and near ones
 			// still close in.
-			float binarySpeedMultiplier = Vector3.Distance(_old, target.transform.position) + 3f;
+			float distanceSpeedMultiplier = Vector3.Distance(_old, target.transform.position) + 3f;
 			Vector3 finalPoint = target.transform.position;
 			finalPoint.y = 0f;
-			_current = Vector3.MoveTowards(_old, finalPoint, binarySpeedMultiplier * speed * Time.deltaTime);
+			_current = Vector3.MoveTowards(_old, finalPoint, distanceSpeedMultiplier * speed * Time.deltaTime);
 		}
 		return _current;
 	}

@@ -94,8 +94,8 @@ public class UIObjectiveSounds : MonoBehaviour{
 
             if(objectiveUI.connectedObjective.IsSubObjective){
                 // Check if already played on parent.
-                bool exception = playingSounds.Exists(x => x.timePlayed == Time.time && x.reason == _reason);
-                if(exception == false){
+                bool alreadyPlayed = playingSounds.Exists(x => x.timePlayed == Time.time && x.reason == _reason);
+                if(alreadyPlayed == false){
                     PlaySound(_library, _reason, _soundDelay);
                 }
             }

@@ -102,9 +102,9 @@ public class VRCameraControl : CameraControlBase
 
     void Fly(CameraData _data, float dist)
     {
-        Vector3 rt = eyeTrans.forward * dist;
-        rt.y = 0.0f;
-        _data.position += rt;
+        Vector3 step = eyeTrans.forward * dist;
+        step.y = 0.0f;
+        _data.position += step;
     }
 
     /// <summary>

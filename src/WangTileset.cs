@@ -24,7 +24,7 @@ public class WangConfig{
 
 public class WangTileset : MonoBehaviour {
 
-    private static Dictionary<string, Transform> wangtiles = new Dictionary<string, Transform>();
+    private static Dictionary<string, Transform> wangAreas = new Dictionary<string, Transform>();
     public GameObject tilePrefab;
     public List<WangConfig> wangTiles = new List<WangConfig>();
 
@@ -59,15 +59,15 @@ public class WangTileset : MonoBehaviour {
     /// object as null.
     /// </summary>
     public static Transform GetWangArea(string _type) {
-        if (!wangtiles.ContainsKey(_type)) {
-            wangtiles.Add(_type, null);
+        if (!wangAreas.ContainsKey(_type)) {
+            wangAreas.Add(_type, null);
         }
-        if (wangtiles[_type] == null) {
-            wangtiles[_type] = new GameObject("Wang type - " + _type).transform;
+        if (wangAreas[_type] == null) {
+            wangAreas[_type] = new GameObject("Wang type - " + _type).transform;
         }
 
 
-        return wangtiles[_type];
+        return wangAreas[_type];
     }
 
     /// <summary>

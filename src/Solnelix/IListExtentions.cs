@@ -247,7 +247,7 @@ namespace Solnelix
             // With an empty list, or when every score is NaN or float.MinValue, default(T) is
             // returned.
             float value = float.MinValue;
-            T oset = default(T);
+            T best = default(T);
             
             foreach (var e in _this)
             {
@@ -256,10 +256,10 @@ namespace Solnelix
                 if (eval > value)
                 {
                     value = eval;
-                    oset = e;
+                    best = e;
                 }
             }
-            return oset;
+            return best;
         }
 
         // Find the element with the lowest score from _evaluator.

@@ -50,11 +50,11 @@ namespace Solnelix
         // Reset is called when added in the editor
         void Reset()
         {
-            SolnelixBehaviour[] button_array = GetComponents<SolnelixBehaviour>();
-            List<SolnelixBehaviour> buttons = button_array.ToList();
-            buttons.Remove(this);
-            buttons.RemoveAll(x => !(x.GetType() == this.GetType()));
-            BEHAVIOUR_INDEX = buttons.Count > 0 ? buttons.Highest(x => x.BehaviourIndex).BehaviourIndex + 1 : 0;
+            SolnelixBehaviour[] siblingArray = GetComponents<SolnelixBehaviour>();
+            List<SolnelixBehaviour> siblings = siblingArray.ToList();
+            siblings.Remove(this);
+            siblings.RemoveAll(x => !(x.GetType() == this.GetType()));
+            BEHAVIOUR_INDEX = siblings.Count > 0 ? siblings.Highest(x => x.BehaviourIndex).BehaviourIndex + 1 : 0;
         }
 
         // Post laod is called after a GameObject of this components type is loaded.

@@ -263,7 +263,7 @@ public static class SaveManager
 		GetSlotNames(out slotNames);
 		
 		string mostRecentSlot = string.Empty;
-		ulong mostRecentTime = 0;
+		ulong slotWriteTime = 0;
 		ulong newestTime = 0;
 		string tempSaveName = string.Empty;
 		
@@ -282,11 +282,11 @@ public static class SaveManager
 			}
 			
 			string slotPath = GetSlotPath(tempSaveName);
-			mostRecentTime = (ulong)File.GetLastWriteTime(slotPath).Ticks;
+			slotWriteTime = (ulong)File.GetLastWriteTime(slotPath).Ticks;
 			
-			if (mostRecentTime > newestTime)
+			if (slotWriteTime > newestTime)
 			{
-				newestTime = mostRecentTime;
+				newestTime = slotWriteTime;
 				mostRecentSlot = tempSaveName;
 			}
 		}
