@@ -108,8 +108,7 @@ public class TrackUnitGroup : GameBehaviour
 
     private void UpdateGroup()
     {
-        var num = deaths + escapes;
-        groupMembersRemaining = groupSize - num;
+        groupMembersRemaining = groupSize - (deaths + escapes);
         foreach (var objective in objectivesToUpdate)
         {
             objective.OnUpdate();

@@ -168,8 +168,7 @@ namespace Solnelix
             {
                 return false;
             }
-            bool connected = movementConnections.Contains(_node);
-            return connected;
+            return movementConnections.Contains(_node);
         }
         public GridObject gridObject
         {

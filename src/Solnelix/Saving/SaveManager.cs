@@ -53,8 +53,7 @@ public static class SaveManager
 	
 	public static bool DoesSlotExist(string _slotFileName)
 	{
-		string path = GetSlotPath(_slotFileName);
-		return File.Exists(path);
+		return File.Exists(GetSlotPath(_slotFileName));
 	}
 	
 	public static void LoadGameFromSlot(string _slotName)

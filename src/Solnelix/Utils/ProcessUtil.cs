@@ -28,8 +28,7 @@ namespace Solnelix.Utils
             // running.
             try
             {
-                Process p = Process.GetProcessById(_id);
-                return p;
+                return Process.GetProcessById(_id);
             }
             catch
             {
