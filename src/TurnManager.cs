@@ -253,7 +253,7 @@ public class TurnManager : MonoBehaviour {
 
 	public IEnumerator EndTurn(TurnType _turnType)
 	{
-		while (Reactions.Instance.Active.Count > 0 || Reactions.Instance.Active.Count > 0)
+		while (Reactions.Instance.Active.Count > 0)
 		{
 			yield return null;
 		}
