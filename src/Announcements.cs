@@ -270,7 +270,7 @@ public class Announcements : MonoBehaviour {
                 while (time >= Time.time)
                     yield return null;
                 // At 50 characters per second each letter appears 0.02 s after the previous one.
-                time += 1f / (float)charactersPerSecond;
+                time += 1f / charactersPerSecond;
             }
         }
     }

@@ -183,7 +183,7 @@ public class AudioLibrary : MonoBehaviour {
 
 		if(_audSource != null)
 		{
-			source				= Instantiate(_audSource) as AudioSource;
+			source				= Instantiate(_audSource);
 			source.transform.position = _pos;
 
 			ParentToAudioGameObject(source.gameObject);
@@ -194,7 +194,7 @@ public class AudioLibrary : MonoBehaviour {
 		}
 		else if(premadeSource != null)
 		{
-			source = Instantiate(premadeSource) as AudioSource; //create a new game object and lock it into the audio source
+			source = Instantiate(premadeSource); //create a new game object and lock it into the audio source
 			source.transform.position = _pos;
 
 			ParentToAudioGameObject(source.gameObject);

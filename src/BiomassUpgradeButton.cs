@@ -112,8 +112,8 @@ public class BiomassUpgradeButton : MonoBehaviour
     /// <summary>
     /// Row y grows upward, so the lower neighbour is y - 1.
     /// </summary>
-    public BiomassUpgradeButton LowerUpgrade { get { return upgradeTree.Get((int)upgradePosition.x, (int)upgradePosition.y - 1); } }
-    public BiomassUpgradeButton UpperUpgrade { get { return upgradeTree.Get((int)upgradePosition.x, (int)upgradePosition.y + 1); } }
+    public BiomassUpgradeButton LowerUpgrade { get { return upgradeTree.Get(upgradePosition.x, upgradePosition.y - 1); } }
+    public BiomassUpgradeButton UpperUpgrade { get { return upgradeTree.Get(upgradePosition.x, upgradePosition.y + 1); } }
 
     public List<BiomassUpgradeButton> GetRowOfUpgradeButtons(int _rowDiff)
     {

@@ -292,7 +292,7 @@ public class DialoguePool
         {
             bool groupMatched = false;
             string[] alternatives = str.ToLower().Split(orSeparator, StringSplitOptions.RemoveEmptyEntries);
-            for (int i = 0; i < (int)alternatives.Length; i++)
+            for (int i = 0; i < alternatives.Length; i++)
             {
                 if (_restrictTagFilter.Contains(alternatives[i]))
                 {

@@ -175,7 +175,7 @@ public class DialogueSystem : MonoBehaviour
                         }
                         finally
                         {
-                            IDisposable disposable = enumerator2 as IDisposable;
+                            IDisposable disposable = enumerator2;
                             if (disposable != null)
                             {
                                 disposable.Dispose();
@@ -185,7 +185,7 @@ public class DialogueSystem : MonoBehaviour
                 }
                 finally
                 {
-                    IDisposable disposable1 = enumerator1 as IDisposable;
+                    IDisposable disposable1 = enumerator1;
                     if (disposable1 != null)
                     {
                         disposable1.Dispose();

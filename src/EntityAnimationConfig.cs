@@ -305,7 +305,7 @@ public class EntityAnimationConfig : GameBehaviour
 
         if (bloodOnDeath != null)
         {
-            GameObject bod = Instantiate(bloodOnDeath, user.transform.position, Quaternion.identity, user.gameObject.transform) as GameObject;
+            GameObject bod = Instantiate(bloodOnDeath, user.transform.position, Quaternion.identity, user.gameObject.transform);
         }
     }
     private void OnTakeDamage()
@@ -319,7 +319,7 @@ public class EntityAnimationConfig : GameBehaviour
                 user.AniController.SetTrigger("GetHurt");
                 if (bloodOnHit != null)
                 {
-                    GameObject boh = Instantiate(bloodOnHit, user.transform.position, Quaternion.identity, user.gameObject.transform) as GameObject;
+                    GameObject boh = Instantiate(bloodOnHit, user.transform.position, Quaternion.identity, user.gameObject.transform);
                 }
             }
             else user.AniController.ResetTrigger("GetHurt");
