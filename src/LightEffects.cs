@@ -81,8 +81,7 @@ public class LightEffects : MonoBehaviour
         if (allowIntensityChange)
         {
             // Relative changes build on the current intensity, so repeated increases accumulate.
-            var tempCurrentIntensity = lightToAlter.intensity;
-            var tempIntensity = tempCurrentIntensity;
+            var tempIntensity = lightToAlter.intensity;
 
             switch (intensityChangeType)
             {

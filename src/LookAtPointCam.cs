@@ -253,8 +253,7 @@ public class LookAtPointCam : CameraControlBase
 	{
 		float totalZoomDistance = TotalZoomDistance;
 		float val = _zoom / totalZoomDistance;
-		float ret = Vector3.Lerp(TotalOffset(0), TotalOffset(1000), val).y;
-		return ret;
+		return Vector3.Lerp(TotalOffset(0), TotalOffset(1000), val).y;
 	}
 
 	public void ResetSnappedAngle()

@@ -184,10 +184,9 @@ public class MissionButtonVisuals : MonoBehaviour, IPointerEnterHandler, IPointe
 
         if (isHovered || isSelected)
         {
-            ref Color col = ref currentPulseColor;
             // Hover or selection makes the pulse 1.5 times more opaque; Color does not clamp, so
             // alpha above 1 is possible.
-            col.a *= 1.5f;
+            currentPulseColor.a *= 1.5f;
         }
 
         meshRend.material.color = currentPulseColor;

@@ -6,7 +6,7 @@ public class MissionStats : MonoBehaviour
     void Start()
     {
         // Counts a kill when an alien or mirage attacker kills a human or mirage defender.
-        GlobalEventsManager.Instance.onEntityDeath += (Entity x) =>
+        GlobalEventsManager.Instance.onEntityDeath += (Entity entity) =>
         {
             Mission mission = CampaignProgress.Instance.LoadedMission;
 
@@ -15,7 +15,6 @@ public class MissionStats : MonoBehaviour
                 return;
             }
 
-            Entity entity = x;
             // Deaths without a full damage record are not counted.
             if(entity.LastDamage == null)
             {
@@ -45,7 +44,7 @@ public class MissionStats : MonoBehaviour
         };
 
         // Counts a loss when a human or mirage attacker kills an alien defender.
-        GlobalEventsManager.Instance.onEntityDeath += (Entity x) =>
+        GlobalEventsManager.Instance.onEntityDeath += (Entity entity) =>
         {
             Mission mission = CampaignProgress.Instance.LoadedMission;
 
@@ -54,7 +53,6 @@ public class MissionStats : MonoBehaviour
                 return;
             }
 
-            Entity entity = x;
             if (entity.LastDamage == null)
             {
                 return;

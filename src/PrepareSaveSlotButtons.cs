@@ -50,7 +50,6 @@ public class PrepareSaveSlotButtons : MonoBehaviour {
             GenerateButton(i);
     }
     private void GenerateButton(string _filename){
-        var filename = _filename;
         var newSlot = Instantiate(saveSlotButton);
         // SetParent keeps world values, so the local rotation, position and scale are reset to lay
         // the row out cleanly under the group.
@@ -58,9 +57,9 @@ public class PrepareSaveSlotButtons : MonoBehaviour {
         newSlot.transform.localRotation = Quaternion.identity;
         newSlot.transform.localPosition = Vector3.zero;
         newSlot.gameObject.GetComponent<RectTransform>().localScale = Vector3.one;
-        newSlot.UpdateSlotInfo(SaveManager.GetSlotInfo(filename), filename, this);
+        newSlot.UpdateSlotInfo(SaveManager.GetSlotInfo(_filename), _filename, this);
         slotButtons.Add(newSlot);
-        newSlot.name = filename;
+        newSlot.name = _filename;
         newSlot.transform.SetAsLastSibling();
     }
     public void UpdateButtons(){

@@ -46,9 +46,8 @@ public class SaveButton : MonoBehaviour {
         }
     }
     public void SaveGame(){
-        var p = prepSlotButtons.SelectedFileName;
         // SaveName is expected to have been set from the input field before this is called.
-        SaveManager.SaveGameToSlot(p, SaveName, false, true);
+        SaveManager.SaveGameToSlot(prepSlotButtons.SelectedFileName, SaveName, false, true);
 
         if(prepSlotButtons){
             // The rebuild shows the new save at the top, since it was written most recently.

@@ -19,8 +19,7 @@ public class SceneLoader
     public static AsyncOperation LoadSceneASync(string _sceneName)
     {
         PreLoad();
-        AsyncOperation result = SceneManager.LoadSceneAsync(_sceneName);
-        return result;
+        return SceneManager.LoadSceneAsync(_sceneName);
     }
 
     static void PreLoad()
