@@ -96,7 +96,7 @@ public class LoadLevel : MonoBehaviour {
         if(LoadingToMenu && LoadingFromSlot){
             bool finished = false;
 
-            var trans = Transitions.LoadSceneWithTransition<SceneTransition>("DefaultTransition", 
+            var trans = Transitions.LoadSceneWithTransition<SceneTransition>(Transitions.defaultTransition, 
                                 (SaveManager.LoadGameFromSlotCo(LoadLevelManager.slotToLoad)),
                                 x =>{
                                     x.onProcessingFinished.AddListener(() => finished = true);

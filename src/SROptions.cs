@@ -618,7 +618,7 @@ public class SROptions
         LoadLevelManager.slotToLoad = string.Empty; 
         // Goes through the "Loading" scene with the default transition instead of loading the
         // mission scene directly.
-        Transitions.LoadSceneWithTransition<SceneTransition>("DefaultTransition", "Loading", null, null);
+        Transitions.LoadSceneWithTransition<SceneTransition>(Transitions.defaultTransition, "Loading", null, null);
     }
     
 
