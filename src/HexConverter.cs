@@ -7,8 +7,7 @@ public static class HexConverter {
     /// Produces eight upper-case digits in RRGGBBAA order, e.g. red opaque gives FF0000FF.
     /// </summary>
     public static string ColorToHex(Color32 color) {
-        string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2") + color.a.ToString("X2");
-        return hex;
+        return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2") + color.a.ToString("X2");
     }
 
     /// <summary>

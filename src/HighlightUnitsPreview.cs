@@ -27,10 +27,7 @@ public class HighlightUnitsPreview : MonoBehaviour
     private void StartHighlight()
     {
         HearingSystem hearingSystem = HearingSystem.Instance;
-        Vector3 position = transform.position;
-        float range = this.range;
-        CostFunction costFunction = DefaultDiagonalCost;
-        List<TileHearing> affectedTiles = hearingSystem.GetAffectedTiles(position, range, costFunction);
+        List<TileHearing> affectedTiles = hearingSystem.GetAffectedTiles(transform.position, range, DefaultDiagonalCost);
 
         foreach (var tileHearing in affectedTiles)
         {

@@ -309,9 +309,7 @@ public class HighlighterController : GameBehaviour, ISelectable, IInteractable, 
 
         //Create a new color using the gradient and the relation to time to make it change continuously.
         float gradientNumber = (Mathf.Sin(Time.time * pulseSpeed)+ 1) / 2;
-        Color pulseColor = objectiveGradient.Evaluate(gradientNumber);
-
-        return pulseColor;
+        return objectiveGradient.Evaluate(gradientNumber);
 
     }
 

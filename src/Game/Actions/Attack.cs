@@ -312,8 +312,7 @@ namespace Game.Actions
 			// found nothing moves and the final check fails the attack.
 			if(user.AttackActions.Current.Value >= _attackConfig.AttackActionCost && user.AP.Current.Value >= _attackConfig.APCost)
 			{
-				List<PathNode> attackPath = new List<PathNode>();
-				attackPath = PathToAttack(user, _defender, _attackConfig);
+				List<PathNode> attackPath = PathToAttack(user, _defender, _attackConfig);
 				if(attackPath != null && attackPath.Count > 0)
 				{
 					// Confirmed before moving, so the confirm event fires even if the later check
@@ -352,9 +351,7 @@ namespace Game.Actions
 			}
 
 			// Current AP is passed as the movement budget for the path.
-			List<PathNode> path = _attacker.Movement.GetPathInToAttackRange(targetTile, _attackConfig, _defender, targetPosition, _attacker.AP.Current.Value);
-
-			return path;
+			return _attacker.Movement.GetPathInToAttackRange(targetTile, _attackConfig, _defender, targetPosition, _attacker.AP.Current.Value);
 		}
 
 
@@ -530,9 +527,7 @@ namespace Game.Actions
 				actionGO = DefaultActions.Instance.groupAttackProxy;
 			}
 
-			DamageInfo info = new DamageInfo(result.damage, _attackConfig.damageType, _attacker.gameObject, _defender.gameObject, actionGO, result.armourPiercing, _attackConfig.IsRetaliating, _damagingWeapon);
-
-			return info;
+			return new DamageInfo(result.damage, _attackConfig.damageType, _attacker.gameObject, _defender.gameObject, actionGO, result.armourPiercing, _attackConfig.IsRetaliating, _damagingWeapon);
 		}
 
 		void DisplayFloatyText(DamageInfo _info, Entity _attacker, Entity _defender)
@@ -557,8 +552,7 @@ namespace Game.Actions
 		{
 			// Multiplier is a percentage, e.g. 10 damage at 150 plus bonus 2 gives 17; the result
 			// is clamped so it is never negative.
-			int output = Mathf.Clamp((int)(_damage * (_attacker.MainAttack.DamageMultiplier / 100f)) + _attacker.MainAttack.DamageBonus, 0, int.MaxValue);
-			return output;
+			return Mathf.Clamp((int)(_damage * (_attacker.MainAttack.DamageMultiplier / 100f)) + _attacker.MainAttack.DamageBonus, 0, int.MaxValue);
 		}
 
 		private static bool DefenderUnaware(Entity _defender)

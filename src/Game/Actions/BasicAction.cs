@@ -64,8 +64,7 @@ namespace Game.Actions
 		{
 			// Camera label shows the unit name and the action type on separate lines.
 			string message = User.name + "\n" + this.GetType().Name;
-			TrackTarget track = TrackingCam.Instance.BeginTracking(User, _transform, message);
-			return track;
+			return TrackingCam.Instance.BeginTracking(User, _transform, message);
 		}
 
 		public bool IsPanning(TrackTarget _tracking)

@@ -30,8 +30,7 @@ namespace Game.Actions
 			GridObject designatedExit = User.Unit.designatedExitTile;
 			if(designatedExit != null)
 			{
-				Tile exitTile = designatedExit.GetRelativeGridObjectWithComponent<Tile>(IntVector2.zero);
-				this.exitTile = exitTile;
+				exitTile = designatedExit.GetRelativeGridObjectWithComponent<Tile>(IntVector2.zero);
 			}
 
 			// The field exitTile is kept across calls, so an exit found earlier is reused.

@@ -34,9 +34,8 @@ namespace Game.Abilities.Effects
 						User.AP.Current.Value = APToMove;
 					}
 
-				List<PathNode> path = new List<PathNode> ();
-				path = (User.Movement.GetPath (User.CurrentTile.Node, goal.Node, (PathNode x, PathNode y) => 
-				{ return EntityMovement.AllowMove(x, y, User, false, false, false, true, true, false, false, null); }));
+				List<PathNode> path = User.Movement.GetPath (User.CurrentTile.Node, goal.Node, (PathNode x, PathNode y) => 
+				{ return EntityMovement.AllowMove(x, y, User, false, false, false, true, true, false, false, null); });
 				if (path == null) {
 					if (APToMove >= 0){
 						User.AP.Current.Value = startingAP;

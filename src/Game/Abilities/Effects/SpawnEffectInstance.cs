@@ -258,8 +258,7 @@ namespace Game.Abilities.Effects
                 Vector3 target_pos = targetAttach ? targetAttach.transform.position : TargetGO.transform.position;
                 Vector3 user_pos = userAttach ? userAttach.transform.position : User.transform.position;
 
-                Vector3 finalPos = our_ae.Length <= 0 ? target_pos : user_pos;
-                return finalPos;
+                return our_ae.Length <= 0 ? target_pos : user_pos;
             }
         }
 
