@@ -81,19 +81,18 @@ public class HearingSystem : MonoBehaviour
             SoundRangeGameObject soundRange = soundRangeGameObjects.Find(x => x.soundRangeEnum == _soundRangeEnum);
             if (soundRange == null)
                 return;
-            GameObject gameObject = soundRange.gameObject;
+            GameObject effectPrefab = soundRange.gameObject;
 
-            if (!gameObject)
+            if (!effectPrefab)
             {
                 return;
             }
-            Quaternion rotation = _rotation;
 
             // Lifts the effect by heightOffset so it sits above the floor; with an offset of 0.1 a
             // sound at (3,0,5) spawns at (3,0.1,5).
             _position = new Vector3(0, heightOffset, 0) + _position;
 
-            GameObject tmp = Instantiate(gameObject, _position, rotation);
+            GameObject tmp = Instantiate(effectPrefab, _position, _rotation);
 
             // Reading Renderer.material gives this instance its own material copy, so tinting it
             // leaves the prefab's shared material untouched.
@@ -217,12 +216,9 @@ public class HearingSystem : MonoBehaviour
         }
         DisplayHearing(_source, rotation, _range, _soundRangeEnum);
 
-        Vector3 position = _source;
-        float range = _range;
-        CostFunction costFunction = DefaultDiagonalCost;
         // Built from the configured radius, so the reach of the alert and the size of the effect
         // always match.
-        List<TileHearing> affectedTiles = GetAffectedTiles(position, range, costFunction, _sourceTile);
+        List<TileHearing> affectedTiles = GetAffectedTiles(_source, _range, DefaultDiagonalCost, _sourceTile);
 
         foreach (var tileHearing in affectedTiles)
         {
@@ -245,13 +241,13 @@ public class HearingSystem : MonoBehaviour
             return null;
 
         _radius = soundRangeGameObject.soundRange;
-        GameObject gameObject = soundRangeGameObject.gameObject;
-        if (!gameObject)
+        GameObject effectPrefab = soundRangeGameObject.gameObject;
+        if (!effectPrefab)
             return null;
 
-        GameObject instance = Instantiate(gameObject);
+        GameObject preview = Instantiate(effectPrefab);
 
-        HighlightUnitsPreview highlightUnitsPreview = instance.AddComponent<HighlightUnitsPreview>();
+        HighlightUnitsPreview highlightUnitsPreview = preview.AddComponent<HighlightUnitsPreview>();
 
         highlightUnitsPreview.range = _radius;
         highlightUnitsPreview.producer = _producer;
@@ -260,11 +256,11 @@ public class HearingSystem : MonoBehaviour
 
         _pos = new Vector3(0, heightOffset, 0) + _pos;
 
-        instance.transform.position = _pos;
+        preview.transform.position = _pos;
         Grid grid = Grid.Instance;
         Tile sourceTile = grid.GetGridObjectsWithComponent<Tile>(grid.WorldToGridSpace(_pos)).First();
 
-        var rotation = instance.transform.localRotation;
+        var rotation = preview.transform.localRotation;
 
         if (_producer.GetComponent<Door>() != null)
         {
@@ -279,8 +275,8 @@ public class HearingSystem : MonoBehaviour
             rotation.eulerAngles = new Vector3(angle.x, angle.y, angle.z);
         }
 
-        instance.transform.localRotation = rotation;
-        return instance;
+        preview.transform.localRotation = rotation;
+        return preview;
     }
 
     /// <summary>
