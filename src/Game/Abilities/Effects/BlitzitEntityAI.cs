@@ -284,7 +284,7 @@ namespace Game.Abilities.Effects
                 return false;
             // A path within the usable AP that ends in attack range counts as reachable; no path
             // means false.
-            return (_user.Movement.GetPathInToAttackRange(_targetTile, _user.MainAttack, null, _targetTile.transform.position, _usableAP) != null ? true : false);
+            return _user.Movement.GetPathInToAttackRange(_targetTile, _user.MainAttack, null, _targetTile.transform.position, _usableAP) != null;
         }
         //Can get range end
 
