@@ -360,9 +360,7 @@ public class AttackPreview : MonoBehaviour, IInteractable
         }
 
         // The int cast truncates the scaled damage before bonuses are added.
-        int _damageBonus = Mathf.Clamp((int)(_damage * ((_runningDamageMultiplier + _runningDamageModifier) / 100)) + (_runningDamageBonus + _runningDamageModifierBonus), 0, int.MaxValue);
-
-        return _damageBonus;
+        return Mathf.Clamp((int)(_damage * ((_runningDamageMultiplier + _runningDamageModifier) / 100)) + (_runningDamageBonus + _runningDamageModifierBonus), 0, int.MaxValue);
     }
 
     static List<AbilityEffect> GetPreHitStatMods(Ability _ab, Game.Actions.Attack.DamageResult _result)

@@ -270,8 +270,7 @@ public class AudioLibrary : MonoBehaviour {
 	//fill the source component with the audio settings given to this library
 	private void SetAudioParameters(AudioSource _source, bool _alterGraph)
 	{
-		float mcMod				= 1.0f;
-		_source.volume 			= volume * mcMod;
+		_source.volume 			= volume;
 		_source.pitch 			= pitch;
 		
 		if(_alterGraph) 

@@ -577,9 +577,7 @@ public class BiomassUpgradeButton : MonoBehaviour
         List<Game.Abilities.Effects.StatModEffect> potentialStatMods = GetPotentialStatMods(_entity, _allowStatMode);
 
         // A null list, which happens when the entity lacks EntityAbilities, sums to zero.
-        float total = potentialStatMods == null ? 0f : potentialStatMods.Sum(x => x.Value);
-
-        return total;
+        return potentialStatMods == null ? 0f : potentialStatMods.Sum(x => x.Value);
     }
 
     private List<Game.Abilities.Ability> GetPotentialAbilities(Entity _entity)

@@ -73,12 +73,11 @@ public class DialoguePool
 				actorName = actorAttribute.Value;
 			}
 			string name = child.Name;
-			string str = name;
 			if (name != null)
 			{
-                if (!(str == "line"))
+                if (!(name == "line"))
                 {
-                    if (str == "wait")
+                    if (name == "wait")
                     {
                         this.commands.Add(new DelayCommand()
                         {
@@ -88,7 +87,7 @@ public class DialoguePool
                     }
                     else
                     {
-                        if (str == "hide")
+                        if (name == "hide")
                         {
                             this.commands.Add(new HideBubbleCommand()
                             {
@@ -98,7 +97,7 @@ public class DialoguePool
                         }
                         else
                         {
-                            if (str == "animation")
+                            if (name == "animation")
                             {
                                 AnimationCommand animationCommand = new AnimationCommand()
                                 {

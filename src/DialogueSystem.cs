@@ -74,10 +74,9 @@ public class DialogueSystem : MonoBehaviour
             AudioLibrary[] array = Resources.LoadAll<AudioLibrary>("Audio/Mission Index " + missionIndex + "/Dialogue");
             if (array.Length > 0)
             {
-                AudioLibrary[] array2 = array;
-                for (int i = 0; i < array2.Length; i++)
+                for (int i = 0; i < array.Length; i++)
                 {
-                    AudioLibrary audioLibrary = array2[i];
+                    AudioLibrary audioLibrary = array[i];
                     audioLibrary.ResetLib();
                     this.dialogueDictionary.Add(audioLibrary.name, audioLibrary);
                 }

@@ -81,11 +81,8 @@ public class DisplayLifeformStatsBar : MonoBehaviour
         if (originalParent != null)
         {
             Transform[] ts = originalParent.GetComponentsInChildren<Transform>();
-            Transform t;
-
-            foreach (Transform t1 in ts)
+            foreach (Transform t in ts)
             {
-                t = t1;
                 SetTextureAlpha(_alpha, t.gameObject);
             }
         }

@@ -391,22 +391,19 @@ public class EntityRotation
         List<float> validAngles = new List<float>();
         foreach (float a in angles)
         {
-            float _a = (float)a;
             if (_posDir)
             {
-                if (_a >= _angle)
-                    validAngles.Add(_a);
+                if (a >= _angle)
+                    validAngles.Add(a);
             }
             else
             {
-                if (_a <= _angle)
-                    validAngles.Add(_a);
+                if (a <= _angle)
+                    validAngles.Add(a);
             }
         }
 
-        float[] ang = validAngles.ToArray();
-        float closest = MathUtil.GetClosest(_angle, ang);
-        return closest;
+        return MathUtil.GetClosest(_angle, validAngles.ToArray());
     }
 
     public IEnumerator RotateToNearest45Degrees(bool _positiveDir)

@@ -69,8 +69,7 @@ public class EntityUpgrades : GameBehaviour
 
             for (int i = 0; i < upgradeTrees.Count; i++)
             {
-                int h = upgradeTrees[i].grid.SizeY;
-                totalHeight += h;
+                totalHeight += upgradeTrees[i].grid.SizeY;
                 totalWidth = Mathf.Max(totalWidth, upgradeTrees[i].grid.SizeX);
             }
 

@@ -53,8 +53,7 @@ public class FallOver : MonoBehaviour
 			Quaternion rot = gameObject.transform.localRotation;
 			
 			// Only the x Euler angle is driven. y and z are read again each frame.
-			Vector3 bob = new Vector3(currentAngle,rot.eulerAngles.y, rot.eulerAngles.z);
-			rot.eulerAngles = bob;
+			rot.eulerAngles = new Vector3(currentAngle,rot.eulerAngles.y, rot.eulerAngles.z);
 
 			gameObject.transform.localRotation = rot;
 

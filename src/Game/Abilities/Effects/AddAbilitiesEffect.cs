@@ -39,8 +39,7 @@ namespace Game.Abilities.Effects
 		
 		public override bool IsUsableWithTargets(List<Target> _abilTargets)
 		{
-			var b = base.IsUsableWithTargets(_abilTargets);	
-			return b;
+			return base.IsUsableWithTargets(_abilTargets);
 		}
 
 		public override string PlainEnglish

@@ -124,8 +124,7 @@ namespace Game.Abilities.Effects
 			// Checks the effective costs, which the cost modes resolve either to the main attack's
 			// defaults or to the custom values.
 			if (this.APCost > this.User.AP.Current.Value || AttackActionCost > User.AttackActions.Current.Value) return false;
-			var b = base.IsUsableWithTargets(_targets);
-			return b;
+			return base.IsUsableWithTargets(_targets);
 		}
 
 		public int AttackActionCost
