@@ -184,7 +184,6 @@ public class InterestPoint : RoomObject
         {
             for (int i = 0; i < childrenInteractPoints.Length; i++)
             {
-                interactObject = null;
                 interactObject = childrenInteractPoints[i].gameObject;
                 interactPoint = interactObject.GetComponent<InteractionPoint>();
                 if (interactPoint != null)

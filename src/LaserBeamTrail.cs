@@ -196,7 +196,7 @@ public class LaserBeamTrail : MonoBehaviour, ITracerEffect
 	{
 		// Within 1 unit of the target the tip snaps to it. With a target at z 10, the tip grows
 		// for about 0.45 s to reach 9, then jumps to 10.
-		if (tempPos.z >= endPointObjectPosition.z - 1f && endPointObjectPosition.z - 1f <= tempPos.z)
+		if (tempPos.z >= endPointObjectPosition.z - 1f)
 		{
 			finished = true;
 		}

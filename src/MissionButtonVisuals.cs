@@ -172,7 +172,6 @@ public class MissionButtonVisuals : MonoBehaviour, IPointerEnterHandler, IPointe
             return;
 
         // Pulse
-        currentPulseColor = meshRend.material.color;
         if (reversePulse)
         {
             currentPulseColor = Color.Lerp(pulseColorA, pulseColorB, pulseTime);

@@ -203,7 +203,7 @@ public class PathPrediction : MonoBehaviour
 
         // Selecting a hiding spot selects the unit hiding inside it, which may be null.
         var hiding = _go.GetComponent<Game.HidingSpot>();
-        if(hiding != null && hiding != null)
+        if(hiding != null)
         {
             selected = hiding.Occupier;
         }

@@ -145,7 +145,7 @@ namespace Solnelix
                     else
                     {
                         // Not in turn, don't do stupid selection shit.
-                        if (AllowSelection(interactable == null ? null : interactable.gameObject))
+                        if (AllowSelection(interactable))
                         {
                             // In VR a click on empty space keeps the current selection instead of
                             // clearing it.
