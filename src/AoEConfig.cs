@@ -152,9 +152,7 @@ public class AoEConfig
             _node2.transform.position - _origin.forward *
             (_frontBoxOrigin.position.DistanceTo(_origin.position, false, true, false)));
 
-        // Uses a literal 0.02 rather than the tolerance constant; changing one will not change the
-        // other.
-        if (targetPosInOriginDimensions.z < 0 - 0.02f)
+        if (targetPosInOriginDimensions.z < -tolerance)
             return false; // if it's behind the Origin, it's outside the box
         if (Mathf.Abs(targetPosInOriginDimensions.x) - tolerance > dimensions.x * 0.5f)
             return false;
