@@ -86,27 +86,34 @@ namespace Game.Abilities.Effects
             base.Init(_user);
         }
 
+        /// <summary>
+        /// Exiles or kills the oldest transformed unit (index 0) and forgets it.
+        /// </summary>
+        void ReplaceOldestTransformed()
+        {
+            switch (replaceUnitType)
+            {
+                case ReplaceUnitType.Exile:
+                    transformedEntities[0].Exile();
+                    break;
+                case ReplaceUnitType.Kill:
+                    if (transformedEntities[0].Health != null)
+                    {
+                        transformedEntities[0].Health.Current.Value = 0;
+                    }
+                    break;
+            }
+
+            transformedEntities.RemoveAt(0);
+        }
+
         public override IEnumerator OnActivate(Target _target)
         {
             // At the limit with replacement enabled, the oldest transformed unit (index 0) is
             // removed first, either by exile or by setting its health to zero.
             if (replaceOldEntities && transformLimit > 0 && transformedEntities.Count >= transformLimit)
             {
-                // Exile the older transformation
-                switch (replaceUnitType)
-                {
-                    case ReplaceUnitType.Exile:
-                        transformedEntities[0].Exile();
-                        break;
-                    case ReplaceUnitType.Kill:
-                        if (transformedEntities[0].Health != null)
-                        {
-                            transformedEntities[0].Health.Current.Value = 0;
-                        }
-                        break;
-                }
-
-                transformedEntities.RemoveAt(0);
+                ReplaceOldestTransformed();
             }
 
             yield return StartCoroutine(base.OnActivate(_target));
@@ -138,20 +145,7 @@ namespace Game.Abilities.Effects
                                         break;
                                     }
 
-                                    switch (replaceUnitType)
-                                    {
-                                        case ReplaceUnitType.Exile:
-                                            transformedEntities[0].Exile();
-                                            break;
-                                        case ReplaceUnitType.Kill:
-                                            if (transformedEntities[0].Health != null)
-                                            {
-                                                transformedEntities[0].Health.Current.Value = 0;
-                                            }
-                                            break;
-                                    }
-
-                                    transformedEntities.RemoveAt(0);
+                                    ReplaceOldestTransformed();
                                 }
 
                                 yield return StartCoroutine(Transform(ent));
