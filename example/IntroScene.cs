@@ -76,7 +76,7 @@ namespace Example
             crawl.maxScrollTime = CreditsTime;
             var scroller = screen.AddComponent<AutoScroller>();
             scroller.verticalScrollBar = bar;
-            scroller.scrollDirection = AutoScroller.ScrollDirection.BottomToTop;
+            scroller.scrollDirection = AutoScroller.ScrollDirection.TopToBottom;
             scroller.scrollTime = CreditsTime;
             scroller.doScrolling = true;
             scroller.onScrollComplete = new UnityEvent();

@@ -59,7 +59,7 @@ public class Announcements : MonoBehaviour {
     {
         while (true)
         {
-            while (allPAMessages.Count > 0 && AllowPAMessages)
+            while (allPAMessages.Count > 0 && (AllowPAMessages || interrupted))
             {
                 if (interrupted)
                 {
@@ -399,10 +399,11 @@ public class Announcements : MonoBehaviour {
                 break;
             case "speed":
                 float speedAmount = charactersPerSecond;
-                // A failed parse sets the speed to 0.
-                if (float.TryParse(specialData, out speedAmount) == false)
+                // A failed parse or a speed of 0 or less keeps the current speed.
+                if (float.TryParse(specialData, out speedAmount) == false || speedAmount <= 0f)
                     Debug.LogError("Could not parse wait speed for PA message: " + specialData);
-                charactersPerSecond = speedAmount;
+                else
+                    charactersPerSecond = speedAmount;
                 break;
         }
     }

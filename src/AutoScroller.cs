@@ -98,16 +98,15 @@ public class AutoScroller : MonoBehaviour
             case ScrollDirection.TopToBottom:
                 if (verticalScrollBar != null)
                 {
-                    // Unity's vertical scrollbar value of 1 is the top, so this runs from bottom
-                    // to top despite the name; the reverse applies to BottomToTop.
-                    verticalScrollBar.value = Mathf.Lerp(0f, 1f, scrollRatio);
+                    // Unity's vertical scrollbar value of 1 is the top.
+                    verticalScrollBar.value = Mathf.Lerp(1f, 0f, scrollRatio);
                 }
                 break;
 
             case ScrollDirection.BottomToTop:
                 if (verticalScrollBar != null)
                 {
-                    verticalScrollBar.value = Mathf.Lerp(1f, 0f, scrollRatio);
+                    verticalScrollBar.value = Mathf.Lerp(0f, 1f, scrollRatio);
                 }
                 break;
 

@@ -473,9 +473,6 @@ public class Door : GameBehaviour, Solnelix.IPreview, IInteractable
         // onOpened fires on every call, even when the door is locked or already open.
         onOpened.Invoke();
 
-        //*Make sure the movement indexes do not overlap.
-        CancelMovement();
-
         if (_life != null)
         {
             entityAtDoor = _life;
@@ -485,6 +482,9 @@ public class Door : GameBehaviour, Solnelix.IPreview, IInteractable
         {
             if (!IsLocked)
             {
+                //*Make sure the movement indexes do not overlap.
+                CancelMovement();
+
                 // The slide is queued with priority -500 rather than started here, so it runs when
                 // the reaction system reaches it.
                 state = DoorState.Opening;

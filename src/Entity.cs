@@ -67,6 +67,7 @@ public class Entity : GameBehaviour
 
     protected List<Entity> childEntities = new List<Entity>();
 
+    [GameSave]
     private int originalArmour;
 
     private Solnelix.GridObject centerGridObject;
@@ -145,7 +146,7 @@ public class Entity : GameBehaviour
         // Armour max is forced high so the clamp effectively only bounds it from below.
         armour.Max.Value = 99999;
 
-        // When loading from a slot, originalArmour is left alone rather than taken from the saved
+        // When loading from a slot, originalArmour comes from the save rather than from the saved
         // current value, which may already be reduced.
         if (!LoadLevel.LoadingFromSlot)
         {

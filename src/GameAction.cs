@@ -39,8 +39,8 @@ public class GameAction : GameBehaviour {
     }
 
     IEnumerator DelayedActionCo() {
-        // The delay counts up once, and delayProgress is never reset, so a second DoAction runs
-        // OnAction almost at once.
+        // delayProgress is reset once the delay has run, so a second DoAction waits the whole
+        // delay again.
         while (delayProgress < delay) {
             if (useRealTime) {
                 delayProgress += Time.unscaledDeltaTime;
@@ -51,6 +51,7 @@ public class GameAction : GameBehaviour {
             yield return null;
         }
         delayStarted = false;
+        delayProgress = 0f;
         OnAction();
     }
 

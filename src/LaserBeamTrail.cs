@@ -111,9 +111,9 @@ public class LaserBeamTrail : MonoBehaviour, ITracerEffect
 			// straight at the target. A magnitude delta of 0 keeps forward at unit length.
 			Vector3 to = Vector3.RotateTowards(base.transform.forward, vector, 1000f, 0f);
 			base.transform.rotation = Quaternion.LookRotation(to);
+			endPoint = _endPoint.position;
 		}
 		startPointEffect.SetActive(value: true);
-		endPoint = _endPoint.position;
 		// A new hit effect is spawned only when the emitter has moved.
 		if (oldPosition != base.transform.position)
 		{

@@ -212,10 +212,10 @@ public class UnitEventTrigger : Trigger
     public UnitEventTriggerBase UnitTriggerEvent { get { return unitTriggerEvent; } }
     /// <summary>
     /// Same as CanTrigger without the save-loading check; handlers test it before doing their own
-    /// filtering.
+    /// filtering. A destroyed trigger, whose handlers stay subscribed, never allows.
     /// </summary>
     public bool AllowTrigger
     {
-        get { return (!Triggered || repeatingTrigger) && this.gameObject.activeInHierarchy && this.enabled; }
+        get { return this != null && (!Triggered || repeatingTrigger) && this.gameObject.activeInHierarchy && this.enabled; }
     }
 }

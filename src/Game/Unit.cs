@@ -1113,9 +1113,8 @@ namespace Game
         }
 
         /// <summary>
-        /// With a non-null _newWeapon, every non-null known weapon adds the same key.
-        /// Dictionary.Add throws on the second one, so that case works only with a single known
-        /// weapon.
+        /// With a non-null _newWeapon, every non-null known weapon sets the new weapon under its
+        /// type, so the set holds the new weapon alone.
         /// </summary>
         void RefreshWeapons(Weapon _newWeapon)
         {
@@ -1128,7 +1127,7 @@ namespace Game
                 {
                     if (_newWeapon != null)
                     {
-                        equippedWeapons.Add(_newWeapon.TypeOfWeapon, _newWeapon);
+                        equippedWeapons[_newWeapon.TypeOfWeapon] = _newWeapon;
                     }
                     else
                     {

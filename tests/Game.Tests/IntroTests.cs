@@ -40,5 +40,21 @@ namespace Game.Tests
             Assert.False(Intro().gameObject.activeSelf);
             Assert.Null(Object.FindObjectOfType<VideoPlayer>());
         }
+
+        [Fact]
+        public void TheCreditsScrollFromTheTopDownAndThenTheMenuLoadsAgain()
+        {
+            Scenes.RegisterAll();
+            SceneManager.LoadScene(Scenes.MainMenu);
+            EngineLoop.Step(1f / 30f);
+            MenuCommands.Click("Credits");
+            Scrollbar bar = GameObject.Find("CreditsScrollbar").GetComponent<Scrollbar>();
+
+            // Top to bottom: a vertical scrollbar's 1 is the top.
+            EngineLoop.Run(30, 1f / 30f);
+            Assert.InRange(bar.value, 0.6f, 0.9f);
+            EngineLoop.Run(120, 1f / 30f);
+            Assert.False(bar != null && bar.gameObject.activeInHierarchy); // the menu has loaded again
+        }
     }
 }

@@ -89,6 +89,8 @@ namespace Game.Tests
             Assert.Equal(abilities, Lifeform().Abilities.Instances.Select(a => a.DisplayName));
             Entity guard = LifeformManager.Instance.allEntities.Single(e => e != null && e.name == "Guard");
             Assert.Single(guard.Abilities.Instances, a => a.GetComponent<Game.Abilities.Effects.GuardEntityAI>() != null);
+            // So does the armour it started the level with (its armour counter stays shown once the vest is gone).
+            Assert.Equal(1, guard.OriginalArmour);
 
             // The vent's hum plays once after the load and fades to half its volume when both lifeforms hide and its tile falls into Shroud.
             foreach (string[] command in new[] { new[] { "select", "Lifeform2" }, new[] { "hide", "Locker" }, new[] { "select", "Lifeform" }, new[] { "hide", "VentA" } })

@@ -282,7 +282,8 @@ namespace Game.Abilities
 
             // Costs are re-checked here rather than trusted from IsUsableWithTargets, because a
             // queued reaction can run after other reactions have already spent AP, attack actions
-            // or biomass. If any is short, nothing is spent and the effects never run.
+            // or biomass. If any is short, nothing is spent, the effects never run and the ability
+            // finishes.
             Action ReactionEvent = () =>
             {
                 // Delayed ability executed after potential reactions have finished.
@@ -293,21 +294,25 @@ namespace Game.Abilities
                     return;
                 }
 
-                // A failed cost check returns without calling HandleFinish, and for a reaction
-                // isAbilityFinished stays false, so isReactionFinished only turns true once the
-                // object is destroyed.
+                // A failed cost check ends the ability, so a reaction counts as finished.
                 if (user.AP.Current.Value < APCost)
                 {
+                    HandleFinish();
+                    onAbilityFinish();
                     return;
                 }
 
                 if (BiomassManager.Instance.Biomass.Value < BiomassCost)
                 {
+                    HandleFinish();
+                    onAbilityFinish();
                     return;
                 }
 
                 if (user.AttackActions.Current.Value < AttackActionCost)
                 {
+                    HandleFinish();
+                    onAbilityFinish();
                     return;
                 }
 
@@ -412,6 +417,17 @@ namespace Game.Abilities
                     }
                 }
             };
+
+            // With no effects nothing reports back, so the ability finishes here.
+            if (effects.Count() == 0)
+            {
+                HandleFinish();
+
+                if (_onAbilityFinish != null)
+                {
+                    _onAbilityFinish();
+                }
+            }
 
             pickTarget = _targets.Find(x => x.targetType == TargetType.PickTarget);
             triggerTarget = _targets.Find(x => x.targetType == TargetType.TriggerTarget);

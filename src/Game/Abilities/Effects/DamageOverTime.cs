@@ -47,9 +47,11 @@ namespace Game.Abilities.Effects
 
                 foreach (var go in gos)
                 {
-                    // The per-turn tick does not skip hiding entities, unlike the immediate tick
-                    // in DamageEffect.
                     if (go == null) continue;
+
+                    // Entities in a hiding spot are skipped unless damageHidingEntities is set,
+                    // as on the immediate tick in DamageEffect.
+                    if (!damageHidingEntities && go.GetComponent<Entity>() != null && go.GetComponent<Entity>().HidingSpot != null) continue;
 
                     ApplyEffect(go);
                 }

@@ -45,13 +45,10 @@ namespace Game.Abilities.Triggers
             {
                 bool okay = true;
 
-                // Reads the defender's LastDamage, which at the pre-attack stage may still hold
-                // the previous hit.
-                if (onlyIfDamaged && _defender.LastDamage.Damage == 0)
+                // Reads the pending DamageResult, as the aware and back flags below do.
+                if (onlyIfDamaged && _damageResult.damage == 0)
                     okay = false;
 
-                // The aware and back flags come from the pending DamageResult, not from the stored
-                // damage.
                 if (onlyIfUnaware && !_damageResult.defenderUnaware)
                     okay = false;
 
