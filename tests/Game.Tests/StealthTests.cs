@@ -97,5 +97,21 @@ namespace Game.Tests
             Assert.Equal(Door.DoorState.Open, door.CurrentState);
             Assert.Contains(behind, lifeform.Vision.LastVisionData.allVisionTiles);
         }
+
+        [Fact]
+        public void ADoorOpenedAgainWhileItSlidesOpenStillEndsOpen()
+        {
+            Entity lifeform = StartSelected();
+            Door door = GameObject.Find("Door").GetComponent<Door>();
+            Assert.True(Commands.Run(new[] { "move", "1", "1" }));
+            EngineLoop.Run(60, 1f / 30f);
+
+            lifeform.Unit.OpenDoor(door);
+            EngineLoop.Run(3, 1f / 30f);
+            Assert.Equal(Door.DoorState.Opening, door.CurrentState);
+            door.Open(GameObject.Find("Lifeform2").GetComponent<Entity>()); // a second unit crossing
+            EngineLoop.Run(90, 1f / 30f);
+            Assert.Equal(Door.DoorState.Open, door.CurrentState);
+        }
     }
 }

@@ -136,6 +136,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APAMessageWithASpeedOfNoughtTypesToItsEndAndAnInterruptClearsAMessageHeldForTheOtherTurn()
+        {
+            StartStoryLevel();
+            Announcements pa = Announcements.Instance;
+            TMPro.TextMeshProUGUI text = pa.GetComponent<TMPro.TextMeshProUGUI>();
+            Run(() => pa.PAMessageList.Count == 0, 240);
+            MessageCommand opening = pa.PAMessageList[0];
+
+            // A speed code of 0 keeps the speed the line had.
+            pa.AddPAMessage(new MessageCommand { data = "Stay <speed=0>calm.", actorName = opening.actorName, pool = opening.pool });
+            Run(() => pa.IsAnnouncementShowing || pa.IsPAOnScreen, 900);
+            Assert.StartsWith("Stay calm.", text.text);
+            Assert.False(pa.IsPAOnScreen);
+
+            // A message for the human side waits through the alien turn; an interrupt clears it.
+            pa.AddPAMessage(new MessageCommand { data = "Later.", actorName = opening.actorName, pool = new DialoguePool { turnType = TurnManager.TurnType.Human } });
+            EngineLoop.Run(30, Frame);
+            Assert.True(pa.IsAnnouncementShowing);
+            DialogueSystem.Instance.StartCoroutine(DialogueSystem.Instance.InterruptCurrentCommands());
+            Run(() => pa.IsAnnouncementShowing, 60);
+            Assert.False(pa.IsAnnouncementShowing);
+        }
+
+        [Fact]
         public void TheTutorialPromptWaitsForTheCutsceneHoldsTheEndTurnKeyAndItsNextButtonClosesIt()
         {
             Cutscene cutscene = StartStoryLevel();
