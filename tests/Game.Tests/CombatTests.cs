@@ -83,6 +83,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AReactionItsUserCanNoLongerPayForOrWithOnlyAUserEffectStillEndsSoTheReactionsGoOn()
+        {
+            Entity lifeform = StartLevel();
+            Entity guard = GameObject.Find("Guard").GetComponent<Entity>();
+            Game.Abilities.Ability spot = guard.Abilities.Instances.Find(a => a.DisplayName == "Spot Enemy").Set("apCost", 1);
+            var targets = new System.Collections.Generic.List<Game.Abilities.Target> { new Game.Abilities.Target(guard.gameObject, Game.Abilities.TargetType.User), new Game.Abilities.Target(lifeform.gameObject, Game.Abilities.TargetType.TriggerTarget) };
+
+            // Queued while the guard had the AP, run after it was spent.
+            spot.OnActivate(targets);
+            guard.AP.Current.Value = 0;
+            Reactions.Instance.StartCoroutine(Reactions.Instance.HandleReactions());
+            EngineLoop.Run(30, 1f / 30f);
+            Assert.False(Reactions.Instance.IsReacting);
+            Assert.NotEqual(Unit.AlertState.Alert, guard.Unit.alertState);
+
+            // No effect to run, only a flash on its user.
+            GameObject prefab = EngineLoop.NewPrefab("abl_triggered_flash");
+            prefab.AddComponent<Game.Abilities.Ability>().Set("abilityType", Game.Abilities.AbilityType.Triggered).Set("isReactionAbility", true).Set("cameraPan", false)
+                .Set("userEffect", EngineLoop.NewPrefab("Flash"));
+            Game.Abilities.Ability flash = guard.Abilities.CreateAbility(prefab.GetComponent<Game.Abilities.Ability>());
+            flash.OnActivate(targets);
+            Reactions.Instance.StartCoroutine(Reactions.Instance.HandleReactions());
+            EngineLoop.Run(30, 1f / 30f);
+            Assert.NotNull(guard.transform.Find("Flash(Clone)"));
+            Assert.False(Reactions.Instance.IsReacting);
+        }
+
+        [Fact]
         public void SpitOnCooldownIsRefusedUntilItHasCountedDownOverTheLifeformsTurns()
         {
             Entity lifeform = StartLevel();
