@@ -83,5 +83,28 @@ namespace Game.Tests
             Assert.True(schemes.Find("AlarmLights").gameObject.activeSelf);
             Assert.False(schemes.Find("NormalLights").gameObject.activeSelf);
         }
+
+        [Fact]
+        public void ADelayedActionWaitsItsWholeDelayEachTimeItIsDone()
+        {
+            Scenes.RegisterAll();
+            Scenes.StartLevel(ScriptScene.Level);
+            EngineLoop.Run(60, 1f / 30f);
+            var action = new GameObject("Delayed").AddComponent<CustomAction>();
+            action.delay = 1f;
+            int done = 0;
+            var onAction = new UnityEngine.Events.UnityEvent();
+            onAction.AddListener(() => done++);
+            action.Set("action", onAction);
+
+            action.DoAction();
+            EngineLoop.Run(45, 1f / 30f);
+            Assert.Equal(1, done);
+            action.DoAction();
+            EngineLoop.Run(15, 1f / 30f);
+            Assert.Equal(1, done);
+            EngineLoop.Run(30, 1f / 30f);
+            Assert.Equal(2, done);
+        }
     }
 }
