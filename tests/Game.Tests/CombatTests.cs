@@ -111,6 +111,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PackSenseLimitedToHitsThatHurtTurnsTheSecondLifeformAtTheFirstHitThatWill()
+        {
+            StartLevel();
+            Entity second = GameObject.Find("Lifeform2").GetComponent<Entity>();
+            Game.Abilities.Ability packSense = second.Abilities.Instances.Find(a => a.DisplayName == "Pack Sense");
+            packSense.GetComponent<Game.Abilities.Triggers.OnPreHitTrigger>().Set("onlyIfDamaged", true);
+            Vector3 facing = second.transform.forward;
+
+            Run("attack", "Guard"); // the lifeform's first hit, 2 damage
+
+            Assert.NotEqual(facing, second.transform.forward);
+        }
+
+        [Fact]
         public void SpitOnCooldownIsRefusedUntilItHasCountedDownOverTheLifeformsTurns()
         {
             Entity lifeform = StartLevel();
