@@ -48,5 +48,25 @@ namespace Game.Tests
             Assert.Equal(ap, lifeform.AP.Current.Value);
             Assert.Equal(new Vector3(2f, 0f, 1f), lifeform.CurrentTile.transform.position);
         }
+
+        [Fact]
+        public void AWeaponEquippedWhileALostOneIsStillEquippedTakesItsSlot()
+        {
+            Scenes.RegisterAll();
+            Scenes.StartLevel(Scenes.TestLevel);
+            EngineLoop.Run(60, 1f / 30f);
+            Entity guard = GameObject.Find("Guard").GetComponent<Entity>();
+            Weapon pistol = Scenes.Make("Pistol", guard.transform).AddComponent<Weapon>().Set("weaponName", "Pistol").Set("weaponType", Weapon.WeaponType.Secondary);
+            Scenes.Make("Grenade", guard.transform).AddComponent<Weapon>().Set("weaponName", "Grenade").Set("weaponType", Weapon.WeaponType.Thrown);
+            EngineLoop.Run(2, 1f / 30f);
+            Assert.Equal(3, guard.Unit.equippedWeapons.Count);
+
+            Object.Destroy(guard.transform.Find("Rifle").gameObject);
+            EngineLoop.Run(2, 1f / 30f);
+            guard.Unit.EquipWeapon(pistol);
+
+            Assert.Equal(pistol, guard.Unit.CurrentWeapon);
+            Assert.Equal(pistol, guard.Unit.equippedWeapons[Weapon.WeaponType.Secondary]);
+        }
     }
 }
