@@ -51,7 +51,8 @@ namespace Game.Abilities.Effects
 
                     // Entities in a hiding spot are skipped unless damageHidingEntities is set,
                     // as on the immediate tick in DamageEffect.
-                    if (!damageHidingEntities && go.GetComponent<Entity>() != null && go.GetComponent<Entity>().HidingSpot != null) continue;
+                    Entity ent = go.GetComponent<Entity>();
+                    if (!damageHidingEntities && ent != null && ent.HidingSpot != null) continue;
 
                     ApplyEffect(go);
                 }
